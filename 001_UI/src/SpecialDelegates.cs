@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// Callback types with four to six arguments.
+/// </summary>
+public delegate void 
+Callback<T1, T2, T3, T4>(
+    T1 arg1, 
+    T2 arg2, 
+    T3 arg3, 
+    T4 arg4
+);
+
+public delegate void 
+Callback
+<T1, T2, T3, T4, T5>(
+    T1 arg1, 
+    T2 arg2, 
+    T3 arg3, 
+    T4 arg4, 
+    T5 arg5
+);
+
+public delegate void 
+Callback
+<T1, T2, T3, T4, T5, T6>(
+    T1 arg1, 
+    T2 arg2, 
+    T3 arg3, 
+    T4 arg4, 
+    T5 arg5, 
+    T6 arg6
+);

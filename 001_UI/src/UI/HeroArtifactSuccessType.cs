@@ -1,0 +1,8 @@
+namespace UI
+{
+	public enum HeroArtifactSuccessType
+	{
+		LevelUpSuccess,
+		MakeSuccess
+	}
+}
