@@ -1,7 +1,6 @@
 using DB;
 using DragonKnightAssetLoader;
 using HotUpdateToolRuntime;
-using JobManager;
 using Newtonsoft.Json;
 using System.Collections;
 using System;
@@ -1087,10 +1086,10 @@ public class Alliance1v1MapManager
     /// <summary>
     /// 对于Ava来说，和平期包含时间最久的是和平盾和免战期的最长的那个
     /// </summary>
-    public JobManager.JobHandle GetAlliance1v1ShieldJob()
+    public JobHandle GetAlliance1v1ShieldJob()
     {
-        var handle1 = JobManager.JobManager.Instance.GetJob(PlayerData.inst.playerCityData.peaceShieldJobId);
-        var handle2 = JobManager.JobManager.Instance.GetJob(PlayerData.inst.playerCityData.activityShieldJobId);
+        var handle1 = JobManager.Instance.GetJob(PlayerData.inst.playerCityData.peaceShieldJobId);
+        var handle2 = JobManager.Instance.GetJob(PlayerData.inst.playerCityData.activityShieldJobId);
         if (handle2 != null && handle1 != null && handle1.LeftTime() > handle2.LeftTime())
         {
             handle2 = handle1;

@@ -28,7 +28,7 @@ public class AlliancePveActivityData : ActivityBaseData
 
     public AlliancePveActivityData() { }
 
-    public override ActivityBaseData.ActivityType Type { get { return ActivityBaseData.ActivityType.AlliancePVE; } }
+    public override ActivityType Type { get { return ActivityType.AlliancePVE; } }
 
     /// <summary>
     /// 入侵活动ID

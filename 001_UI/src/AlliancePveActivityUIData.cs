@@ -21,7 +21,7 @@ public class AlliancePveActivityUIData : ActivityBaseUIData
     public override string EventKey { get { return "invasion"; } }
 
 
-    public override ActivityBaseUIData.ActivityType Type
+    public override ActivityType Type
     {
         get { return ActivityType.AlliancePVE; }
     }

@@ -259,7 +259,7 @@ public class BattleManager
 		_isFinish = true;
 		// When the arena season has ended, the result is not sent. The game returns to city mode
 		// and only a notice is shown.
-		if (IsArenaBattle && !ActivityManager.Intance.dkArenaActivity.IsStart()) {
+		if (IsArenaBattle && !ActivityManager.Instance.dkArenaActivity.IsStart()) {
 			GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.CityMode;
 
 			string title = I2.Loc.ScriptLocalization.Get("dragon_knight_pvp_arena_season_finish_title");
@@ -387,7 +387,7 @@ public class BattleManager
 										resultParam.isArena = true;
 										resultParam.callback = () =>
 										{
-											ActivityManager.Intance.ContinueDKArean();
+											ActivityManager.Instance.ContinueDKArean();
 										};
 										DragonKnightUtils.SaveArenaHistory(resultParam);
 										UIManager.inst.OpenPopup("DragonKnight/DragonKnightArenaResultPopup", resultParam);

@@ -291,9 +291,9 @@ public class ChatBar : MonoBehaviour
             {
                 // Only these three wonder score titles are shown as a coloured prefix in front of
                 // the name.
-                if (titleInfo.id == "lord_title_wonder_individual_score_1" ||
-                    titleInfo.id == "lord_title_wonder_individual_score_2" ||
-                    titleInfo.id == "lord_title_wonder_individual_score_3")
+                if (titleInfo.ID == "lord_title_wonder_individual_score_1" ||
+                    titleInfo.ID == "lord_title_wonder_individual_score_2" ||
+                    titleInfo.ID == "lord_title_wonder_individual_score_3")
                 {
                     name = string.Format("[{0}]{1}[-]{2}", NGUIText.EncodeColor(titleInfo.ChatColor), titleInfo.LocName, name);
                 }

@@ -23,7 +23,7 @@ public class ClientService : Wrpc.IClientImpl, IErrorHandler {
 	public void PushChatMsg(ChatType chatType, string msg) {
 		D.Log(Color.magenta, "ClientService PushChatMsg Called " + msg);
 		// Only alliance 1v1 chat is decoded and forwarded; other chat types are dropped here.
-		if (chatType == ChatType.CT_ALLIANCE_1V1) {
+		if (chatType == ChatType.Avaalliance) {
 			Chat.ChatMessage chatMsg = new Chat.ChatMessage();
 			chatMsg.Decode(Utils.Json2Object(msg, true));
 			if (Alliance1v1ActivityPayload.Instance.OnAlliance1v1MessageReceived != null) {

@@ -133,7 +133,7 @@ public class DemonInvasionManager
         get
         {
             long result = 1;
-            long groupID = ActivityManager.Intance.alliancePveData.InvadeGroupID;
+            long groupID = ActivityManager.Instance.alliancePveData.InvadeGroupID;
             DemonInvadeGroupInfo groupInfo = ConfigManager.inst.DB_demonInvadeGroup.Get(groupID);
             if (groupInfo != null)
             {
@@ -151,7 +151,7 @@ public class DemonInvasionManager
         get
         {
             long result = 1000;
-            long groupID = ActivityManager.Intance.alliancePveData.InvadeGroupID;
+            long groupID = ActivityManager.Instance.alliancePveData.InvadeGroupID;
             DemonInvadeGroupInfo groupInfo = ConfigManager.inst.DB_demonInvadeGroup.Get(groupID);
             if (groupInfo != null)
             {
@@ -165,7 +165,7 @@ public class DemonInvasionManager
     {
         get
         {
-            return ActivityManager.Intance.alliancePveData.Round;
+            return ActivityManager.Instance.alliancePveData.Round;
         }
     }
 
@@ -177,7 +177,7 @@ public class DemonInvasionManager
         get
         {
             int maxWave = 0;
-            long groupID = ActivityManager.Intance.alliancePveData.InvadeGroupID;
+            long groupID = ActivityManager.Instance.alliancePveData.InvadeGroupID;
             List<DemonInvadeMainInfo> infoGroup = ConfigManager.inst.DB_demonInvadeMain.GetList(groupID);
             maxWave = infoGroup.Count;
             return maxWave;
@@ -229,7 +229,7 @@ public class DemonInvasionManager
     {
         get
         {
-            long groupID = ActivityManager.Intance.alliancePveData.InvadeGroupID;
+            long groupID = ActivityManager.Instance.alliancePveData.InvadeGroupID;
             DemonInvadeMainInfo invadeInfo = ConfigManager.inst.DB_demonInvadeMain.GetByGroupId(groupID, CurrentWave);
             return invadeInfo;
         }
@@ -239,7 +239,7 @@ public class DemonInvasionManager
     {
         get
         {
-            return ActivityManager.Intance.alliancePveData.GameOver;
+            return ActivityManager.Instance.alliancePveData.GameOver;
         }
     }
 
@@ -248,7 +248,7 @@ public class DemonInvasionManager
         get
         {
             // The event counts as active only when its status is 1 and the game is not over.
-            return ActivityManager.Intance.alliancePveData.Status == 1 && !GameOver;
+            return ActivityManager.Instance.alliancePveData.Status == 1 && !GameOver;
         }
     }
 
@@ -300,9 +300,9 @@ public class DemonInvasionManager
     public bool HasTroopInFortress(long fortressID)
     {
         bool result = false;
-        if (ActivityManager.Intance.alliancePveData.CastleUserMap.ContainsKey(fortressID))
+        if (ActivityManager.Instance.alliancePveData.CastleUserMap.ContainsKey(fortressID))
         {
-            List<long> list = ActivityManager.Intance.alliancePveData.CastleUserMap[fortressID];
+            List<long> list = ActivityManager.Instance.alliancePveData.CastleUserMap[fortressID];
             if (list.Count > 0)
             {
                 result = true;
@@ -422,9 +422,9 @@ public class DemonInvasionManager
         get
         {
             long result = 0;
-            if (ActivityManager.Intance.alliancePveData.UserJoinData.ContainsKey(PlayerData.inst.uid))
+            if (ActivityManager.Instance.alliancePveData.UserJoinData.ContainsKey(PlayerData.inst.uid))
             {
-                result = ActivityManager.Intance.alliancePveData.UserJoinData[PlayerData.inst.uid];
+                result = ActivityManager.Instance.alliancePveData.UserJoinData[PlayerData.inst.uid];
             }
             return result;
         }
@@ -520,7 +520,7 @@ public class DemonInvasionManager
         // The shared alliance data is decoded first and the job lists rebuilt next.
         // FindNewMonstersToSpawn reads the rebuilt waiting list, so these three steps must stay in
         // this order.
-        ActivityManager.Intance.alliancePveData.Decode(table);
+        ActivityManager.Instance.alliancePveData.Decode(table);
         DecodeJobs(data);
 
         FindNewMonstersToSpawn();
@@ -958,7 +958,7 @@ public class DemonInvasionManager
         {
             if (ret)
             {
-                ActivityManager.Intance.alliancePveData.Decode(data as Hashtable);
+                ActivityManager.Instance.alliancePveData.Decode(data as Hashtable);
                 if (callback != null) callback(ret, data);
             }
         }, blockScreen);
@@ -976,7 +976,7 @@ public class DemonInvasionManager
         {
             if (ret)
             {
-                ActivityManager.Intance.alliancePveData.Decode(data as Hashtable);
+                ActivityManager.Instance.alliancePveData.Decode(data as Hashtable);
                 if (callback != null) callback(ret, data);
             }
         }, blockScreen);
@@ -995,7 +995,7 @@ public class DemonInvasionManager
         {
             if (ret)
             {
-                ActivityManager.Intance.alliancePveData.Decode(data as Hashtable);
+                ActivityManager.Instance.alliancePveData.Decode(data as Hashtable);
 
                 // The fortress map is emptied before the user sync so entering rebuilds it from
                 // the response. The user sync skips players already present, so without this step
@@ -1040,7 +1040,7 @@ public class DemonInvasionManager
          {
              if (ret)
              {
-                 ActivityManager.Intance.alliancePveData.Decode(data as Hashtable);
+                 ActivityManager.Instance.alliancePveData.Decode(data as Hashtable);
                  if (callback != null) callback(ret, data);
              }
         }, blockScreen);
@@ -1052,7 +1052,7 @@ public class DemonInvasionManager
         {
             if (ret)
             {
-                ActivityManager.Intance.alliancePveData.Decode(data as Hashtable);
+                ActivityManager.Instance.alliancePveData.Decode(data as Hashtable);
 
                 if (callback != null) callback(ret, data);
             }
@@ -1066,9 +1066,9 @@ public class DemonInvasionManager
     public long GetRemainTime()
     {
         long result = 0;
-        if (ActivityManager.Intance.alliancePveData != null)
+        if (ActivityManager.Instance.alliancePveData != null)
         {
-            result = ActivityManager.Intance.alliancePveData.CloseTime - NetServerTime.inst.ServerTimestamp;
+            result = ActivityManager.Instance.alliancePveData.CloseTime - NetServerTime.inst.ServerTimestamp;
         }
 
         if (result < 0)
@@ -1083,9 +1083,9 @@ public class DemonInvasionManager
         get
         {
             long result = 0;
-            if (ActivityManager.Intance.alliancePveData != null)
+            if (ActivityManager.Instance.alliancePveData != null)
             {
-                result = ActivityManager.Intance.alliancePveData.AllianceScore;
+                result = ActivityManager.Instance.alliancePveData.AllianceScore;
             }
 
             return result;
@@ -1098,9 +1098,9 @@ public class DemonInvasionManager
 
         long groupID = 58500001;
 
-        if (ActivityManager.Intance.alliancePveData != null)
+        if (ActivityManager.Instance.alliancePveData != null)
         {
-            groupID = ActivityManager.Intance.alliancePveData.InvadeGroupID;
+            groupID = ActivityManager.Instance.alliancePveData.InvadeGroupID;
         }
 
         if (groupID == 0)
@@ -1164,7 +1164,7 @@ public class DemonInvasionManager
             hudData.duration = info.endTime - info.startTime;
             hudData.troopType = 2;
 
-            Hashtable source = ActivityManager.Intance.alliancePveData.SpecialMonsters;
+            Hashtable source = ActivityManager.Instance.alliancePveData.SpecialMonsters;
             // When no special monsters are recorded, no HUD update is sent for this march.
             if (source == null)
                 return;
@@ -1238,7 +1238,7 @@ public class DemonInvasionManager
     {
         int result = 0;
         // A missing or empty map, or a fortress with no entry, yields 0.
-        Dictionary<long, List<long>> dictData = ActivityManager.Intance.alliancePveData.CastleUserMap;
+        Dictionary<long, List<long>> dictData = ActivityManager.Instance.alliancePveData.CastleUserMap;
         if (dictData != null && dictData.Count > 0 && dictData.ContainsKey(fortressID))
         {
             result = dictData[fortressID].Count;

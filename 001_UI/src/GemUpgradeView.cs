@@ -1,5 +1,5 @@
 using UnityEngine;
-using Materials;
+using static Materials;
 
 /// <summary>
 /// Purity progress and material panel whose layout changes with the artifact type and the number of

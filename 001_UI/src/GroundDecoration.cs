@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using IxneLix.Map.Sample;
 using UnityEngine;
 using UnityEngine.Rendering;
 

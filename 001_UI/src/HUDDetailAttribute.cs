@@ -4,7 +4,11 @@ public enum ENUM_HUDAnchor
 {
     Left = 0,
     Right,
-    Middle
+    Middle,
+    /// <summary>
+    /// The second place from the top on the right: the right anchor.
+    /// </summary>
+    E_TOPRIGHT_SENCOND = Right,
 }
 
 /// <summary>

@@ -5,7 +5,6 @@ using DB;
 using Ixnelix;
 using Gaia;
 using UnityEngine;
-using Oscillator = QuadaNo.Oscillator;
 
 public class InitUserDataState : LoadBaseState
 {

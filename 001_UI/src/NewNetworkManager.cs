@@ -7,6 +7,7 @@ using UnityEngine;
 using Wrpc;
 using WatcherSDK;
 using Lanroren;
+using UI;
 
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using SimpleJson;
 using UnityEngine;
-using Data;
 using UI;
 
 /// <summary>

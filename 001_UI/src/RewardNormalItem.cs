@@ -1,5 +1,4 @@
 using UnityEngine;
-using ALNOTOCodec;
 
 /// <summary>
 /// One reward entry: a count or name label plus an icon shown on one of three widget kinds chosen

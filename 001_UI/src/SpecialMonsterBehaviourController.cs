@@ -126,7 +126,7 @@ public class SpecialMonsterBehaviourController : MonoBehaviour
 
     public bool HaveSpecialMonster()
     {
-        Hashtable monsters = ActivityManager.Intance.alliancePveData.SpecialMonsters;
+        Hashtable monsters = ActivityManager.Instance.alliancePveData.SpecialMonsters;
         return monsters.ContainsKey(gameObject.name);
     }
 
@@ -342,7 +342,7 @@ public class SpecialMonsterBehaviourController : MonoBehaviour
         portal = DemonInvasionSystem.Instance.PortalPos;
         toMonsterTime = DemonInvasionManager.Instance.PlayerMoveTime;
 
-        Hashtable monsters = ActivityManager.Intance.alliancePveData.SpecialMonsters;
+        Hashtable monsters = ActivityManager.Instance.alliancePveData.SpecialMonsters;
         if (monsters == null)
             return;
         if (!monsters.ContainsKey(gameObject.name))

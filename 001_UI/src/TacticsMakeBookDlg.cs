@@ -1063,7 +1063,7 @@ public class TacticsMakeBookDlg : UI.Dialog
         // The research always targets the first "war_rally" building found. When the city has
         // none, indexing [0] throws.
         var _builds = CityManager.inst.GetBuildingsByType("war_rally");
-        _buildingid = _builds[0].mBuildingId.ToString();
+        _buildingid = _builds[0].mID.ToString();
         _level = param.tarLevel;
         _targetPlot = param.targetPlot;
     }

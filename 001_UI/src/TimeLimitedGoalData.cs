@@ -114,11 +114,11 @@ public class TimeLimitedGoalData : ActivityBaseData {
         }
     }
 
-    public override ActivityBaseData.ActivityType Type
+    public override ActivityType Type
     {
         get
         {
-            return ActivityBaseData.ActivityType.TimeLimitGoal;
+            return ActivityType.TimeLimitGoal;
         }
     }
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using KingdomNotification;
 using DB;
 using UI;
 
@@ -287,7 +286,7 @@ public partial class TimerRenderer : MonoBehaviour
 		m_View.isEnabled = false;
 	}
 
-	private static float GetTimerProgress(JobHandle job)
+	public static float GetTimerProgress(JobHandle job)
 	{
 		long duration = job.Duration();
 		long leftTime = job.LeftTime();
@@ -476,6 +475,31 @@ public partial class TimerRenderer : MonoBehaviour
 		return string.Empty;
 	}
 
+	/// <summary>
+	/// The bar colour of the job's kind: marching blue, returning green, gathering yellow, waiting
+	/// for a rally orange; false for the other kinds, which keep the bar's colour.
+	/// </summary>
+	private static bool GetTimerColor(JobHandle job, out Color color)
+	{
+		switch (job.GetJobEvent())
+		{
+		case JobEvent.JOB_PVP_MARCHING:
+			color = ColorConstant.Blue;
+			return true;
+		case JobEvent.JOB_PVP_RETURNING:
+			color = ColorConstant.Green;
+			return true;
+		case JobEvent.JOB_PVP_GATHERING:
+			color = ColorConstant.Yellow;
+			return true;
+		case JobEvent.JOB_PVP_WAIT_RALLY:
+			color = ColorConstant.Orange;
+			return true;
+		}
+		color = Color.white;
+		return false;
+	}
+
 	private static string GetTimerSpriteName(JobHandle job)
 	{
 		switch (job.GetJobEvent())
@@ -551,7 +575,7 @@ public partial class TimerRenderer : MonoBehaviour
 		return string.Empty;
 	}
 
-	private static string GetTimerClock(JobHandle job)
+	public static string GetTimerClock(JobHandle job)
 	{
 		// Open-ended jobs show the target coordinates in place of a countdown, so these events
 		// need a march record in Data.
@@ -573,7 +597,7 @@ public partial class TimerRenderer : MonoBehaviour
 		}
 	}
 
-	private static MarchData GetMarchDataByJob(JobHandle job)
+	public static MarchData GetMarchDataByJob(JobHandle job)
 	{
 		var data = job.Data as Hashtable;
 		if (data == null)
@@ -586,8 +610,8 @@ public partial class TimerRenderer : MonoBehaviour
 	/// <summary>
 	/// Phantom and real dragons are exclusive, so at most one of the two icons is shown.
 	/// </summary>
-	private static bool IsDragonIn(MarchData marchData) { return marchData != null && marchData.withDragon && !marchData.dragon.isPhantom; }
-	private static bool IsDragonPhantomIn(MarchData marchData) { return marchData != null && marchData.withDragon && marchData.dragon.isPhantom; }
+	public static bool IsDragonIn(MarchData marchData) { return marchData != null && marchData.withDragon && !marchData.dragon.isPhantom; }
+	public static bool IsDragonPhantomIn(MarchData marchData) { return marchData != null && marchData.withDragon && marchData.dragon.isPhantom; }
 
 	private void UpdateDragonIcon()
 	{

@@ -5,6 +5,39 @@ using InfinityCode.HexMapGenerator;
 using I2.Loc;
 
 
+/// <summary>
+/// A toast on screen: Init resets it, SeedData fills it, Play shows it (FastPlay for a shorter
+/// time) and Interrupted cuts it short; isplaying is true while it shows, played once it is done.
+/// </summary>
+public class ToastDialog : MonoBehaviour
+{
+	public bool isplaying;
+	public bool played;
+
+	public virtual void Init()
+	{
+		isplaying = false;
+		played = false;
+	}
+
+	public virtual void SeedData(object args)
+	{
+	}
+
+	public virtual void Play()
+	{
+	}
+
+	public virtual void FastPlay()
+	{
+		Play();
+	}
+
+	public virtual void Interrupted()
+	{
+	}
+}
+
 public class LevelUpPara
 {
 	public string titleId;

@@ -21,8 +21,3 @@ ENUM_CHEST_VIEW_TYPE
 	E_REWARD = 2,
 }
 
-public enum
-ENUM_HUDAnchor
-{
-	E_TOPRIGHT_SENCOND = 0,
-}

@@ -113,7 +113,7 @@ UIStepInput :
 		if (_step > 1)
 		{
 			// Snaps to the nearest step. With a step of 5, 12 becomes 10 and 13 becomes 15.
-			if (value % _step >= _step / 2)
+			if (value % _step * 2 >= _step)
 			{
 				value = value - (value % _step) + _step;
 			}

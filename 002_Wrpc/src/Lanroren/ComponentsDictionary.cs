@@ -191,7 +191,7 @@ namespace Lanroren
 								changed = true;
 								list.Clear();
 
-								var fieldCodec = new Google.Protobuf.Collections.MapField<TKey, ulong>.Codec.MessageAdapter(codec);
+								var fieldCodec = new MapEntryAdapter<TKey, ulong>(codec);
 								do
 								{
 									fieldCodec.Reset();
@@ -209,7 +209,7 @@ namespace Lanroren
 							else
 							{
 								Dictionary<TKey, ulong> list = _innerData;
-								var fieldCodec = new Google.Protobuf.Collections.MapField<TKey, ulong>.Codec.MessageAdapter(codec);
+								var fieldCodec = new MapEntryAdapter<TKey, ulong>(codec);
 								do
 								{
 									fieldCodec.Reset();
@@ -278,7 +278,7 @@ namespace Lanroren
 				// This is the full content case
 				do
 				{
-					var entry = new Google.Protobuf.Collections.MapField<TKey, ulong>.Codec.MessageAdapter(codec);
+					var entry = new MapEntryAdapter<TKey, ulong>(codec);
 					input.ReadMessage(entry);
 					changed = true;
 					_innerData.Add(entry.Key, entry.Value);

@@ -59,71 +59,24 @@ namespace Lanroren {
 
         // Write
         public static void WriteTo<T>(this List<T> _this, CodedOutputStream output, FieldCodec<T> codec) {
-            // An empty repeated field writes nothing at all, not even a tag.
+            // An empty repeated field writes nothing at all, not even a tag. The packed or unpacked
+            // form follows the codec, as RepeatedField writes it.
             if (_this.Count == 0) {
                 return;
             }
 
-            var writer = codec.ValueWriter;
-            var tag = codec.Tag;
-            if (codec.PackedRepeatedField) {
-                // Packed data size must be known before writing because it is emitted as the
-                // length prefix ahead of the values.
-                var size = _this.CalculatePackedDataSize(codec);
-                output.WriteTag(tag);
-                output.WriteRawVarint32((uint) size);
-                for (var i = 0; i < _this.Count; i++) {
-                    writer(output, _this[i]);
-                }
-            } else {
-                for (var i = 0; i < _this.Count; i++) {
-                    output.WriteTag(tag);
-                    writer(output, _this[i]);
-                    // A non-zero EndTag marks group encoding, which needs a closing tag after each
-                    // value.
-                    if (codec.EndTag != 0)
-                        output.WriteTag(codec.EndTag);
-                }
-            }
+            var field = new RepeatedField<T>();
+            field.AddRange(_this);
+            field.WriteTo(output, codec);
         }
 
         // CalculateSize
         public static int CalculateSize<T>(this List<T> _this, FieldCodec<T> codec) {
             if (_this.Count == 0)
                 return 0;
-            var tagSize = codec.Tag;
-            if (codec.PackedRepeatedField) {
-                var dataSize = _this.CalculatePackedDataSize(codec);
-                return CodedOutputStream.ComputeRawVarint32Size(tagSize) +
-                       CodedOutputStream.ComputeLengthSize(dataSize) + dataSize;
-            } else {
-                var calc = codec.ValueSizeCalculator;
-                // Unpacked form pays the tag once per element, e.g. 3 items with a one-byte tag
-                // cost 3 bytes of tags plus the values.
-                var size = _this.Count * CodedOutputStream.ComputeRawVarint32Size(tagSize);
-                for (var i = 0; i < _this.Count; i++) {
-                    size += calc(_this[i]);
-                }
-
-                return size;
-            }
-        }
-
-        private static int CalculatePackedDataSize<T>(this List<T> _this, FieldCodec<T> codec) {
-            var fixedSize = codec.FixedSize;
-            // FixedSize is zero for varint-style types, whose size depends on each value;
-            // otherwise size is uniform, e.g. 4 fixed32 values take 16 bytes.
-            if (fixedSize == 0) {
-                var calc = codec.ValueSizeCalculator;
-                var tmp = 0;
-                for (var i = 0; i < _this.Count; i++) {
-                    tmp += calc(_this[i]);
-                }
-
-                return tmp;
-            }
-
-            return fixedSize * _this.Count;
+            var field = new RepeatedField<T>();
+            field.AddRange(_this);
+            return field.CalculateSize(codec);
         }
 
         // Equals
@@ -175,7 +128,7 @@ namespace Lanroren {
         // Read
         public static void AddEntriesFrom<TKey, TValue>(this Dictionary<TKey, TValue> _this, CodedInputStream input,
             MapField<TKey, TValue>.Codec codec) {
-            var adapter = new MapField<TKey, TValue>.Codec.MessageAdapter(codec);
+            var adapter = new MapEntryAdapter<TKey, TValue>(codec);
             do {
                 // Reset clears the previous entry so a missing key or value in the next entry
                 // falls back to its default rather than carrying over.
@@ -188,7 +141,7 @@ namespace Lanroren {
         // Write
         public static void WriteTo<TKey, TValue>(this Dictionary<TKey, TValue> _this, CodedOutputStream output,
             MapField<TKey, TValue>.Codec codec) {
-            var message = new MapField<TKey, TValue>.Codec.MessageAdapter(codec);
+            var message = new MapEntryAdapter<TKey, TValue>(codec);
             foreach (var entry in _this) {
                 message.Key = entry.Key;
                 message.Value = entry.Value;
@@ -204,7 +157,7 @@ namespace Lanroren {
                 return 0;
             }
 
-            var message = new MapField<TKey, TValue>.Codec.MessageAdapter(codec);
+            var message = new MapEntryAdapter<TKey, TValue>(codec);
             var size = 0;
             foreach (var entry in _this) {
                 message.Key = entry.Key;
@@ -529,14 +482,14 @@ namespace Lanroren {
                         if (operation == 1) {
                             ischanged = true;
                             _this.Clear();
-                            var adapter = new MapField<TKey, TValue>.Codec.MessageAdapter(codec);
+                            var adapter = new MapEntryAdapter<TKey, TValue>(codec);
                             do {
                                 adapter.Reset();
                                 input.ReadMessage(adapter);
                                 _this[adapter.Key] = adapter.Value;
                             } while (input.MaybeConsumeTag(tag));
                         } else {
-                            var adapter = new MapField<TKey, TValue>.Codec.MessageAdapter(codec);
+                            var adapter = new MapEntryAdapter<TKey, TValue>(codec);
                             do {
                                 adapter.Reset();
                                 input.ReadMessage(adapter);
@@ -574,7 +527,7 @@ namespace Lanroren {
                 input.EndSubItem(oldLimit);
             } else {
                 
-                var adapter = new MapField<TKey, TValue>.Codec.MessageAdapter(codec);
+                var adapter = new MapEntryAdapter<TKey, TValue>(codec);
                 do {
                     adapter.Reset();
                     input.ReadMessage(adapter);

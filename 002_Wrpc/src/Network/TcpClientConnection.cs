@@ -187,8 +187,6 @@ namespace Network
                     }
                 });
 
-                _connectingThread.Start();
-
             }
             catch (ArgumentException e) {
                 _logger.Error(e.Message);
@@ -249,6 +247,9 @@ namespace Network
                     }
                 }
             });
+
+            // Started last: OnConnect starts the sending thread, which must exist by then.
+            _connectingThread.Start();
         }
 
         public event Action OnConnected;

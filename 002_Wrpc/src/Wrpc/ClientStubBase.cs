@@ -19,6 +19,7 @@ namespace Wrpc {
 		public ClientStubBase(WatcherConnection conn, IErrorHandler handler, ILogger logger) {
 			_connection = conn;
 			_logger = logger;
+			_handler = handler;
 			_dispatcher = new MessageDispatcher(logger);
 			_dispatcher.UnhandledMessage += OnUnhandledMessage;
 			conn.OnDataReceived += OnDataReceived;

@@ -1,0 +1,247 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// 所有配表的入口。每张表在第一次取用时由AssetManager读取"TextAsset/Config/表名"（data目录下的JSON：
+/// internalId -> {列名: 值}）并BuildDB；没有表文件时建一张空表。
+/// 服务器下发的表可以直接Clear后BuildDB重建（见GoldBoxManager）。
+/// </summary>
+public class ConfigManager
+{
+	public const string CONFIG_PATH = "TextAsset/Config/";
+
+	static ConfigManager _inst;
+
+	public static ConfigManager inst
+	{
+		get
+		{
+			if (_inst == null)
+			{
+				_inst = new ConfigManager();
+			}
+			return _inst;
+		}
+	}
+
+	T Load<T>(ref T table, string name) where T : class, new()
+	{
+		if (table == null)
+		{
+			table = new T();
+			typeof(T).GetMethod("BuildDB", new System.Type[] { typeof(object) }).Invoke(table, new object[] { LoadTable(name) });
+		}
+		return table;
+	}
+
+	/// <summary>
+	/// 读取data/Config下的表文件，解析为Hashtable。
+	/// </summary>
+	public static Hashtable LoadTable(string name)
+	{
+		TextAsset asset = AssetManager.Instance.Load(CONFIG_PATH + name, typeof(TextAsset)) as TextAsset;
+		Hashtable table = asset != null ? Utils.Json2Object(asset.text, true) as Hashtable : null;
+		return table != null ? table : new Hashtable();
+	}
+
+	ConfigAudio _Audio;
+	public ConfigAudio DB_Audio { get { return Load(ref _Audio, "audio"); } }
+	ConfigAlliance1v1ScoreReward _Alliance1v1ScoreReward;
+	public ConfigAlliance1v1ScoreReward DB_Alliance1v1ScoreReward { get { return Load(ref _Alliance1v1ScoreReward, "alliance1v1_score_reward"); } }
+	ConfigAlliance1v1Shop _Alliance1v1Shop;
+	public ConfigAlliance1v1Shop DB_Alliance1v1Shop { get { return Load(ref _Alliance1v1Shop, "alliance1v1_shop"); } }
+	ConfigAllianceDisplayAppearance _AllianceDisplayAppearance;
+	public ConfigAllianceDisplayAppearance DB_AllianceDisplayAppearance { get { return Load(ref _AllianceDisplayAppearance, "alliance_display_appearance"); } }
+	ConfigAllianceDisplayGroup _AllianceDisplayGroup;
+	public ConfigAllianceDisplayGroup DB_AllianceDisplayGroup { get { return Load(ref _AllianceDisplayGroup, "alliance_display_group"); } }
+	ConfigAllianceDisplayMain _AllianceDisplayMain;
+	public ConfigAllianceDisplayMain DB_AllianceDisplayMain { get { return Load(ref _AllianceDisplayMain, "alliance_display_main"); } }
+	ConfigArmySkillLevel _ArmySkillLevel;
+	public ConfigArmySkillLevel DB_ArmySkillLevel { get { return Load(ref _ArmySkillLevel, "army_skill_level"); } }
+	ConfigArmySkillPoints _ArmySkillPoints;
+	public ConfigArmySkillPoints DB_ArmySkillPoints { get { return Load(ref _ArmySkillPoints, "army_skill_points"); } }
+	ConfigHonorPassTreasureOpenReward _ConfigHonorPassTreasureOpenReward;
+	public ConfigHonorPassTreasureOpenReward DB_ConfigHonorPassTreasureOpenReward { get { return Load(ref _ConfigHonorPassTreasureOpenReward, "honor_pass_treasure_open_reward"); } }
+	ConfigDailyDeedPriority _DailyDeedPriority;
+	public ConfigDailyDeedPriority DB_DailyDeedPriority { get { return Load(ref _DailyDeedPriority, "daily_deed_priority"); } }
+	ConfigEquipmentBaptize _EquipmentBaptize;
+	public ConfigEquipmentBaptize DB_EquipmentBaptize { get { return Load(ref _EquipmentBaptize, "equipment_baptize"); } }
+	ConfigEquipmentBaptizeGroup _EquipmentBaptizeGroup;
+	public ConfigEquipmentBaptizeGroup DB_EquipmentBaptizeGroup { get { return Load(ref _EquipmentBaptizeGroup, "equipment_baptize_group"); } }
+	ConfigEquipmentBaptizeLevel _EquipmentBaptizeLevel;
+	public ConfigEquipmentBaptizeLevel DB_EquipmentBaptizeLevel { get { return Load(ref _EquipmentBaptizeLevel, "equipment_baptize_level"); } }
+	ConfigEquipmentBaptizeSource _EquipmentBaptizeSource;
+	public ConfigEquipmentBaptizeSource DB_EquipmentBaptizeSource { get { return Load(ref _EquipmentBaptizeSource, "equipment_baptize_source"); } }
+	ConfigEventMonster _EventMonster;
+	public ConfigEventMonster DB_EventMonster { get { return Load(ref _EventMonster, "event_monster"); } }
+	ConfigEventMonsterGroup _EventMonsterGroup;
+	public ConfigEventMonsterGroup DB_EventMonsterGroup { get { return Load(ref _EventMonsterGroup, "event_monster_group"); } }
+	ConfigEventMonsterQuestMain _EventMonsterQuestMain;
+	public ConfigEventMonsterQuestMain DB_EventMonsterQuestMain { get { return Load(ref _EventMonsterQuestMain, "event_monster_quest_main"); } }
+	ConfigExpeditionGroup _Expedition_Group;
+	public ConfigExpeditionGroup DB_Expedition_Group { get { return Load(ref _Expedition_Group, "expedition_group"); } }
+	ConfigExpeditionLayer _Expedition_Layer;
+	public ConfigExpeditionLayer DB_Expedition_Layer { get { return Load(ref _Expedition_Layer, "expedition_layer"); } }
+	ConfigExpeditionMain _Expedition_Main;
+	public ConfigExpeditionMain DB_Expedition_Main { get { return Load(ref _Expedition_Main, "expedition_main"); } }
+	ConfigExpeditionPlayerUnit _Expedition_PlayerUnit;
+	public ConfigExpeditionPlayerUnit DB_Expedition_PlayerUnit { get { return Load(ref _Expedition_PlayerUnit, "expedition_player_unit"); } }
+	ConfigExpeditionReward _Expedition_Reward;
+	public ConfigExpeditionReward DB_Expedition_Reward { get { return Load(ref _Expedition_Reward, "expedition_reward"); } }
+	ConfigFortuneHeraldAlliance1v1 _FortuneHeraldAlliance1v1;
+	public ConfigFortuneHeraldAlliance1v1 DB_FortuneHeraldAlliance1v1 { get { return Load(ref _FortuneHeraldAlliance1v1, "fortune_herald_alliance1v1"); } }
+	ConfigFortuneHeraldAllianceWarfare _FortuneHeraldAllianceWarfare;
+	public ConfigFortuneHeraldAllianceWarfare DB_FortuneHeraldAllianceWarfare { get { return Load(ref _FortuneHeraldAllianceWarfare, "fortune_herald_alliance_warfare"); } }
+	ConfigFortuneHeraldDemonInvade _FortuneHeraldDemonInvade;
+	public ConfigFortuneHeraldDemonInvade DB_FortuneHeraldDemonInvade { get { return Load(ref _FortuneHeraldDemonInvade, "fortune_herald_demon_invade"); } }
+	ConfigFortuneHeraldGroup _FortuneHeraldGroup;
+	public ConfigFortuneHeraldGroup DB_FortuneHeraldGroup { get { return Load(ref _FortuneHeraldGroup, "fortune_herald_group"); } }
+	ConfigFortuneHeraldLayer _FortuneHeraldLayer;
+	public ConfigFortuneHeraldLayer DB_FortuneHeraldLayer { get { return Load(ref _FortuneHeraldLayer, "fortune_herald_layer"); } }
+	ConfigFortuneHeraldMagicTower _FortuneHeraldMagicTower;
+	public ConfigFortuneHeraldMagicTower DB_FortuneHeraldMagicTower { get { return Load(ref _FortuneHeraldMagicTower, "fortune_herald_magic_tower"); } }
+	ConfigFortuneHeraldRewards _FortuneHeraldRewards;
+	public ConfigFortuneHeraldRewards DB_FortuneHeraldRewards { get { return Load(ref _FortuneHeraldRewards, "fortune_herald_rewards"); } }
+	ConfigFortuneHeraldSacrifice _FortuneHeraldSacrifice;
+	public ConfigFortuneHeraldSacrifice DB_FortuneHeraldSacrifice { get { return Load(ref _FortuneHeraldSacrifice, "fortune_herald_sacrifice"); } }
+	ConfigGameConfig _GameConfig;
+	public ConfigGameConfig DB_GameConfig { get { return Load(ref _GameConfig, "game_config"); } }
+	ConfigGoldenBoxDrop _GoldenBoxDrop;
+	public ConfigGoldenBoxDrop DB_GoldenBoxDrop { get { return Load(ref _GoldenBoxDrop, "golden_box_drop"); } }
+	ConfigGoldenBoxGlobalRankReward _GoldenBoxGlobalRankReward;
+	public ConfigGoldenBoxGlobalRankReward DB_GoldenBoxGlobalRankReward { get { return Load(ref _GoldenBoxGlobalRankReward, "golden_box_global_rank_reward"); } }
+	ConfigGoldenBoxMain _GoldenBoxMain;
+	public ConfigGoldenBoxMain DB_GoldenBoxMain { get { return Load(ref _GoldenBoxMain, "golden_box_main"); } }
+	ConfigGoldenBoxScoreReward _GoldenBoxScoreReward;
+	public ConfigGoldenBoxScoreReward DB_GoldenBoxScoreReward { get { return Load(ref _GoldenBoxScoreReward, "golden_box_score_reward"); } }
+	ConfigGoldenBoxServerRankReward _GoldenBoxServerRankReward;
+	public ConfigGoldenBoxServerRankReward DB_GoldenBoxServerRankReward { get { return Load(ref _GoldenBoxServerRankReward, "golden_box_server_rank_reward"); } }
+	ConfigIAP_PackageGroupCategory _IAPPackageGroupCategory;
+	public ConfigIAP_PackageGroupCategory DB_IAPPackageGroupCategory { get { return Load(ref _IAPPackageGroupCategory, "iap_package_group_category"); } }
+	ConfigIapSingleRebate _IapSingleRebate;
+	public ConfigIapSingleRebate DB_IapSingleRebate { get { return Load(ref _IapSingleRebate, "iap_single_rebate"); } }
+	ConfigItemCompose _ItemCompose;
+	public ConfigItemCompose DB_ItemCompose { get { return Load(ref _ItemCompose, "item_compose"); } }
+	ConfigItem _Items;
+	public ConfigItem DB_Items { get { return Load(ref _Items, "item"); } }
+	ConfigKDActivityAllianceLevel _KDActivityAllianceLevel;
+	public ConfigKDActivityAllianceLevel DB_KDActivityAllianceLevel { get { return Load(ref _KDActivityAllianceLevel, "kd_activity_alliance_level"); } }
+	ConfigKDActivityRankRewards _KDActivityRankRewards;
+	public ConfigKDActivityRankRewards DB_KDActivityRankRewards { get { return Load(ref _KDActivityRankRewards, "kd_activity_rank_rewards"); } }
+	ConfigKDActivityRefreshRelease _KDActivityRefreshRelease;
+	public ConfigKDActivityRefreshRelease DB_KDActivityRefreshRelease { get { return Load(ref _KDActivityRefreshRelease, "kd_activity_refresh_release"); } }
+	ConfigKDActivitySettlementRewards _KDActivitySettlementRewards;
+	public ConfigKDActivitySettlementRewards DB_KDActivitySettlementRewards { get { return Load(ref _KDActivitySettlementRewards, "kd_activity_settlement_rewards"); } }
+	ConfigKDActivityTask _KDActivityTask;
+	public ConfigKDActivityTask DB_KDActivityTask { get { return Load(ref _KDActivityTask, "kd_activity_task"); } }
+	ConfigKDActivityTaskPlank _KDActivityTaskPlank;
+	public ConfigKDActivityTaskPlank DB_KDActivityTaskPlank { get { return Load(ref _KDActivityTaskPlank, "kd_activity_task_plank"); } }
+	ConfigKDActivityTaskRewards _KDActivityTaskRewards;
+	public ConfigKDActivityTaskRewards DB_KDActivityTaskRewards { get { return Load(ref _KDActivityTaskRewards, "kd_activity_task_rewards"); } }
+	ConfigKingdomBoss _KingdomBoss;
+	public ConfigKingdomBoss DB_KingdomBoss { get { return Load(ref _KingdomBoss, "kingdom_boss"); } }
+	ConfigLuckyCardPayReward _LuckyCardPayReward;
+	public ConfigLuckyCardPayReward DB_LuckyCardPayReward { get { return Load(ref _LuckyCardPayReward, "lucky_card_pay_reward"); } }
+	ConfigLuckyCardReq _LuckyCardReq;
+	public ConfigLuckyCardReq DB_LuckyCardReq { get { return Load(ref _LuckyCardReq, "lucky_card_req"); } }
+	ConfigMagicEnergyLadder _MagicEnergyLadder;
+	public ConfigMagicEnergyLadder DB_MagicEnergyLadder { get { return Load(ref _MagicEnergyLadder, "magic_energy_ladder"); } }
+	ConfigPowerActivityBasics _PowerActivityBasics;
+	public ConfigPowerActivityBasics DB_PowerActivityBasics { get { return Load(ref _PowerActivityBasics, "power_activity_basics"); } }
+	ConfigPowerActivityParticular _PowerActivityParticular;
+	public ConfigPowerActivityParticular DB_PowerActivityParticular { get { return Load(ref _PowerActivityParticular, "power_activity_particular"); } }
+	ConfigProperties _Properties;
+	public ConfigProperties DB_Properties { get { return Load(ref _Properties, "properties"); } }
+	ConfigRewardsSpecial _RewardsSpecial;
+	public ConfigRewardsSpecial DB_RewardsSpecial { get { return Load(ref _RewardsSpecial, "rewards_special"); } }
+	ConfigShop _Shop;
+	public ConfigShop DB_Shop { get { return Load(ref _Shop, "shop"); } }
+	ConfigSpecialItemDropGroup _SpecialItemDropGroup;
+	public ConfigSpecialItemDropGroup DB_SpecialItemDropGroup { get { return Load(ref _SpecialItemDropGroup, "special_item_drop_group"); } }
+	ConfigActivityMainSub _ActivityMainSub;
+	public ConfigActivityMainSub DB_ActivityMainSub { get { return Load(ref _ActivityMainSub, "activity_main_sub"); } }
+	public ConfigAlliance1v1ScoreReward DB_AllianceWarScoreReward { get { return DB_Alliance1v1ScoreReward; } }
+	ConfigMagicTowerMain _MagicTowerMain;
+	public ConfigMagicTowerMain DB_MagicTowerMain { get { return Load(ref _MagicTowerMain, "magic_tower_main"); } }
+	ConfigPlotVideo _PlotVideo;
+	public ConfigPlotVideo DB_PlotVideo { get { return Load(ref _PlotVideo, "plot_video"); } }
+	ConfigWorldEncount _WorldEncount;
+	public ConfigWorldEncount DB_WorldEncount { get { return Load(ref _WorldEncount, "world_encount"); } }
+	ConfigHonorPassChallenge _HonorPassChallenge;
+	public ConfigHonorPassChallenge DB_HonorPassChallenge { get { return Load(ref _HonorPassChallenge, "honor_pass_challenge"); } }
+	ConfigHonorPassChallengeCategory _HonorPassChallengeCategory;
+	public ConfigHonorPassChallengeCategory DB_HonorPassChallengeCategory { get { return Load(ref _HonorPassChallengeCategory, "honor_pass_challenge_category"); } }
+	ConfigHonorPassGroup _HonorPassGroup;
+	public ConfigHonorPassGroup DB_HonorPassGroup { get { return Load(ref _HonorPassGroup, "honor_pass_group"); } }
+	ConfigHonorPassLevel _HonorPassLevel;
+	public ConfigHonorPassLevel DB_HonorPassLevel { get { return Load(ref _HonorPassLevel, "honor_pass_level"); } }
+	ConfigHonorPassMain _HonorPassMain;
+	public ConfigHonorPassMain DB_HonorPassMain { get { return Load(ref _HonorPassMain, "honor_pass_main"); } }
+	ConfigHonorPassSeason _HonorPassSeason;
+	public ConfigHonorPassSeason DB_HonorPassSeason { get { return Load(ref _HonorPassSeason, "honor_pass_season"); } }
+	ConfigHonorPassTreasure _HonorPassTreasure;
+	public ConfigHonorPassTreasure DB_HonorPassTreasure { get { return Load(ref _HonorPassTreasure, "honor_pass_treasure"); } }
+	ConfigBuilding _Building;
+	public ConfigBuilding DB_Building { get { return Load(ref _Building, "building"); } }
+	ConfigLordTitleMain _LordTitleMain;
+	public ConfigLordTitleMain DB_LordTitleMain { get { return Load(ref _LordTitleMain, "lord_title_main"); } }
+	ConfigUnit_Statistics _Unit_Statistics;
+	public ConfigUnit_Statistics DB_Unit_Statistics { get { return Load(ref _Unit_Statistics, "unit_statistics"); } }
+	ConfigIAPPackage _IAPPackage;
+	public ConfigIAPPackage DB_IAPPackage { get { return Load(ref _IAPPackage, "iap_package"); } }
+	ConfigIAPPackageGroup _IAPPackageGroup;
+	public ConfigIAPPackageGroup DB_IAPPackageGroup { get { return Load(ref _IAPPackageGroup, "iap_package_group"); } }
+	ConfigIAPPrice _IAPPrice;
+	public ConfigIAPPrice DB_IAPPrice { get { return Load(ref _IAPPrice, "iap_price"); } }
+	ConfigIAPPaymentLevel _IAPPaymentLevel;
+	public ConfigIAPPaymentLevel DB_IAPPaymentLevel { get { return Load(ref _IAPPaymentLevel, "iap_payment_level"); } }
+	ConfigActivitySevenDayQuestChest _ActivitySevenDayQuestChest;
+	public ConfigActivitySevenDayQuestChest DB_ActivitySevenDayQuestChest { get { return Load(ref _ActivitySevenDayQuestChest, "activity_seven_day_quest_chest"); } }
+	ConfigActivitySevenDayQuestMain _ActivitySevenDayQuestMain;
+	public ConfigActivitySevenDayQuestMain DB_ActivitySevenDayQuestMain { get { return Load(ref _ActivitySevenDayQuestMain, "activity_seven_day_quest_main"); } }
+	ConfigActivitySevenDayQuestTab _ActivitySevenDayQuestTab;
+	public ConfigActivitySevenDayQuestTab DB_ActivitySevenDayQuestTab { get { return Load(ref _ActivitySevenDayQuestTab, "activity_seven_day_quest_tab"); } }
+	ConfigAlliance1v1Buildings _Alliance1v1Buildings;
+	public ConfigAlliance1v1Buildings DB_Alliance1v1Buildings { get { return Load(ref _Alliance1v1Buildings, "alliance1v1_buildings"); } }
+	ConfigAlliance1v1Monster _Alliance1v1Monster;
+	public ConfigAlliance1v1Monster DB_Alliance1v1Monster { get { return Load(ref _Alliance1v1Monster, "alliance1v1_monster"); } }
+	ConfigAlliance1v1Rewards _Alliance1v1Rewards;
+	public ConfigAlliance1v1Rewards DB_Alliance1v1Rewards { get { return Load(ref _Alliance1v1Rewards, "alliance1v1_rewards"); } }
+	ConfigEquipmentGemHandbook _GemHandbook;
+	public ConfigEquipmentGemHandbook DB_GemHandbook { get { return Load(ref _GemHandbook, "gem_handbook"); } }
+	ConfigEquipmentGemHandbookSort _GemHandbookSort;
+	public ConfigEquipmentGemHandbookSort DB_GemHandbookSort { get { return Load(ref _GemHandbookSort, "gem_handbook_sort"); } }
+	ConfigActivitySevenDayGroup _ActivitySevenDayGroup;
+	public ConfigActivitySevenDayGroup DB_ActivitySevenDayGroup { get { return Load(ref _ActivitySevenDayGroup, "activity_seven_day_group"); } }
+
+	ConfigEquipmentMain _EquipmentMain;
+	ConfigEquipmentMain _DKEquipmentMain;
+	ConfigEquipmentProperty _EquipmentProperty;
+	ConfigEquipmentProperty _DKEquipmentProperty;
+	ConfigEquipmentScroll _EquipmentScroll;
+	ConfigEquipmentScroll _DKEquipmentScroll;
+
+	/// <summary>
+	/// 装备表：英雄装备或龙骑士装备（"dk_"开头的表）。
+	/// </summary>
+	public ConfigEquipmentMain GetEquipmentMain(BagType bagType)
+	{
+		return bagType == BagType.DragonKnight ? Load(ref _DKEquipmentMain, "dk_equipment_main") : Load(ref _EquipmentMain, "equipment_main");
+	}
+
+	public ConfigEquipmentProperty GetEquipmentProperty(BagType bagType)
+	{
+		return bagType == BagType.DragonKnight ? Load(ref _DKEquipmentProperty, "dk_equipment_property") : Load(ref _EquipmentProperty, "equipment_property");
+	}
+
+	public ConfigEquipmentScroll GetEquipmentScroll(BagType bagType)
+	{
+		return bagType == BagType.DragonKnight ? Load(ref _DKEquipmentScroll, "dk_equipment_scroll") : Load(ref _EquipmentScroll, "equipment_scroll");
+	}
+	ConfigBenefitCalc _BenefitCalc;
+	public ConfigBenefitCalc DB_BenefitCalc { get { return Load(ref _BenefitCalc, "benefit_calc"); } }
+	ConfigVIP_Level _VIP_Level;
+	public ConfigVIP_Level DB_VIP_Level { get { return Load(ref _VIP_Level, "vip_level"); } }
+	ConfigTempleSkill _TempleSkill;
+	public ConfigTempleSkill DB_TempleSkill { get { return Load(ref _TempleSkill, "temple_skill"); } }
+}

@@ -1,0 +1,3 @@
+public class ConfigWorldEncount : ConfigBase<WorldEncounterData>
+{
+}

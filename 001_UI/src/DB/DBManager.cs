@@ -1,0 +1,135 @@
+using System.Collections;
+using System.Collections.Generic;
+
+namespace DB
+{
+	/// <summary>
+	/// 玩家数据的总入口。服务器应答里的"data"是 表名 -> 行（一行或行的数组）：
+	/// 登录时LoadDatas先清空再写入，此后每个请求的应答在回调之前经UpdateDatas写入。
+	/// </summary>
+	public class DBManager
+	{
+		static DBManager _inst;
+
+		public static DBManager inst
+		{
+			get
+			{
+				if (_inst == null)
+				{
+					_inst = new DBManager();
+				}
+				return _inst;
+			}
+		}
+
+		public ConsumableItemDB DB_Item = new ConsumableItemDB();
+		public UserDB DB_User = new UserDB();
+		public CityDB DB_City = new CityDB();
+		public AllianceDB DB_Alliance = new AllianceDB();
+		public CityMapDB DB_CityMap = new CityMapDB();
+		public LocalBenefitDB DB_Local_Benefit = new LocalBenefitDB();
+		public StatsDB DB_Stats = new StatsDB();
+		public MarchDB DB_March = new MarchDB();
+
+		InventoryDB _heroInventory = new InventoryDB(BagType.Hero);
+		InventoryDB _dragonKnightInventory = new InventoryDB(BagType.DragonKnight);
+
+		/// <summary>
+		/// 装备背包：英雄（"inventory"）或龙骑士（"dk_inventory"）。
+		/// </summary>
+		public InventoryDB GetInventory(BagType bagType)
+		{
+			return bagType == BagType.DragonKnight ? _dragonKnightInventory : _heroInventory;
+		}
+
+		public void LoadDatas(object data, long timestamp)
+		{
+			_heroInventory.Clear();
+			_dragonKnightInventory.Clear();
+			DB_Item.Clear();
+			DB_User.Clear();
+			DB_City.Clear();
+			DB_Alliance.Clear();
+			DB_CityMap.Clear();
+			DB_Local_Benefit.Clear();
+			DB_Stats.Clear();
+			DB_March.Clear();
+			UpdateDatas(data, timestamp);
+		}
+
+		public void UpdateDatas(object data, long timestamp)
+		{
+			Hashtable tables = data as Hashtable;
+			if (tables == null)
+			{
+				return;
+			}
+			if (tables.ContainsKey("user"))
+			{
+				DB_User.Update(tables["user"], timestamp);
+			}
+			if (tables.ContainsKey("city"))
+			{
+				DB_City.Update(tables["city"], timestamp);
+			}
+			if (tables.ContainsKey("alliance"))
+			{
+				DB_Alliance.Update(tables["alliance"], timestamp);
+			}
+			if (tables.ContainsKey("city_map"))
+			{
+				DB_CityMap.Update(tables["city_map"], timestamp);
+			}
+			if (tables.ContainsKey("benefit"))
+			{
+				DB_Local_Benefit.Update(tables["benefit"], timestamp);
+			}
+			if (tables.ContainsKey("stats"))
+			{
+				DB_Stats.Update(tables["stats"], timestamp);
+			}
+			if (tables.ContainsKey("march"))
+			{
+				DB_March.Update(tables["march"], timestamp);
+			}
+			if (tables.ContainsKey("inventory"))
+			{
+				_heroInventory.Update(tables["inventory"], timestamp);
+			}
+			if (tables.ContainsKey("dk_inventory"))
+			{
+				_dragonKnightInventory.Update(tables["dk_inventory"], timestamp);
+			}
+			if (tables.ContainsKey("item"))
+			{
+				DB_Item.Update(tables["item"], timestamp);
+			}
+		}
+
+		/// <summary>
+		/// 一张表的数据可以是一行（Hashtable）或多行（ArrayList）。
+		/// </summary>
+		public static List<Hashtable> Rows(object orgData)
+		{
+			List<Hashtable> rows = new List<Hashtable>();
+			Hashtable row = orgData as Hashtable;
+			if (row != null)
+			{
+				rows.Add(row);
+			}
+			ArrayList list = orgData as ArrayList;
+			if (list != null)
+			{
+				foreach (object item in list)
+				{
+					if (item is Hashtable)
+					{
+						rows.Add((Hashtable)item);
+					}
+				}
+			}
+			return rows;
+		}
+	}
+}

@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using QuadaNo;
+using UnityEngine;
+
+/// <summary>
+/// The game's root, on the first scene's GameObject: starts the Lua manager, runs the loading
+/// states in order (manifest, then login with InitUserDataState), then enters the city. It holds
+/// the current game mode and tells listeners when it changes and when the new mode is ready.
+/// </summary>
+public class GameEngine : MonoBehaviour
+{
+    public enum GameMode
+    {
+        None,
+        CityMode,
+        PVPMode,
+        Alliance1v1Mode,
+        PitMode,
+        AlliancePveMode,
+        DragonKnight,
+    }
+
+    /// <summary>Full loads from the manifest on; Lite only logs in again.</summary>
+    public enum LoadMode
+    {
+        Full,
+        Lite,
+    }
+
+    public static GameEngine Instance { get; private set; }
+
+    public static bool IsReady()
+    {
+        return Instance != null && Instance._ready;
+    }
+
+    public event Action<GameMode> OnGameModeChanged;
+    public event Action OnGameModeReady;
+
+    /// <summary>The eased value of the splash bar, shared by the loading states.</summary>
+    public float iTweenValue;
+
+    /// <summary>World units per pixel of the kingdom map.</summary>
+    public float tileMapScale = DynamicMapData.TILE_MAP_SCALE;
+
+    public PlayerData PlayerData
+    {
+        get { return PlayerData.inst; }
+    }
+
+    private GameMode _gameMode = GameMode.None;
+    private bool _ready;
+    private List<LoadBaseState> _states;
+    private LoadBaseState _currentState;
+    private LoadMode? _restartMode;
+
+    public GameMode CurrentGameMode
+    {
+        get
+        {
+            return _gameMode;
+        }
+        set
+        {
+            if (_gameMode == value)
+            {
+                return;
+            }
+            _gameMode = value;
+            if (OnGameModeChanged != null)
+            {
+                OnGameModeChanged(value);
+            }
+            if (value == GameMode.CityMode)
+            {
+                UI.UIManager.inst.ShowPublicHUD();
+            }
+            if (OnGameModeReady != null)
+            {
+                OnGameModeReady();
+            }
+        }
+    }
+
+    private void Awake()
+    {
+        Instance = this;
+        DontDestroyOnLoad(gameObject);
+    }
+
+    private void OnDestroy()
+    {
+        if (_currentState != null)
+        {
+            _currentState.Dispose();
+        }
+        if (Instance == this)
+        {
+            Instance = null;
+        }
+    }
+
+    private void Start()
+    {
+        QuadaNo.Localization.Instance.ReloadLoadingLanguage();
+        LuaManager.Instance.Initialize(new LuaManagerConfig { LuaEntranceScript = AppSetting.LuaEntranceScript });
+        LuaManager.Instance.Startup();
+        StartLoading(LoadMode.Full);
+    }
+
+    private void StartLoading(LoadMode mode)
+    {
+        iTweenValue = 0;
+        _states = new List<LoadBaseState>();
+        if (mode == LoadMode.Full)
+        {
+            _states.Add(new LoadManifestState(_states.Count));
+        }
+        _states.Add(new InitUserDataState(_states.Count));
+        NextState();
+    }
+
+    private void NextState()
+    {
+        if (_states.Count == 0)
+        {
+            _currentState = null;
+            return;
+        }
+        _currentState = _states[0];
+        _states.RemoveAt(0);
+        _currentState.onFinish = state => NextState();
+        _currentState.Start();
+    }
+
+    /// <summary>
+    /// Called by Preloader once the user data is in: starts the managers, opens the push channel and
+    /// enters the city.
+    /// </summary>
+    public void EnterGame()
+    {
+        InitManagers();
+        MessageHub.inst.Connect();
+        _ready = true;
+        CurrentGameMode = GameMode.CityMode;
+    }
+
+    /// <summary>The managers that start once the player is logged in.</summary>
+    private void InitManagers()
+    {
+    }
+
+    /// <summary>
+    /// Restarts the game on the next frame: the loading states run again (from the manifest for
+    /// Full, only the login for Lite).
+    /// </summary>
+    public void MarkRestartGame(LoadMode mode)
+    {
+        _restartMode = mode;
+    }
+
+    private void Update()
+    {
+        if (_restartMode == null)
+        {
+            return;
+        }
+        LoadMode mode = _restartMode.Value;
+        _restartMode = null;
+        if (_currentState != null)
+        {
+            _currentState.Dispose();
+        }
+        _ready = false;
+        _gameMode = GameMode.None;
+        LuaManager.Instance.GameRestart();
+        StartLoading(mode);
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The data that a ComponentRenderBase shows.
+/// </summary>
+public interface IComponentData
+{
+}

@@ -1,0 +1,34 @@
+/// <summary>
+/// The class of a timed job the server runs for the player: city work (building, research,
+/// training, healing, forging) and the marches and holdings on the map.
+/// </summary>
+public enum JobEvent
+{
+    JOB_UNKNOWN,
+    JOB_BUILDING_CONSTRUCTION,
+    JOB_BUILDING_DECONSTRUCTION,
+    JOB_ONE_MORE_BUILD_QUEUE,
+    JOB_RESEARCH,
+    JOB_TRAIN_TROOP,
+    JOB_UPGRADE_TROOPS,
+    JOB_HEALING_TROOPS,
+    JOB_ALLIANCE_HEALING_TROOPS,
+    JOB_FORGE,
+    JOB_DK_FORGE,
+    JOB_TACTICS,
+    JOB_CITY_DECORATION,
+    JOB_PVP_MARCHING,
+    JOB_PVP_RETURNING,
+    JOB_PVP_GATHERING,
+    JOB_PVP_DIGGING,
+    JOB_PVP_ENCAMPING,
+    JOB_PVP_REINFORCING,
+    JOB_PVP_WAIT_RALLY,
+    JOB_PVP_STAY,
+    JOB_PVP_BUILDING,
+    JOB_PVP_DEFENDING_FORTRESS,
+    JOB_PVP_DEMOLISHING_FORTRESS,
+    JOB_PVP_HODING_WONDER,
+    JOB_PVP_HODING_AC_BUILDING,
+    JOB_PVP_HOLDING_KINGDOM_BUILDING,
+}

@@ -1,0 +1,212 @@
+using System.Collections;
+using System.Collections.Generic;
+using UI;
+using UnityEngine;
+
+/// <summary>
+/// The kingdom map in PVP mode. It follows the tile camera: CurrentKXY is the kingdom location at
+/// the middle of the view, shown on the coordinates HUD; each block of BLOCK_SIZE half-tile steps
+/// that comes into view is asked of the server once ("Map:getBlocks", reply payload "tiles": tile
+/// rows) and each tile the server sends gets a view under Tiles (a PVETile named
+/// "tile_&lt;x&gt;_&lt;y&gt;", with a ResSpriteIndicator for held resources), which a touch selects.
+/// </summary>
+public class PVPMap : MonoBehaviour
+{
+    public const int BLOCK_SIZE = 64;
+    public const string COORDINATE_HUD = "MapCoordinateHud";
+    public const string TILE_PREFAB_PATH = "Prefab/Tiles/";
+
+    public Transform Tiles;
+    public Transform Resources;
+    public Transform Fortress;
+
+    /// <summary>Set to ask the server again for the blocks in view on the next frame.</summary>
+    public bool ForceUpdate;
+
+    public bool IsLoaded { get; private set; }
+
+    private Coordinate _currentKXY;
+    private Vector3 _lastLookPosition;
+    private readonly HashSet<Coordinate> _loadedBlocks = new HashSet<Coordinate>();
+    private readonly Dictionary<Coordinate, GameObject> _tileViews = new Dictionary<Coordinate, GameObject>();
+    private GameObject _highlight;
+
+    DynamicMapData MapData
+    {
+        get { return PVPMapData.MapData; }
+    }
+
+    void Awake()
+    {
+        Tiles = NewChild("Tiles");
+        Resources = NewChild("Resources");
+        Fortress = NewChild("Fortress");
+        MapData.OnEnterKingdomBlock += RefreshTileViews;
+    }
+
+    void OnDestroy()
+    {
+        MapData.OnEnterKingdomBlock -= RefreshTileViews;
+    }
+
+    Transform NewChild(string childName)
+    {
+        Transform child = new GameObject(childName).transform;
+        child.SetParent(transform);
+        return child;
+    }
+
+    /// <summary>
+    /// The kingdom location in the middle of the view; setting it updates the coordinates HUD and
+    /// loads the block it lies in.
+    /// </summary>
+    public Coordinate CurrentKXY
+    {
+        get { return _currentKXY; }
+        set
+        {
+            Coordinate last = _currentKXY;
+            _currentKXY = value;
+            if (last.Equals(value))
+                return;
+            MapCoordinateHud hud = UIManager.inst.ShowHud(COORDINATE_HUD) as MapCoordinateHud;
+            if (hud != null)
+                hud.UpdateKingdomCoordinate(value, last);
+            LoadBlock(value);
+        }
+    }
+
+    public void EnterKingdom()
+    {
+        gameObject.SetActive(true);
+        UIManager.inst.tileCamera.gameObject.SetActive(true);
+        UIManager.inst.ShowHud(COORDINATE_HUD);
+        GotoLocation(PlayerData.inst.playerCityData.cityLocation, false);
+    }
+
+    public void LeaveKingdom()
+    {
+        UIManager.inst.HideHud(COORDINATE_HUD);
+        UIManager.inst.tileCamera.gameObject.SetActive(false);
+        gameObject.SetActive(false);
+    }
+
+    /// <summary>Looks at location, gliding there when animate.</summary>
+    public void GotoLocation(Coordinate location, bool animate = true)
+    {
+        CurrentKXY = location;
+        UIManager.inst.tileCamera.SetTargetLookLocation(location, animate);
+        _lastLookPosition = animate ? _lastLookPosition : UIManager.inst.tileCamera.LookPosition;
+    }
+
+    /// <summary>Back to plain map use: the highlight and the tile circle go away.</summary>
+    public void EnterNormalMode()
+    {
+        PVPSystem.Instance.Controller.CloseCircle();
+        if (_highlight != null)
+        {
+            Destroy(_highlight);
+            _highlight = null;
+        }
+    }
+
+    /// <summary>Marks the area of size tiles at location (e.g. a monster that is a goal).</summary>
+    public void ShowHighlight(Coordinate location, int size)
+    {
+        if (_highlight == null)
+            _highlight = new GameObject("Highlight");
+        _highlight.transform.SetParent(Resources);
+        _highlight.transform.position = MapData.ConvertTileKXYToWorldPosition(location);
+        _highlight.transform.localScale = Vector3.one * size;
+    }
+
+    /// <summary>After a teleport: the view goes back to the player's city and its blocks are asked again.</summary>
+    public void ResetTeleport()
+    {
+        EnterNormalMode();
+        ForceUpdate = true;
+        GotoLocation(PlayerData.inst.playerCityData.cityLocation, false);
+    }
+
+    void Update()
+    {
+        Vector3 look = UIManager.inst.tileCamera.LookPosition;
+        if (Vector3.Distance(look, _lastLookPosition) > 0.001f)
+        {
+            _lastLookPosition = look;
+            Coordinate location = MapData.ConvertWorldPositionToTileKXY(look);
+            if (location.K != 0)
+                CurrentKXY = location;
+        }
+        if (ForceUpdate)
+        {
+            ForceUpdate = false;
+            _loadedBlocks.Clear();
+            LoadBlock(_currentKXY);
+        }
+    }
+
+    static Coordinate BlockOf(Coordinate location)
+    {
+        return new Coordinate(location.K, location.X / BLOCK_SIZE * BLOCK_SIZE, location.Y / BLOCK_SIZE * BLOCK_SIZE);
+    }
+
+    void LoadBlock(Coordinate location)
+    {
+        Coordinate block = BlockOf(location);
+        if (block.K == 0 || !_loadedBlocks.Add(block))
+            return;
+        Hashtable postData = new Hashtable();
+        postData["k"] = block.K;
+        postData["x"] = block.X;
+        postData["y"] = block.Y;
+        postData["size"] = BLOCK_SIZE;
+        MessageHub.inst.GetPortByAction("Map:getBlocks").SendLoader(postData, (ret, data) =>
+        {
+            Hashtable payload = data as Hashtable;
+            if (!ret || payload == null)
+            {
+                _loadedBlocks.Remove(block);
+                return;
+            }
+            IsLoaded = true;
+            MapData.UpdateTiles(payload["tiles"]);
+        }, false, false);
+    }
+
+    /// <summary>Each tile the server sent has a view at its place; views of cleared tiles go.</summary>
+    void RefreshTileViews()
+    {
+        HashSet<Coordinate> shown = new HashSet<Coordinate>();
+        foreach (TileData tile in MapData.Tiles)
+        {
+            shown.Add(tile.Location);
+            GameObject view;
+            if (!_tileViews.TryGetValue(tile.Location, out view) || view == null)
+            {
+                view = new GameObject(string.Format("tile_{0}_{1}", tile.Location.X, tile.Location.Y));
+                view.transform.SetParent(Tiles);
+                PVETile pveTile = view.AddComponent<PVETile>();
+                pveTile.Location = tile.Location;
+                pveTile.TileDefinition = new TileDefinition { PrefabName = TILE_PREFAB_PATH + tile.TileType, TileType = tile.TileType };
+                _tileViews[tile.Location] = view;
+            }
+            view.transform.position = tile.Position;
+            if (ResSpriteIndicator.CanHaveIndicator(tile))
+            {
+                ResSpriteIndicator indicator = view.GetComponentInChildren<ResSpriteIndicator>(true);
+                if (indicator == null)
+                    indicator = PrefabManagerEx.Instance.Spawn(TILE_PREFAB_PATH + "ResSpriteIndicator", view.transform).GetComponent<ResSpriteIndicator>();
+                indicator.UpdateUI(tile);
+            }
+        }
+        foreach (Coordinate location in new List<Coordinate>(_tileViews.Keys))
+        {
+            if (!shown.Contains(location))
+            {
+                Destroy(_tileViews[location]);
+                _tileViews.Remove(location);
+            }
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using System;
+using System.Globalization;
+using Ixnelix;
+
+/// <summary>
+/// The store side of the game, on the Ixnelix store. No purchase is ever made through this build's
+/// store, so the player is not a paying user.
+/// </summary>
+public class PaymentManager
+{
+    private static PaymentManager _instance;
+
+    public static PaymentManager Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new PaymentManager();
+            }
+            return _instance;
+        }
+    }
+
+    public bool IsOpenConfigMerge;
+
+    public bool IsPaidUser
+    {
+        get { return false; }
+    }
+
+    /// <summary>
+    /// Buys through the store with the screen blocked until the store answers; onDone says whether
+    /// the player paid.
+    /// </summary>
+    public void BlockBuyProduct(string productId, string payload, string group, Action<bool> onDone)
+    {
+        UI.UIManager.inst.ShowSystemBlocker("FullScreenWait");
+        IxnelixPayment.Instance.BuyProduct(productId, payload, paid =>
+        {
+            UI.UIManager.inst.HideSystemBlocker("FullScreenWait");
+            if (onDone != null)
+            {
+                onDone(paid);
+            }
+        });
+    }
+
+    public string GetCurrencyCode()
+    {
+        return RegionInfo.CurrentRegion.ISOCurrencySymbol;
+    }
+}

@@ -1,0 +1,81 @@
+using System.Collections;
+using DB;
+
+/// <summary>
+/// 本机玩家数据的快捷入口：uid来自hostPlayer，其余从DBManager的表里按uid取。
+/// </summary>
+public class PlayerData
+{
+	static PlayerData _inst;
+
+	public static PlayerData inst
+	{
+		get
+		{
+			if (_inst == null)
+			{
+				_inst = new PlayerData();
+			}
+			return _inst;
+		}
+	}
+
+	public HostPlayer hostPlayer = new HostPlayer();
+
+	/// <summary>
+	/// The player's country, from the login reply.
+	/// </summary>
+	public string Country;
+
+	public ModeratorInfo moderatorInfo = new ModeratorInfo();
+
+	public long uid
+	{
+		get { return hostPlayer.uid; }
+	}
+
+	public UserData userData
+	{
+		get { return DBManager.inst.DB_User.Get(uid); }
+	}
+
+	public CityData playerCityData
+	{
+		get { return DBManager.inst.DB_City.GetByUid(uid); }
+	}
+
+	public long cityId
+	{
+		get
+		{
+			CityData city = playerCityData;
+			return city != null ? city.cityId : 0;
+		}
+	}
+
+	public long allianceId
+	{
+		get
+		{
+			UserData user = userData;
+			return user != null ? user.allianceId : 0;
+		}
+	}
+
+	public AllianceData allianceData
+	{
+		get { return allianceId != 0 ? DBManager.inst.DB_Alliance.Get(allianceId) : null; }
+	}
+
+	/// <summary>
+	/// 登录应答的payload；uid已由令牌设好时不改。
+	/// </summary>
+	public void InitData(Hashtable preload)
+	{
+		long payloadUid = 0;
+		if (uid == 0 && DatabaseTools.UpdateData(preload, "uid", ref payloadUid))
+		{
+			hostPlayer.SetUid(payloadUid);
+		}
+	}
+}

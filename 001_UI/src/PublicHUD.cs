@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UI;
+using UnityEngine;
+
+/// <summary>
+/// The HUD over the city and the kingdom map: its fixed buttons, and the entrances of the events
+/// and features, each class that carries a HUDDetail attribute, loaded from its prefab into the
+/// container of its anchor, which lays out the visible ones.
+/// </summary>
+public class PublicHUD : MonoBehaviour
+{
+    public UIButton mQuickSearchButton;
+    public UIButton mQuestBtn;
+    public UIButton mAllianceBtn;
+    public UIButton mKingdomBtn;
+
+    public SimpleContainer leftAnchor;
+    public SimpleContainer rightAnchor;
+    public SimpleContainer middleAnchor;
+
+    bool _entrancesLoaded;
+    readonly List<GameObject> _entrances = new List<GameObject>();
+
+    /// <summary>
+    /// Whether the player shows the HUD's buttons (the hide toggle on the map).
+    /// </summary>
+    public bool HUDUIVisiable { get; set; }
+
+    /// <summary>
+    /// Whether the kingdom's part of the HUD shows on the map.
+    /// </summary>
+    public bool KingdomShow { get; set; }
+
+    public bool IsShow
+    {
+        get { return gameObject.activeInHierarchy; }
+    }
+
+    void Awake()
+    {
+        HUDUIVisiable = true;
+        KingdomShow = true;
+    }
+
+    public void ShowHUD()
+    {
+        gameObject.SetActive(true);
+        LoadEntrances();
+    }
+
+    public void HideHUD()
+    {
+        gameObject.SetActive(false);
+    }
+
+    public IList<GameObject> Entrances
+    {
+        get { return _entrances; }
+    }
+
+    SimpleContainer GetAnchor(ENUM_HUDAnchor anchor)
+    {
+        switch (anchor)
+        {
+            case ENUM_HUDAnchor.Left: return leftAnchor;
+            case ENUM_HUDAnchor.Middle: return middleAnchor;
+            default: return rightAnchor;
+        }
+    }
+
+    /// <summary>
+    /// Places every HUDDetail entrance once, at its anchor.
+    /// </summary>
+    public void LoadEntrances()
+    {
+        if (_entrancesLoaded)
+            return;
+        _entrancesLoaded = true;
+        var gameAssembly = typeof(PublicHUD).Assembly;
+        string gameName = gameAssembly.GetName().Name;
+        foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+        {
+            if (assembly != gameAssembly && !Array.Exists(assembly.GetReferencedAssemblies(), n => n.Name == gameName))
+                continue;
+            foreach (var type in assembly.GetTypes())
+            {
+                foreach (HUDDetailAttribute detail in type.GetCustomAttributes(typeof(HUDDetailAttribute), false))
+                    PlaceEntrance(type, detail);
+            }
+        }
+        leftAnchor.Initialize();
+        rightAnchor.Initialize();
+        middleAnchor.Initialize();
+    }
+
+    void PlaceEntrance(Type type, HUDDetailAttribute detail)
+    {
+        var prefab = AssetManager.Instance.Load(detail.HUDPrefabName) as GameObject;
+        if (prefab == null)
+        {
+            D.Error("Can't load path=" + detail.HUDPrefabName);
+            return;
+        }
+        var anchor = GetAnchor(detail.HUDAnchor);
+        var go = NGUITools.AddChild(anchor.gameObject, prefab);
+        go.name = detail.HUDClassName;
+        _entrances.Add(go);
+        var element = go.GetComponent(type) as SimpleContainer.IElement;
+        if (element != null)
+            anchor.RegisterElement(element);
+    }
+}

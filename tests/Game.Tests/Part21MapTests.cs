@@ -1,0 +1,97 @@
+using System.Collections;
+using System.Collections.Generic;
+using DB;
+using UnityEngine;
+using Xunit;
+
+// Part 21, the world map: its tiles and coordinates, marches, and the map's screens.
+public class Part21MapTests
+{
+    private static Hashtable Row(params object[] pairs)
+    {
+        Hashtable row = new Hashtable();
+        for (int i = 0; i < pairs.Length; i += 2)
+            row[pairs[i]] = pairs[i + 1];
+        return row;
+    }
+
+    private static DynamicMapData TwoKingdoms()
+    {
+        DynamicMapData map = new DynamicMapData();
+        map.ActiveKingdoms[1] = new ActiveKingdom(1, 0) { KingdomX = 0, KingdomY = 0 };
+        map.ActiveKingdoms[2] = new ActiveKingdom(2, 0) { KingdomX = 1, KingdomY = 0 };
+        return map;
+    }
+
+    [Fact]
+    public void CoordinatesGoBetweenKingdomTilesAndTheWorld()
+    {
+        DynamicMapData map = TwoKingdoms();
+        Coordinate tile = new Coordinate(2, 640, 1280);
+
+        Vector3 position = map.ConvertTileKXYToWorldPosition(tile);
+
+        Assert.Equal((1280 + 640) * 150f * 0.01f, position.x, 3);
+        Assert.Equal(-1280 * 75f * 0.01f, position.y, 3);
+        Assert.Equal(tile, map.ConvertWorldPositionToTileKXY(position));
+        // A point off a tile's centre goes to the diamond tile that holds it.
+        Assert.Equal(tile, map.ConvertWorldPositionToTileKXY(position + new Vector3(0.5f, 0.2f, 0)));
+        WorldCoordinate between = map.ConvertPixelPositionToWorldCoordinate(new Vector3(150 * 10 + 80, -75 * 10 - 20, 0));
+        Assert.Equal(0, (between.X + between.Y) % 2);
+        // No active kingdom there: kingdom 0.
+        Assert.Equal(0, map.ConvertWorldCoordinateToKXY(new WorldCoordinate(5000, 10)).K);
+    }
+
+    [Fact]
+    public void CityTileCoversTheTilesBelowItUntilCleared()
+    {
+        DynamicMapData map = TwoKingdoms();
+        int blocks = 0;
+        map.OnEnterKingdomBlock += () => blocks++;
+
+        map.UpdateTiles(new ArrayList { Row("k", 1, "x", 10, "y", 10, "type", "City", "size", 2, "uid", 7) });
+
+        TileData city = map.GetTileAt(new Coordinate(1, 10, 10));
+        Assert.Equal(1, blocks);
+        Assert.Equal(TileType.City, city.TileType);
+        Assert.Same(city, map.GetReferenceAt(1, 9, 11));
+        Assert.Same(city, map.GetReferenceAt(1, 11, 11));
+        Assert.Same(city, map.GetReferenceAt(1, 10, 12));
+        Assert.Equal(TileType.Terrain, map.GetTileAt(new Coordinate(1, 9, 11)).TileType);
+        Assert.Equal(TileType.Terrain, map.GetReferenceAt(1, 12, 12).TileType);
+        Assert.Null(map.GetTileAt(new Coordinate(3, 10, 10)));
+        TileData free = map.GetNearEmptyTileForCity(new Coordinate(1, 10, 10));
+        Assert.True(System.Math.Abs(free.Location.X - 10) + System.Math.Abs(free.Location.Y - 10) >= 4);
+
+        map.UpdateTiles(Row("k", 1, "x", 10, "y", 10, "type", "None"));
+
+        Assert.Equal(TileType.Terrain, map.GetReferenceAt(1, 10, 12).TileType);
+        Assert.Empty(map.Tiles);
+    }
+
+    [Fact]
+    public void MarchesComeFromTheReplyData()
+    {
+        Hashtable user = Row("uid", 1001L, "name", "Lord1001", "city_id", 2001L);
+        DBManager.inst.LoadDatas(Row("user", user, "march", new ArrayList
+        {
+            Row("march_id", 1L, "uid", 1001L, "type", "gather", "state", "gathering", "start", Row("k", 1, "x", 0, "y", 0), "end", Row("k", 1, "x", 6, "y", 8)),
+            Row("march_id", 2L, "uid", 1001L, "type", "gather", "state", "moving_back"),
+            Row("march_id", 3L, "uid", 1002L, "type", "reinforce", "state", "reinforcing", "target_uid", 1001L, "troops", new Hashtable()),
+            Row("march_id", 4L, "uid", 1001L, "type", "scout", "state", "done"),
+        }), 0);
+        PlayerData.inst.hostPlayer.SetUid(1001);
+
+        MarchData gather = DBManager.inst.DB_March.Get(1);
+        Assert.Equal(MarchData.MarchType.gather, gather.type);
+        Assert.Equal(MarchData.MarchState.gathering, gather.state);
+        Assert.Equal(new Coordinate(1, 6, 8), gather.targetLocation);
+        Assert.True(DBManager.inst.DB_March.Get(2).IsReturn);
+        Assert.Equal(3, DBManager.inst.DB_March.Marches.Count);
+        Assert.Single(DBManager.inst.DB_March.GetMarchListByUserId(1001, false));
+        Assert.Equal(2, DBManager.inst.DB_March.GetUsedMarchSlotCount(true));
+        Assert.Equal(new List<long> { 0 }, DBManager.inst.DB_March.GetTargetListByType(MarchData.MarchType.reinforce));
+        // 3 tiles right (6 half steps) and 8 down: 8.54 tiles at 2 tiles a second.
+        Assert.Equal(5, MarchData.CalcMarchTime(gather.startLocation, gather.endLocation, 2f));
+    }
+}
