@@ -187,6 +187,8 @@ public class ConfigManager
 	public ConfigLordTitleMain DB_LordTitleMain { get { return Load(ref _LordTitleMain, "lord_title_main"); } }
 	ConfigUnit_Statistics _Unit_Statistics;
 	public ConfigUnit_Statistics DB_Unit_Statistics { get { return Load(ref _Unit_Statistics, "unit_statistics"); } }
+	ConfigQuestLinkHud _QuestLinkHud;
+	public ConfigQuestLinkHud DB_QuestLinkHud { get { return Load(ref _QuestLinkHud, "quest_link_hud"); } }
 	ConfigIAPPackage _IAPPackage;
 	public ConfigIAPPackage DB_IAPPackage { get { return Load(ref _IAPPackage, "iap_package"); } }
 	ConfigIAPPackageGroup _IAPPackageGroup;

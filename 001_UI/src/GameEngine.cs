@@ -149,6 +149,7 @@ public class GameEngine : MonoBehaviour
     /// <summary>The managers that start once the player is logged in.</summary>
     private void InitManagers()
     {
+        PVPSystem.Instance.Init();
     }
 
     /// <summary>

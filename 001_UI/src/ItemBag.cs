@@ -121,4 +121,48 @@ public class ItemBag
 		ShopStaticInfo info = ConfigManager.inst.DB_Shop.GetShopData(shopId);
 		return info != null && info.IsSell && PlayerData.inst.hostPlayer.Currency >= info.Price;
 	}
+
+	public void UseItem(long internalId, int count, Hashtable extra, Action<bool, object> callback)
+	{
+		Hashtable postData = extra != null ? (Hashtable)extra.Clone() : new Hashtable();
+		postData["item_id"] = internalId;
+		postData["amount"] = count;
+		MessageHub.inst.GetPortByAction("item:use").SendRequest(postData, callback, true);
+	}
+
+	public void UseItem(string id, Hashtable extra, Action<bool, object> callback)
+	{
+		ItemStaticInfo info = ConfigManager.inst.DB_Items.GetItem(id);
+		UseItem(info != null ? info.internalId : 0, 1, extra, callback);
+	}
+
+	public void BuyAndUseShopItem(long shopInternalId, long count, Hashtable extra, Action<bool, object> callback)
+	{
+		Hashtable postData = extra != null ? (Hashtable)extra.Clone() : new Hashtable();
+		postData["shop_id"] = shopInternalId;
+		postData["amount"] = count;
+		MessageHub.inst.GetPortByAction("item:buyAndUse").SendRequest(postData, callback, true);
+	}
+
+	public void BuyAndUseShopItem(string shopId, Hashtable extra, Action<bool, object> callback)
+	{
+		ShopStaticInfo info = ConfigManager.inst.DB_Shop.GetShopData(shopId);
+		BuyAndUseShopItem(info != null ? info.internalId : 0, 1, extra, callback);
+	}
+
+	/// <summary>
+	/// 持有该商品对应的物品时直接使用，否则购买并使用。
+	/// </summary>
+	public void UseItemByShopItemID(string shopId, Hashtable extra, Action<bool, object> callback)
+	{
+		ShopStaticInfo info = ConfigManager.inst.DB_Shop.GetShopData(shopId);
+		if (info != null && GetItemCount(info.Item_InternalId) > 0)
+		{
+			UseItem(info.Item_InternalId, 1, extra, callback);
+		}
+		else
+		{
+			BuyAndUseShopItem(shopId, extra, callback);
+		}
+	}
 }

@@ -74,6 +74,12 @@ public class JobManager
         }
     }
 
+    /// <summary>Forgets every job (a new login brings them all again).</summary>
+    public void Clear()
+    {
+        _jobs.Clear();
+    }
+
     public void RemoveJob(long jobId)
     {
         if (!_jobs.Remove(jobId))

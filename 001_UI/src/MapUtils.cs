@@ -38,6 +38,17 @@ public static class MapUtils
         return worldId >= ALLIANCE_1V1_WORLD_ID_BASE;
     }
 
+    public static DynamicMapData GetMapData(GameEngine.GameMode mode)
+    {
+        switch (mode)
+        {
+            case GameEngine.GameMode.PitMode:
+                return PitMapData.MapData;
+            default:
+                return PVPMapData.MapData;
+        }
+    }
+
     /// <summary>The map that holds world worldId.</summary>
     public static DynamicMapData GetMapData(long worldId)
     {

@@ -5,6 +5,7 @@ using UnityEngine;
 /// (the map) at the middle of the two points, turned toward the end and stretched to their distance.
 /// OriginalPrefabName is the pool it came from (MarchPathCreator).
 /// </summary>
+[RequireComponent(typeof(MeshRenderer))]
 public class MarchPathScroll : MonoBehaviour
 {
     public string OriginalPrefabName;

@@ -21,6 +21,11 @@ public class PVETile : MonoBehaviour
         _sortingRenderer = GetComponent<Renderer>();
     }
 
+    void OnClick()
+    {
+        PVPSystem.Instance.Controller.SelectTile(Location);
+    }
+
     protected virtual void Update()
     {
         if (_sortingRenderer)

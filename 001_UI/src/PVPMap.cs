@@ -9,12 +9,14 @@ using UnityEngine;
 /// that comes into view is asked of the server once ("Map:getBlocks", reply payload "tiles": tile
 /// rows) and each tile the server sends gets a view under Tiles (a PVETile named
 /// "tile_&lt;x&gt;_&lt;y&gt;", with a ResSpriteIndicator for held resources), which a touch selects.
+/// Each march under way draws its path (MarchPathCreator).
 /// </summary>
 public class PVPMap : MonoBehaviour
 {
     public const int BLOCK_SIZE = 64;
     public const string COORDINATE_HUD = "MapCoordinateHud";
     public const string TILE_PREFAB_PATH = "Prefab/Tiles/";
+    public const string MARCH_PATH_PREFAB = "Prefab/Kingdom/MarchPathScroll";
 
     public Transform Tiles;
     public Transform Resources;
@@ -30,6 +32,8 @@ public class PVPMap : MonoBehaviour
     private readonly HashSet<Coordinate> _loadedBlocks = new HashSet<Coordinate>();
     private readonly Dictionary<Coordinate, GameObject> _tileViews = new Dictionary<Coordinate, GameObject>();
     private GameObject _highlight;
+    private MapCoordinateHud _coordinateHud;
+    private readonly Dictionary<long, GameObject> _marchPaths = new Dictionary<long, GameObject>();
 
     DynamicMapData MapData
     {
@@ -42,11 +46,13 @@ public class PVPMap : MonoBehaviour
         Resources = NewChild("Resources");
         Fortress = NewChild("Fortress");
         MapData.OnEnterKingdomBlock += RefreshTileViews;
+        DB.DBManager.inst.DB_March.onDataChanged += OnMarchChanged;
     }
 
     void OnDestroy()
     {
         MapData.OnEnterKingdomBlock -= RefreshTileViews;
+        DB.DBManager.inst.DB_March.onDataChanged -= OnMarchChanged;
     }
 
     Transform NewChild(string childName)
@@ -69,9 +75,8 @@ public class PVPMap : MonoBehaviour
             _currentKXY = value;
             if (last.Equals(value))
                 return;
-            MapCoordinateHud hud = UIManager.inst.ShowHud(COORDINATE_HUD) as MapCoordinateHud;
-            if (hud != null)
-                hud.UpdateKingdomCoordinate(value, last);
+            if (_coordinateHud != null)
+                _coordinateHud.UpdateKingdomCoordinate(value, last);
             LoadBlock(value);
         }
     }
@@ -80,13 +85,17 @@ public class PVPMap : MonoBehaviour
     {
         gameObject.SetActive(true);
         UIManager.inst.tileCamera.gameObject.SetActive(true);
-        UIManager.inst.ShowHud(COORDINATE_HUD);
+        _coordinateHud = UIManager.inst.ShowHud(COORDINATE_HUD) as MapCoordinateHud;
+        // From no location, so the HUD shows where the view starts.
+        _currentKXY = new Coordinate();
         GotoLocation(PlayerData.inst.playerCityData.cityLocation, false);
+        RefreshMarches();
     }
 
     public void LeaveKingdom()
     {
         UIManager.inst.HideHud(COORDINATE_HUD);
+        _coordinateHud = null;
         UIManager.inst.tileCamera.gameObject.SetActive(false);
         gameObject.SetActive(false);
     }
@@ -172,6 +181,40 @@ public class PVPMap : MonoBehaviour
             IsLoaded = true;
             MapData.UpdateTiles(payload["tiles"]);
         }, false, false);
+    }
+
+    void OnMarchChanged(long marchId)
+    {
+        if (gameObject.activeInHierarchy)
+            RefreshMarches();
+    }
+
+    /// <summary>Each march under way on this map draws its path ("march_&lt;id&gt;"); ended marches' paths go.</summary>
+    void RefreshMarches()
+    {
+        HashSet<long> shown = new HashSet<long>();
+        foreach (DB.MarchData march in DB.DBManager.inst.DB_March.Marches)
+        {
+            if (march.MapData != MapData)
+                continue;
+            shown.Add(march.marchId);
+            if (!_marchPaths.ContainsKey(march.marchId))
+            {
+                GameObject path = MarchPathCreator.Create(MARCH_PATH_PREFAB, march);
+                if (path == null)
+                    continue;
+                path.name = "march_" + march.marchId;
+                _marchPaths[march.marchId] = path;
+            }
+        }
+        foreach (long marchId in new List<long>(_marchPaths.Keys))
+        {
+            if (!shown.Contains(marchId))
+            {
+                MarchPathCreator.Destroy(MARCH_PATH_PREFAB, _marchPaths[marchId]);
+                _marchPaths.Remove(marchId);
+            }
+        }
     }
 
     /// <summary>Each tile the server sent has a view at its place; views of cleared tiles go.</summary>

@@ -44,6 +44,14 @@ public class PlayerData
 		get { return DBManager.inst.DB_City.GetByUid(uid); }
 	}
 
+	/// <summary>
+	/// 玩家自己的城市（建筑、等级、坐标），即CityManager。
+	/// </summary>
+	public CityManager CityData
+	{
+		get { return CityManager.inst; }
+	}
+
 	public long cityId
 	{
 		get
@@ -68,7 +76,7 @@ public class PlayerData
 	}
 
 	/// <summary>
-	/// 登录应答的payload；uid已由令牌设好时不改。
+	/// 登录应答的payload：uid（已由令牌设好时不改）与概率说明链接。
 	/// </summary>
 	public void InitData(Hashtable preload)
 	{
@@ -76,6 +84,11 @@ public class PlayerData
 		if (uid == 0 && DatabaseTools.UpdateData(preload, "uid", ref payloadUid))
 		{
 			hostPlayer.SetUid(payloadUid);
+		}
+		// 宝箱等的概率说明链接（ProbabilityManager，物品提示里显示）。
+		if (preload != null && preload.ContainsKey("chance_urls"))
+		{
+			ProbabilityManager.Instance.Decode(preload["chance_urls"]);
 		}
 	}
 }

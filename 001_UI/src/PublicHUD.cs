@@ -42,6 +42,16 @@ public class PublicHUD : MonoBehaviour
     {
         HUDUIVisiable = true;
         KingdomShow = true;
+        if (mKingdomBtn != null)
+            EventDelegate.Add(mKingdomBtn.onClick, OnKingdomBtnClicked);
+    }
+
+    /// <summary>
+    /// The kingdom button goes from the city to the kingdom map, and back.
+    /// </summary>
+    public void OnKingdomBtnClicked()
+    {
+        GameEngine.Instance.CurrentGameMode = GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.PVPMode ? GameEngine.GameMode.CityMode : GameEngine.GameMode.PVPMode;
     }
 
     public void ShowHUD()
@@ -110,5 +120,25 @@ public class PublicHUD : MonoBehaviour
         var element = go.GetComponent(type) as SimpleContainer.IElement;
         if (element != null)
             anchor.RegisterElement(element);
+    }
+
+    /// <summary>
+    /// Leaves the city for the kingdom map behind the clouds.
+    /// </summary>
+    public void OnKingdomMapBtnPressed()
+    {
+        UIManager.inst.CloseAllPopup();
+        UIManager.inst.CloseDlg();
+        var cloud = UIManager.inst.Cloud;
+        if (cloud == null)
+        {
+            GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.PVPMode;
+            return;
+        }
+        cloud.CoverCloud(() =>
+        {
+            GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.PVPMode;
+            cloud.PokeCloud(null);
+        });
     }
 }

@@ -80,8 +80,8 @@ public class RequestManager
                 return;
             }
             _queue.Dequeue();
-            OnReply(request.action, info, request.callback);
             SendNext();
+            OnReply(request.action, info, request.callback);
         };
         LoaderManager.inst.Add(batch, request.blockScreen);
     }

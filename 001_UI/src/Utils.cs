@@ -454,6 +454,15 @@ public static class Utils
     }
 
     /// <summary>
+    /// Shows the portrait at path on the texture, through the texture's PlayerPortraitSetter
+    /// (added if missing).
+    /// </summary>
+    public static void SetPortrait(UITexture texture, string path, bool useWidgetSetting = false, bool forceReload = false, Action<string> onPortraitLoaded = null, bool needTempIcon = true)
+    {
+        texture.gameObject.AddMissingComponent<PlayerPortraitSetter>().SetPortrait(path, useWidgetSetting, forceReload, onPortraitLoaded, needTempIcon);
+    }
+
+    /// <summary>
     /// Moves the object vertically to y, keeping its local x and z.
     /// </summary>
     public static void SetLPY(GameObject go, float y)

@@ -1,11 +1,23 @@
+using System.Reflection;
+using DB;
 using I2.Loc;
+using UI;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
+    public class StoryVideoProbeDialog : Dialog { }
+
+    public class StoryVideoProbePopup : Popup { }
+
     public class Part03PluginsTests
     {
+        static void SetField(object target, string name, object value)
+        {
+            target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+        }
+
         [Fact]
         public void LanguagePickerSwitchesTheLanguageTheGameReads()
         {
@@ -82,6 +94,68 @@ namespace Game.Tests
             Assert.Equal(Quaternion.identity, window.transform.localRotation);
             Object.DestroyImmediate(window);
             Object.DestroyImmediate(camGo);
+        }
+
+        [Fact]
+        public void SpineLoaderPutsItsPortraitOnTheTextureAtStart()
+        {
+            var go = new GameObject("Portrait");
+            var texture = go.AddComponent<UITexture>();
+            var loader = go.AddComponent<SpineLoader>();
+            SetField(loader, "_resourcePath", "Texture/Hero/hero_portrait_7");
+
+            for (int i = 0; i < 4; i++)
+                PlayerLoop.Tick(0.02f);
+
+            // The path names a prefab: its copy is placed on the texture, which shows no image of its own.
+            Assert.Equal(1, go.transform.childCount);
+            Assert.StartsWith("hero_portrait_7", go.transform.GetChild(0).name);
+            Assert.Null(texture.mainTexture);
+            Object.DestroyImmediate(go);
+        }
+
+        [Fact]
+        public void StoryVideoPlaysOverItsFrameAndMovesOffScreenWhenCovered()
+        {
+            if (Object.FindObjectOfType<AudioManager>() == null)
+            {
+                var audio = new GameObject("AudioManager");
+                audio.AddComponent<AudioSource>();
+                audio.AddComponent<AudioManager>();
+            }
+            PlayerData.inst.hostPlayer.SetUid(1001);
+            DBManager.inst.LoadDatas(Utils.Json2Object("{\"user\":{\"uid\":1001,\"language\":\"fr\"}}", true), 0);
+            string[] assetsAddrs = NetApi.inst.AssetsAddrs;
+            NetApi.inst.AssetsAddrs = new[] { "http://127.0.0.1:8080" };
+            UniWebviewAutoPlay.DecodeParameters(new System.Collections.Hashtable { { "player_version", "3" } });
+            var dialog = UIManager.inst.OpenDlg("Probe/StoryVideoProbeDialog");
+            var frame = new GameObject("Frame");
+            frame.transform.parent = dialog.transform;
+            var view = frame.AddComponent<UniWebviewAutoPlay>();
+            SetField(view, "_widgeFrame", frame.AddComponent<UIWidget>());
+            try
+            {
+                view.Check2Play("intro", false, false);
+                PlayerLoop.Tick(0.02f);
+
+                var web = frame.GetComponent<UniWebView>();
+                Assert.Equal("http://127.0.0.1:8080/assets/story_video/player/3/index.html?name=intro&lang=fr", web.Url);
+                Assert.True(web.Visible);
+                Rect onScreen = web.Frame;
+
+                UIManager.inst.OpenPopup("Probe/StoryVideoProbePopup");
+                PlayerLoop.Tick(0.02f);
+
+                Assert.Equal(onScreen.x - 10000f, web.Frame.x);
+                Assert.Equal(onScreen.y - 10000f, web.Frame.y);
+            }
+            finally
+            {
+                NetApi.inst.AssetsAddrs = assetsAddrs;
+                UIManager.inst.CloseAllPopup();
+                UIManager.inst.CloseDlg();
+                PlayerLoop.Tick(0.02f);
+            }
         }
 
         class CountingMesh : U2DWidgetMesh

@@ -1,6 +1,12 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using DB;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -93,5 +99,117 @@ public class Part21MapTests
         Assert.Equal(new List<long> { 0 }, DBManager.inst.DB_March.GetTargetListByType(MarchData.MarchType.reinforce));
         // 3 tiles right (6 half steps) and 8 down: 8.54 tiles at 2 tiles a second.
         Assert.Equal(5, MarchData.CalcMarchTime(gather.startLocation, gather.endLocation, 2f));
+    }
+
+    // ---- the jobs, from the start against the game-server stand-in ----
+
+    private static string RepoData([CallerFilePath] string here = "")
+    {
+        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "..", "data"));
+    }
+
+    private static void RunUntil(Func<bool> done, double seconds = 20)
+    {
+        DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+        while (!done() && DateTime.UtcNow < end)
+        {
+            PlayerLoop.Tick(0.02f);
+            System.Threading.Thread.Sleep(5);
+        }
+    }
+
+    /// <summary>Logs in against a stand-in serving data/server.json and enters the kingdom map.</summary>
+    private sealed class KingdomSession : IDisposable
+    {
+        private readonly GameServer.Server _server;
+        private readonly string _dataDir;
+        private readonly string _repoData = RepoData();
+
+        public KingdomSession()
+        {
+            _dataDir = Path.Combine(Path.GetTempPath(), "map-tests-" + Guid.NewGuid().ToString("N"));
+            CopyDir(_repoData, _dataDir);
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            _server = new GameServer.Server(JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "server.json"))), _dataDir);
+            _server.Start(port);
+            var settings = JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "AppSetting.json")));
+            settings["server_url"] = "http://127.0.0.1:" + port;
+            File.WriteAllText(Path.Combine(_dataDir, "AppSetting.json"), settings.ToString());
+            Resources.DataFolder = _dataDir;
+            new GameObject("GameEngine").AddComponent<GameEngine>();
+            RunUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.CityMode);
+            GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.PVPMode;
+            RunUntil(() => PVPSystem.Instance.IsReady && PVPSystem.Instance.Map.Tiles.childCount > 0);
+        }
+
+        public void Dispose()
+        {
+            GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.CityMode;
+            UnityEngine.Object.Destroy(GameEngine.Instance.gameObject);
+            UI.UIManager.inst.CloseAllPopup();
+            PlayerLoop.Tick(0.02f);
+            _server.Stop();
+            Resources.DataFolder = _repoData;
+            Directory.Delete(_dataDir, true);
+        }
+
+        private static void CopyDir(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from))
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+            foreach (string dir in Directory.GetDirectories(from))
+                CopyDir(dir, Path.Combine(to, Path.GetFileName(dir)));
+        }
+    }
+
+    [Fact]
+    public void KingdomMapShowsTheTilesAndCoordinatesAroundTheCity()
+    {
+        using (new KingdomSession())
+        {
+            PVPMap map = PVPSystem.Instance.Map;
+            Assert.NotNull(map.Tiles.Find("tile_640_1280"));
+            Assert.NotNull(map.Tiles.Find("tile_630_1290"));
+            Assert.Same(PVPMapData.MapData.GetTileAt(new Coordinate(1, 640, 1280)), PVPMapData.MapData.GetReferenceAt(1, 640, 1282));
+            // The player's own field carries a green marker; the free one none.
+            ResSpriteIndicator marker = map.Tiles.Find("tile_644_1276").GetComponentInChildren<ResSpriteIndicator>();
+            Assert.True(marker.gameObject.activeSelf);
+            Assert.Equal(new Color(0.0f, 0.8156863f, 0.02745098f, 1.0f), marker.GetComponentInChildren<SpriteRenderer>(true).color);
+            Assert.Null(map.Tiles.Find("tile_636_1276").GetComponentInChildren<ResSpriteIndicator>());
+            MapCoordinateHud hud = UnityEngine.Object.FindObjectOfType<MapCoordinateHud>();
+            Assert.Equal("640", hud.CurrentX.text);
+            Assert.Equal("1280", hud.CurrentY.text);
+
+            map.GotoLocation(new Coordinate(1, 700, 1300), false);
+            PlayerLoop.Tick(0.02f);
+
+            Assert.Equal("700", hud.CurrentX.text);
+            Assert.Equal("1300", hud.CurrentY.text);
+            Assert.Equal(new Coordinate(1, 700, 1300), map.CurrentKXY);
+        }
+    }
+
+    [Fact]
+    public void MarchesDrawTheirPathsOnTheMap()
+    {
+        using (new KingdomSession())
+        {
+            DB.MarchData march = DBManager.inst.DB_March.Get(3001);
+            Transform path = PVPSystem.Instance.Map.transform.Find("march_3001");
+
+            Assert.NotNull(path);
+            Vector3 middle = (march.startPosition + march.endPosition) * 0.5f;
+            Assert.Equal(middle.x, path.localPosition.x, 3);
+            Assert.Equal(middle.y, path.localPosition.y, 3);
+            Assert.Equal((march.endPosition - march.startPosition).magnitude, path.localScale.x, 3);
+
+            DBManager.inst.UpdateDatas(Row("march", Row("march_id", 3001L, "state", "done")), 0);
+
+            Assert.Null(PVPSystem.Instance.Map.transform.Find("march_3001"));
+        }
     }
 }

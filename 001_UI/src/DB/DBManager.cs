@@ -55,6 +55,7 @@ namespace DB
 			DB_Local_Benefit.Clear();
 			DB_Stats.Clear();
 			DB_March.Clear();
+			JobManager.Instance.Clear();
 			UpdateDatas(data, timestamp);
 		}
 
@@ -104,6 +105,10 @@ namespace DB
 			if (tables.ContainsKey("item"))
 			{
 				DB_Item.Update(tables["item"], timestamp);
+			}
+			if (tables.ContainsKey("job"))
+			{
+				JobManager.Instance.Decode(tables["job"]);
 			}
 		}
 

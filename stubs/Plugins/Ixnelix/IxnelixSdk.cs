@@ -17,6 +17,11 @@ namespace Ixnelix
 			}
 		}
 
+		/// <summary>
+		/// Whether the native SDK is there: never, off a device.
+		/// </summary>
+		public bool IsSdkInstalled () { return false; }
+
 		public void LogNewUser (string uid) { Debug.Log("ixnelix: new user " + uid); }
 
 		public void LogUserLogin (string uid) { Debug.Log("ixnelix: login " + uid); }
