@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using Wrpc;
+using UI;
 
 /// <summary>
 /// Lazily created singleton that holds the event's network requests, server pushes and one-time tip

@@ -41,11 +41,11 @@ public class Alliance1v1AllianceVsData
 	}
 
 	/// <summary>
-	/// Kinds other than BUILDING and MONSTERS give an empty name.
+	/// Kinds other than BUILDINGS and MONSTERS give an empty name.
 	/// </summary>
 	public string GetVsName()
 	{
-		if (VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.BUILDING)
+		if (VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.BUILDINGS)
 			return ConfigManager.inst.DB_Alliance1v1Buildings.GetNameByType(_type);
 		else if (VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.MONSTERS)
 			return ConfigManager.inst.DB_Alliance1v1Monster.GetNameByType(_type);
@@ -54,7 +54,7 @@ public class Alliance1v1AllianceVsData
 
 	public string GetVsImagePath()
 	{
-		if (VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.BUILDING)
+		if (VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.BUILDINGS)
 			return ConfigManager.inst.DB_Alliance1v1Buildings.GetImagePathByType(_type);
 		else if (VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.MONSTERS)
 			return ConfigManager.inst.DB_Alliance1v1Monster.GetImagePathByType(_type);
@@ -68,7 +68,7 @@ public class Alliance1v1AllianceVsData
 	public long GetVsNumber(bool isLeft = true)
 	{
 		var alliance = ActivityManager.Instance.alliance1v1Data.GetMatchData(isLeft);
-		if (VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.BUILDING)
+		if (VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.BUILDINGS)
 			return alliance.MatchStatusData.GetBuildingOccupyCountByType(_type);
 		else if (VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.MONSTERS)
 		{
@@ -80,7 +80,7 @@ public class Alliance1v1AllianceVsData
 	public long GetVsScore(bool isLeft = true)
 	{
 		var alliance = ActivityManager.Instance.alliance1v1Data.GetMatchData(isLeft);
-		if (VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.BUILDING)
+		if (VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.BUILDINGS)
 			return alliance.MatchStatusData.GetBuildingScoreByType(_type);
 		else if (VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.MONSTERS)
 		{
@@ -95,7 +95,7 @@ public class Alliance1v1AllianceVsData
 	public long GetFinalVsScore(bool isLeft = true)
 	{
 		var alliance = ActivityManager.Instance.alliance1v1Data.GetMatchData(isLeft);
-		if (VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.BUILDING)
+		if (VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.BUILDINGS)
 			return alliance.MatchStatusData.GetFinalBuildingScoreByType(_type);
 		else if (VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.MONSTERS)
 		{
@@ -112,7 +112,7 @@ public class Alliance1v1AllianceVsData
 	{
 		var speed = GetVsScore(isLeft);
 		string vsStr = string.Empty;
-		if (VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.BUILDING)
+		if (VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.BUILDINGS)
 			vsStr = string.Format(isLeft ? "{0} (+{1}/S)" : "(+{1}/S) {0}", GetVsNumber(isLeft), speed);
 		else if (VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.MONSTERS)
 			vsStr = string.Format(isLeft ? "{0} (+{1})" : "(+{1}) {0}", GetVsNumber(isLeft), speed);

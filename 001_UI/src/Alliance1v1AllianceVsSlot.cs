@@ -36,7 +36,7 @@ public class Alliance1v1AllianceVsSlot : TemplateBaseUI
 		// Labels are set again on every call because slots can be reused for other rows.
 		if (ActivityManager.Instance.alliance1v1Data.SignupRoundData.RoundState == Alliance1v1ActivityData.RoundState.ROUND_END)
 		{
-			if (_vsData.VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.BUILDING)
+			if (_vsData.VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.BUILDINGS)
 			{
 				_labelTips.text = Utils.XLAT("event_alliance_fight_point_provide");
 				_labelLeftCount.text = "+" + _vsData.GetFinalVsScore(true);
@@ -54,7 +54,7 @@ public class Alliance1v1AllianceVsSlot : TemplateBaseUI
 		{
 			_labelLeftCount.text = _vsData.GetVsSpeed(true);
 			_labelRightCount.text = _vsData.GetVsSpeed(false);
-			if (_vsData.VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.BUILDING)
+			if (_vsData.VsType == Alliance1v1ActivityData.MatchAllianceStatusBaseData.VsType.BUILDINGS)
 			{
 				_labelTips.text = Utils.XLAT("event_alliance_fight_building_occupied");
 			}

@@ -13,7 +13,7 @@ public static class Alliance1v1MapData
         // to enter is used.
         if (PlayerData.inst.IsInAlliance1v1)
         {
-            world_id = PlayerData.inst.playerCityData.current_world_id;
+            world_id = PlayerData.inst.userData.current_world_id;
         }
         else
         {

@@ -1,6 +1,5 @@
 using DB;
 using DragonKnightAssetLoader;
-using HotUpdateToolRuntime;
 using Newtonsoft.Json;
 using System.Collections;
 using System;
@@ -642,7 +641,7 @@ public class Alliance1v1MapManager
             {
                 Hashtable hash = tileList[i] as Hashtable;
                 // Tiles are built without block data.
-                var tile = new TileData((BlockData)null);
+                var tile = new TileData();
                 tile.UpdateServerData(hash);
 
                 tile.Location.K = EnterWorldID;
@@ -1441,7 +1440,7 @@ public class Alliance1v1MapManager
     /// next = false 是正在进行的积分
     /// next = true 是下次应获得的积分
     /// </summary>
-    public long GetBuildingScoreSpeed(TileData tileData, bool next)
+    public long GetBuildingScoreSpeed(TileData tileData, bool next = false)
     {
         long basicSpeed = GetBuildingBasicSpeed(tileData);
 
@@ -2241,9 +2240,9 @@ public class Alliance1v1MapManager
             if (buildingInfo != null)
             {
                 //不缓存建筑当前的生命值，减少缓存更新的频率
-                TileData copiedTile = new TileData(null);
+                TileData copiedTile = new TileData();
                 copiedTile.Location = tile.Location;
-                copiedTile.TileAllianceID = tile.TileAllianceID;
+                copiedTile.AllianceID = tile.TileAllianceID;
                 copiedTile.Modify_Time = tile.Modify_Time;
                 _isCacheDirty = true;
                 _buildingTileCache[tile.ResourceId] = copiedTile;
@@ -2292,7 +2291,7 @@ public class Alliance1v1MapManager
     /// Both ids are reset to 0 first, so they stay 0 when no matching march exists. The first pass
     /// avoids a server request when none qualifies.
     /// </summary>
-    public void UpdateLowMonsterMarch(System.Action callback)
+    public void UpdateLowMonsterMarch(System.Action callback = null)
     {
         LowNormalMonsterMarchID = 0L;
         LowEliteMonsterMarchID = 0L;

@@ -61,7 +61,7 @@ public class Alliance1v1RecallComponent : MonoBehaviour
         if (shopInfo != null)
         {
             LabelPrice.text = shopInfo.Price.ToString();
-            long gold = DB.PlayerData.inst.userData.currency.gold;
+            long gold = PlayerData.inst.userData.currency.gold;
             // Red when gold cannot cover the price, for example 90 gold against a price of 100.
             LabelPrice.color = gold >= shopInfo.Price ? ColorConstant.White : ColorConstant.Red;
         }

@@ -47,12 +47,12 @@ public class Alliance1v1ShopComponent : MonoBehaviour
     /// </summary>
     public void SetData()
     {
-        Dictionary<long, long> itemAmounts = DB.PlayerData.inst.allianceData.avaItemSaleAmount;
+        Dictionary<long, long> itemAmounts = PlayerData.inst.allianceData.avaItemSaleAmount;
         _saleAmount = itemAmounts.ContainsKey(ShopInfo.ItemID) ? itemAmounts[ShopInfo.ItemID] : 0;
 
         // A SaleAmount of zero or less means no limit, so the row is never sold out.
         _lackOfAmount = ShopInfo.SaleAmount > 0 && _saleAmount >= ShopInfo.SaleAmount;
-        _lackOfCoin = DB.PlayerData.inst.allianceData.avaCoin < ShopInfo.CostCoin;
+        _lackOfCoin = PlayerData.inst.allianceData.avaCoin < ShopInfo.CostCoin;
 
         if (ShopInfo.SaleAmount > 0)
         {

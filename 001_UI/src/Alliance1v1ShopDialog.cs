@@ -79,11 +79,11 @@ public class Alliance1v1ShopDialog : Dialog
     private void SetData(bool focus)
     {
         // Without alliance data the rows keep the state set by Init only.
-        if (DB.PlayerData.inst.allianceData == null)
+        if (PlayerData.inst.allianceData == null)
         {
             return;
         }
-        long coin = DB.PlayerData.inst.allianceData.avaCoin;
+        long coin = PlayerData.inst.allianceData.avaCoin;
         LabelCoin.text = coin.ToString();
 
         Transform focusTransform = null;
@@ -108,7 +108,7 @@ public class Alliance1v1ShopDialog : Dialog
     /// </summary>
     private void OnAllianceDataChanged(long allianceID)
     {
-        if (DB.PlayerData.inst.allianceId == allianceID)
+        if (PlayerData.inst.allianceId == allianceID)
         {
             SetData(false);
         }
@@ -119,7 +119,7 @@ public class Alliance1v1ShopDialog : Dialog
     /// </summary>
     private void OnCoinUpdate(object data)
     {
-        long coin = DB.PlayerData.inst.allianceData.avaCoin;
+        long coin = PlayerData.inst.allianceData.avaCoin;
         LabelCoin.text = coin.ToString();
     }
 
@@ -131,7 +131,7 @@ public class Alliance1v1ShopDialog : Dialog
         PVPSystem.Instance.Map.GotoLocation(point);
 
         Alliance1v1MonsterInfo info = Alliance1v1MapManager.Instance.HighMonsterInfo;
-        PVPSystem.Instance.Map.ShowHighlight(point, info.size);
+        PVPSystem.Instance.Map.ShowHighlight(point, (int)info.size);
     }
 }
 ;

@@ -37,7 +37,7 @@ public class Alliance1v1ShopSelectPopup : UI.Popup
         LabelName.color = EquipmentManager.Instance.GetColorWithQuality(_shopInfo.ItemInfo.Quality);
         LabelDesc.text = _shopInfo.ItemInfo.LocDescription;
 
-        long coin = DB.PlayerData.inst.allianceData.avaCoin;
+        long coin = PlayerData.inst.allianceData.avaCoin;
         // Max count is what coins afford, capped by the remaining limit when a limit exists: 250
         // coins at 100 each with 1 left gives 1.
         long buyCount = 0;

@@ -111,6 +111,12 @@ public class CitadelSystem : MonoBehaviour
             CMP.gameObject.SetActive(false);
     }
 
+    /// <summary>Starts the tutorial where the player left it.</summary>
+    public void CheckTutorial()
+    {
+        NewTutorial.Instance.CheckTutorial();
+    }
+
     public void OnWallDefensePressed()
     {
         UIManager.inst.OpenDlg("City/WallDefenseDlg");

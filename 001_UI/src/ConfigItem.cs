@@ -15,9 +15,9 @@ public class ConfigItem : ConfigBase<ItemStaticInfo>
 		return id == null ? null : GetData(id);
 	}
 
-	public Dictionary<long, ItemStaticInfo> AllItemInfo
+	public List<ItemStaticInfo> AllItemInfo
 	{
-		get { return m_infoDicByInternalId; }
+		get { return new List<ItemStaticInfo>(m_infoDicByInternalId.Values); }
 	}
 
 	/// <summary>

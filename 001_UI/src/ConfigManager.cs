@@ -246,4 +246,8 @@ public class ConfigManager
 	public ConfigVIP_Level DB_VIP_Level { get { return Load(ref _VIP_Level, "vip_level"); } }
 	ConfigTempleSkill _TempleSkill;
 	public ConfigTempleSkill DB_TempleSkill { get { return Load(ref _TempleSkill, "temple_skill"); } }
+	ConfigAllianceBuildings _AllianceBuildings;
+	public ConfigAllianceBuildings DB_AllianceBuildings { get { return Load(ref _AllianceBuildings, "alliance_buildings"); } }
+	ConfigWorldBoss _WorldBoss;
+	public ConfigWorldBoss DB_WorldBoss { get { return Load(ref _WorldBoss, "world_boss"); } }
 }

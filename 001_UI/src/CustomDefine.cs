@@ -19,6 +19,11 @@ public static class CustomDefine
         return false;
     }
 
+    public static bool IsCNDefine()
+    {
+        return false;
+    }
+
     public static string GetSeverChannel()
     {
         return string.Empty;

@@ -2,7 +2,6 @@ using DB;
 using System.Collections.Generic;
 using UI;
 using UnityEngine;
-using WP;
 
 
 /// <summary>

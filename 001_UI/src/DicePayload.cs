@@ -26,14 +26,14 @@ public class DicePayload
         RewardsCollectionAnimator.Instance.CollectItems(false);
     }
 
-    public void ShowCollectEffect(long itemId, long count)
+    public void ShowCollectEffect(long itemId, double count)
     {
         RewardsCollectionAnimator.Instance.Clear();
         Add(itemId, count);
         RewardsCollectionAnimator.Instance.CollectItems(false);
     }
 
-    private static void Add(long itemId, long count)
+    private static void Add(long itemId, double count)
     {
         ItemStaticInfo info = ConfigManager.inst.DB_Items.GetItem(itemId);
         if (info == null)

@@ -44,6 +44,9 @@ public class GameEngine : MonoBehaviour
     /// <summary>World units per pixel of the kingdom map.</summary>
     public float tileMapScale = DynamicMapData.TILE_MAP_SCALE;
 
+    /// <summary>The marches shown on the map.</summary>
+    public March.MarchSystem marchSystem = new March.MarchSystem();
+
     public PlayerData PlayerData
     {
         get { return PlayerData.inst; }

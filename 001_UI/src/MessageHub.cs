@@ -34,7 +34,7 @@ public class MessageHub
         LoaderManager.inst.Listen(url, OnPush);
     }
 
-    private void OnPush(string line)
+    public void OnPush(string line)
     {
         Hashtable push = Utils.Json2Object(line, true) as Hashtable;
         if (push != null && push["action"] != null)

@@ -52,6 +52,22 @@ public class NetWorkDetector
         return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? NetWorkState.WIFI : NetWorkState.NONE;
     }
 
+    /// <summary>
+    /// A network is up (GetNetWorkState is not NONE).
+    /// </summary>
+    public bool IsConnectionAvailable
+    {
+        get { return GetNetWorkState() != NetWorkState.NONE; }
+    }
+
+    /// <summary>
+    /// Records one network event (name, detail, status code, timings) in the log.
+    /// </summary>
+    public void SaveRUMData(string eventName, string detail, string code, long startTime, long endTime, long duration)
+    {
+        Debug.Log(string.Format("RUM {0} [{1}] {2} {3}-{4} {5}", eventName, code, detail, startTime, endTime, duration));
+    }
+
     public bool IsReadyRestart()
     {
         return _readyRestart;

@@ -17,4 +17,16 @@ public class PVPController : MonoBehaviour
     {
         CurTile = null;
     }
+
+    /// <summary>Back from the alliance war: the teleport overlay opens at the player's city.</summary>
+    public void AllianceWarBackTeleport()
+    {
+        PVPSystem.Instance.Map.EnterTeleportMode(TeleportMode.ALLIANCE_WAR_BACK_TELEPORT, PlayerData.inst.playerCityData.cityLocation, 0, PlayerData.inst.playerCityData);
+    }
+
+    /// <summary>Into the Alliance 1v1 map: the view lands on the player's landing place.</summary>
+    public void Alliance1v1Teleport(Coordinate location)
+    {
+        PVPSystem.Instance.Map.GotoLocation(location, false);
+    }
 }

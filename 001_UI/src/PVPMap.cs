@@ -17,6 +17,7 @@ public class PVPMap : MonoBehaviour
     public const string COORDINATE_HUD = "MapCoordinateHud";
     public const string TILE_PREFAB_PATH = "Prefab/Tiles/";
     public const string MARCH_PATH_PREFAB = "Prefab/Kingdom/MarchPathScroll";
+    public const string TELEPORT_HIGHLIGHT_PREFAB = "Prefab/Kingdom/TeleportHighlight";
 
     public Transform Tiles;
     public Transform Resources;
@@ -32,6 +33,7 @@ public class PVPMap : MonoBehaviour
     private readonly HashSet<Coordinate> _loadedBlocks = new HashSet<Coordinate>();
     private readonly Dictionary<Coordinate, GameObject> _tileViews = new Dictionary<Coordinate, GameObject>();
     private GameObject _highlight;
+    private TeleportHighlight _teleport;
     private MapCoordinateHud _coordinateHud;
     private readonly Dictionary<long, GameObject> _marchPaths = new Dictionary<long, GameObject>();
 
@@ -108,10 +110,30 @@ public class PVPMap : MonoBehaviour
         _lastLookPosition = animate ? _lastLookPosition : UIManager.inst.tileCamera.LookPosition;
     }
 
-    /// <summary>Back to plain map use: the highlight and the tile circle go away.</summary>
+    /// <summary>
+    /// Opens the teleport overlay at target for mode (placing the city, or the alliance building
+    /// allianceBuildingID; data is what the overlay shows, e.g. the city).
+    /// </summary>
+    public TeleportHighlight EnterTeleportMode(TeleportMode mode, Coordinate target, long allianceBuildingID = 0, object data = null)
+    {
+        EnterNormalMode();
+        _teleport = PrefabManagerEx.Instance.Spawn(TELEPORT_HIGHLIGHT_PREFAB, Tiles).GetComponent<TeleportHighlight>();
+        _teleport.InitCamera(UIManager.inst.tileCamera);
+        _teleport.OnCancel = EnterNormalMode;
+        _teleport.Setup(mode, MapData, Tiles, MapData.ConvertTileKXYToWorldCoordinate(target), allianceBuildingID, data);
+        GotoLocation(target, false);
+        return _teleport;
+    }
+
+    /// <summary>Back to plain map use: the highlights and the tile circle go away.</summary>
     public void EnterNormalMode()
     {
         PVPSystem.Instance.Controller.CloseCircle();
+        if (_teleport != null && _teleport.CanDestroy)
+        {
+            Destroy(_teleport.gameObject);
+            _teleport = null;
+        }
         if (_highlight != null)
         {
             Destroy(_highlight);
@@ -160,7 +182,14 @@ public class PVPMap : MonoBehaviour
         return new Coordinate(location.K, location.X / BLOCK_SIZE * BLOCK_SIZE, location.Y / BLOCK_SIZE * BLOCK_SIZE);
     }
 
-    void LoadBlock(Coordinate location)
+    /// <summary>Asks the server again for the block that holds location, then calls back.</summary>
+    public void RefreshBlock(Coordinate location, System.Action onRefreshed)
+    {
+        _loadedBlocks.Remove(BlockOf(location));
+        LoadBlock(location, onRefreshed);
+    }
+
+    void LoadBlock(Coordinate location, System.Action onLoaded = null)
     {
         Coordinate block = BlockOf(location);
         if (block.K == 0 || !_loadedBlocks.Add(block))
@@ -180,6 +209,8 @@ public class PVPMap : MonoBehaviour
             }
             IsLoaded = true;
             MapData.UpdateTiles(payload["tiles"]);
+            if (onLoaded != null)
+                onLoaded();
         }, false, false);
     }
 
@@ -235,6 +266,7 @@ public class PVPMap : MonoBehaviour
                 _tileViews[tile.Location] = view;
             }
             view.transform.position = tile.Position;
+            tile.TileView.TileAsset = view;
             if (ResSpriteIndicator.CanHaveIndicator(tile))
             {
                 ResSpriteIndicator indicator = view.GetComponentInChildren<ResSpriteIndicator>(true);

@@ -76,6 +76,31 @@ public class PlayerData
 	}
 
 	/// <summary>
+	/// 联盟R4及以上（title >= 4）。
+	/// </summary>
+	public bool isAllianceR4Member
+	{
+		get
+		{
+			AllianceData alliance = allianceData;
+			AllianceMemberData member = alliance != null ? alliance.GetSelfMemberData() : null;
+			return member != null && member.title >= 4;
+		}
+	}
+
+	/// <summary>
+	/// 玩家当前在联盟1v1战场上（当前世界是1v1世界）。
+	/// </summary>
+	public bool IsInAlliance1v1
+	{
+		get
+		{
+			UserData user = userData;
+			return user != null && MapUtils.IsAlliance1v1World(user.current_world_id);
+		}
+	}
+
+	/// <summary>
 	/// 登录应答的payload：uid（已由令牌设好时不改）与概率说明链接。
 	/// </summary>
 	public void InitData(Hashtable preload)

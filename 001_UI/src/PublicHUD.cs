@@ -33,6 +33,14 @@ public class PublicHUD : MonoBehaviour
     /// </summary>
     public bool KingdomShow { get; set; }
 
+    /// <summary>
+    /// The map's coordinates HUD (PVPMap shows it), null while it isn't loaded.
+    /// </summary>
+    public MapCoordinateHud CoordinateHud
+    {
+        get { return UIManager.inst.GetComponentInChildren<MapCoordinateHud>(true); }
+    }
+
     public bool IsShow
     {
         get { return gameObject.activeInHierarchy; }

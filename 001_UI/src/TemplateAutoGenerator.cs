@@ -11,6 +11,7 @@ public class TemplateAutoGenerator
     private UIScrollView _scrollView;
     private UIWidgetContainer _widgetContainer;
     private GameObject _itemPrefab;
+    private GameObject _parent;
 
     private GameObjectPool _itemPool = new GameObjectPool();
 
@@ -21,11 +22,20 @@ public class TemplateAutoGenerator
     /// grid or table.
     /// </summary>
     public TemplateAutoGenerator(UIScrollView sw, UIWidgetContainer wc, GameObject template)
+        : this(sw, wc, template, null)
+    {
+    }
+
+    /// <summary>
+    /// The entries go under parent when given, else under the container.
+    /// </summary>
+    public TemplateAutoGenerator(UIScrollView sw, UIWidgetContainer wc, GameObject template, GameObject parent)
     {
         _scrollView = sw;
         _widgetContainer = wc;
         _itemPrefab = template;
-        _itemPool.Initialize(_itemPrefab, _widgetContainer.gameObject);
+        _parent = parent != null ? parent : _widgetContainer.gameObject;
+        _itemPool.Initialize(_itemPrefab, _parent);
     }
 
     public Dictionary<long, TemplateBaseUI> GetSlotDict()
@@ -156,7 +166,7 @@ public class TemplateAutoGenerator
 
     private TemplateBaseUI GenerateSlot()
     {
-        GameObject slot = _itemPool.AddChild(_widgetContainer.gameObject);
+        GameObject slot = _itemPool.AddChild(_parent);
         slot.SetActive(true);
         TemplateBaseUI ui = slot.GetComponent<TemplateBaseUI>();
         return ui;

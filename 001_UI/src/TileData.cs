@@ -34,6 +34,7 @@ public class TileData
 
     /// <summary>The map that holds the tile (for its position).</summary>
     public DynamicMapData MapData;
+    public TileView TileView = new TileView();
 
     public TileData()
     {

@@ -726,4 +726,22 @@ public static class Utils
         }
         return true;
     }
+
+    /// <summary>Asks the server again for the kingdom map's block that holds location, then calls back.</summary>
+    public static void RefreshBlock(Coordinate location, System.Action onRefreshed)
+    {
+        PVPSystem.Instance.Map.RefreshBlock(location, onRefreshed);
+    }
+
+    /// <summary>
+    /// Opens the story popup of an event: title and text terms, and the picture's path.
+    /// </summary>
+    public static void OpenGeneralPlotPopup(string titleKey, string descriptionKey, string bgPath)
+    {
+        GeneralPlotInstructionPopup.Parameter param = new GeneralPlotInstructionPopup.Parameter();
+        param.tile = XLAT(titleKey);
+        param.description = XLAT(descriptionKey);
+        param.bgPath = bgPath;
+        UI.UIManager.inst.OpenPopup("General/GeneralPlotInstructionPopup", param);
+    }
 }

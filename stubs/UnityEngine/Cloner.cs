@@ -57,6 +57,7 @@ namespace UnityEngine
             go.layer = src.layer;
             go.tag = src.tag;
             go.isStatic = src.isStatic;
+            go.m_Placeholder = src.m_Placeholder;
             map[src] = go;
             map[src.m_Transform] = go.m_Transform;
             Transform t = go.m_Transform, st = src.m_Transform;

@@ -127,11 +127,14 @@ namespace UnityEngine
             return c;
         }
 
+        // made from a placeholder prefab (the asset, its parts or their clones): a missing component is added on demand
+        internal bool m_Placeholder;
+
         public Component GetComponent(Type type)
         {
             foreach (Component c in m_Components)
                 if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
-            return null;
+            return m_Placeholder ? AssetPlaceholder.AddOnDemand(this, type) : null;
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(string type)

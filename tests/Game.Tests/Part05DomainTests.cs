@@ -42,6 +42,7 @@ namespace Game.Tests
             {
                 JobManager.Instance.Clear();
                 buildings.Clear();
+                buildings.BuildDB(new Hashtable());
             }
         }
 

@@ -212,4 +212,90 @@ public class Part21MapTests
             Assert.Null(PVPSystem.Instance.Map.transform.Find("march_3001"));
         }
     }
+
+    /// <summary>Builds a screen object as its prefab would hold it: each Component/GameObject field a child.</summary>
+    private static T Build<T>(string name) where T : MonoBehaviour
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(PVPSystem.Instance.Map.Tiles, false);
+        T main = go.AddComponent<T>();
+        foreach (System.Reflection.FieldInfo field in typeof(T).GetFields())
+        {
+            if (field.FieldType == typeof(GameObject))
+            {
+                GameObject child = new GameObject(field.Name);
+                child.transform.SetParent(go.transform, false);
+                field.SetValue(main, child);
+            }
+            else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+            {
+                GameObject child = new GameObject(field.Name);
+                child.transform.SetParent(go.transform, false);
+                field.SetValue(main, field.FieldType == typeof(Transform) ? child.transform : child.AddComponent(field.FieldType));
+            }
+        }
+        return main;
+    }
+
+    [Fact]
+    public void SpellRangeMarksTheCitiesItMayHitAndCastsOnThem()
+    {
+        using (new KingdomSession())
+        {
+            object heard = null;
+            Action<object> listener = d => heard = d;
+            MessageHub.inst.GetPortByAction("AllianceTemple:castSpell").AddEvent(listener);
+            SpellRangeHighlight spell = Build<SpellRangeHighlight>("SpellRangeHighlight");
+            spell.GridPrefab.AddComponent<SpellGrid>();
+            spell.InitCamera(UI.UIManager.inst.tileCamera);
+            TempleSkillInfo skill = ConfigManager.inst.DB_TempleSkill.GetData("temple_skill_meteor");
+
+            spell.Setup(PVPMapData.MapData.ConvertTileKXYToWorldCoordinate(new Coordinate(1, 630, 1290)), skill);
+
+            Assert.Equal(9, spell.GridRoot.childCount);
+            Assert.NotNull(spell.GridRoot.Find("spell_grid_topcorner"));
+            TileData enemy = PVPMapData.MapData.GetTileAt(new Coordinate(1, 630, 1290));
+            Assert.Equal(TileData.SpellAbleState.SpellAbleTrue, enemy.CurrentSpellAbleState);
+            Assert.Equal(TileData.SpellAbleState.SpellAbleFalse, PVPMapData.MapData.GetTileAt(new Coordinate(1, 630, 1288)).CurrentSpellAbleState);
+
+            spell.OnConfirmPressed();
+            RunUntil(() => heard != null);
+
+            MessageHub.inst.GetPortByAction("AllianceTemple:castSpell").RemoveEvent(listener);
+            Assert.NotNull(heard);
+
+            // Over the player's own city nothing may be hit, so nothing is cast.
+            spell.SetLocation(PVPMapData.MapData.ConvertTileKXYToWorldCoordinate(new Coordinate(1, 640, 1280)));
+            spell.ClearSelectedTiles();
+            spell.OnConfirmPressed();
+            Assert.Equal(TileData.SpellAbleState.SpellAbleFalse, PVPMapData.MapData.GetTileAt(new Coordinate(1, 640, 1280)).CurrentSpellAbleState);
+        }
+    }
+
+    [Fact]
+    public void TeleportHighlightShowsWhereTheCityFits()
+    {
+        using (new KingdomSession())
+        {
+            TeleportHighlight teleport = Build<TeleportHighlight>("TeleportHighlight");
+            teleport.Row1 = new[] { new GameObject("t").AddComponent<SpriteRenderer>(), new GameObject("r").AddComponent<SpriteRenderer>() };
+            teleport.Row2 = new[] { new GameObject("l").AddComponent<SpriteRenderer>(), new GameObject("b").AddComponent<SpriteRenderer>() };
+            teleport.Snap = new BoxCollider2D[0];
+            teleport.InitCamera(UI.UIManager.inst.tileCamera);
+            DynamicMapData map = PVPMapData.MapData;
+
+            teleport.Setup(TeleportMode.ADVANCE_TELEPORT, map, PVPSystem.Instance.Map.Tiles, map.ConvertTileKXYToWorldCoordinate(new Coordinate(1, 650, 1290)), 0);
+
+            Assert.Equal(TeleportMode.ADVANCE_TELEPORT, TeleportManager.Instance.CurrentTeleportMode);
+            Assert.True(teleport.BuyAndUseTeleport.gameObject.activeSelf);
+            Assert.True(teleport.BuyAndUseTeleport.isEnabled);
+            Assert.Equal(Color.green, teleport.Row1[0].material.color);
+
+            // Onto the other city: its tiles are taken.
+            teleport.Setup(TeleportMode.ADVANCE_TELEPORT, map, PVPSystem.Instance.Map.Tiles, map.ConvertTileKXYToWorldCoordinate(new Coordinate(1, 631, 1289)), 0);
+
+            Assert.False(teleport.BuyAndUseTeleport.isEnabled);
+            Assert.Equal(Color.red, teleport.Row2[1].material.color);
+        }
+    }
 }

@@ -13,6 +13,10 @@ namespace DB
 		public long allianceSymbolCode;
 		public long creatorId;
 		public long avaCoin;
+		/// <summary>
+		/// 联盟1v1商店里每件物品（item id）已兑换的数量（"ava_item_sale_amount"）。
+		/// </summary>
+		public System.Collections.Generic.Dictionary<long, long> avaItemSaleAmount = new System.Collections.Generic.Dictionary<long, long>();
 		public DataTable<AllianceMemberData> members = new DataTable<AllianceMemberData>("uid", (data, row) => data.Decode(row));
 
 		/// <summary>
@@ -32,6 +36,19 @@ namespace DB
 			ret |= DatabaseTools.UpdateData(data, "symbol_code", ref allianceSymbolCode);
 			ret |= DatabaseTools.UpdateData(data, "creator_id", ref creatorId);
 			ret |= DatabaseTools.UpdateData(data, "ava_coin", ref avaCoin);
+			Hashtable saleAmount = data["ava_item_sale_amount"] as Hashtable;
+			if (saleAmount != null)
+			{
+				avaItemSaleAmount.Clear();
+				foreach (DictionaryEntry entry in saleAmount)
+				{
+					long itemId = 0, amount = 0;
+					long.TryParse(entry.Key.ToString(), out itemId);
+					long.TryParse(entry.Value.ToString(), out amount);
+					avaItemSaleAmount[itemId] = amount;
+				}
+				ret = true;
+			}
 			if (data.ContainsKey("members"))
 			{
 				members.Update(data["members"], 0);

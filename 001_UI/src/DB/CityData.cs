@@ -12,6 +12,38 @@ namespace DB
 		public long level;
 		public Coordinate cityLocation;
 		public CityResourceInfo resources = new CityResourceInfo();
+		public CityBuildingsInfo buildings = new CityBuildingsInfo();
+		/// <summary>城市外观（装饰）id，没有时为空。</summary>
+		public string decoration;
+		/// <summary>"artifacts"：神器id -> {type, cd_end}。</summary>
+		public Hashtable artifacts = new Hashtable();
+		/// <summary>和平盾与活动免战的job id（没有时为0）。</summary>
+		public long peaceShieldJobId;
+		public long activityShieldJobId;
+
+		/// <summary>该类型（如"space_sword"）神器的id，没有时为0。</summary>
+		public long GetSpecificArtifact(string type)
+		{
+			foreach (DictionaryEntry entry in artifacts)
+			{
+				Hashtable artifact = entry.Value as Hashtable;
+				long id = 0;
+				if (artifact != null && type.Equals(artifact["type"]) && DatabaseTools.UpdateData(entry.Key, ref id))
+				{
+					return id;
+				}
+			}
+			return 0;
+		}
+
+		/// <summary>该神器在城里且冷却已过。</summary>
+		public bool HasAvailableArtifact(long artifactId)
+		{
+			Hashtable artifact = artifacts[artifactId.ToString()] as Hashtable;
+			long cdEnd = 0;
+			DatabaseTools.UpdateData(artifact, "cd_end", ref cdEnd);
+			return artifact != null && cdEnd <= NetServerTime.inst.ServerTimestamp;
+		}
 
 		public bool Decode(Hashtable data)
 		{
@@ -25,6 +57,18 @@ namespace DB
 			if (data.ContainsKey("resources"))
 			{
 				ret |= resources.Decode(data["resources"] as Hashtable);
+			}
+			if (data.ContainsKey("buildings"))
+			{
+				ret |= buildings.Decode(data["buildings"] as Hashtable);
+			}
+			ret |= DatabaseTools.UpdateData(data, "decoration", ref decoration);
+			ret |= DatabaseTools.UpdateData(data, "peace_shield_job_id", ref peaceShieldJobId);
+			ret |= DatabaseTools.UpdateData(data, "activity_shield_job_id", ref activityShieldJobId);
+			if (data["artifacts"] is Hashtable)
+			{
+				artifacts = (Hashtable)data["artifacts"];
+				ret = true;
 			}
 			return ret;
 		}

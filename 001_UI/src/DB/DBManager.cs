@@ -31,6 +31,13 @@ namespace DB
 		public LocalBenefitDB DB_Local_Benefit = new LocalBenefitDB();
 		public StatsDB DB_Stats = new StatsDB();
 		public MarchDB DB_March = new MarchDB();
+		public ZoneBorderDB DB_ZoneBorder = new ZoneBorderDB();
+		public HeroDB DB_hero = new HeroDB();
+		public AllianceWarehouseDB DB_AllianceWarehouse = new AllianceWarehouseDB();
+		public AllianceHospitalDB DB_AllianceHospital = new AllianceHospitalDB();
+		public AllianceValhallaDB DB_AllianceValhalla = new AllianceValhallaDB();
+		public RallyDB DB_Rally = new RallyDB();
+		public AllianceMagicDB DB_AllianceMagic = new AllianceMagicDB();
 
 		InventoryDB _heroInventory = new InventoryDB(BagType.Hero);
 		InventoryDB _dragonKnightInventory = new InventoryDB(BagType.DragonKnight);
@@ -55,6 +62,13 @@ namespace DB
 			DB_Local_Benefit.Clear();
 			DB_Stats.Clear();
 			DB_March.Clear();
+			DB_ZoneBorder.Clear();
+			DB_hero.Clear();
+			DB_AllianceWarehouse.Clear();
+			DB_AllianceHospital.Clear();
+			DB_AllianceValhalla.Clear();
+			DB_Rally.Clear();
+			DB_AllianceMagic.Clear();
 			JobManager.Instance.Clear();
 			UpdateDatas(data, timestamp);
 		}
@@ -90,9 +104,37 @@ namespace DB
 			{
 				DB_Stats.Update(tables["stats"], timestamp);
 			}
+			if (tables.ContainsKey("zone_border"))
+			{
+				DB_ZoneBorder.Update(tables["zone_border"], timestamp);
+			}
+			if (tables.ContainsKey("hero"))
+			{
+				DB_hero.Update(tables["hero"], timestamp);
+			}
+			if (tables.ContainsKey("alliance_warehouse"))
+			{
+				DB_AllianceWarehouse.Update(tables["alliance_warehouse"], timestamp);
+			}
+			if (tables.ContainsKey("alliance_hospital"))
+			{
+				DB_AllianceHospital.Update(tables["alliance_hospital"], timestamp);
+			}
+			if (tables.ContainsKey("alliance_valhalla"))
+			{
+				DB_AllianceValhalla.Update(tables["alliance_valhalla"], timestamp);
+			}
 			if (tables.ContainsKey("march"))
 			{
 				DB_March.Update(tables["march"], timestamp);
+			}
+			if (tables.ContainsKey("rally"))
+			{
+				DB_Rally.Update(tables["rally"], timestamp);
+			}
+			if (tables.ContainsKey("alliance_magic"))
+			{
+				DB_AllianceMagic.Update(tables["alliance_magic"], timestamp);
 			}
 			if (tables.ContainsKey("inventory"))
 			{

@@ -46,11 +46,12 @@ namespace UI
         public Camera ui2DCamera;
         public Camera ui2DOverlayCamera;
         /// <summary>The camera of the city scene, turned on once the city's background is in.</summary>
-        public Camera cityCamera;
+        public CityCamera cityCamera;
         /// <summary>The camera of the world map.</summary>
         public TileCamera tileCamera;
         public Toast toast;
         public SystemAnnouncement systemAnnouncement;
+        public SplashScreen splashScreen;
         public CloudScreen Cloud;
         public PublicHUD publicHUD;
         public PriorityPopupQueue priorityPopupQueue;
@@ -95,7 +96,12 @@ namespace UI
             if (ui2DOverlayCamera == null)
                 ui2DOverlayCamera = NewLayer("OverlayCamera", uiRoot.transform).gameObject.AddComponent<Camera>();
             if (cityCamera == null)
-                cityCamera = NewLayer("CityCamera", transform).gameObject.AddComponent<Camera>();
+            {
+                cityCamera = NewLayer("CityCamera", transform).gameObject.AddComponent<Camera>().gameObject.AddComponent<CityCamera>();
+                // It takes the touches of the city's buildings (layer "City") only.
+                cityCamera.GetComponent<Camera>().cullingMask = LayerMask.GetMask("City");
+                cityCamera.gameObject.AddComponent<UICamera>();
+            }
             if (tileCamera == null)
                 tileCamera = NewLayer("TileCamera", transform).gameObject.AddComponent<Camera>().gameObject.AddComponent<TileCamera>();
             _hudRoot = NewLayer("Huds", ui2DCamera.transform);
@@ -111,6 +117,15 @@ namespace UI
                 {
                     toast = go.GetComponent<Toast>();
                     toast.Hide();
+                }
+            }
+            if (splashScreen == null)
+            {
+                var go = Spawn("Prefab/UI/Common/SplashScreen", ui2DOverlayCamera.transform);
+                if (go != null)
+                {
+                    splashScreen = go.GetComponent<SplashScreen>();
+                    go.SetActive(false);
                 }
             }
             if (systemAnnouncement == null)

@@ -22,6 +22,16 @@ namespace Ixnelix
 		/// </summary>
 		public bool IsSdkInstalled () { return false; }
 
+		/// <summary>
+		/// The SDK's server environment ("sandbox" or "production"), set by its native configuration: none here.
+		/// </summary>
+		public string Environment { get { return string.Empty; } }
+
+		/// <summary>
+		/// Native windows (CMS pages...) the SDK has open over the game: none here.
+		/// </summary>
+		public int GetNativeWindowCount () { return 0; }
+
 		public void LogNewUser (string uid) { Debug.Log("ixnelix: new user " + uid); }
 
 		public void LogUserLogin (string uid) { Debug.Log("ixnelix: login " + uid); }

@@ -18,6 +18,21 @@ namespace Ixnelix
 			}
 		}
 
+		/// <summary>
+		/// The device model: there is none off a device.
+		/// </summary>
+		public string GetDeviceType () { return string.Empty; }
+
+		/// <summary>
+		/// Passes a message to the native CMS page; there is none here, so it is written to the log.
+		/// </summary>
+		public void sendMessageToCmsSDK (string json) { UnityEngine.Debug.Log("ixnelix: cms " + json); }
+
+		/// <summary>
+		/// Opens the native CMS page; there is none here, so it is written to the log.
+		/// </summary>
+		public void ShowCMS () { UnityEngine.Debug.Log("ixnelix: show cms"); }
+
 		public string GetOsVersion () { return Environment.OSVersion.VersionString; }
 
 		public string GetCurrentTimeZone () { return TimeZoneInfo.Local.Id; }

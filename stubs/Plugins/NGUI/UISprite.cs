@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UISprite: a sprite of an atlas, named by spriteName. Keeps its state, draws nothing.
+// Stand-in for NGUI's UISprite: an atlas sprite named by spriteName. Keeps its state, draws nothing.
 using UnityEngine;
 
 public class UISprite : UIBasicSprite

@@ -14,15 +14,6 @@ namespace XLua
 		readonly List<CustomLoader> mLoaders = new List<CustomLoader>();
 		Script mScript;
 
-		/// <summary>
-		/// MoonSharp's default loader probes for Unity's Resources, which this engine stand-in lacks;
-		/// the default is this loader (finding nothing without an environment) before any Script is made.
-		/// </summary>
-		static LuaEnv ()
-		{
-			Script.DefaultOptions.ScriptLoader = new Loader(null);
-		}
-
 		public LuaEnv ()
 		{
 			mScript = new Script(CoreModules.Preset_Complete);
@@ -74,12 +65,12 @@ namespace XLua
 
 			public override string ResolveModuleName (string modname, Table globalContext) { return modname; }
 
-			public override bool ScriptFileExists (string name) { string n = name; return mEnv != null && mEnv.Load(ref n) != null; }
+			public override bool ScriptFileExists (string name) { string n = name; return mEnv.Load(ref n) != null; }
 
 			public override object LoadFile (string file, Table globalContext)
 			{
 				string n = file;
-				byte[] bytes = mEnv != null ? mEnv.Load(ref n) : null;
+				byte[] bytes = mEnv.Load(ref n);
 				if (bytes == null) throw new ScriptRuntimeException("module '" + file + "' not found");
 				return Encoding.UTF8.GetString(bytes);
 			}

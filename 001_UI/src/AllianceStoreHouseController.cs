@@ -1,0 +1,6 @@
+/// <summary>
+/// The view of the alliance warehouse on the map.
+/// </summary>
+public class AllianceStoreHouseController : AllianceBuildingController
+{
+}
