@@ -1,5 +1,4 @@
 using System;
-using Proto;
 using UI;
 using Newtonsoft.Json;
 using Wrpc;
@@ -137,7 +136,7 @@ public class Alliance1v1HUD : MonoBehaviour {
             _sidePanel.AddListeners();
             if (callback != null)
                 callback();
-        }, null, null);
+        }, null);
     }
 
     private void ShowSidePanelByPref()

@@ -243,7 +243,7 @@ public class Alliance1v1MinimapPopup : BaseMiniMap
     {
         foreach (var item in Alliance1v1MapManager.Instance.MiniMapMonsterList)
         {
-            DB.Alliance1v1MonsterInfo monsterInfo = ConfigManager.inst.DB_Alliance1v1Monster.Get(item.MonsterID);
+            Alliance1v1MonsterInfo monsterInfo = ConfigManager.inst.DB_Alliance1v1Monster.Get(item.MonsterID);
 
             GameObject go = Instantiate(_TagMonsterPosition.gameObject);
             go.transform.SetParent(_Monsters.transform);

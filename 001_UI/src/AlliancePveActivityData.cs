@@ -103,6 +103,10 @@ public class AlliancePveActivityData : ActivityBaseData
     /// </summary>
     public long InvasionLevel { get { return invasionLevel; } }
     /// <summary>
+    /// 当前时间段（从活动开始起按 periodInterval 计，第一段为 0）
+    /// </summary>
+    public long CurrentPeriod { get { return periodInterval > 0 ? (NetServerTime.inst.ServerTimestamp - openTime) / periodInterval : 0; } }
+    /// <summary>
     /// 每个玩家参与围攻的次数
     /// </summary>
     public Dictionary<long, long> UserJoinData { get { return userJoinData; } }

@@ -73,7 +73,7 @@ public class BarracksBennifitComponent : MonoBehaviour
                     if (ConfigManager.inst.DB_Properties[string.Format(BENNIFITKEYS[i], tid)] != null)
                     {
                         nameLabels[i].text = ConfigManager.inst.DB_Properties[string.Format(BENNIFITKEYS[i], tid)].Name;
-                        valueLabels[i].text = info.hero.value.ToString();
+                        valueLabels[i].text = info.hero.ToString();
                         showBenifits = true;
                     }
                     else
@@ -86,7 +86,7 @@ public class BarracksBennifitComponent : MonoBehaviour
                     if (ConfigManager.inst.DB_Properties[string.Format(BENNIFITKEYS[i], tid)] != null)
                     {
                         nameLabels[i].text = ConfigManager.inst.DB_Properties[string.Format(BENNIFITKEYS[i], tid)].Name;
-                        valueLabels[i].text = info.research.value.ToString();
+                        valueLabels[i].text = info.research.ToString();
                         showBenifits = true;
                     }
                     else
@@ -99,7 +99,7 @@ public class BarracksBennifitComponent : MonoBehaviour
                     if (ConfigManager.inst.DB_Properties[string.Format(BENNIFITKEYS[i], tid)] != null)
                     {
                         nameLabels[i].text = ConfigManager.inst.DB_Properties[string.Format(BENNIFITKEYS[i], tid)].Name;
-                        valueLabels[i].text = info.building.value.ToString();
+                        valueLabels[i].text = info.building.ToString();
                         showBenifits = true;
                     }
                     else

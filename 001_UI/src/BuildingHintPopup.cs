@@ -57,10 +57,12 @@ public class BuildingHintPopup : Popup {
 				
 				ResRewardsInfo.Data item = new ResRewardsInfo.Data();
 				// Entries whose values are not integers are skipped.
-				if(!int.TryParse(e.Value.ToString(), out item.count))
+				int count;
+				if(!int.TryParse(e.Value.ToString(), out count))
 				{
 					continue;
 				}
+				item.count = count;
 				
 				switch(e.Key.ToString())
 				{

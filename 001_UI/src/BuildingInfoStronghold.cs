@@ -162,7 +162,7 @@ public class BuildingInfoStronghold : Dialog
             city.totalTroops.totalTroopsCount + city.totalTroops.totalTrapsCount;
 
         int level = CityManager.inst.GetHighestBuildingLevelFor("stronghold");
-        int maxLevel = ConfigManager.inst._DB_Building.GetMaxLevelByType("stronghold");
+        int maxLevel = ConfigManager.inst.DB_Building.GetMaxLevelByType("stronghold");
         mStrongholdLevel.text = string.Format("LV. {0}[aaaaaa]/{1}", level, maxLevel);
 
         // Unsubscribed only in OnBackBtnPressed. If the dialog closes some other way, the handler

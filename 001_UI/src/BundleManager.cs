@@ -20,14 +20,20 @@ public class BundleManager
         }
     }
 
-    public Action<string> onBundleLoaded;
+    public Action<string, bool> onBundleLoaded;
     private readonly HashSet<string> _loaded = new HashSet<string>();
 
     public void LoadBasicBundle(string name)
     {
         if (_loaded.Add(name) && onBundleLoaded != null)
         {
-            onBundleLoaded(name);
+            onBundleLoaded(name, true);
         }
+    }
+
+    /// <summary>Loads a bundle that a scene needs (e.g. "ota+demon_invasion") ahead of it.</summary>
+    public void CacheBundle(string name)
+    {
+        LoadBasicBundle(name);
     }
 }

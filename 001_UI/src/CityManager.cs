@@ -203,6 +203,27 @@ public class CityManager
         return (int)ConfigManager.inst.DB_GameConfig.GetLongValue("free_speed_up_time");
     }
 
+    /// <summary>Each building's name, income (resource buildings; else -1) and level: resource buildings in rural, the others in urban.</summary>
+    public void GetBuildingLevelData(ArrayList rural, ArrayList urban)
+    {
+        foreach (BuildingItem item in GetBuildings())
+            (Array.IndexOf(RESOURCE_BUILDINGS, item.mType) >= 0 ? rural : urban).Add(GetBuildingLevelInfo(item));
+    }
+
+    public void GetBuildingLevelDataOfType(string type, ArrayList list)
+    {
+        foreach (BuildingItem item in GetBuildingsByType(type))
+            list.Add(GetBuildingLevelInfo(item));
+    }
+
+    private StrongholdInfoDlg.BuildingLevelInfo GetBuildingLevelInfo(BuildingItem item)
+    {
+        BuildingInfo info = ConfigManager.inst.DB_Building.GetData(item.mType, item.mLevel);
+        bool resource = Array.IndexOf(RESOURCE_BUILDINGS, item.mType) >= 0;
+        return new StrongholdInfoDlg.BuildingLevelInfo(info == null ? item.mType : info.Building_LOC_ID,
+            resource && info != null ? (int)info.Benefit_Value_1 : -1, item.mLevel);
+    }
+
     public long GetTotalIncomeForResourceOfType(ResourceTypes type)
     {
         return (long)SumBenefit(type, true);

@@ -25,6 +25,8 @@ public class ConfigEquipmentMainInfo : BaseInfo
 	public long itemID;
 	[Config(Name = "equipment_handbook_id")]
 	public long equipmentHandbookid;
+	[Config(Name = "gem_slot_conditions", CustomParse = true, CustomType = typeof(GemSlotConditions))]
+	public GemSlotConditions GemSlotConditions = new GemSlotConditions();
 
 	public string LocName
 	{

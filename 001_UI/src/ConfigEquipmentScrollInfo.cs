@@ -9,6 +9,8 @@ public class ConfigEquipmentScrollInfo : BaseInfo
 	public long equipmenID;
 	[Config(Name = "image")]
 	public string Image;
+	[Config(Name = "materials", CustomParse = true, CustomType = typeof(Materials))]
+	public Materials Materials = new Materials();
 
 	public string ImagePath(BagType bagType)
 	{

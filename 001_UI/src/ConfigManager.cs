@@ -250,4 +250,34 @@ public class ConfigManager
 	public ConfigAllianceBuildings DB_AllianceBuildings { get { return Load(ref _AllianceBuildings, "alliance_buildings"); } }
 	ConfigWorldBoss _WorldBoss;
 	public ConfigWorldBoss DB_WorldBoss { get { return Load(ref _WorldBoss, "world_boss"); } }
+	ConfigWonderScoreMain _WonderScoreMain;
+	public ConfigWonderScoreMain DB_WonderScoreMain { get { return Load(ref _WonderScoreMain, "wonder_score_main"); } }
+	ConfigDemonInvadeGroup _demonInvadeGroup;
+	public ConfigDemonInvadeGroup DB_demonInvadeGroup { get { return Load(ref _demonInvadeGroup, "demon_invade_group"); } }
+	ConfigDemonInvadeMain _demonInvadeMain;
+	public ConfigDemonInvadeMain DB_demonInvadeMain { get { return Load(ref _demonInvadeMain, "demon_invade_main"); } }
+	ConfigDemonInvadeRewards _DemonInvadeRewards;
+	public ConfigDemonInvadeRewards DB_DemonInvadeRewards { get { return Load(ref _DemonInvadeRewards, "demon_invade_rewards"); } }
+	ConfigDemonInvadeMonsterMain _demonInvadeMonsterMain;
+	public ConfigDemonInvadeMonsterMain DB_demonInvadeMonsterMain { get { return Load(ref _demonInvadeMonsterMain, "demon_invade_monster_main"); } }
+	ConfigDemonInvadeMonsterType _demonInvadeMonsterType;
+	public ConfigDemonInvadeMonsterType DB_demonInvadeMonsterType { get { return Load(ref _demonInvadeMonsterType, "demon_invade_monster_type"); } }
+	ConfigEquipmentSuitEnhance _EquipmentSuitEnhance;
+	public ConfigEquipmentSuitEnhance DB_EquipmentSuitEnhance { get { return Load(ref _EquipmentSuitEnhance, "equipment_suit_enhance"); } }
+	ConfigEquipmentSuitMain _EquipmentSuitMain;
+	public ConfigEquipmentSuitMain DB_EquipmentSuitMain { get { return Load(ref _EquipmentSuitMain, "equipment_suit_main"); } }
+	ConfigEquipmentSuitGroup _EquipmentSuitGroup;
+	public ConfigEquipmentSuitGroup DB_EquipmentSuitGroup { get { return Load(ref _EquipmentSuitGroup, "equipment_suit_group"); } }
+	ConfigSmithBlessingBenefit _smithBlessingBenefit;
+	public ConfigSmithBlessingBenefit DB_smithBlessingBenefit { get { return Load(ref _smithBlessingBenefit, "smith_blessing_benefit"); } }
+	ConfigBuildingIdle _BuildingIdle;
+	public ConfigBuildingIdle DB_BuildingIdle { get { return Load(ref _BuildingIdle, "building_idle"); } }
+	ConfigBuildingIdleCommon _BuildingIdleCommon;
+	public ConfigBuildingIdleCommon DB_BuildingIdleCommon { get { return Load(ref _BuildingIdleCommon, "building_idle_common"); } }
+	ConfigEquipmentGem _EquipmentGem;
+	public ConfigEquipmentGem DB_EquipmentGem { get { return Load(ref _EquipmentGem, "equipment_gem"); } }
+	ConfigLookup _Lookup;
+	public ConfigLookup DB_Lookup { get { return Load(ref _Lookup, "lookup"); } }
+	ConfigKingdomDefinitions _KingdomDefinitions;
+	public ConfigKingdomDefinitions DB_KingdomDefinitions { get { return Load(ref _KingdomDefinitions, "kingdom_definitions"); } }
 }

@@ -82,7 +82,7 @@ public class DailyTaskMagicTower : MonoBehaviour
     {
         if (MerlinTowerPayload.Instance.IsActivityOn)
         {
-            if (MerlinTowerPayload.Instance.TowerState == TowerStat.OPEN)
+            if (MerlinTowerPayload.Instance.TowerState == MerlinTowerState.Opened)
             {
                 UI.UIManager.inst.OpenDlg("MerlinTower/MerlinTowerDlg", null, true, true, true);
             }

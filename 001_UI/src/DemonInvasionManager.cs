@@ -1246,5 +1246,39 @@ public class DemonInvasionManager
         return result;
     }
 
+
+    /// <summary>
+    /// The defenders of a fortress, each with the size of its troops (0 when unknown).
+    /// </summary>
+    public Dictionary<long, long> GetAllUserInFortress(long fortressID)
+    {
+        Dictionary<long, List<long>> dictData = ActivityManager.Instance.alliancePveData.CastleUserMap;
+        if (dictData == null || !dictData.ContainsKey(fortressID))
+            return null;
+        Dictionary<long, long> result = new Dictionary<long, long>();
+        foreach (long uid in dictData[fortressID])
+        {
+            long count = 0;
+            Hashtable troops;
+            if (userTroopMap.TryGetValue(uid, out troops) && troops != null)
+            {
+                foreach (DictionaryEntry troop in troops)
+                {
+                    long value;
+                    if (troop.Value != null && long.TryParse(troop.Value.ToString(), out value))
+                        count += value;
+                }
+            }
+            result[uid] = count;
+        }
+        return result;
+    }
+
+    public bool IsUserInFortress(long uid, int fortressID)
+    {
+        Dictionary<long, List<long>> dictData = ActivityManager.Instance.alliancePveData.CastleUserMap;
+        return dictData != null && dictData.ContainsKey(fortressID) && dictData[fortressID].Contains(uid);
+    }
+
     #endregion
 }

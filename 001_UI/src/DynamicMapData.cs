@@ -243,19 +243,19 @@ public class DynamicMapData
     }
 
     /// <summary>
-    /// The nearest tile around location, ring by ring out to CITY_SEARCH_RADIUS, where a city (size
-    /// 2) fits on open ground; null if none.
+    /// The nearest tile around location, ring by ring out to CITY_SEARCH_RADIUS half-tile steps, where
+    /// a city (size 2) fits on open ground; null if none.
     /// </summary>
     public TileData GetNearEmptyTileForCity(Coordinate location)
     {
-        const int CITY_SEARCH_RADIUS = 20;
+        const int CITY_SEARCH_RADIUS = 40;
         for (int ring = 0; ring <= CITY_SEARCH_RADIUS; ring++)
         {
-            for (int dx = -2 * ring; dx <= 2 * ring; dx++)
+            for (int dx = -ring; dx <= ring; dx++)
             {
-                for (int dy = -2 * ring; dy <= 2 * ring; dy++)
+                for (int dy = -ring; dy <= ring; dy++)
                 {
-                    if (Math.Max(Math.Abs(dx), Math.Abs(dy)) != 2 * ring && ring > 0 || (dx + dy) % 2 != 0)
+                    if (Math.Max(Math.Abs(dx), Math.Abs(dy)) != ring || (dx + dy) % 2 != 0)
                         continue;
                     Coordinate target = new Coordinate(location.K, location.X + dx, location.Y + dy);
                     if (IsFreeForCity(target))

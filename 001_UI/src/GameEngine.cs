@@ -30,6 +30,8 @@ public class GameEngine : MonoBehaviour
 
     public static GameEngine Instance { get; private set; }
 
+    public GameEvents events = new GameEvents();
+
     public static bool IsReady()
     {
         return Instance != null && Instance._ready;

@@ -42,7 +42,8 @@ public class IAPStoreMonthlySpecialDlg : Dialog
         public enum DisplayType
         {
             MonthlySpecial,
-            All
+            All,
+            Alliance1v1
         }
     }
 

@@ -95,6 +95,14 @@ public class ItemBag
 		return list;
 	}
 
+	/// <summary>
+	/// 持有的装备材料（equipment类型的物品，数量大于0），按internalId顺序；两种背包的材料相同。
+	/// </summary>
+	public List<ConsumableItemData> GetConsumableEquipmentMaterialItems(BagType bagType)
+	{
+		return GetItemsByCategory("equipment", ItemType.equipment).FindAll(x => x.quantity > 0);
+	}
+
 	public int GetShopItemPrice(string shopId)
 	{
 		ShopStaticInfo info = ConfigManager.inst.DB_Shop.GetShopData(shopId);
@@ -105,6 +113,15 @@ public class ItemBag
 	{
 		ShopStaticInfo info = ConfigManager.inst.DB_Shop.GetShopDataByInternalId(shopInternalId);
 		return info != null ? info.Price : 0;
+	}
+
+	/// <summary>
+	/// 商品的折扣；没有该商品为0。
+	/// </summary>
+	public float GetShopItemDiscount(string shopId)
+	{
+		ShopStaticInfo info = ConfigManager.inst.DB_Shop.GetShopData(shopId);
+		return info != null ? info.Discount : 0;
 	}
 
 	public long GetItemCountByShopID(string shopId)
@@ -127,7 +144,7 @@ public class ItemBag
 		Hashtable postData = extra != null ? (Hashtable)extra.Clone() : new Hashtable();
 		postData["item_id"] = internalId;
 		postData["amount"] = count;
-		MessageHub.inst.GetPortByAction("item:use").SendRequest(postData, callback, true);
+		MessageHub.inst.GetPortByAction("Item:use").SendRequest(postData, callback, true);
 	}
 
 	public void UseItem(string id, Hashtable extra, Action<bool, object> callback)
@@ -141,7 +158,7 @@ public class ItemBag
 		Hashtable postData = extra != null ? (Hashtable)extra.Clone() : new Hashtable();
 		postData["shop_id"] = shopInternalId;
 		postData["amount"] = count;
-		MessageHub.inst.GetPortByAction("item:buyAndUse").SendRequest(postData, callback, true);
+		MessageHub.inst.GetPortByAction("Item:buyAndUse").SendRequest(postData, callback, true);
 	}
 
 	public void BuyAndUseShopItem(string shopId, Hashtable extra, Action<bool, object> callback)
@@ -164,5 +181,94 @@ public class ItemBag
 		{
 			BuyAndUseShopItem(shopId, extra, callback);
 		}
+	}
+
+	/// <summary>
+	/// 所需金币：requirement里"time"（秒，按"jobType"换算）、"alliance1v1_hospital_heal_time"（秒），
+	/// 以及"resources"（ItemType -> 数量）与"items"（商品internalId -> 数量）中玩家缺少的部分。
+	/// </summary>
+	public static int CalculateCost(Hashtable requirement)
+	{
+		double gold = 0;
+		long time = 0;
+		if (DatabaseTools.UpdateData(requirement, "time", ref time))
+		{
+			JobEvent jobType = requirement["jobType"] is JobEvent ? (JobEvent)requirement["jobType"] : JobEvent.JOB_UNKNOWN;
+			gold += RequireResourceManager.Instance.GetTimeCostGold(time, jobType);
+		}
+		time = 0;
+		if (DatabaseTools.UpdateData(requirement, "alliance1v1_hospital_heal_time", ref time))
+		{
+			gold += RequireResourceManager.Instance.GetTimeCostGold(time, JobEvent.JOB_ALLIANCE_HEALING_TROOPS);
+		}
+		foreach (var lack in CalculateLackResources(requirement))
+		{
+			gold += Math.Ceiling((double)lack.Value / ConfigManager.inst.DB_GameConfig.GetIntValue(lack.Key + "_per_gold", 1));
+		}
+		foreach (var lack in CalculateLackItems(requirement))
+		{
+			gold += lack.Value * Instance.GetShopItemPrice(long.Parse(lack.Key));
+		}
+		return (int)Math.Ceiling(gold);
+	}
+
+	/// <summary>
+	/// requirement["resources"]（ItemType -> 数量）里玩家不够的资源：资源名 -> 缺少的数量。
+	/// </summary>
+	public static Dictionary<string, long> CalculateLackResources(Hashtable requirement)
+	{
+		Dictionary<string, long> lacks = new Dictionary<string, long>();
+		Hashtable resources = requirement != null ? requirement["resources"] as Hashtable : null;
+		if (resources == null)
+		{
+			return lacks;
+		}
+		CityData city = PlayerData.inst.playerCityData;
+		foreach (DictionaryEntry entry in resources)
+		{
+			long need = 0;
+			DatabaseTools.UpdateData(entry.Value, ref need);
+			double have = 0;
+			switch (entry.Key.ToString())
+			{
+				case "food": have = city != null ? city.resources.GetCurrentResource(CityResourceInfo.ResourceType.FOOD) : 0; break;
+				case "wood": have = city != null ? city.resources.GetCurrentResource(CityResourceInfo.ResourceType.WOOD) : 0; break;
+				case "silver": have = city != null ? city.resources.GetCurrentResource(CityResourceInfo.ResourceType.SILVER) : 0; break;
+				case "ore": have = city != null ? city.resources.GetCurrentResource(CityResourceInfo.ResourceType.ORE) : 0; break;
+				case "steel": have = PlayerData.inst.userData != null ? PlayerData.inst.userData.currency.steel : 0; break;
+			}
+			if (need > have)
+			{
+				lacks[entry.Key.ToString()] = need - (long)have;
+			}
+		}
+		return lacks;
+	}
+
+	/// <summary>
+	/// requirement["items"]（商品internalId -> 数量）里玩家不够的物品：商品internalId -> 缺少的数量。
+	/// </summary>
+	public static Dictionary<string, long> CalculateLackItems(Hashtable requirement)
+	{
+		Dictionary<string, long> lacks = new Dictionary<string, long>();
+		Hashtable items = requirement != null ? requirement["items"] as Hashtable : null;
+		if (items == null)
+		{
+			return lacks;
+		}
+		foreach (DictionaryEntry entry in items)
+		{
+			long shopInternalId = 0;
+			long need = 0;
+			DatabaseTools.UpdateData(entry.Key, ref shopInternalId);
+			DatabaseTools.UpdateData(entry.Value, ref need);
+			ShopStaticInfo shop = ConfigManager.inst.DB_Shop.GetShopDataByInternalId(shopInternalId);
+			long have = shop != null ? Instance.GetItemCount(shop.Item_InternalId) : 0;
+			if (need > have)
+			{
+				lacks[entry.Key.ToString()] = need - have;
+			}
+		}
+		return lacks;
 	}
 }

@@ -171,6 +171,14 @@ public class ItemIconRenderer : MonoBehaviour
 		Utils.ShowItemTip (_itemId, this.transform);
 	}
 
+	/// <summary>
+	/// Lets go of the icon's texture, before the renderer is destroyed.
+	/// </summary>
+	public void Release()
+	{
+		this.itemTexture.mainTexture = null;
+	}
+
 	private void HideItemFrames()
 	{
 		NGUITools.SetActive(this.equipmentItemFrame.gameObject, false);

@@ -21,6 +21,8 @@ public class ItemStaticInfo : BaseInfo
 	public int RequireLev;
 	[Config(Name = "value")]
 	public double Value;
+	[Config(Name = "usable")]
+	public int Usable;
 	[Config(Name = "param_1")]
 	public string Param1;
 	[Config(Name = "param_2")]

@@ -94,6 +94,11 @@ public class NewTutorial
         Run(steps, index < 0 ? 0 : index);
     }
 
+    public void TriggerArrageTroopsTutorialInMagicLadder()
+    {
+        StartPipeline("arrange_troops_in_magic_ladder");
+    }
+
     void Run(List<string> steps, int from)
     {
         List<TutorialData> list = new List<TutorialData>();

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The view of a map tile: its footprint in tiles (xSize by ySize; IsCenter when the view is
 /// centred on the tile instead of starting at it) and the definition it was made from. Each frame
-/// its renderer's sorting order follows its height on the map, so lower tiles draw over higher ones.
+/// its renderer's sorting order follows its row on the map, so lower tiles draw over higher ones.
 /// </summary>
 public class PVETile : MonoBehaviour
 {
@@ -30,7 +30,7 @@ public class PVETile : MonoBehaviour
     {
         if (_sortingRenderer)
         {
-            _sortingRenderer.sortingOrder = -(int)(transform.localPosition.y / DynamicMapData.HALF_TILE_HEIGHT);
+            _sortingRenderer.sortingOrder = -(int)(transform.position.y / (DynamicMapData.HALF_TILE_HEIGHT * DynamicMapData.TILE_MAP_SCALE));
         }
     }
 }

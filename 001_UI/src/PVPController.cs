@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// What the player does on the kingdom map: a touch on a tile selects it (CurTile) and opens the
-/// ring of buttons for it; the ring's buttons act on the selected tile.
+/// What the player does on the kingdom map: a touch on a tile selects it (CurTile), which the
+/// actions on "the current tile" act on; CloseCircle drops the selection.
 /// </summary>
 public class PVPController : MonoBehaviour
 {

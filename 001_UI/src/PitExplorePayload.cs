@@ -16,6 +16,15 @@ public class PitExplorePayload
         }
     }
 
+    /// <summary>One player's place in a ranking, with when it was reached.</summary>
+    public class PitRankDataWithTime
+    {
+        public long rank;
+        public string name = string.Empty;
+        public long score;
+        public long time;
+    }
+
     public long PitTeleportTimes;
 
     public int PitTeleportCost

@@ -70,6 +70,14 @@ public class PlayerData
 		}
 	}
 
+	/// <summary>
+	/// 玩家的英雄（领主）：等级与穿戴的装备。
+	/// </summary>
+	public HeroData heroData
+	{
+		get { return DBManager.inst.DB_hero.Get(uid); }
+	}
+
 	public AllianceData allianceData
 	{
 		get { return allianceId != 0 ? DBManager.inst.DB_Alliance.Get(allianceId) : null; }

@@ -15,6 +15,7 @@ public class PublicHUD : MonoBehaviour
     public UIButton mQuestBtn;
     public UIButton mAllianceBtn;
     public UIButton mKingdomBtn;
+    public HeroMiniDlg heroMiniDlg;
 
     public SimpleContainer leftAnchor;
     public SimpleContainer rightAnchor;

@@ -9,6 +9,11 @@ public class ShopStaticInfo : BaseInfo
 	public int Price;
 	[Config(Name = "is_sell")]
 	public bool IsSell;
+	/// <summary>
+	/// 折扣（0.8为八折）；0为不打折。
+	/// </summary>
+	[Config(Name = "discount")]
+	public float Discount;
 	[Config(Name = "image")]
 	public string Image;
 

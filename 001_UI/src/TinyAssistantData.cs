@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using UI;
-using Assets.Scripts.Model;
 
 /// <summary>
 /// Step description for one assistant task; Param1, Param2 and ExtraData carry different meanings

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Telnefen.Code.Logic;
 using UI;
-using Assets.Scripts.Model;
-using Story;
 
 /// <summary>
 /// Points the player at a city building, choosing the hint class from Data.

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
-using Telnefen.Code.Logic;
 using UI;
-using Assets.Scripts.Model;
 
 /// <summary>
 /// Points at a main-screen HUD button and finishes when that button is clicked.

@@ -1,9 +1,6 @@
 using UnityEngine;
 using UI;
 using System.Collections.Generic;
-using Telnefen.Core.Logic;
-using Assets.Scripts.Model;
-using Telnefen.Code.Logic;
 
 /// <summary>
 /// Shows one NPC line from Param1 and finishes when the dialogue is closed.

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 using UI;
-using Telnefen.Code.Logic;
-using Telnefen.Core.Logic;
-using Assets.Scripts.Model;
 
 /// <summary>
 /// Opens the popup named by Param1 if needed, then highlights the child named by Param2 and

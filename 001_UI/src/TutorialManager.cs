@@ -42,6 +42,12 @@ public class TutorialManager
 
     public bool IsRunning { get; private set; }
 
+    /// <summary>The step shown now, null when no run goes on.</summary>
+    public TutorialData CurrentStep
+    {
+        get { return _current == null ? null : _current.Data; }
+    }
+
     public void Run(List<TutorialData> steps)
     {
         if (IsRunning || steps == null || steps.Count == 0)

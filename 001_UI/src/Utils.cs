@@ -728,7 +728,7 @@ public static class Utils
     }
 
     /// <summary>Asks the server again for the kingdom map's block that holds location, then calls back.</summary>
-    public static void RefreshBlock(Coordinate location, System.Action onRefreshed)
+    public static void RefreshBlock(Coordinate location, System.Action onRefreshed = null)
     {
         PVPSystem.Instance.Map.RefreshBlock(location, onRefreshed);
     }
@@ -744,4 +744,100 @@ public static class Utils
         param.bgPath = bgPath;
         UI.UIManager.inst.OpenPopup("General/GeneralPlotInstructionPopup", param);
     }
+
+    /// <summary>The player is an alliance member of rank R4 or above.</summary>
+    public static bool IsR4Member()
+    {
+        return PlayerData.inst.isAllianceR4Member;
+    }
+
+    #region Equipment (equipment part)
+
+    /// <summary>The label in the colour of the item quality.</summary>
+    public static void SetItemNormalName(UILabel label, int quality)
+    {
+        EquipmentManager.Instance.ConfigQualityLabelWithColor(label, quality);
+    }
+
+    /// <summary>The item's name, in the colour of its quality.</summary>
+    public static void SetItemName(UILabel label, long itemId)
+    {
+        ItemStaticInfo info = ConfigManager.inst.DB_Items.GetItem(itemId);
+        if (info != null)
+        {
+            label.text = info.LocName;
+            SetItemNormalName(label, info.Quality);
+        }
+    }
+
+    /// <summary>
+    /// What wearing addItem in place of removeItem (either may be null) changes: the benefits of
+    /// the piece put on and of the piece taken off, at their enhance levels, and the enhance
+    /// resonance tier gained and lost (both null when the tier stays).
+    /// </summary>
+    public static void GetEquipmentBenefitChangedInfo(BagType bagType, DB.InventoryItemData addItem, DB.InventoryItemData removeItem,
+        out List<Benefits.BenefitValuePair> allRemovedBenefit, out List<Benefits.BenefitValuePair> allAddedBenefit,
+        out ConfigEquipmentSuitEnhanceInfo addEquipmentSuitEnhance, out ConfigEquipmentSuitEnhanceInfo delEquipmentSuitEnhance)
+    {
+        allAddedBenefit = GetEquipmentBenefits(bagType, addItem);
+        allRemovedBenefit = GetEquipmentBenefits(bagType, removeItem);
+        List<DB.InventoryItemData> worn = DB.DBManager.inst.GetInventory(bagType).GetEquippedItemsByID(PlayerData.inst.uid);
+        List<int> before = worn.ConvertAll(x => x.enhanced);
+        List<DB.InventoryItemData> after = worn.FindAll(x => removeItem == null || x.itemId != removeItem.itemId);
+        if (addItem != null && !after.Exists(x => x.itemId == addItem.itemId))
+            after.Add(addItem);
+        GetSuitEnhanceChange(bagType, before, after.ConvertAll(x => x.enhanced), out delEquipmentSuitEnhance, out addEquipmentSuitEnhance);
+    }
+
+    /// <summary>
+    /// The enhance resonance tier before and after item's last enhancement (item.enhanced is the
+    /// new level); both null when the tier stays.
+    /// </summary>
+    public static void GetEquipmentBenefitChangeInfoAfterEnhancement(BagType bagType, DB.InventoryItemData item,
+        out ConfigEquipmentSuitEnhanceInfo curSuitEnhanceInfo, out ConfigEquipmentSuitEnhanceInfo newSuitEnhanceInfo)
+    {
+        List<DB.InventoryItemData> worn = DB.DBManager.inst.GetInventory(bagType).GetEquippedItemsByID(PlayerData.inst.uid);
+        List<int> after = worn.ConvertAll(x => x.enhanced);
+        List<int> before = worn.ConvertAll(x => x.itemId == item.itemId ? x.enhanced - 1 : x.enhanced);
+        GetSuitEnhanceChange(bagType, before, after, out curSuitEnhanceInfo, out newSuitEnhanceInfo);
+    }
+
+    static List<Benefits.BenefitValuePair> GetEquipmentBenefits(BagType bagType, DB.InventoryItemData item)
+    {
+        if (item != null)
+        {
+            ConfigEquipmentPropertyInfo property = ConfigManager.inst.GetEquipmentProperty(bagType).GetDataByEquipIDAndEnhanceLevel(item.internalId, item.enhanced);
+            if (property != null && property.benefits != null)
+                return property.benefits.GetBenefitsPairs();
+        }
+        return new List<Benefits.BenefitValuePair>();
+    }
+
+    /// <summary>
+    /// The resonance level of a worn set is the lowest enhance level of its pieces, 0 with fewer
+    /// than six pieces worn.
+    /// </summary>
+    static void GetSuitEnhanceChange(BagType bagType, List<int> before, List<int> after,
+        out ConfigEquipmentSuitEnhanceInfo oldTier, out ConfigEquipmentSuitEnhanceInfo newTier)
+    {
+        oldTier = ConfigManager.inst.DB_EquipmentSuitEnhance.GetLessEqual(GetSuitEnhanceLevel(before), bagType);
+        newTier = ConfigManager.inst.DB_EquipmentSuitEnhance.GetLessEqual(GetSuitEnhanceLevel(after), bagType);
+        if (oldTier == newTier)
+        {
+            oldTier = null;
+            newTier = null;
+        }
+    }
+
+    static long GetSuitEnhanceLevel(List<int> enhanceLevels)
+    {
+        if (enhanceLevels.Count < 6)
+            return 0;
+        int level = int.MaxValue;
+        foreach (int enhanced in enhanceLevels)
+            level = Math.Min(level, enhanced);
+        return level;
+    }
+
+    #endregion
 }

@@ -119,7 +119,7 @@ namespace UnityEngine
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                    if (req != null && FindComponent(req) == null) AddComponent(req);
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
@@ -132,9 +132,15 @@ namespace UnityEngine
 
         public Component GetComponent(Type type)
         {
+            Component c = FindComponent(type);
+            return c == null && m_Placeholder ? AssetPlaceholder.AddOnDemand(this, type) : c;
+        }
+
+        internal Component FindComponent(Type type)
+        {
             foreach (Component c in m_Components)
                 if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
-            return m_Placeholder ? AssetPlaceholder.AddOnDemand(this, type) : null;
+            return null;
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(string type)
@@ -166,7 +172,7 @@ namespace UnityEngine
             foreach (Transform t in m_Transform.AllInHierarchy())
             {
                 if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                Component c = t.gameObject.GetComponent(type);
+                Component c = t.gameObject.FindComponent(type);
                 if (c != null) return c;
             }
             return null;
@@ -201,7 +207,7 @@ namespace UnityEngine
             for (Transform t = m_Transform; t != null; t = t.m_Parent)
             {
                 if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                Component c = t.gameObject.GetComponent(type);
+                Component c = t.gameObject.FindComponent(type);
                 if (c != null) return c;
             }
             return null;

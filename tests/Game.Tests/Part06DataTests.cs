@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DB;
-using UnityEngine;
 using Xunit;
 
 // Part 06, data: config tables built from rows, the player's tables updated from a reply's "data",
@@ -26,14 +25,22 @@ public class Part06DataTests : IDisposable
 
     public void Dispose()
     {
-        UI.UIManager.inst.CloseAllPopup();
-        PlayerLoop.Tick(0.02f);
+        // Back to the shipped tables for the tests that follow.
+        Rebuild(ConfigManager.inst.DB_GameConfig, ConfigManager.LoadTable("game_config"));
+        Rebuild(ConfigManager.inst.DB_Items, ConfigManager.LoadTable("item"));
+        Rebuild(ConfigManager.inst.DB_Shop, ConfigManager.LoadTable("shop"));
+        Rebuild(ConfigManager.inst.DB_KDActivityTaskRewards, ConfigManager.LoadTable("kd_activity_task_rewards"));
     }
 
     private static void Rebuild<T>(ConfigBase<T> table, string json) where T : BaseInfo
     {
+        Rebuild(table, Utils.Json2Object(json, true));
+    }
+
+    private static void Rebuild<T>(ConfigBase<T> table, object rows) where T : BaseInfo
+    {
         table.Clear();
-        table.BuildDB(Utils.Json2Object(json, true));
+        table.BuildDB(rows);
     }
 
     [Fact]
@@ -88,5 +95,41 @@ public class Part06DataTests : IDisposable
         Assert.Equal(4, ItemBag.Instance.GetItemCount("item_rare"));
         Assert.Equal(new long[] { 5001 }, removedItems.ToArray());
         Assert.Equal(new long[] { 5001, 5002 }, changedItems.ToArray());
+    }
+
+    [Fact]
+    public void NotEnoughResourcePopupListsWhatThePlayerLacks()
+    {
+        var require = new List<ResourceVO>
+        {
+            new ResourceVO(ResourceType.Food, -1, 12050),
+            new ResourceVO(ResourceType.Wood, -1, 500),
+            new ResourceVO(ResourceType.Item, 5001, 3),
+            new ResourceVO(ResourceType.Item, 5003, 2),
+        };
+        List<ResourceVO> lacking = null;
+
+        UI.NeedResourceState state = RequireResourceManager.Instance.GetResourceState(require, ref lacking);
+
+        Assert.Equal(UI.NeedResourceState.AllCanGold, state);
+        Assert.Equal(new[] { ResourceType.Food, ResourceType.Item }, lacking.ConvertAll(x => x.resourceType).ToArray());
+        Assert.Equal(new double[] { 2050, 2 }, lacking.ConvertAll(x => x.lackCount).ToArray());
+        Assert.Equal(new double[] { 20.5 + 1, 2 * 10 }, lacking.ConvertAll(x => x.costGold).ToArray());
+        Assert.Same(ConfigManager.inst.DB_Shop.GetShopData("shopitem_speedup"), lacking[1].shopInfo);
+    }
+
+    [Fact]
+    public void UnknownItemIsNeitherOwnedNorListedAsLacking()
+    {
+        var unknown = new ResourceVO(ResourceType.Item, 999999, 5);
+        List<ResourceVO> lacking = null;
+
+        UI.NeedResourceState state = RequireResourceManager.Instance.GetResourceState(new List<ResourceVO> { unknown }, ref lacking);
+
+        Assert.Null(ConfigManager.inst.DB_Items.GetItem(999999));
+        Assert.Equal(0, ItemBag.Instance.GetItemCount(999999));
+        Assert.Equal(ResourceState.None, unknown.state);
+        Assert.Equal(UI.NeedResourceState.AllEnough, state);
+        Assert.Null(lacking);
     }
 }

@@ -178,7 +178,7 @@ public class Part21MapTests
             // The player's own field carries a green marker; the free one none.
             ResSpriteIndicator marker = map.Tiles.Find("tile_644_1276").GetComponentInChildren<ResSpriteIndicator>();
             Assert.True(marker.gameObject.activeSelf);
-            Assert.Equal(new Color(0.0f, 0.8156863f, 0.02745098f, 1.0f), marker.GetComponentInChildren<SpriteRenderer>(true).color);
+            Assert.Equal(new Color(0.0f, 0.8156863f, 0.02745098f, 1.0f), marker.transform.Find("m_Crystal").GetComponent<SpriteRenderer>().color);
             Assert.Null(map.Tiles.Find("tile_636_1276").GetComponentInChildren<ResSpriteIndicator>());
             MapCoordinateHud hud = UnityEngine.Object.FindObjectOfType<MapCoordinateHud>();
             Assert.Equal("640", hud.CurrentX.text);
@@ -245,6 +245,8 @@ public class Part21MapTests
             object heard = null;
             Action<object> listener = d => heard = d;
             MessageHub.inst.GetPortByAction("AllianceTemple:castSpell").AddEvent(listener);
+            if (UnityEngine.Object.FindObjectOfType<AudioManager>() == null)
+                GameEngine.Instance.gameObject.AddComponent<AudioManager>();
             SpellRangeHighlight spell = Build<SpellRangeHighlight>("SpellRangeHighlight");
             spell.GridPrefab.AddComponent<SpellGrid>();
             spell.InitCamera(UI.UIManager.inst.tileCamera);
@@ -296,6 +298,27 @@ public class Part21MapTests
 
             Assert.False(teleport.BuyAndUseTeleport.isEnabled);
             Assert.Equal(Color.red, teleport.Row2[1].material.color);
+        }
+    }
+
+    [Fact]
+    public void BaseMiniMapTouchMovesTheMapThere()
+    {
+        using (new KingdomSession())
+        {
+            UI.Popup popup = UI.UIManager.inst.OpenPopup("BaseMiniMap");
+            BaseMiniMap miniMap = popup.GetComponent<BaseMiniMap>();
+            UITexture texture = popup.transform.Find("_TextureMap").GetComponent<UITexture>();
+            texture.width = 1000;
+            texture.height = 1000;
+            Vector3 centre = UI.UIManager.inst.ui2DCamera.WorldToScreenPoint(texture.transform.position);
+            UICamera.currentTouch = new UICamera.MouseOrTouch { pos = new Vector2(centre.x, centre.y) };
+
+            miniMap.OnMapPressed();
+            RunUntil(() => !UI.UIManager.inst.IsPopupExist("BaseMiniMap"));
+
+            // The texture's middle is the middle of the kingdom.
+            Assert.Equal(new Coordinate(1, 640, 1280), PVPSystem.Instance.Map.CurrentKXY);
         }
     }
 }

@@ -20,6 +20,13 @@ namespace DB
 		/// <summary>和平盾与活动免战的job id（没有时为0）。</summary>
 		public long peaceShieldJobId;
 		public long activityShieldJobId;
+		/// <summary>联盟1v1医院：伤兵（"ava_troops"）、治疗job id与死亡总数。</summary>
+		public CityHospitalTroopsInfo avaTroops = new CityHospitalTroopsInfo();
+		public CityTroopsInfo cityTroops = new CityTroopsInfo();
+		public CityTroopsInfo totalTroops = new CityTroopsInfo();
+		public CityHospitalTroopsInfo hospitalTroops = new CityHospitalTroopsInfo();
+		public long avaHospitalHealJob;
+		public long avaHospitalDeadTotal;
 
 		/// <summary>该类型（如"space_sword"）神器的id，没有时为0。</summary>
 		public long GetSpecificArtifact(string type)
@@ -65,6 +72,24 @@ namespace DB
 			ret |= DatabaseTools.UpdateData(data, "decoration", ref decoration);
 			ret |= DatabaseTools.UpdateData(data, "peace_shield_job_id", ref peaceShieldJobId);
 			ret |= DatabaseTools.UpdateData(data, "activity_shield_job_id", ref activityShieldJobId);
+			if (data["troops"] is Hashtable)
+			{
+				ret |= cityTroops.Decode((Hashtable)data["troops"]);
+			}
+			if (data["total_troops"] is Hashtable)
+			{
+				ret |= totalTroops.Decode((Hashtable)data["total_troops"]);
+			}
+			if (data["hospital_troops"] is Hashtable)
+			{
+				ret |= hospitalTroops.Decode((Hashtable)data["hospital_troops"]);
+			}
+			if (data["ava_troops"] is Hashtable)
+			{
+				ret |= avaTroops.Decode((Hashtable)data["ava_troops"]);
+			}
+			ret |= DatabaseTools.UpdateData(data, "ava_hospital_heal_job_id", ref avaHospitalHealJob);
+			ret |= DatabaseTools.UpdateData(data, "ava_hospital_dead_total", ref avaHospitalDeadTotal);
 			if (data["artifacts"] is Hashtable)
 			{
 				artifacts = (Hashtable)data["artifacts"];

@@ -28,11 +28,14 @@ namespace DB
 		public CityDB DB_City = new CityDB();
 		public AllianceDB DB_Alliance = new AllianceDB();
 		public CityMapDB DB_CityMap = new CityMapDB();
+		public DemonSnipeDB DB_DemonSnipe = new DemonSnipeDB();
+		public AllianceDecorationDB DB_AllianceDecoration = new AllianceDecorationDB();
 		public LocalBenefitDB DB_Local_Benefit = new LocalBenefitDB();
 		public StatsDB DB_Stats = new StatsDB();
 		public MarchDB DB_March = new MarchDB();
 		public ZoneBorderDB DB_ZoneBorder = new ZoneBorderDB();
 		public HeroDB DB_hero = new HeroDB();
+		public GemDB DB_Gems = new GemDB();
 		public AllianceWarehouseDB DB_AllianceWarehouse = new AllianceWarehouseDB();
 		public AllianceHospitalDB DB_AllianceHospital = new AllianceHospitalDB();
 		public AllianceValhallaDB DB_AllianceValhalla = new AllianceValhallaDB();
@@ -53,12 +56,15 @@ namespace DB
 		public void LoadDatas(object data, long timestamp)
 		{
 			_heroInventory.Clear();
+			DB_Gems.Clear();
 			_dragonKnightInventory.Clear();
 			DB_Item.Clear();
 			DB_User.Clear();
 			DB_City.Clear();
 			DB_Alliance.Clear();
 			DB_CityMap.Clear();
+			DB_DemonSnipe.Clear();
+			DB_AllianceDecoration.Clear();
 			DB_Local_Benefit.Clear();
 			DB_Stats.Clear();
 			DB_March.Clear();
@@ -95,6 +101,14 @@ namespace DB
 			if (tables.ContainsKey("city_map"))
 			{
 				DB_CityMap.Update(tables["city_map"], timestamp);
+			}
+			if (tables.ContainsKey("demon_snipe"))
+			{
+				DB_DemonSnipe.Update(tables["demon_snipe"], timestamp);
+			}
+			if (tables.ContainsKey("alliance_decoration"))
+			{
+				DB_AllianceDecoration.Update(tables["alliance_decoration"], timestamp);
 			}
 			if (tables.ContainsKey("benefit"))
 			{
@@ -135,6 +149,10 @@ namespace DB
 			if (tables.ContainsKey("alliance_magic"))
 			{
 				DB_AllianceMagic.Update(tables["alliance_magic"], timestamp);
+			}
+			if (tables.ContainsKey("gem"))
+			{
+				DB_Gems.Update(tables["gem"], timestamp);
 			}
 			if (tables.ContainsKey("inventory"))
 			{

@@ -103,6 +103,9 @@ namespace DB
 			catch (OverflowException)
 			{
 			}
+			catch (ArgumentException)
+			{
+			}
 			return false;
 		}
 	}

@@ -10,7 +10,13 @@ namespace DB
 	{
 		public long uid;
 		public long spirit;
+		public int level;
 		public List<long> artifacts = new List<long>();
+
+		public EquipmentSlots equipments
+		{
+			get { return new EquipmentSlots(BagType.Hero, uid); }
+		}
 
 		public bool IsArtifactEquiped(long artifactId)
 		{
@@ -22,6 +28,7 @@ namespace DB
 			bool ret = false;
 			ret |= DatabaseTools.UpdateData(data, "uid", ref uid);
 			ret |= DatabaseTools.UpdateData(data, "spirit", ref spirit);
+			ret |= DatabaseTools.UpdateData(data, "level", ref level);
 			ArrayList list = data["artifacts"] as ArrayList;
 			if (list != null)
 			{

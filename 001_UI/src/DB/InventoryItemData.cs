@@ -25,6 +25,7 @@ namespace DB
 		public long freezeEndTime;
 		public List<int> CurrentRefineLevelList = new List<int>();
 		public Dictionary<int, int> RefineTimes = new Dictionary<int, int>();
+		public InlaidGems inlaidGems = new InlaidGems();
 
 		public Identifier identifier
 		{
@@ -74,6 +75,12 @@ namespace DB
 					DatabaseTools.UpdateData(level, ref value);
 					CurrentRefineLevelList.Add(value);
 				}
+				ret = true;
+			}
+			Hashtable gems = data["inlaid_gems"] as Hashtable;
+			if (gems != null)
+			{
+				inlaidGems.Decode(gems);
 				ret = true;
 			}
 			Hashtable refineTimes = data["refine_times"] as Hashtable;

@@ -461,6 +461,37 @@ namespace UI
                 toast.Show(Utils.XLAT(term));
         }
 
+        /// <summary>
+        /// Tells, as a toast, what a change of worn equipment changed: the benefits added and
+        /// removed, and the enhance resonance tier gained or lost.
+        /// </summary>
+        public void ShowEquipmentSuitBenefitChangeTip(List<Benefits.BenefitValuePair> addedBenefits, List<Benefits.BenefitValuePair> removedBenefits,
+            ConfigEquipmentSuitEnhanceInfo addSuitEnhance, ConfigEquipmentSuitEnhanceInfo delSuitEnhance)
+        {
+            List<string> lines = new List<string>();
+            AddBenefitLines(lines, addedBenefits, "[00ff00]+");
+            AddBenefitLines(lines, removedBenefits, "[ff0000]-");
+            string resonance = Utils.XLAT("forge_enhance_resonance_benefit");
+            if (addSuitEnhance != null)
+                lines.Add("[00ff00]" + resonance + " +" + (addSuitEnhance.enhanceValue * 100) + "%[-]");
+            if (delSuitEnhance != null)
+                lines.Add("[ff0000]" + resonance + " -" + (delSuitEnhance.enhanceValue * 100) + "%[-]");
+            if (toast != null && lines.Count > 0)
+                toast.Show(string.Join("\n", lines));
+        }
+
+        static void AddBenefitLines(List<string> lines, List<Benefits.BenefitValuePair> benefits, string prefix)
+        {
+            if (benefits == null)
+                return;
+            foreach (Benefits.BenefitValuePair pair in benefits)
+            {
+                PropertyDefinition property = ConfigManager.inst.DB_Properties[pair.internalID];
+                if (property != null)
+                    lines.Add(prefix + property.Name + " " + property.ConvertToDisplayString(pair.value, false, true) + "[-]");
+            }
+        }
+
         #endregion
 
         #region HUDs and system blockers

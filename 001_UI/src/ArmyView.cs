@@ -1,0 +1,6 @@
+/// <summary>
+/// The march view of an army (a player's troops).
+/// </summary>
+public class ArmyView : MarchView
+{
+}

@@ -1,0 +1,37 @@
+using System.Collections;
+using Wrpc;
+
+/// <summary>
+/// Sends the game's own chat messages (the ones a feature writes for the player).
+/// </summary>
+public static class ChatMessageManager
+{
+    /// <summary>
+    /// Tells the Alliance 1v1 chat that the player exchanged count of the named item in the shop;
+    /// the message is the one the chat push carries (uid, name, text, time).
+    /// </summary>
+    public static void SendAlliance1v1Exchange(string itemName, long count)
+    {
+        Hashtable message = new Hashtable();
+        message["uid"] = PlayerData.inst.uid;
+        message["name"] = PlayerData.inst.userData != null ? PlayerData.inst.userData.userName : string.Empty;
+        message["text"] = Utils.XLAT("chat_alliance_fight_exchange", "0", itemName, "1", count);
+        message["time"] = NetServerTime.inst.ServerTimestamp;
+        NewNetworkManager.Instance.ClientStub.SendChatMsg(ChatType.Avaalliance, Utils.Object2Json(message));
+    }
+
+    /// <summary>
+    /// Tells the alliance chat that the player put up the named decoration on the alliance's
+    /// buildings (display_id 0 = the default look).
+    /// </summary>
+    public static void SendAllianceDecorationMessage(long displayId)
+    {
+        AllianceDisplayGroupInfo info = ConfigManager.inst.DB_AllianceDisplayGroup.Get(displayId);
+        Hashtable message = new Hashtable();
+        message["uid"] = PlayerData.inst.uid;
+        message["name"] = PlayerData.inst.userData != null ? PlayerData.inst.userData.userName : string.Empty;
+        message["text"] = Utils.XLAT("chat_alliance_decoration_changed", "0", info != null ? info.LocName : Utils.XLAT("alliance_decoration_default"));
+        message["time"] = NetServerTime.inst.ServerTimestamp;
+        RequestManager.inst.SendRequest("chat:sendAllianceMessage", message);
+    }
+}

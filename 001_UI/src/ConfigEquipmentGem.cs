@@ -1,0 +1,17 @@
+/// <summary>
+/// The gem table.
+/// </summary>
+public class ConfigEquipmentGem : ConfigBase<ConfigEquipmentGemInfo>
+{
+	/// <summary>The first gem of the handbook entry (its lowest level), null when none.</summary>
+	public ConfigEquipmentGemInfo GetInfoByHankbookId(long handbookId)
+	{
+		ConfigEquipmentGemInfo result = null;
+		foreach (ConfigEquipmentGemInfo info in m_infoList)
+		{
+			if (info.handbookID == handbookId && (result == null || info.level < result.level))
+				result = info;
+		}
+		return result;
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>Whether the player's Merlin tower is open to them (server "state").</summary>
+public enum MerlinTowerState
+{
+    Closed,
+    Opened,
+}
