@@ -75,6 +75,18 @@ public class AccountManager
     /// <summary>A guest until the login reply names an account bound to this player.</summary>
     public bool IsNotBindAccount { get; private set; }
 
+    /// <summary>While set (a store is open), the bind prompt waits; the store shows it on closing.</summary>
+    public bool DelayShowBind { get; set; }
+
+    /// <summary>Asks a guest player to bind an account.</summary>
+    public void ShowBindPop()
+    {
+        if (IsNotBindAccount && !DelayShowBind)
+        {
+            UI.UIManager.inst.OpenPopup("Account/BindAccountPopup", null);
+        }
+    }
+
     public void CheckAccountType()
     {
         IsNotBindAccount = _accounts.Count == 0;

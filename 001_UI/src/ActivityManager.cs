@@ -24,20 +24,13 @@ public class ActivityManager
 
     public event Action onActivityDataUpdate;
 
-    public Alliance1v1ActivityData alliance1v1Data = new Alliance1v1ActivityData();
-    public GoldBoxActivityData goldBoxActivityData = new GoldBoxActivityData();
     public AllianceWarActivityData allianceWar = new AllianceWarActivityData();
     public PeakednessBattleActivityData PeakednessBattle = new PeakednessBattleActivityData();
-    public KingdomWarActivityData kingdomWarData = new KingdomWarActivityData();
     public DemonSnipeActivityData demonSnipeActivityData = new DemonSnipeActivityData();
-    public KingdomQuestActivityData kingdomQuestData = new KingdomQuestActivityData();
-    public HeroExpeditionActivityData heroExpeditionData = new HeroExpeditionActivityData();
-    public VIPPackageActivityData vipPackageData = new VIPPackageActivityData();
     public MagicLadderActivityData magicLadderData = new MagicLadderActivityData();
     public FortuneHeraldActivityData fortuneHeraldData = new FortuneHeraldActivityData();
     public ThreeYearActivityData threeYearActivityData = new ThreeYearActivityData();
     public StrengthProveActivityData strengthProveData = new StrengthProveActivityData();
-    public KingdomRevolutionActivityData krData = new KingdomRevolutionActivityData();
     public AlliancePveActivityData alliancePveData = new AlliancePveActivityData();
     public ActivityBaseData dkArenaActivity = new ActivityBaseData();
 
@@ -51,11 +44,6 @@ public class ActivityManager
     public int loc_monthlySpecialTime
     {
         get { return PlayerPrefsEx.GetIntByUid("monthly_special_show_time", 0); }
-    }
-
-    public bool isWonderWarInProgress
-    {
-        get { return kingdomWarData != null && kingdomWarData.IsInWar; }
     }
 
     /// <summary>When the player last opened the activity center.</summary>
@@ -76,13 +64,6 @@ public class ActivityManager
             }
             return false;
         }
-    }
-
-    /// <summary>Another kingdom can be invaded while the kingdom war is in its fighting stage.</summary>
-    public bool CanInvade(long kingdomId)
-    {
-        return kingdomId != PlayerData.inst.playerCityData.cityLocation.K && kingdomWarData != null
-            && kingdomWarData.IsInWar && kingdomWarData.IsFightingState;
     }
 
     /// <summary>
@@ -106,16 +87,10 @@ public class ActivityManager
     private Dictionary<string, ActivityBaseData> DataByKey()
     {
         Dictionary<string, ActivityBaseData> result = new Dictionary<string, ActivityBaseData>();
-        result.Add("gold_box", goldBoxActivityData);
-        result.Add("ava_1v1", alliance1v1Data);
         result.Add("demon_snipe", demonSnipeActivityData);
-        result.Add("kingdom_quest", kingdomQuestData);
-        result.Add("hero_expedition", heroExpeditionData);
-        result.Add("vip_package", vipPackageData);
         result.Add("magic_ladder", magicLadderData);
         result.Add("fortune_herald", fortuneHeraldData);
         result.Add("strength_prove", strengthProveData);
-        result.Add("kingdom_revival", krData);
         result.Add("invasion", alliancePveData);
         result.Add("dk_arena", dkArenaActivity);
         return result;

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using I2.Loc;
 using UI;
+using DB;
 
 /// <summary>
 /// One row in the source popup. It shows how to obtain a design, and its button opens a store or an

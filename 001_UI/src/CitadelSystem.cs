@@ -121,4 +121,10 @@ public class CitadelSystem : MonoBehaviour
     {
         UIManager.inst.OpenDlg("City/WallDefenseDlg");
     }
+
+    /// <summary>The daily sign-in popup, after the other popups of the start.</summary>
+    public void OpenSignInPopUp()
+    {
+        UIManager.inst.priorityPopupQueue.OpenPopup("Sign/SignPopup", null, 2);
+    }
 }

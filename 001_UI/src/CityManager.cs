@@ -207,13 +207,19 @@ public class CityManager
     public void GetBuildingLevelData(ArrayList rural, ArrayList urban)
     {
         foreach (BuildingItem item in GetBuildings())
-            (Array.IndexOf(RESOURCE_BUILDINGS, item.mType) >= 0 ? rural : urban).Add(GetBuildingLevelInfo(item));
+        {
+            if (item.mLevel > 0)
+                (Array.IndexOf(RESOURCE_BUILDINGS, item.mType) >= 0 ? rural : urban).Add(GetBuildingLevelInfo(item));
+        }
     }
 
     public void GetBuildingLevelDataOfType(string type, ArrayList list)
     {
         foreach (BuildingItem item in GetBuildingsByType(type))
-            list.Add(GetBuildingLevelInfo(item));
+        {
+            if (item.mLevel > 0)
+                list.Add(GetBuildingLevelInfo(item));
+        }
     }
 
     private StrongholdInfoDlg.BuildingLevelInfo GetBuildingLevelInfo(BuildingItem item)

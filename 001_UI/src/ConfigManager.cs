@@ -280,4 +280,16 @@ public class ConfigManager
 	public ConfigLookup DB_Lookup { get { return Load(ref _Lookup, "lookup"); } }
 	ConfigKingdomDefinitions _KingdomDefinitions;
 	public ConfigKingdomDefinitions DB_KingdomDefinitions { get { return Load(ref _KingdomDefinitions, "kingdom_definitions"); } }
+	ConfigAbyssMine _AbyssMine;
+	public ConfigAbyssMine DB_AbyssMine { get { return Load(ref _AbyssMine, "abyss_mine"); } }
+	ConfigTile_Statistics _Tile_Statistics;
+	public ConfigTile_Statistics DB_Tile_Statistics { get { return Load(ref _Tile_Statistics, "tile_statistics"); } }
+	ConfigCastleDisplayGroup _CastleDisplayGroup;
+	public ConfigCastleDisplayGroup DB_CastleDisplayGroup { get { return Load(ref _CastleDisplayGroup, "castle_display_group"); } }
+	ConfigCastleDisplayMain _CastleDisplayMain;
+	public ConfigCastleDisplayMain DB_CastleDisplayMain { get { return Load(ref _CastleDisplayMain, "castle_display_main"); } }
+	ConfigDragonKnightLevel _DragonKnightLevel;
+	public ConfigDragonKnightLevel DB_DragonKnightLevel { get { return Load(ref _DragonKnightLevel, "dragon_knight_level"); } }
+	ConfigCasinoJackpot _CasinoJackpot;
+	public ConfigCasinoJackpot DB_CasinoJackpot { get { return Load(ref _CasinoJackpot, "casino_jackpot"); } }
 }

@@ -24,6 +24,11 @@ public static class CustomDefine
         return false;
     }
 
+    public static bool IsSQWanPackage()
+    {
+        return false;
+    }
+
     public static string GetSeverChannel()
     {
         return string.Empty;

@@ -1,4 +1,3 @@
-using strings;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

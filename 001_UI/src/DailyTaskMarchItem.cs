@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
-using Unity;
 using UI;
 using I2.Loc;
 

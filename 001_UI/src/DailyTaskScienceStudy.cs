@@ -1,8 +1,6 @@
 using UnityEngine;
-using Lordmobile;
 using DB;
 using System.Collections;
-using WB;
 /// <summary>
 /// Daily-task card for the university: works out a study state from the university building and
 /// research job, then shows a description, a progress bar and either a study or a build shortcut.

@@ -1,4 +1,3 @@
-using WB;
 using UnityEngine;
 
 /// <summary>

@@ -8,4 +8,6 @@ public class DemonInvadeMonsterMainInfo : BaseInfo
     public string type;
     [Config(Name = "boss_type")]
     public int bossType;
+    [Config(Name = "level")]
+    public int level;
 }

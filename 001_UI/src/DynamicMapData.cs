@@ -20,6 +20,8 @@ public class DynamicMapData
 
     public Dictionary<long, ActiveKingdom> ActiveKingdoms = new Dictionary<long, ActiveKingdom>();
     public Vector2 TilesPerKingdom = new Vector2(1280, 2560);
+    /// <summary>A whole tile's size in pixels.</summary>
+    public Vector2 PixelsPerTile = new Vector2(2 * HALF_TILE_WIDTH, 2 * HALF_TILE_HEIGHT);
 
     public string LoadAssetPath = "TextAsset/Kingdom/";
     public string KingdomGround = "GROUND";

@@ -7,13 +7,13 @@ using UnityEngine;
 public class MonsterView : MonoBehaviour
 {
     private string monsterType;
-    private string monsterBossType;
+    private int monsterBossType;
     public void OnClick()
     {
         UIManager.inst.OpenPopup("Activity/DemonInvasionMonsterDetailsPopup", new DemonInvasionMonsterDetailsPopup.Parameter() { type=monsterType, bossType=monsterBossType});
     }
 
-    public void SetData(string type, string bosstype)
+    public void SetData(string type, int bosstype)
     {
         monsterType = type;
         monsterBossType = bosstype;

@@ -40,4 +40,18 @@ public static class OperationTrace
     {
         Trace("activity_entry", activity, Utils.Hash("from", from, "to", to));
     }
+
+    public static void TraceBuyShopItem(string page, string itemId, int position, int count, double price, bool subscribed,
+        double discount, long leftTime, long leftPurchaseCount, long maxPurchaseCount)
+    {
+        Trace("buy_shop_item", page, Utils.Hash("item_id", itemId, "position", position, "count", count, "price", price,
+            "subscribed", subscribed, "discount", discount, "left_time", leftTime, "left_purchase", leftPurchaseCount, "max_purchase", maxPurchaseCount));
+    }
+
+    public static void TraceViewShopItemDetail(string page, string itemId, int position, int count, double price, bool subscribed,
+        double discount, long leftTime, long leftPurchaseCount, long maxPurchaseCount)
+    {
+        Trace("view_shop_item_detail", page, Utils.Hash("item_id", itemId, "position", position, "count", count, "price", price,
+            "subscribed", subscribed, "discount", discount, "left_time", leftTime, "left_purchase", leftPurchaseCount, "max_purchase", maxPurchaseCount));
+    }
 }

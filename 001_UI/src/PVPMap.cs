@@ -57,10 +57,12 @@ public class PVPMap : MonoBehaviour
         DB.DBManager.inst.DB_March.onDataChanged -= OnMarchChanged;
     }
 
+    /// <summary>A layer of the map, laid out in pixels (scaled by TILE_MAP_SCALE into the world).</summary>
     Transform NewChild(string childName)
     {
         Transform child = new GameObject(childName).transform;
         child.SetParent(transform);
+        child.localScale = Vector3.one * DynamicMapData.TILE_MAP_SCALE;
         return child;
     }
 
@@ -123,6 +125,22 @@ public class PVPMap : MonoBehaviour
         _teleport.Setup(mode, MapData, Tiles, MapData.ConvertTileKXYToWorldCoordinate(target), allianceBuildingID, data);
         GotoLocation(target, false);
         return _teleport;
+    }
+
+    /// <summary>
+    /// Moves the view so that the map point position shows where focusTarget (a widget of a
+    /// screen over the map) is; at the middle of the view without one. Glides when duration &gt; 0.
+    /// </summary>
+    public void FocusTile(Vector3 position, UIWidget focusTarget, float duration)
+    {
+        TileCamera tileCamera = UIManager.inst.tileCamera;
+        Vector3 offset = Vector3.zero;
+        if (focusTarget != null)
+        {
+            Vector3 screen = UIManager.inst.ui2DCamera.WorldToScreenPoint(focusTarget.transform.position);
+            offset = tileCamera.GetWorldHitPoint(screen) - tileCamera.LookPosition;
+        }
+        tileCamera.SetTargetLookPosition(position - offset, duration > 0);
     }
 
     /// <summary>Back to plain map use: the highlights and the tile circle go away.</summary>

@@ -29,6 +29,17 @@ public class PlayerData
 
 	public ModeratorInfo moderatorInfo = new ModeratorInfo();
 
+	public AllianceTechManager allianceTechManager = new AllianceTechManager();
+
+	/// <summary>Whether the Merlin trials are open to the player (MerlinTrialsHelper's data).</summary>
+	public bool MerlinTrialsOpen;
+
+	/// <summary>The player's dragon knight; null until the player has one.</summary>
+	public DragonKnightData dragonKnightData
+	{
+		get { return DBManager.inst.DB_DragonKnight.Get(uid); }
+	}
+
 	public long uid
 	{
 		get { return hostPlayer.uid; }

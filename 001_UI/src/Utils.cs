@@ -840,4 +840,43 @@ public static class Utils
     }
 
     #endregion
+
+    /// <summary>The item frame of a quality (0 = plain).</summary>
+    public static void SetItemNormalBackground(UITexture background, int quality)
+    {
+        if (background != null)
+        {
+            BuilderFactory.Instance.HandyBuild(background, GetQualityImagePath(quality));
+        }
+    }
+
+    /// <summary>The store's package of the package group (by its internalId) that can still be bought; null when none.</summary>
+    public static IAPStorePackage GetIapPackageByGroupId(long groupId)
+    {
+        foreach (IAPStorePackage package in IAPStorePackagePayload.Instance.GetAllPackages())
+        {
+            if (package.group != null && package.group.internalId == groupId && package.CanPurchase)
+                return package;
+        }
+        return null;
+    }
+
+    /// <summary>The same, the package group named by its id.</summary>
+    public static IAPStorePackage GetIapPackageByGroupId(string groupId)
+    {
+        IAPPackageGroupInfo group = ConfigManager.inst.DB_IAPPackageGroup.Get(groupId);
+        return group == null ? null : GetIapPackageByGroupId(group.internalId);
+    }
+
+    /// <summary>Opens the store, on the package group the parameter names if any.</summary>
+    public static void ShowIAPStore(IAPStoreDialog.Parameter param = null)
+    {
+        UI.UIManager.inst.OpenDlg("IAP/IAPStoreDialog", param);
+    }
+
+    /// <summary>Opens the store's package list (this month's specials, all packages...) the parameter names.</summary>
+    public static void ShowMonthlySpecialStore(IAPStoreMonthlySpecialDlg.Parameter param)
+    {
+        UI.UIManager.inst.OpenDlg("IAP/IAPStoreMonthlySpecialDlg", param);
+    }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
 using DB;
 using Xunit;
 
@@ -10,6 +12,7 @@ public class Part06DataTests : IDisposable
 {
     public Part06DataTests()
     {
+        UnityEngine.Resources.DataFolder = RepoData();
         PlayerData.inst.hostPlayer.SetUid(1001);
         DBManager.inst.LoadDatas(Utils.Json2Object(
             "{\"user\":{\"uid\":1001,\"name\":\"Lord\",\"alliance_id\":7,\"currency\":{\"gold\":500}}," +
@@ -30,6 +33,11 @@ public class Part06DataTests : IDisposable
         Rebuild(ConfigManager.inst.DB_Items, ConfigManager.LoadTable("item"));
         Rebuild(ConfigManager.inst.DB_Shop, ConfigManager.LoadTable("shop"));
         Rebuild(ConfigManager.inst.DB_KDActivityTaskRewards, ConfigManager.LoadTable("kd_activity_task_rewards"));
+    }
+
+    private static string RepoData([CallerFilePath] string here = "")
+    {
+        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "..", "data"));
     }
 
     private static void Rebuild<T>(ConfigBase<T> table, string json) where T : BaseInfo
@@ -63,6 +71,16 @@ public class Part06DataTests : IDisposable
         Assert.Equal(4, rewards[0].value);
         Assert.Null(table.GetData("reward_x"));
         Assert.Null(table.GetData(40));
+    }
+
+    [Fact]
+    public void TablesLoadFromTheDataFolderOnFirstUse()
+    {
+        var config = new ConfigManager();
+
+        Assert.Equal(60, config.DB_GameConfig.GetIntValue("time_per_gold"));
+        Assert.Equal(5001, config.DB_Shop.GetShopData("shopitem_speedup_5m").ItemInfo.internalId);
+        Assert.Null(config.DB_Building.GetData("stronghold_1"));
     }
 
     [Fact]

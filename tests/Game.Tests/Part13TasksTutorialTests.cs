@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using DB;
 using UI;
 using UnityEngine;
 using Xunit;
@@ -20,6 +21,7 @@ public class Part13TasksTutorialTests : IDisposable
         LinkerHub.Instance.DisposeHintAnyway();
         NewTutorial.Instance.SetTutorialProgress(new NewTutorialRecord());
         NewTutorial.Instance.DataSource = null;
+        JobManager.Instance.Clear();
         UIManager.inst.CloseAllPopup();
         PlayerLoop.Tick(0.02f);
     }
@@ -136,5 +138,60 @@ public class Part13TasksTutorialTests : IDisposable
         {
             UnityEngine.Object.Destroy(target);
         }
+    }
+
+    [Fact]
+    public void TavernCardShowsTheDailyChestReadyToOpenAndHidesWhenNothingWaits()
+    {
+        DBManager.inst.LoadDatas(Utils.Json2Object(
+            "{\"daily_actives\":{\"points\":30,\"chests\":[{\"points\":20,\"opened\":0},{\"points\":60,\"opened\":0}]}}", true), 0);
+        GameObject go = new GameObject("Tavern");
+        DailyTaskTavern tavern = go.AddComponent<DailyTaskTavern>();
+        tavern.m_dailyRewardObj = new GameObject("daily");
+        tavern.m_ProphetObj = new GameObject("prophet");
+        tavern.m_CrystalBallObj = new GameObject("crystal");
+        tavern.m_ShooterObj = new GameObject("shooter");
+        tavern.m_uitable = new GameObject("table").AddComponent<UITable>();
+
+        tavern.Init();
+
+        Assert.True(tavern.m_dailyRewardObj.activeSelf);
+        Assert.False(tavern.m_ProphetObj.activeSelf);
+        Assert.False(tavern.m_ShooterObj.activeSelf);
+        Assert.True(go.activeSelf);
+
+        DBManager.inst.UpdateDatas(Utils.Json2Object(
+            "{\"daily_actives\":{\"points\":30,\"chests\":[{\"points\":20,\"opened\":1},{\"points\":60,\"opened\":0}]}}", true), 0);
+        tavern.Init();
+
+        Assert.False(tavern.m_dailyRewardObj.activeSelf);
+        Assert.False(go.activeSelf);
+    }
+
+    [Fact]
+    public void BuildQueueAndMarchesCountAsIdleUntilTheirJobsRun()
+    {
+        DBManager.inst.LoadDatas(Utils.Json2Object(
+            "{\"user\":{\"uid\":1301,\"city_id\":2301},\"city\":{\"city_id\":2301,\"uid\":1301,\"march_slot\":1}}", true), 0);
+        long now = NetServerTime.inst.ServerTimestamp;
+        Assert.True(DailyTaskManager.Instance.IsBuildingQueueIdle);
+        Assert.True(DailyTaskManager.Instance.IsMarchIdle());
+
+        JobManager.Instance.Decode(Utils.Json2Object(
+            "[{\"job_id\":1,\"class\":\"JOB_BUILDING_CONSTRUCTION\",\"start_time\":" + now + ",\"end_time\":" + (now + 600) +
+            ",\"data\":{\"queue\":\"paid\",\"building_id\":3}}," +
+            "{\"job_id\":2,\"class\":\"JOB_PVP_GATHERING\",\"start_time\":" + now + ",\"end_time\":" + (now + 600) + "}]", true));
+
+        // A build in the hired queue leaves the normal one free; one march fills the one slot.
+        Assert.True(DailyTaskManager.Instance.IsBuildingQueueIdle);
+        Assert.False(BuildQueueManager.Instance.IsNormalQueueFull());
+        Assert.False(DailyTaskManager.Instance.IsMarchIdle());
+
+        JobManager.Instance.Decode(Utils.Json2Object(
+            "{\"job_id\":3,\"class\":\"JOB_BUILDING_DECONSTRUCTION\",\"start_time\":" + now + ",\"end_time\":" + (now + 600) +
+            ",\"data\":{\"queue\":\"free\",\"building_id\":4}}", true));
+
+        Assert.False(DailyTaskManager.Instance.IsBuildingQueueIdle);
+        Assert.True(BuildQueueManager.Instance.IsNormalQueueFull());
     }
 }

@@ -289,6 +289,10 @@ public class Part21MapTests
             teleport.Setup(TeleportMode.ADVANCE_TELEPORT, map, PVPSystem.Instance.Map.Tiles, map.ConvertTileKXYToWorldCoordinate(new Coordinate(1, 650, 1290)), 0);
 
             Assert.Equal(TeleportMode.ADVANCE_TELEPORT, TeleportManager.Instance.CurrentTeleportMode);
+            // The overlay stands on the tile, in the map's world.
+            Vector3 tile = map.ConvertTileKXYToWorldPosition(new Coordinate(1, 650, 1290));
+            Assert.Equal(tile.x, teleport.transform.position.x, 3);
+            Assert.Equal(tile.y, teleport.transform.position.y, 3);
             Assert.True(teleport.BuyAndUseTeleport.gameObject.activeSelf);
             Assert.True(teleport.BuyAndUseTeleport.isEnabled);
             Assert.Equal(Color.green, teleport.Row1[0].material.color);
@@ -320,5 +324,20 @@ public class Part21MapTests
             // The texture's middle is the middle of the kingdom.
             Assert.Equal(new Coordinate(1, 640, 1280), PVPSystem.Instance.Map.CurrentKXY);
         }
+    }
+
+    [Fact]
+    public void TouchedDemonShowsWhatKindItIs()
+    {
+        GameObject demon = new GameObject("demon");
+        demon.AddComponent<MonsterView>().SetData("goblin", 1);
+
+        UICamera.Click(demon);
+        PlayerLoop.Tick(0.02f);
+
+        UI.Popup popup = UI.UIManager.inst.GetPopup("Activity/DemonInvasionMonsterDetailsPopup");
+        Assert.Equal("demon_invade_goblin_boss_name", popup.GetComponent<DemonInvasionMonsterDetailsPopup>().monsterName.text);
+        UI.UIManager.inst.CloseAllPopup();
+        UnityEngine.Object.Destroy(demon);
     }
 }

@@ -18,6 +18,7 @@ namespace DB
 		/// <summary>"artifacts"：神器id -> {type, cd_end}。</summary>
 		public Hashtable artifacts = new Hashtable();
 		/// <summary>和平盾与活动免战的job id（没有时为0）。</summary>
+		public int marchSlot;
 		public long peaceShieldJobId;
 		public long activityShieldJobId;
 		/// <summary>联盟1v1医院：伤兵（"ava_troops"）、治疗job id与死亡总数。</summary>
@@ -70,6 +71,7 @@ namespace DB
 				ret |= buildings.Decode(data["buildings"] as Hashtable);
 			}
 			ret |= DatabaseTools.UpdateData(data, "decoration", ref decoration);
+			ret |= DatabaseTools.UpdateData(data, "march_slot", ref marchSlot);
 			ret |= DatabaseTools.UpdateData(data, "peace_shield_job_id", ref peaceShieldJobId);
 			ret |= DatabaseTools.UpdateData(data, "activity_shield_job_id", ref activityShieldJobId);
 			if (data["troops"] is Hashtable)

@@ -41,6 +41,11 @@ namespace DB
 		public AllianceValhallaDB DB_AllianceValhalla = new AllianceValhallaDB();
 		public RallyDB DB_Rally = new RallyDB();
 		public AllianceMagicDB DB_AllianceMagic = new AllianceMagicDB();
+		public LegendTempleDB DB_LegendTemple = new LegendTempleDB();
+		public AllianceTechDB DB_AllianceTech = new AllianceTechDB();
+		public TimerChestDB DB_Local_TimerChest = new TimerChestDB();
+		public DailyActivesDB DB_DailyActives = new DailyActivesDB();
+		public DragonKnightDB DB_DragonKnight = new DragonKnightDB();
 
 		InventoryDB _heroInventory = new InventoryDB(BagType.Hero);
 		InventoryDB _dragonKnightInventory = new InventoryDB(BagType.DragonKnight);
@@ -75,6 +80,11 @@ namespace DB
 			DB_AllianceValhalla.Clear();
 			DB_Rally.Clear();
 			DB_AllianceMagic.Clear();
+			DB_LegendTemple.Clear();
+			DB_AllianceTech.Clear();
+			DB_Local_TimerChest.Clear();
+			DB_DailyActives.Clear();
+			DB_DragonKnight.Clear();
 			JobManager.Instance.Clear();
 			UpdateDatas(data, timestamp);
 		}
@@ -149,6 +159,26 @@ namespace DB
 			if (tables.ContainsKey("alliance_magic"))
 			{
 				DB_AllianceMagic.Update(tables["alliance_magic"], timestamp);
+			}
+			if (tables.ContainsKey("legend_temple"))
+			{
+				DB_LegendTemple.Update(tables["legend_temple"], timestamp);
+			}
+			if (tables.ContainsKey("alliance_tech"))
+			{
+				DB_AllianceTech.Update(tables["alliance_tech"], timestamp);
+			}
+			if (tables.ContainsKey("timer_chest"))
+			{
+				DB_Local_TimerChest.Update(tables["timer_chest"], timestamp);
+			}
+			if (tables.ContainsKey("daily_actives"))
+			{
+				DB_DailyActives.Update(tables["daily_actives"], timestamp);
+			}
+			if (tables.ContainsKey("dragon_knight"))
+			{
+				DB_DragonKnight.Update(tables["dragon_knight"], timestamp);
 			}
 			if (tables.ContainsKey("gem"))
 			{

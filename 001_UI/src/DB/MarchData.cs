@@ -55,6 +55,7 @@ namespace DB
 
 		public long marchId;
 		public long ownerUid;
+		public string ownerUserName;
 		public long ownerCityId;
 		public long ownerAllianceId;
 		public long worldId;
@@ -151,6 +152,7 @@ namespace DB
 			bool ret = false;
 			ret |= DatabaseTools.UpdateData(data, "march_id", ref marchId);
 			ret |= DatabaseTools.UpdateData(data, "uid", ref ownerUid);
+			ret |= DatabaseTools.UpdateData(data, "user_name", ref ownerUserName);
 			ret |= DatabaseTools.UpdateData(data, "city_id", ref ownerCityId);
 			ret |= DatabaseTools.UpdateData(data, "alliance_id", ref ownerAllianceId);
 			ret |= DatabaseTools.UpdateData(data, "world_id", ref worldId);

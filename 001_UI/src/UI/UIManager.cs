@@ -520,6 +520,12 @@ namespace UI
             return hud;
         }
 
+        /// <summary>Closes the ring of buttons of the kingdom map's selected tile.</summary>
+        public void CloseKingdomTouchCircle()
+        {
+            PVPSystem.Instance.Controller.CloseCircle();
+        }
+
         public void HideHud(string hudName, UIControler.UIParameter param = null)
         {
             Hud hud;

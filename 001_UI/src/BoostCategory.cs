@@ -1,0 +1,5 @@
+/// <summary>The tabs of the boost list.</summary>
+public enum BoostCategory
+{
+    general,
+}

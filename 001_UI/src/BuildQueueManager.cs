@@ -1,0 +1,66 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// The city's build queues: the normal one (builds whose job data says "queue": "free") and the
+/// hired one, open until AdditionQueueEndTime ("City:hireQueue" hires more time).
+/// </summary>
+public class BuildQueueManager
+{
+    private static BuildQueueManager _instance;
+
+    public static BuildQueueManager Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new BuildQueueManager();
+            }
+            return _instance;
+        }
+    }
+
+    public long AdditionQueueEndTime;
+
+    public bool IsNormalQueueFull()
+    {
+        return CountBuilds(true) > 0;
+    }
+
+    /// <summary>Whether the hired queue cannot take a build of that many seconds.</summary>
+    public bool IsAdditionQueueFull(double buildSeconds)
+    {
+        long left = AdditionQueueEndTime - NetServerTime.inst.ServerTimestamp;
+        return left <= 0 || left < buildSeconds || CountBuilds(false) > 0;
+    }
+
+    public void GetMoreQueueTime(Action onHired)
+    {
+        MessageHub.inst.GetPortByAction("City:hireQueue").SendRequest(null, (ret, data) =>
+        {
+            if (!ret)
+                return;
+            AdditionQueueEndTime = Utils.TryParseLong(data as Hashtable, "addition_queue_end", AdditionQueueEndTime);
+            if (onHired != null)
+                onHired();
+        }, true);
+    }
+
+    int CountBuilds(bool normalQueue)
+    {
+        int count = 0;
+        foreach (JobEvent jobClass in new[] { JobEvent.JOB_BUILDING_CONSTRUCTION, JobEvent.JOB_BUILDING_DECONSTRUCTION })
+        {
+            foreach (KeyValuePair<long, JobHandle> kvp in JobManager.Instance.GetJobDictByClass(jobClass))
+            {
+                Hashtable data = kvp.Value.Data as Hashtable;
+                bool free = data != null && data["queue"] != null && data["queue"].ToString() == "free";
+                if (free == normalQueue && !kvp.Value.IsFinished())
+                    count++;
+            }
+        }
+        return count;
+    }
+}

@@ -1,0 +1,218 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Text;
+using DB;
+using Newtonsoft.Json.Linq;
+using UI;
+using UnityEngine;
+using Xunit;
+
+// Part 15: lord equipment: decomposing a piece, the worn slots, the enhance resonance and what a
+// change of worn pieces changes; and the gems the pieces hold (part 25's data).
+public class Part15EquipmentTests : IDisposable
+{
+    private const long Uid = 1001;
+
+    public Part15EquipmentTests()
+    {
+        PlayerData.inst.hostPlayer.SetUid(Uid);
+        UseTable(ConfigManager.inst.DB_Items, "{\"1\":{\"id\":\"item_sword\",\"loc_name_id\":\"sword\",\"type\":\"equipment\"}," +
+            "\"2\":{\"id\":\"item_iron\",\"loc_name_id\":\"iron\",\"type\":\"equipment\"}," +
+            "\"3\":{\"id\":\"item_scroll\",\"loc_name_id\":\"scroll\",\"type\":\"equipment_layout\"}," +
+            "\"4\":{\"id\":\"item_ruby\",\"loc_name_id\":\"ruby\",\"type\":\"equipment_gem\"}}");
+        var main = new StringBuilder("{");
+        for (int type = 1; type <= 6; type++)
+            main.Append(type > 1 ? "," : "").Append("\"" + (100 + type) + "\":{\"id\":\"eq_" + type + "\",\"type\":" + type + ",\"item_id\":1}");
+        UseTable(ConfigManager.inst.GetEquipmentMain(BagType.Hero), main.Append("}").ToString());
+        UseTable(ConfigManager.inst.GetEquipmentProperty(BagType.Hero),
+            "{\"1\":{\"id\":\"101_0\",\"equip_id\":101,\"enhance_level\":0,\"steel_value\":100,\"scroll_value\":1,\"materials\":{\"2\":3}}," +
+            "\"2\":{\"id\":\"101_1\",\"equip_id\":101,\"enhance_level\":1,\"steel_value\":50,\"scroll_value\":2,\"materials\":{\"2\":1}}," +
+            "\"3\":{\"id\":\"101_2\",\"equip_id\":101,\"enhance_level\":2,\"steel_value\":70,\"scroll_value\":2}}");
+        UseTable(ConfigManager.inst.GetEquipmentScroll(BagType.Hero), "{\"1\":{\"id\":\"scroll_101\",\"item_id\":3,\"equipment_id\":101,\"materials\":{\"2\":1}}}");
+        UseTable(ConfigManager.inst.DB_EquipmentGem, "{\"1\":{\"id\":\"gem_ruby_1\",\"item_id\":4,\"type\":3,\"level\":1}}");
+        UseTable(ConfigManager.inst.DB_EquipmentSuitEnhance,
+            "{\"1\":{\"id\":\"res_3\",\"bag_type\":" + (int)BagType.Hero + ",\"enhance_level_req\":3,\"enhance_value\":0.05}," +
+            "\"2\":{\"id\":\"res_6\",\"bag_type\":" + (int)BagType.Hero + ",\"enhance_level_req\":6,\"enhance_value\":0.1}}");
+        DBManager.inst.LoadDatas(new Hashtable(), 0);
+    }
+
+    public void Dispose()
+    {
+        UIManager.inst.CloseAllPopup();
+        PlayerLoop.Tick(0.02f);
+        DBManager.inst.LoadDatas(new Hashtable(), 0);
+    }
+
+    private static void UseTable(object table, string json)
+    {
+        table.GetType().GetMethod("BuildDB", new[] { typeof(object) }).Invoke(table, new object[] { Utils.Json2Object(json, true) });
+    }
+
+    private static void Apply(string json)
+    {
+        DBManager.inst.UpdateDatas(Utils.Json2Object(json, true), 0);
+    }
+
+    private static string Piece(long itemId, long internalId, int enhanced, bool equipped)
+    {
+        return "{\"item_id\":" + itemId + ",\"uid\":" + Uid + ",\"internal_id\":" + internalId + ",\"enhanced\":" + enhanced + ",\"equipped\":" + (equipped ? "true" : "false") + "}";
+    }
+
+    [Fact]
+    public void DecomposeShowsWhatThePieceGivesBackAndSendsTheDisassemble()
+    {
+        using (var session = new Session())
+        {
+            Apply("{\"gem\":[{\"gem_id\":801,\"uid\":1001,\"config_id\":1,\"level\":1,\"quantity\":1,\"slot_type\":3,\"inlaid\":true}]," +
+                "\"inventory\":[{\"item_id\":5001,\"uid\":1001,\"internal_id\":101,\"enhanced\":1,\"inlaid_gems\":{\"1\":801}}]}");
+            var popup = UIManager.inst.OpenPopup("Equipment/EquipmentDecomposePopup", new EquipmentDecomposePopup.Parameter
+            {
+                bagType = BagType.Hero,
+                equipmentMainInfo = ConfigManager.inst.GetEquipmentMain(BagType.Hero).GetData(101),
+                itemID = 5001,
+            }) as EquipmentDecomposePopup;
+            PlayerLoop.Tick(0.02f);
+
+            // Levels 0 and 1 give back 150 steel; iron: 3 + 1 for the levels and 1 for the scroll;
+            // the ruby set in the piece comes back too.
+            Assert.Equal(150, RewardsCollectionAnimator.Instance.Ress[0].count);
+            var items = RewardsCollectionAnimator.Instance.items.ConvertAll(x => x.icon + " x" + x.count);
+            Assert.Equal(2, items.Count);
+            Assert.Contains(ConfigManager.inst.DB_Items.GetItem(2).ImagePath + " x5", items);
+            Assert.Contains(ConfigManager.inst.DB_Items.GetItem(4).ImagePath + " x1", items);
+
+            popup.OnDecomposeBtnClick();
+            session.RunUntil(() => DBManager.inst.GetInventory(BagType.Hero).GetMyItemByItemID(5001) == null);
+
+            PlayerLoop.Tick(0.02f);
+            Assert.Null(DBManager.inst.GetInventory(BagType.Hero).GetMyItemByItemID(5001));
+            Assert.Null(UIManager.inst.GetPopup("Equipment/EquipmentDecomposePopup"));
+        }
+    }
+
+    [Fact]
+    public void WornSlotsComeFromTheEquippedPiecesOfEachType()
+    {
+        Apply("{\"hero\":{\"uid\":1001,\"level\":12},\"inventory\":[" + Piece(1, 101, 0, true) + "," + Piece(2, 103, 0, false) + "," + Piece(3, 103, 0, true) + "]}");
+
+        Assert.Equal(12, PlayerData.inst.heroData.level);
+        Assert.Equal(1, PlayerData.inst.heroData.equipments.GetSlotEquipID((int)HeroItemType.WEAPON));
+        Assert.Equal(3, PlayerData.inst.heroData.equipments.GetSlotEquipID((int)HeroItemType.ARMOR));
+        Assert.Equal(0, PlayerData.inst.heroData.equipments.GetSlotEquipID((int)HeroItemType.RING));
+    }
+
+    [Fact]
+    public void ResonanceTierFollowsTheLowestEnhanceOfSixWornPieces()
+    {
+        var resonance = ConfigManager.inst.DB_EquipmentSuitEnhance;
+        Assert.Null(resonance.GetLessEqual(2, BagType.Hero));
+        Assert.Equal(3, resonance.GetLessEqual(5, BagType.Hero).enhanceLevelReq);
+        Assert.Equal(6, resonance.GetGreater(5, BagType.Hero).enhanceLevelReq);
+        Assert.Null(resonance.GetGreater(6, BagType.Hero));
+        Assert.Null(resonance.GetLessEqual(9, BagType.DragonKnight));
+
+        // Five pieces at +4 worn: no tier. Putting on a sixth at +3 reaches the +3 tier.
+        var rows = new List<string>();
+        for (int type = 1; type <= 5; type++)
+            rows.Add(Piece(type, 100 + type, 4, true));
+        rows.Add(Piece(6, 106, 3, false));
+        Apply("{\"inventory\":[" + string.Join(",", rows) + "]}");
+        var sixth = DBManager.inst.GetInventory(BagType.Hero).GetMyItemByItemID(6);
+
+        Utils.GetEquipmentBenefitChangedInfo(BagType.Hero, sixth, null, out var removed, out var added, out var gained, out var lost);
+        Assert.Equal(3, gained.enhanceLevelReq);
+        Assert.Null(lost);
+
+        // Worn at +3, taking it off loses the tier; enhancing it from +2 to +3 gained it.
+        Apply("{\"inventory\":[" + Piece(6, 106, 3, true) + "]}");
+        Utils.GetEquipmentBenefitChangedInfo(BagType.Hero, null, sixth, out removed, out added, out gained, out lost);
+        Assert.Null(gained);
+        Assert.Equal(3, lost.enhanceLevelReq);
+        Utils.GetEquipmentBenefitChangeInfoAfterEnhancement(BagType.Hero, sixth, out var before, out var after);
+        Assert.Null(before);
+        Assert.Equal(3, after.enhanceLevelReq);
+    }
+
+    [Fact]
+    public void GemsLeaveWhenUsedUpAndInlaidGemsAreNotEdible()
+    {
+        Apply("{\"gem\":[{\"gem_id\":1,\"uid\":1001,\"config_id\":1,\"quantity\":2,\"slot_type\":3,\"inlaid\":true}," +
+            "{\"gem_id\":2,\"uid\":1001,\"config_id\":1,\"quantity\":1,\"slot_type\":3,\"exp\":5}," +
+            "{\"gem_id\":3,\"uid\":1001,\"config_id\":1,\"quantity\":1,\"slot_type\":3}]}");
+
+        Assert.Equal(GemConstant.GemType.POLYGON_3, DBManager.inst.DB_Gems.Get(1).GemType);
+        Assert.Equal(new long[] { 2, 3 }, DBManager.inst.DB_Gems.GetEdibleGems(GemConstant.SlotType.lord, -1).ConvertAll(x => x.ID).ToArray());
+        Assert.Equal(new long[] { 3 }, DBManager.inst.DB_Gems.GetEdibleGems(GemConstant.SlotType.lord, 2).ConvertAll(x => x.ID).ToArray());
+        Assert.Equal(new long[] { 1, 3 }, DBManager.inst.DB_Gems.GetAllNoExpGems(GemConstant.SlotType.lord).ConvertAll(x => x.ID).ToArray());
+
+        Apply("{\"gem\":[{\"gem_id\":2,\"removed\":true},{\"gem_id\":3,\"quantity\":0}]}");
+        Assert.Null(DBManager.inst.DB_Gems.Get(2));
+        Assert.Null(DBManager.inst.DB_Gems.Get(3));
+        Assert.Empty(DBManager.inst.DB_Gems.GetEdibleGems(GemConstant.SlotType.lord, -1));
+    }
+
+    /// <summary>Logs in against a stand-in serving data/server.json (its "Equipment:disassemble" reply).</summary>
+    private sealed class Session : IDisposable
+    {
+        private readonly GameServer.Server _server;
+        private readonly string _dataDir;
+        private readonly string _repoData = RepoData();
+
+        public Session()
+        {
+            _dataDir = Path.Combine(Path.GetTempPath(), "equip-tests-" + Guid.NewGuid().ToString("N"));
+            CopyDir(_repoData, _dataDir);
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            _server = new GameServer.Server(JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "server.json"))), _dataDir);
+            _server.Start(port);
+            var settings = JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "AppSetting.json")));
+            settings["server_url"] = "http://127.0.0.1:" + port;
+            File.WriteAllText(Path.Combine(_dataDir, "AppSetting.json"), settings.ToString());
+            Resources.DataFolder = _dataDir;
+            new GameObject("GameEngine").AddComponent<GameEngine>();
+            RunUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.CityMode);
+        }
+
+        public void RunUntil(Func<bool> done, double seconds = 20)
+        {
+            DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+            while (!done() && DateTime.UtcNow < end)
+            {
+                PlayerLoop.Tick(0.02f);
+                System.Threading.Thread.Sleep(5);
+            }
+        }
+
+        public void Dispose()
+        {
+            UnityEngine.Object.Destroy(GameEngine.Instance.gameObject);
+            UIManager.inst.CloseAllPopup();
+            PlayerLoop.Tick(0.02f);
+            _server.Stop();
+            Resources.DataFolder = _repoData;
+            Directory.Delete(_dataDir, true);
+        }
+
+        private static string RepoData([CallerFilePath] string here = "")
+        {
+            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "..", "data"));
+        }
+
+        private static void CopyDir(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from))
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+            foreach (string dir in Directory.GetDirectories(from))
+                CopyDir(dir, Path.Combine(to, Path.GetFileName(dir)));
+        }
+    }
+}
