@@ -24,6 +24,7 @@ public class ActivityManager
 
     public event Action onActivityDataUpdate;
 
+    public Alliance1v1ActivityData alliance1v1Data = new Alliance1v1ActivityData();
     public AllianceWarActivityData allianceWar = new AllianceWarActivityData();
     public PeakednessBattleActivityData PeakednessBattle = new PeakednessBattleActivityData();
     public DemonSnipeActivityData demonSnipeActivityData = new DemonSnipeActivityData();
@@ -87,6 +88,7 @@ public class ActivityManager
     private Dictionary<string, ActivityBaseData> DataByKey()
     {
         Dictionary<string, ActivityBaseData> result = new Dictionary<string, ActivityBaseData>();
+        result.Add("ava_1v1", alliance1v1Data);
         result.Add("demon_snipe", demonSnipeActivityData);
         result.Add("magic_ladder", magicLadderData);
         result.Add("fortune_herald", fortuneHeraldData);

@@ -16,12 +16,9 @@ public class EpicVideoPopup : Popup
 
     public UniWebviewAutoPlay webView;
 
-    private Parameter _param;
-
     public override void OnOpen(UIControler.UIParameter orgParam)
     {
         base.OnOpen(orgParam);
-        _param = orgParam as Parameter;
         List<PlotVideoInfo> allStory = ConfigManager.inst.DB_PlotVideo.GetInfoList();
         if (allStory.Count == 0)
             return;

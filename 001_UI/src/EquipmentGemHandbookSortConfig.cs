@@ -45,6 +45,12 @@ public class EquipmentGemHandbookSortInfo
 
     [Config(Name = "id_step_number")]
     public int stage;
+
+    [Config(Name = "recommend_expend_score_min")]
+    public long recommendExpendScoreMin;
+
+    [Config(Name = "recommend_expend_score_max")]
+    public long recommendExpendScoreMax = -1;
 }
 
 public class ConfigEquipmentGemHandbookSort

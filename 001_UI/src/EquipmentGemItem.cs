@@ -5,7 +5,7 @@ using DB;
 
 /// <summary>
 /// The small gem board of a piece in the equipment info panel: one icon per gem slot, the gem set
-/// in it or nothing; a piece not owned shows all its slots empty, an owned one the slots its
+/// in it or nothing (the slot callback is not used here); a piece not owned shows all its slots empty, an owned one the slots its
 /// enhance level has opened.
 /// </summary>
 public class EquipmentGemItem : MonoBehaviour
@@ -14,7 +14,6 @@ public class EquipmentGemItem : MonoBehaviour
     public PrefabPool slotPool;
 
     private List<UITexture> _slots;
-    private Action<int> _onClickSlot;
 
     public void SetData(InventoryItemData inventoryItemData, bool showOpenedOnly, Action<int> onClickSlot)
     {
@@ -25,19 +24,18 @@ public class EquipmentGemItem : MonoBehaviour
             if (!showOpenedOnly || conditions[i].requiredLv <= inventoryItemData.enhanced)
                 gems.Add(inventoryItemData.inlaidGems.GetGemOnSlot(i + 1));
         }
-        Show(gems, onClickSlot);
+        Show(gems);
     }
 
     public void SetData(BagType bagType, long equipmentInternalId, Action<int> onClickSlot)
     {
         ConfigEquipmentMainInfo info = ConfigManager.inst.GetEquipmentMain(bagType).GetData(equipmentInternalId);
         int count = info != null ? info.GemSlotConditions.ConditionList.Count : 0;
-        Show(new List<GemData>(new GemData[count]), onClickSlot);
+        Show(new List<GemData>(new GemData[count]));
     }
 
-    private void Show(List<GemData> gems, Action<int> onClickSlot)
+    private void Show(List<GemData> gems)
     {
-        _onClickSlot = onClickSlot;
         NGUITools.SetActive(gameObject, gems.Count > 0);
         slotPool.GetSpawnCount(gems.Count, ref _slots, true);
         for (int i = 0; i < gems.Count; i++)
@@ -48,11 +46,5 @@ public class EquipmentGemItem : MonoBehaviour
                 BuilderFactory.Instance.HandyBuild(_slots[i], gemInfo.IconPath);
         }
         grid.Reposition();
-    }
-
-    public void OnClickSlot(int slotIndex)
-    {
-        if (_onClickSlot != null)
-            _onClickSlot(slotIndex);
     }
 }

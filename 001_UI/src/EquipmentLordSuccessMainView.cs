@@ -1,4 +1,5 @@
 using UnityEngine;
+using UI;
 
 /// <summary>
 /// Content for the forge/enhance success popup, filled from an owned item.

@@ -155,6 +155,9 @@ public class GameEngine : MonoBehaviour
     private void InitManagers()
     {
         PVPSystem.Instance.Init();
+        Alliance1v1ActivityPayload.Instance.Initialize();
+        Alliance1v1MapManager.Instance.Initialize();
+        BuildingHintManager.Instance.Init();
     }
 
     /// <summary>

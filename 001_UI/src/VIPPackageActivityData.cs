@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using DB;
 
 /// <summary>
 /// 配置表

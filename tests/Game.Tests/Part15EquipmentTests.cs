@@ -96,6 +96,33 @@ public class Part15EquipmentTests : IDisposable
     }
 
     [Fact]
+    public void ScrollGetMorePopupRunsItsActionAndRemembersNotToRemindAgain()
+    {
+        PlayerData.inst.hostPlayer.SetUid(15015);
+        PlayerPrefs.DeleteKey("15015_EquipmentLayoutRemind");
+        try
+        {
+            int asked = 0;
+            var popup = UIManager.inst.OpenPopup("EquipmentLord/EquipmentScrollItemGetMorePopUp",
+                new EquipmentScrollItemGetMorePopUp.OpenParameter { onClickGetMore = () => asked++ }) as EquipmentScrollItemGetMorePopUp;
+            PlayerLoop.Tick(0.02f);
+            Assert.False(RequireResourceManager.Instance.GetEquipmentLayoutRemind());
+
+            popup.mainView.toggle.value = true;
+            popup.OnClickGetMore();
+            PlayerLoop.Tick(0.02f);
+
+            Assert.Equal(1, asked);
+            Assert.Null(UIManager.inst.GetPopup("EquipmentLord/EquipmentScrollItemGetMorePopUp"));
+            Assert.True(RequireResourceManager.Instance.GetEquipmentLayoutRemind());
+        }
+        finally
+        {
+            PlayerPrefs.DeleteKey("15015_EquipmentLayoutRemind");
+        }
+    }
+
+    [Fact]
     public void WornSlotsComeFromTheEquippedPiecesOfEachType()
     {
         Apply("{\"hero\":{\"uid\":1001,\"level\":12},\"inventory\":[" + Piece(1, 101, 0, true) + "," + Piece(2, 103, 0, false) + "," + Piece(3, 103, 0, true) + "]}");

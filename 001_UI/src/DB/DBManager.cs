@@ -30,6 +30,7 @@ namespace DB
 		public CityMapDB DB_CityMap = new CityMapDB();
 		public DemonSnipeDB DB_DemonSnipe = new DemonSnipeDB();
 		public AllianceDecorationDB DB_AllianceDecoration = new AllianceDecorationDB();
+		public UserTreasureChestDB DB_UserTreasureChest = new UserTreasureChestDB();
 		public LocalBenefitDB DB_Local_Benefit = new LocalBenefitDB();
 		public StatsDB DB_Stats = new StatsDB();
 		public MarchDB DB_March = new MarchDB();
@@ -70,6 +71,7 @@ namespace DB
 			DB_CityMap.Clear();
 			DB_DemonSnipe.Clear();
 			DB_AllianceDecoration.Clear();
+			DB_UserTreasureChest.Clear();
 			DB_Local_Benefit.Clear();
 			DB_Stats.Clear();
 			DB_March.Clear();
@@ -119,6 +121,10 @@ namespace DB
 			if (tables.ContainsKey("alliance_decoration"))
 			{
 				DB_AllianceDecoration.Update(tables["alliance_decoration"], timestamp);
+			}
+			if (tables.ContainsKey("user_treasure_chest"))
+			{
+				DB_UserTreasureChest.Update(tables["user_treasure_chest"], timestamp);
 			}
 			if (tables.ContainsKey("benefit"))
 			{
@@ -195,6 +201,10 @@ namespace DB
 			if (tables.ContainsKey("item"))
 			{
 				DB_Item.Update(tables["item"], timestamp);
+			}
+			if (tables.ContainsKey("activity"))
+			{
+				ActivityManager.Instance.Decode(tables["activity"] as Hashtable);
 			}
 			if (tables.ContainsKey("job"))
 			{
