@@ -34,6 +34,21 @@ public class ActivityManager
     public StrengthProveActivityData strengthProveData = new StrengthProveActivityData();
     public AlliancePveActivityData alliancePveData = new AlliancePveActivityData();
     public ActivityBaseData dkArenaActivity = new ActivityBaseData();
+    public KingdomWarActivityData kingdomWarData = new KingdomWarActivityData();
+    public KingdomRevolutionActivityData krData = new KingdomRevolutionActivityData();
+    public KingdomQuestActivityData kingdomQuestData = new KingdomQuestActivityData();
+    public VIPPackageActivityData vipPackageData = new VIPPackageActivityData();
+    public bool isWonderWarInProgress
+    {
+        get { return kingdomWarData != null && kingdomWarData.IsInWar; }
+    }
+
+    /// <summary>Another kingdom can be invaded while the kingdom war is in its fighting stage.</summary>
+    public bool CanInvade(long kingdomId)
+    {
+        return kingdomId != PlayerData.inst.playerCityData.cityLocation.K && kingdomWarData != null
+            && kingdomWarData.IsInWar && kingdomWarData.IsFightingState;
+    }
 
     /// <summary>When the knights' calendar last opened by itself (AutoOpenManager stores it).</summary>
     public int loc_knightShowTime
@@ -81,6 +96,8 @@ public class ActivityManager
             if (source.ContainsKey(pair.Key))
                 pair.Value.Decode(source[pair.Key] as Hashtable);
         }
+        if (source.ContainsKey("glory_callback"))
+            GloryCallbackActivityPayload.Instance.Decode(source["glory_callback"] as Hashtable);
         if (onActivityDataUpdate != null)
             onActivityDataUpdate();
     }
@@ -94,7 +111,13 @@ public class ActivityManager
         result.Add("fortune_herald", fortuneHeraldData);
         result.Add("strength_prove", strengthProveData);
         result.Add("invasion", alliancePveData);
+        result.Add("alliance_war", allianceWar);
+        result.Add("peakedness_battle", PeakednessBattle);
         result.Add("dk_arena", dkArenaActivity);
+        result.Add("kingdom_quest", kingdomQuestData);
+        result.Add("vip_package", vipPackageData);
+        result.Add("kingdom_war", kingdomWarData);
+        result.Add("kingdom_revival", krData);
         return result;
     }
 

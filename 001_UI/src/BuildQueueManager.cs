@@ -36,7 +36,26 @@ public class BuildQueueManager
         return left <= 0 || left < buildSeconds || CountBuilds(false) > 0;
     }
 
-    public void GetMoreQueueTime(Action onHired)
+    /// <summary>Opens the popup that offers more hired-queue time (param: the times to show).</summary>
+    public void GetMoreQueueTime(BuildQueuePopup.Parameter param)
+    {
+        UI.UIManager.inst.OpenPopup("BuildQueuePopup", param ?? new BuildQueuePopup.Parameter());
+    }
+
+    /// <summary>Seconds the hired queue has left.</summary>
+    public long GetRemainQueueTime()
+    {
+        return Math.Max(0, AdditionQueueEndTime - NetServerTime.inst.ServerTimestamp);
+    }
+
+    /// <summary>How many queues can take a build of that many seconds: the normal one, and the hired one while its time covers it.</summary>
+    public int AllowedBuildQueue(double buildSeconds)
+    {
+        long left = GetRemainQueueTime();
+        return left > 0 && left >= buildSeconds ? 2 : 1;
+    }
+
+    public void HireQueue(Action onHired)
     {
         MessageHub.inst.GetPortByAction("City:hireQueue").SendRequest(null, (ret, data) =>
         {

@@ -102,22 +102,22 @@ public class BuildingControllerWarRally : BuildingControllerNew
         bool haveFood = false;
         DB.CityData cityData = DBManager.inst.DB_City.GetByUid(PlayerData.inst.uid);
         double val2 = cityData.resources.GetCurrentResource(CityResourceInfo.ResourceType.FOOD);
-        int costValue2 = asp_info.food;
+        long costValue2 = asp_info.food;
         haveFood = val2 >= costValue2;
 
         bool haveWood = false;
         double val3 = cityData.resources.GetCurrentResource(CityResourceInfo.ResourceType.WOOD);
-        int costValue3 = asp_info.wood;
+        long costValue3 = asp_info.wood;
         haveWood = val3 >= costValue3;
 
         bool haveSilver = false;
         double val4 = cityData.resources.GetCurrentResource(CityResourceInfo.ResourceType.SILVER);
-        int costValue4 = asp_info.silver;
+        long costValue4 = asp_info.silver;
         haveSilver = val4 >= costValue4;
 
         bool haveOre = false;
         double val5 = cityData.resources.GetCurrentResource(CityResourceInfo.ResourceType.ORE);
-        int costValue5 = asp_info.ore;
+        long costValue5 = asp_info.ore;
         haveOre = val5 >= costValue5;
 
         // The red upgrade bubble takes priority over the green making bubble. When both apply,

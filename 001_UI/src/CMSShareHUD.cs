@@ -1,5 +1,4 @@
 using UnityEngine;
-using SimpleContainer;
 
 /// <summary>
 /// Share bubble hosted in a SimpleContainer. Init and Dispose pair the event subscriptions, since

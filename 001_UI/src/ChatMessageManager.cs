@@ -34,4 +34,16 @@ public static class ChatMessageManager
         message["time"] = NetServerTime.inst.ServerTimestamp;
         RequestManager.inst.SendRequest("chat:sendAllianceMessage", message);
     }
+    /// <summary>
+    /// Tells the alliance chat that the named player released kingdom mobilization quests.
+    /// </summary>
+    public static void SendKingdomMobilizationTaskRelease(string userName)
+    {
+        Hashtable message = new Hashtable();
+        message["uid"] = PlayerData.inst.uid;
+        message["name"] = userName;
+        message["text"] = Utils.XLAT("chat_kingdom_mobilization_task_release", "0", userName);
+        message["time"] = NetServerTime.inst.ServerTimestamp;
+        RequestManager.inst.SendRequest("chat:sendAllianceMessage", message);
+    }
 }

@@ -292,4 +292,12 @@ public class ConfigManager
 	public ConfigDragonKnightLevel DB_DragonKnightLevel { get { return Load(ref _DragonKnightLevel, "dragon_knight_level"); } }
 	ConfigCasinoJackpot _CasinoJackpot;
 	public ConfigCasinoJackpot DB_CasinoJackpot { get { return Load(ref _CasinoJackpot, "casino_jackpot"); } }
+	ConfigArmySkill _ArmySkill;
+	public ConfigArmySkill DB_ArmySkill { get { return Load(ref _ArmySkill, "army_skill"); } }
+	ConfigParliamentHero _ParliamentHero;
+	public ConfigParliamentHero DB_ParliamentHero { get { return Load(ref _ParliamentHero, "parliament_hero"); } }
+	ConfigParliamentHeroArtifact _ParliamentHeroArtifact;
+	public ConfigParliamentHeroArtifact DB_ParliamentHeroArtifact { get { return Load(ref _ParliamentHeroArtifact, "parliament_hero_artifact"); } }
+	ConfigKingdomBuff _KingdomBuff;
+	public ConfigKingdomBuff DB_KingdomBuff { get { return Load(ref _KingdomBuff, "kingdom_buff"); } }
 }

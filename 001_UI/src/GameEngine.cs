@@ -158,6 +158,10 @@ public class GameEngine : MonoBehaviour
         Alliance1v1ActivityPayload.Instance.Initialize();
         Alliance1v1MapManager.Instance.Initialize();
         BuildingHintManager.Instance.Init();
+        DemonInvasionManager.Instance.Initialize();
+        GloryCallbackActivityPayload.Instance.Init();
+        KMQuestManager.Instance.Initialize();
+        KRActivityManager.Instance.Initialize();
     }
 
     /// <summary>

@@ -4,6 +4,13 @@ using System;
 public class GameEvents
 {
     public event Action<string> OnCityRenamed;
+    public event Action<CityManager.ResourceTypes> onCityHUDResourceClicked;
+
+    public void Publish_onCityHUDResourceClicked(CityManager.ResourceTypes type)
+    {
+        if (onCityHUDResourceClicked != null)
+            onCityHUDResourceClicked(type);
+    }
 
     public void CityRenamed(string newName)
     {

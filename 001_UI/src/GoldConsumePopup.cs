@@ -10,7 +10,7 @@ public class GoldConsumePopup : Popup
     public class Parameter : PopupParameter
     {
         public string description;
-        public int goldNum;
+        public long goldNum;
         public Action confirmButtonClickEvent;
         /// <summary>Seconds left of the job that the gold speeds up, when it is one.</summary>
         public long lefttime;

@@ -184,6 +184,16 @@ public class ItemBag
 	}
 
 	/// <summary>
+	/// 加速time秒（减去免费的freeTime秒）所需金币，按jobId任务的类型换算。
+	/// </summary>
+	public static int CalculateCost(long time, long freeTime = 0, long jobId = 0)
+	{
+		JobHandle job = jobId != 0 ? JobManager.Instance.GetJob(jobId) : null;
+		JobEvent jobType = job != null ? job.GetJobEvent() : JobEvent.JOB_UNKNOWN;
+		return (int)Math.Ceiling(RequireResourceManager.Instance.GetTimeCostGold(Math.Max(0, time - freeTime), jobType));
+	}
+
+	/// <summary>
 	/// 所需金币：requirement里"time"（秒，按"jobType"换算）、"alliance1v1_hospital_heal_time"（秒），
 	/// 以及"resources"（ItemType -> 数量）与"items"（商品internalId -> 数量）中玩家缺少的部分。
 	/// </summary>

@@ -20,7 +20,7 @@ public class ItemStaticInfo : BaseInfo
 	[Config(Name = "require_lev")]
 	public int RequireLev;
 	[Config(Name = "value")]
-	public double Value;
+	public float Value;
 	[Config(Name = "usable")]
 	public int Usable;
 	[Config(Name = "param_1")]

@@ -35,7 +35,7 @@ public class KMKingdomPersonRankAllianceUserView : MonoBehaviour
         {
             // The pool is asked for exactly rankCount items, so _rankItemList[i] is valid for
             // every i below.
-            prefabPool.GetSpawnCount(rankCount, out _rankItemList, true);
+            prefabPool.GetSpawnCount(rankCount, ref _rankItemList, true);
             for (int i = 0; i < rankCount; i++)
             {
                 // Ranks are 1-based and follow list order, so the list is expected to arrive

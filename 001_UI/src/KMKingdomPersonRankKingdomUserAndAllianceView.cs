@@ -30,7 +30,7 @@ public class KMKingdomPersonRankKingdomUserAndAllianceView : MonoBehaviour
         int selfRank = -1;
         if (rankCount > 0)
         {
-            prefabPool.GetSpawnCount(rankCount, out _rankItemList, true);
+            prefabPool.GetSpawnCount(rankCount, ref _rankItemList, true);
             for (int i = 0; i < rankCount; i++)
             {
                 PersonRankData p = rankDataList[i];

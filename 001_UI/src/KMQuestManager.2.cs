@@ -7,7 +7,7 @@ using DB;
 /// Lazily created singleton holding the quest event's client state; no locking, so it assumes
 /// access from the main thread only.
 /// </summary>
-public class KMQuestManager
+public partial class KMQuestManager
 {
     private static KMQuestManager _instance;
     public List<long> KingdomBuff = new List<long>();

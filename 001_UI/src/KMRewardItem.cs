@@ -16,7 +16,7 @@ public class KMRewardItem : MonoBehaviour
         long requireScore = settlementRewardInfo.AllPlayerScoreRequired[rewardIndex];
         long rewardId = settlementRewardInfo.AllRewardItemId[rewardIndex];
         long rewardValue = settlementRewardInfo.AllRewardValue[rewardIndex];
-        _itemIconRenderer.SetData(rewardId, string.Empty, false, rewardValue);
+        _itemIconRenderer.SetData(rewardId, string.Empty, false, (int)rewardValue);
         bool canClaim = false;
         long myRank = KMQuestManager.Instance.ShowData.KingdomRank;
         

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Server;
+using IxneLix.BlackFriday;
 using UnityEngine;
 using UI;
 

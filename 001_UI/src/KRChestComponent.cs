@@ -1,3 +1,4 @@
+using IxneLix.BlackFriday;
 using UI;
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+using IxneLix.BlackFriday;
 using System.Collections.Generic;
 using UI;
 using UnityEngine;

@@ -15,7 +15,7 @@ public class KingdomMobilizationKingdomRankView : MonoBehaviour
     public GameObject tmpObj;                   // 用于固定布局.
     public KmRankComponent KingdomRankComponent;
 
-    public void SetData(List<DB.Rank> Ranks,long selfKingdomRank, long selfKingdomScore)
+    public void SetData(List<Rank> Ranks,long selfKingdomRank, long selfKingdomScore)
     {
         // -1 is the "not ranked" value set by the popup when the own kingdom is missing from the
         // list.

@@ -99,6 +99,11 @@ public class NewTutorial
         StartPipeline("arrange_troops_in_magic_ladder");
     }
 
+    public void TriggerLittleGirlTutorial()
+    {
+        StartPipeline("little_girl");
+    }
+
     void Run(List<string> steps, int from)
     {
         List<TutorialData> list = new List<TutorialData>();

@@ -16,6 +16,7 @@ public class PublicHUD : MonoBehaviour
     public UIButton mAllianceBtn;
     public UIButton mKingdomBtn;
     public HeroMiniDlg heroMiniDlg;
+    public ActivityCenterHud activityCenterHud;
 
     public SimpleContainer leftAnchor;
     public SimpleContainer rightAnchor;
@@ -108,6 +109,11 @@ public class PublicHUD : MonoBehaviour
                 foreach (HUDDetailAttribute detail in type.GetCustomAttributes(typeof(HUDDetailAttribute), false))
                     PlaceEntrance(type, detail);
             }
+        }
+        if (activityCenterHud != null)
+        {
+            rightAnchor.RegisterElement(activityCenterHud);
+            UIEventListener.Get(activityCenterHud.gameObject).onClick = go => activityCenterHud.OnActivityBtPressed();
         }
         leftAnchor.Initialize();
         rightAnchor.Initialize();

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UI;
+using DB;
 
 /// <summary>
 /// Main tactics dialog: category tabs on top, skill slots for the selected category below, the

@@ -38,6 +38,20 @@ public class TemplateAutoGenerator
         _itemPool.Initialize(_itemPrefab, _parent);
     }
 
+    /// <summary>
+    /// For a wrap-content list: the visible count, columns and cell size are left to the container,
+    /// which lays out every entry.
+    /// </summary>
+    public TemplateAutoGenerator(UIScrollView sw, UIWidgetContainer wc, GameObject template, int count, int columns, int width, int height)
+        : this(sw, wc, template, null)
+    {
+    }
+
+    public void SetWC<T>(List<T> dataList)
+    {
+        Set(dataList);
+    }
+
     public Dictionary<long, TemplateBaseUI> GetSlotDict()
     {
         return _itemDict;

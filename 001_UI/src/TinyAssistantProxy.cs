@@ -52,6 +52,24 @@ public class TinyAssistantProxy
         Next();
     }
 
+    /// <summary>Points at the HUD's monster search.</summary>
+    public void StartKillMonsterGuide()
+    {
+        Start(new List<TinyAssistantData> { new TinyAssistantData { Type = AssistantType.HUD_SEARCH_MONSTER } });
+    }
+
+    /// <summary>Points at the lord's portrait, where the talents are.</summary>
+    public void StartTalentGuide()
+    {
+        Start(new List<TinyAssistantData> { new TinyAssistantData { Type = AssistantType.HUD_PLAYER } });
+    }
+
+    /// <summary>Points at the war hall, where the tactics are made.</summary>
+    public void StartTacticsGuide()
+    {
+        Start(new List<TinyAssistantData> { new TinyAssistantData { Type = AssistantType.FOCUS_BUILD, Param1 = "war_rally" } });
+    }
+
     public void Next()
     {
         CurrentTask = null;

@@ -221,9 +221,9 @@ public static class Utils
         return string.Format("{0}s", s);
     }
 
-    public static string ConvertSecsToString(long seconds)
+    public static string ConvertSecsToString(double seconds)
     {
-        return FormatTime(seconds, true);
+        return FormatTime((long)seconds, true);
     }
 
     public static DateTime ServerTime2UTCDateTime(long timestamp)

@@ -183,6 +183,26 @@ public class Part15EquipmentTests : IDisposable
         Assert.Empty(DBManager.inst.DB_Gems.GetEdibleGems(GemConstant.SlotType.lord, -1));
     }
 
+    [Fact]
+    public void GemHandbookListsTheEntriesOfTheSlotTypesCategories()
+    {
+        UseTable(ConfigManager.inst.DB_GemHandbookSort, "{\"1\":{\"id\":\"s_lord_b\",\"slot_type\":\"lord\",\"priority\":2}," +
+            "\"2\":{\"id\":\"s_lord_a\",\"slot_type\":\"lord\",\"priority\":1},\"3\":{\"id\":\"s_dk\",\"slot_type\":\"dragon_knight\",\"priority\":1}}");
+        UseTable(ConfigManager.inst.DB_GemHandbook, "{\"11\":{\"id\":\"ruby\",\"sort_id\":\"1\",\"name\":\"ruby\"}," +
+            "\"12\":{\"id\":\"opal\",\"sort_id\":\"2\",\"name\":\"opal\"},\"13\":{\"id\":\"rune\",\"sort_id\":\"3\",\"name\":\"rune\"}}");
+
+        var popup = UIManager.inst.OpenPopup("Gem/EquipmentGemHandbookPopup",
+            new EquipmentGemHandbookPopup.Parameter { slotType = GemConstant.SlotType.lord }) as EquipmentGemHandbookPopup;
+        PlayerLoop.Tick(0.02f);
+
+        Assert.True(popup.gemhandbookContent.gameObject.activeSelf);
+        Assert.False(popup.runeHandbookContent.gameObject.activeSelf);
+        var shown = new List<string>();
+        foreach (UILabel label in popup.gemhandbookContent.grid.GetComponentsInChildren<UILabel>())
+            shown.Add(label.text);
+        Assert.Equal(new[] { "opal", "ruby" }, shown.ToArray());
+    }
+
     /// <summary>Logs in against a stand-in serving data/server.json (its "Equipment:disassemble" reply).</summary>
     private sealed class Session : IDisposable
     {

@@ -10,6 +10,11 @@ namespace DB
 		public long cityId;
 		public long uid;
 		public long level;
+		/// <summary>The city's (stronghold's) level.</summary>
+		public long CityLevel
+		{
+			get { return level; }
+		}
 		public Coordinate cityLocation;
 		public CityResourceInfo resources = new CityResourceInfo();
 		public CityBuildingsInfo buildings = new CityBuildingsInfo();

@@ -29,6 +29,7 @@ namespace DB
 		public AllianceDB DB_Alliance = new AllianceDB();
 		public CityMapDB DB_CityMap = new CityMapDB();
 		public DemonSnipeDB DB_DemonSnipe = new DemonSnipeDB();
+		public StrengthProveDB DB_StrengthProve = new StrengthProveDB();
 		public AllianceDecorationDB DB_AllianceDecoration = new AllianceDecorationDB();
 		public UserTreasureChestDB DB_UserTreasureChest = new UserTreasureChestDB();
 		public LocalBenefitDB DB_Local_Benefit = new LocalBenefitDB();
@@ -47,6 +48,13 @@ namespace DB
 		public TimerChestDB DB_Local_TimerChest = new TimerChestDB();
 		public DailyActivesDB DB_DailyActives = new DailyActivesDB();
 		public DragonKnightDB DB_DragonKnight = new DragonKnightDB();
+		public TacticsDB DB_Tactics = new TacticsDB();
+		public TacticsSkillDB DB_TacticsSkill = new TacticsSkillDB();
+		public UserKingdomQuestDB DB_UserKingdomQuest = new UserKingdomQuestDB();
+		public KingdomQuestDB DB_KingdomQuest = new KingdomQuestDB();
+		public KingdomQuestLogDB DB_KingdomQuestLog = new KingdomQuestLogDB();
+		public KingdomRevolutionDB DB_KingdomRevolution = new KingdomRevolutionDB();
+		public KingdomRevolutionChestDB DB_KingdomRevolutionChest = new KingdomRevolutionChestDB();
 
 		InventoryDB _heroInventory = new InventoryDB(BagType.Hero);
 		InventoryDB _dragonKnightInventory = new InventoryDB(BagType.DragonKnight);
@@ -70,6 +78,7 @@ namespace DB
 			DB_Alliance.Clear();
 			DB_CityMap.Clear();
 			DB_DemonSnipe.Clear();
+			DB_StrengthProve.Clear();
 			DB_AllianceDecoration.Clear();
 			DB_UserTreasureChest.Clear();
 			DB_Local_Benefit.Clear();
@@ -87,6 +96,13 @@ namespace DB
 			DB_Local_TimerChest.Clear();
 			DB_DailyActives.Clear();
 			DB_DragonKnight.Clear();
+			DB_Tactics.Clear();
+			DB_TacticsSkill.Clear();
+			DB_UserKingdomQuest.Clear();
+			DB_KingdomQuest.Clear();
+			DB_KingdomQuestLog.Clear();
+			DB_KingdomRevolution.Clear();
+			DB_KingdomRevolutionChest.Clear();
 			JobManager.Instance.Clear();
 			UpdateDatas(data, timestamp);
 		}
@@ -117,6 +133,10 @@ namespace DB
 			if (tables.ContainsKey("demon_snipe"))
 			{
 				DB_DemonSnipe.Update(tables["demon_snipe"], timestamp);
+			}
+			if (tables.ContainsKey("strength_prove"))
+			{
+				DB_StrengthProve.Update(tables["strength_prove"], timestamp);
 			}
 			if (tables.ContainsKey("alliance_decoration"))
 			{
@@ -185,6 +205,34 @@ namespace DB
 			if (tables.ContainsKey("dragon_knight"))
 			{
 				DB_DragonKnight.Update(tables["dragon_knight"], timestamp);
+			}
+			if (tables.ContainsKey("tactics"))
+			{
+				DB_Tactics.Update(tables["tactics"], timestamp);
+			}
+			if (tables.ContainsKey("tactics_skill"))
+			{
+				DB_TacticsSkill.Update(tables["tactics_skill"], timestamp);
+			}
+			if (tables.ContainsKey("user_kingdom_quest"))
+			{
+				DB_UserKingdomQuest.Update(tables["user_kingdom_quest"], timestamp);
+			}
+			if (tables.ContainsKey("kingdom_quest"))
+			{
+				DB_KingdomQuest.Update(tables["kingdom_quest"], timestamp);
+			}
+			if (tables.ContainsKey("kingdom_quest_log"))
+			{
+				DB_KingdomQuestLog.Update(tables["kingdom_quest_log"], timestamp);
+			}
+			if (tables.ContainsKey("kingdom_revolution"))
+			{
+				DB_KingdomRevolution.Update(tables["kingdom_revolution"], timestamp);
+			}
+			if (tables.ContainsKey("kingdom_revolution_chest"))
+			{
+				DB_KingdomRevolutionChest.Update(tables["kingdom_revolution_chest"], timestamp);
 			}
 			if (tables.ContainsKey("gem"))
 			{

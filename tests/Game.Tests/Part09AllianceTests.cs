@@ -1,0 +1,139 @@
+using System;
+using System.Collections;
+using DB;
+using UI;
+using UnityEngine;
+using Xunit;
+
+// Part 09, the alliance: decorations, the chest HUDs, the alliance war's and the alliance PvE's
+// data, and the prestige callback/return HUDs.
+public class Part09AllianceTests : IDisposable
+{
+    private GameObject _hud;
+
+    public Part09AllianceTests()
+    {
+        PlayerData.inst.hostPlayer.SetUid(901);
+        DBManager.inst.LoadDatas(Utils.Json2Object(
+            "{\"user\":{\"uid\":901,\"name\":\"Lord901\",\"alliance_id\":77,\"city_id\":2901}," +
+            "\"alliance\":{\"alliance_id\":77,\"acronym\":\"ALL\",\"members\":[{\"uid\":901,\"title\":5}]}}", true), 0);
+    }
+
+    public void Dispose()
+    {
+        if (_hud != null)
+        {
+            _hud.GetComponent<SimpleContainer.IElement>().Dispose();
+            UnityEngine.Object.Destroy(_hud);
+        }
+        UIManager.inst.CloseAllPopup();
+        while (UIManager.inst.GetTopController() is Dialog)
+        {
+            UIManager.inst.CloseDlg();
+        }
+        PlayerLoop.Tick(0.02f);
+    }
+
+    private T LoadHud<T>() where T : MonoBehaviour
+    {
+        _hud = UnityEngine.Object.Instantiate(AssetManager.Instance.Load("Prefab/UI/Huds/PublicHudEntrance/" + typeof(T).Name) as GameObject);
+        T hud = _hud.GetComponent<T>();
+        ((SimpleContainer.IElement)hud).Init();
+        return hud;
+    }
+
+    private static int Now
+    {
+        get { return NetServerTime.inst.ServerTimestamp; }
+    }
+
+    [Fact]
+    public void Decoration_TheActiveOneComesFromTheServerRows()
+    {
+        DBManager.inst.UpdateDatas(Utils.Json2Object(
+            "{\"alliance_decoration\":[{\"display_id\":3,\"active\":0,\"end_time\":100},{\"display_id\":4,\"active\":1,\"end_time\":5000}]}", true), 0);
+
+        Assert.False(AllianceDecorationPayload.Instance.IsDefaultDecorationActive());
+        Assert.Equal(4, AllianceDecorationPayload.Instance.GetCurActiveDecorationId());
+        Assert.Equal(5000, AllianceDecorationPayload.Instance.GetDecorationFinishTime(4));
+        Assert.False(AllianceDecorationPayload.Instance.IsDecorationActive(3));
+
+        DBManager.inst.UpdateDatas(Utils.Json2Object("{\"alliance_decoration\":[{\"display_id\":4,\"active\":0}]}", true), 0);
+        Assert.True(AllianceDecorationPayload.Instance.IsDefaultDecorationActive());
+        Assert.Equal(0, AllianceDecorationPayload.Instance.GetCurActiveDecorationId());
+    }
+
+    [Fact]
+    public void PersonalChestHud_CountsTheChestsLeftToSendAndOpensThePersonalPage()
+    {
+        DBManager.inst.UpdateDatas(Utils.Json2Object(
+            "{\"user_treasure_chest\":[{\"chest_id\":1,\"uid\":901,\"status\":0},{\"chest_id\":2,\"uid\":901,\"status\":0}," +
+            "{\"chest_id\":3,\"uid\":901,\"status\":1},{\"chest_id\":4,\"uid\":902,\"status\":0}]}", true), 0);
+        PersonalChestHud hud = LoadHud<PersonalChestHud>();
+        RedDotTipItem dot = _hud.GetComponentInChildren<RedDotTipItem>(true);
+        Assert.Equal(2, dot.TipCount);
+
+        // Leaving the alliance clears the dot.
+        DBManager.inst.UpdateDatas(Utils.Json2Object("{\"user\":{\"uid\":901,\"alliance_id\":0}}", true), 0);
+        Assert.Equal(0, dot.TipCount);
+
+        hud.OnButtonPersonalChestClicked();
+        PlayerLoop.Tick(0.02f);
+        AllianceChestDialog dlg = UIManager.inst.GetDlg<AllianceChestDialog>("AllianceChest/AllianceChestDialog");
+        Assert.NotNull(dlg);
+        Assert.Equal(AllianceChestDialog.Page.PersonalChest, dlg.CurrentPage);
+    }
+
+    [Fact]
+    public void AllianceChestHud_ShowsTheTreasuryCount()
+    {
+        LoadHud<AllianceChestHud>();
+        RedDotTipItem dot = _hud.GetComponentInChildren<RedDotTipItem>(true);
+        AllianceTreasuryCountManager.Instance.SetUnopendChestCount(3);
+        Assert.Equal(3, dot.TipCount);
+        Assert.True(dot.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AllianceWar_StepsSplitTheFightIntoOpenAndPausedTimes()
+    {
+        Hashtable war = (Hashtable)Utils.Json2Object(string.Format(
+            "{{\"alliance_war\":{{\"start_time\":{0},\"end_time\":{1},\"fight_start_time\":{2},\"fight_end_time\":{1}," +
+            "\"steps\":[{{\"start_time\":{2},\"end_time\":{3}}},{{\"start_time\":{4},\"end_time\":{1}}}]}}}}",
+            Now - 1000, Now + 1000, Now - 500, Now - 100, Now + 200), true);
+        ActivityManager.Instance.Decode(war);
+
+        AllianceWarActivityData data = ActivityManager.Instance.allianceWar;
+        Assert.True(data.IsDevicedToMultiSteps);
+        Assert.Equal(AllianceWarActivityData.AllianceWarState.Paused, data.GetAllianceWarState());
+        Assert.Equal(2, data.CurrentStepData.Step);
+        Assert.True(data.CurrentStepData.IsFinalStep);
+    }
+
+    [Fact]
+    public void AlliancePve_AnOlderInvasionIsIgnoredAndDefendersAreCounted()
+    {
+        ActivityManager.Instance.Decode((Hashtable)Utils.Json2Object(
+            "{\"invasion\":{\"invasion\":{\"id\":5,\"groupId\":58500001,\"castleUsers\":{\"2\":{\"901\":1,\"903\":1}}}}}", true));
+        Assert.Equal(2, DemonInvasionManager.Instance.GetUserAccountInFortress(2));
+        Assert.True(DemonInvasionManager.Instance.IsUserInFortress(903, 2));
+
+        ActivityManager.Instance.Decode((Hashtable)Utils.Json2Object(
+            "{\"invasion\":{\"invasion\":{\"id\":4,\"castleUsers\":{\"2\":{}}}}}", true));
+        Assert.Equal(5, ActivityManager.Instance.alliancePveData.InvasionID);
+        Assert.Equal(2, DemonInvasionManager.Instance.GetUserAccountInFortress(2));
+    }
+
+    [Fact]
+    public void PrestigeHuds_OnlyTheReturningPlayerSeesTheReturnButton()
+    {
+        ActivityManager.Instance.Decode((Hashtable)Utils.Json2Object(string.Format(
+            "{{\"glory_callback\":{{\"start_time\":{0},\"end_time\":{1},\"user_type\":2,\"return_icon\":\"icon_return\"}}}}", Now - 10, Now + 100), true));
+        LoadHud<PrestigeReturnHud>();
+        Assert.True(_hud.activeSelf);
+        Assert.Equal("icon_return", _hud.GetComponentInChildren<UISprite>(true).spriteName);
+
+        ActivityManager.Instance.Decode((Hashtable)Utils.Json2Object("{\"glory_callback\":{\"user_type\":1}}", true));
+        Assert.False(_hud.activeSelf);
+    }
+}
