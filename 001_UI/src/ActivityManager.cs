@@ -28,6 +28,7 @@ public class ActivityManager
     public AllianceWarActivityData allianceWar = new AllianceWarActivityData();
     public PeakednessBattleActivityData PeakednessBattle = new PeakednessBattleActivityData();
     public DemonSnipeActivityData demonSnipeActivityData = new DemonSnipeActivityData();
+    public GoldBoxActivityData goldBoxActivityData = new GoldBoxActivityData();
     public MagicLadderActivityData magicLadderData = new MagicLadderActivityData();
     public FortuneHeraldActivityData fortuneHeraldData = new FortuneHeraldActivityData();
     public ThreeYearActivityData threeYearActivityData = new ThreeYearActivityData();
@@ -107,6 +108,7 @@ public class ActivityManager
         Dictionary<string, ActivityBaseData> result = new Dictionary<string, ActivityBaseData>();
         result.Add("ava_1v1", alliance1v1Data);
         result.Add("demon_snipe", demonSnipeActivityData);
+        result.Add("gold_box", goldBoxActivityData);
         result.Add("magic_ladder", magicLadderData);
         result.Add("fortune_herald", fortuneHeraldData);
         result.Add("strength_prove", strengthProveData);

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UI;
 using DB;
-using Prisaria.Utils;
 
 public enum AvalonType
 {
@@ -12,6 +11,7 @@ public enum AvalonType
 	Artifacts,
 	Totem,
 	Emblem,
+	BuildingStatue,
 }
 
 public class AvalonArtifactManager

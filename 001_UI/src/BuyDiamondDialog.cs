@@ -1,3 +1,4 @@
+using UI;
 /// <summary>
 /// Dialog shell; the refresh it performs on show updates nothing yet.
 /// </summary>

@@ -46,4 +46,23 @@ public static class ChatMessageManager
         message["time"] = NetServerTime.inst.ServerTimestamp;
         RequestManager.inst.SendRequest("chat:sendAllianceMessage", message);
     }
+    /// <summary>
+    /// Tells the kingdom chat that the player drew a rare gold box reward: the text is the
+    /// channelKey term filled with the content's parameters (0 = player, 1 = item).
+    /// </summary>
+    public static void SendGoldBoxOpeBoxBigReward(string channelKey, Hashtable content)
+    {
+        ArrayList pairs = new ArrayList();
+        foreach (DictionaryEntry entry in content)
+        {
+            pairs.Add(entry.Key);
+            pairs.Add(entry.Value);
+        }
+        Hashtable message = new Hashtable();
+        message["uid"] = PlayerData.inst.uid;
+        message["name"] = PlayerData.inst.userData != null ? PlayerData.inst.userData.userName : string.Empty;
+        message["text"] = Utils.XLAT(channelKey, pairs.ToArray());
+        message["time"] = NetServerTime.inst.ServerTimestamp;
+        RequestManager.inst.SendRequest("chat:sendKingdomMessage", message);
+    }
 }

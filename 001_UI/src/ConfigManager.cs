@@ -293,11 +293,33 @@ public class ConfigManager
 	ConfigCasinoJackpot _CasinoJackpot;
 	public ConfigCasinoJackpot DB_CasinoJackpot { get { return Load(ref _CasinoJackpot, "casino_jackpot"); } }
 	ConfigArmySkill _ArmySkill;
+	ConfigAvalonArtifact _AvalonArtifact;
+	public ConfigAvalonArtifact DB_AvalonArtifact { get { return Load(ref _AvalonArtifact, "avalon_artifact"); } }
+	ConfigAvalonArtifactSlot _AvalonArtifactSlot;
+	public ConfigAvalonArtifactSlot DB_AvalonArtifactSlot { get { return Load(ref _AvalonArtifactSlot, "avalon_artifact_slot"); } }
+	ConfigDragonEmblem _DragonEmblem;
+	public ConfigDragonEmblem DB_DragonEmblem { get { return Load(ref _DragonEmblem, "dragon_emblem"); } }
+	ConfigDragonEmblemSlot _DragonEmblemSlot;
+	public ConfigDragonEmblemSlot DB_DragonEmblemSlot { get { return Load(ref _DragonEmblemSlot, "dragon_emblem_slot"); } }
+	ConfigDragonSkillMain _ConfigDragonSkillMain;
+	public ConfigDragonSkillMain DB_ConfigDragonSkillMain { get { return Load(ref _ConfigDragonSkillMain, "dragon_skill_main"); } }
 	public ConfigArmySkill DB_ArmySkill { get { return Load(ref _ArmySkill, "army_skill"); } }
+	ConfigBuildingStatue _BuildingStatue;
+	public ConfigBuildingStatue DB_BuildingStatue { get { return Load(ref _BuildingStatue, "building_statue"); } }
+	ConfigParliament _Parliament;
+	public ConfigParliament DB_Parliament { get { return Load(ref _Parliament, "parliament"); } }
+	ConfigParliamentHeroStar _ParliamentHeroStar;
+	public ConfigParliamentHeroStar DB_ParliamentHeroStar { get { return Load(ref _ParliamentHeroStar, "parliament_hero_star"); } }
 	ConfigParliamentHero _ParliamentHero;
 	public ConfigParliamentHero DB_ParliamentHero { get { return Load(ref _ParliamentHero, "parliament_hero"); } }
 	ConfigParliamentHeroArtifact _ParliamentHeroArtifact;
 	public ConfigParliamentHeroArtifact DB_ParliamentHeroArtifact { get { return Load(ref _ParliamentHeroArtifact, "parliament_hero_artifact"); } }
 	ConfigKingdomBuff _KingdomBuff;
 	public ConfigKingdomBuff DB_KingdomBuff { get { return Load(ref _KingdomBuff, "kingdom_buff"); } }
+	ConfigArtifact _Artifact;
+	public ConfigArtifact DB_Artifact { get { return Load(ref _Artifact, "artifact"); } }
+	ConfigIAPRewards _IAPRewards;
+	public ConfigIAPRewards DB_IAPRewards { get { return Load(ref _IAPRewards, "iap_rewards"); } }
+	ConfigIAPGold _IAPGold;
+	public ConfigIAPGold DB_IAPGold { get { return Load(ref _IAPGold, "iap_gold"); } }
 }

@@ -19,6 +19,9 @@ public static class CustomDefine
         return false;
     }
 
+    /// <summary>Diamonds (the Android premium currency) are sold in this build.</summary>
+    public static bool IsDiamondEnabled = true;
+
     public static bool IsCNDefine()
     {
         return false;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using DB;
-using Reward;
+using static Reward;
 using UI;
 using UnityEngine;
 

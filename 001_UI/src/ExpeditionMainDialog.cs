@@ -336,7 +336,7 @@ public class ExpeditionMainDialog : Dialog
 
         // The chest upgrade button only exists for a passed chapter. The glow and label only say
         // whether an upgrade is possible right now.
-        if (state == ExpeditionData.LayerState.passed)
+        if (state == ExpeditionData.LayerState.NotUpgraded)
         {
             _buttonUpgrade.gameObject.SetActive(true);
             if (ExpeditionManager.Instance.CheckCanUpgrade(_currentLayerInfo.internalId))
@@ -430,7 +430,7 @@ public class ExpeditionMainDialog : Dialog
         }
     }
 
-    public void FocusCity(long levelID, bool select)
+    public void FocusCity(long levelID, bool select = true)
     {
         int index = -1;
         // A linear search finds the stage's position in this chapter. An ID from another chapter

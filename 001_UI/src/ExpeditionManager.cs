@@ -3,7 +3,7 @@ using UnityEngine;
 using DB;
 using UI;
 using System.Collections;
-using Reward;
+using static Reward;
 
 /// <summary>
 /// 远征管理
@@ -614,7 +614,7 @@ public class ExpeditionManager
             return data.ChestStateDic[layerID];
         }
 
-        return ExpeditionData.LayerState.NotUpgrade;
+        return ExpeditionData.LayerState.NotUpgraded;
     }
 
 
@@ -764,7 +764,7 @@ public class ExpeditionManager
         var lstate = GetLayerState(layer.internalId);
         // Upgrading needs three things: the layer is not yet upgraded, the layer's last level is
         // passed, and the bag holds at least UpgradeItemCount of the upgrade item.
-        return lstate == DB.ExpeditionData.LayerState.NotUpgrade && levelPassed && itemEnough;
+        return lstate == DB.ExpeditionData.LayerState.NotUpgraded && levelPassed && itemEnough;
     }
 
     /// <summary>

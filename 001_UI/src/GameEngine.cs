@@ -162,6 +162,8 @@ public class GameEngine : MonoBehaviour
         GloryCallbackActivityPayload.Instance.Init();
         KMQuestManager.Instance.Initialize();
         KRActivityManager.Instance.Initialize();
+        TacticsPayload.Instance.Initialize();
+        GoldBoxManager.Instance.Init();
     }
 
     /// <summary>

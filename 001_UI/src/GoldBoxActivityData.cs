@@ -20,7 +20,7 @@ public class GoldBoxActivityData : ActivityBaseData
 			return;
 
 		DatabaseTools.UpdateData(source, "season_id", ref seasonId);
-		DatabaseTools.UpdateData(source, "show_end_time", ref axu);
+		DatabaseTools.UpdateData(source, "show_end_time", ref mEndTime);
 		DatabaseTools.UpdateData(source, "end_time", ref showEndTime);
 		DatabaseTools.UpdateData(source, "city_level", ref cityLevel);
 		DatabaseTools.UpdateData(source, "item_id", ref itemId);
@@ -82,7 +82,7 @@ public class GoldBoxActivityData : ActivityBaseData
 
 	public bool isShow()
 	{
-		return showEndTime <= NetServerTime.inst.ServerTimestamp && axu > NetServerTime.inst.ServerTimestamp;
+		return showEndTime <= NetServerTime.inst.ServerTimestamp && EndTime > NetServerTime.inst.ServerTimestamp;
 	}
 
 	public bool IsLimit()

@@ -100,7 +100,7 @@ public class GoldBoxAnimation : MonoBehaviour
             this.rotateEffect3.transform.parent = this.itemEffectList[_index].transform.parent;
             this.rotateEffect3.transform.localPosition = Vector3.zero;
 
-            AudioManager.Instance.PlayVoice("golden_chest_spin", true);
+            AudioManager.Instance.PlaySound("golden_chest_spin", true);
 
             // lockObj covers the wheel during the spin; clicking it skips to the end.
             NGUITools.SetActive(this.lockObj, true);

@@ -3,6 +3,7 @@ using UnityEngine;
 /// <summary>
 /// HUD countdown button for the chest event; it is shown, coloured and badged once per second.
 /// </summary>
+[HUDDetail("GoldBoxHUD", "Prefab/UI/Huds/PublicHudEntrance/GoldBoxHUD", ENUM_HUDAnchor.Right)]
 public class GoldBoxHUD : MonoBehaviour, SimpleContainer.IElement
 {
     [SerializeField]
@@ -20,6 +21,7 @@ public class GoldBoxHUD : MonoBehaviour, SimpleContainer.IElement
 
     public void Init()
     {
+        UIEventListener.Get(gameObject).onClick = go => OnHUDClicked();
         // Init and Dispose must stay paired; OnActivityDataUpdate relies on Dispose then Init to
         // avoid double subscriptions.
         Oscillator.Instance.secondEvent += OnSecond;

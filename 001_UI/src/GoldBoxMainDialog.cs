@@ -245,7 +245,7 @@ public class GoldBoxMainDialog : Dialog
         {
             UIManager.inst.OpenPopup("GoldBox/GoldBoxResultPopup", _goldBoxResultParameter);
         }
-        AudioManager.Instance.StopAndPlayVoice("golden_chest_got_reward");
+        AudioManager.Instance.StopAndPlaySound("golden_chest_got_reward");
     }
 
     private void BroadcastResult(List<long> resultInternalId)

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Reward;
+using static Reward;
 using UI;
 using UnityEngine;
 

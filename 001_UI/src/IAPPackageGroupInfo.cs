@@ -24,6 +24,8 @@ public class IAPPackageGroupInfo
 	public long EndDate;
 	[Config(Name = "priority")]
 	public int priority;
+	[Config(Name = "priority_new")]
+	public int priorityNew;
 	[Config(Name = "special_offer_priority")]
 	public long specialOfferPriority = -1;
 	[Config(Name = "is_all")]

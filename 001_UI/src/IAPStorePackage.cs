@@ -18,6 +18,7 @@ public class IAPStorePackage
     public IAPPackageGroupInfo group;
     public ConfigIAPFakePriceInfo priceInfo;
     public int paymentLevel;
+    public bool isDefault;
 
     public long NextPackageId
     {
@@ -97,6 +98,7 @@ public class IAPStorePackage
         DB.DatabaseTools.UpdateData(data, "end_time", ref endTime);
         DB.DatabaseTools.UpdateData(data, "quantity", ref quantity);
         DB.DatabaseTools.UpdateData(data, "max_quantity", ref max_quantity);
+        DB.DatabaseTools.UpdateData(data, "is_default", ref isDefault);
 
         package = ConfigManager.inst.DB_IAPPackage.Get(id);
         group = ConfigManager.inst.DB_IAPPackageGroup.Get(group_id);

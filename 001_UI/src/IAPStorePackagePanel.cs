@@ -1,3 +1,4 @@
+using UI;
 using DB;
 using System.Collections;
 using System.Collections.Generic;

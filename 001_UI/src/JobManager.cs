@@ -80,12 +80,14 @@ public class JobManager
         _jobs.Clear();
     }
 
+    /// <summary>OnJobRemove runs while GetJob still gives the job (its listeners read it); OnJobRemoveEnd after it is gone.</summary>
     public void RemoveJob(long jobId)
     {
-        if (!_jobs.Remove(jobId))
+        if (!_jobs.ContainsKey(jobId))
             return;
         if (OnJobRemove != null)
             OnJobRemove(jobId);
+        _jobs.Remove(jobId);
         if (OnJobRemoveEnd != null)
             OnJobRemoveEnd(jobId);
     }

@@ -1,5 +1,4 @@
 using DB;
-using NewPurchasePopup;
 using UI;
 using UnityEngine;
 

@@ -179,12 +179,12 @@ public class KingdomWarNewDlg : Dialog
 
     public void OnRewardBtnClicked()
     {
-        var param = new AllianceWarScoreRewardPopup.Parameter()
+        var param = new Alliance1v1ScoreRewardPopup.Parameter()
         {
             onUserScoreClaimed = OnUserScoreClaimedCallback,
             isWonderReward = true
         };
-        UIManager.inst.OpenPopup("AllianceWar/AllianceWarScoreRewardPopup", param);
+        UIManager.inst.OpenPopup("Alliance1v1/Alliance1v1ScoreRewardPopup", param);
     }
 
     public void OnRankBtnClicked()

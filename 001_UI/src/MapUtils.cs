@@ -44,6 +44,8 @@ public static class MapUtils
         {
             case GameEngine.GameMode.PitMode:
                 return PitMapData.MapData;
+            case GameEngine.GameMode.Alliance1v1Mode:
+                return Alliance1v1MapData.MapData;
             default:
                 return PVPMapData.MapData;
         }
@@ -52,6 +54,8 @@ public static class MapUtils
     /// <summary>The map that holds world worldId.</summary>
     public static DynamicMapData GetMapData(long worldId)
     {
+        if (IsAlliance1v1World(worldId))
+            return Alliance1v1MapData.MapData;
         return IsPitWorld(worldId) ? PitMapData.MapData : PVPMapData.MapData;
     }
 

@@ -26,6 +26,8 @@ public class MerlinTowerPayload
     public MerlinTowerState TowerState = MerlinTowerState.Closed;
     public int OpenLevel;
     public UserMerlinTowerData UserData;
+    /// <summary>The highest tower the player reached before the last reset ("last").</summary>
+    public UserMerlinTowerData LastData = new UserMerlinTowerData();
 
     public void DecodeUserInfo(object data)
     {
@@ -40,6 +42,11 @@ public class MerlinTowerPayload
         {
             UserData = new UserMerlinTowerData();
             UserData.Decode(user);
+        }
+        Hashtable last = ht["last"] as Hashtable;
+        if (last != null)
+        {
+            LastData.Decode(last);
         }
     }
 

@@ -26,6 +26,11 @@ public static class OperationTrace
         Trace("click", area, param);
     }
 
+    public static void TraceIAPWindowCategory(string category)
+    {
+        Trace("click_iap_category", category, null);
+    }
+
     public static void TraceClickGetMoreButton(string source)
     {
         Trace("click_get_more", source, null);

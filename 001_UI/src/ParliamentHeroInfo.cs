@@ -25,6 +25,14 @@ public class ParliamentHeroInfo : BaseInfo
     public float levelBenefitValue;
     [Config(Name = "level_benefit_growth")]
     public float levelBenefitGrowth;
+    [Config(Name = "fragment_item_id")]
+    public long fragmentItemId;
+    [Config(Name = "max_level")]
+    public int maxLevel = 1;
+    [Config(Name = "level_exp")]
+    public long levelExp;
+    [Config(Name = "level_exp_growth")]
+    public long levelExpGrowth;
     [Config(Name = "show_debris_source")]
     public bool ShowDebirsSource;
     [Config(Name = "spine_animation_default")]

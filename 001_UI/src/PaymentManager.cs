@@ -50,4 +50,25 @@ public class PaymentManager
     {
         return RegionInfo.CurrentRegion.ISOCurrencySymbol;
     }
+
+    /// <summary>
+    /// The currency of a product's price: the store lists no products in this build, so it is the
+    /// player's region currency.
+    /// </summary>
+    public string GetCurrencyCode(string productId, string payId)
+    {
+        return GetCurrencyCode();
+    }
+
+    /// <summary>The price of a pay id from the price table (iap_price), 0 when it has none.</summary>
+    public double GetRealPrice(string productId, string payId)
+    {
+        ConfigIAPFakePriceInfo info = ConfigManager.inst.DB_IAPPrice.Get(payId);
+        return info != null ? info.price : 0;
+    }
+
+    public string GetFormattedPrice(string productId, string payId)
+    {
+        return GetCurrencyCode(productId, payId) + GetRealPrice(productId, payId).ToString("f2", CultureInfo.InvariantCulture);
+    }
 }

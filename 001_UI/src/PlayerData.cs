@@ -40,6 +40,12 @@ public class PlayerData
 		get { return DBManager.inst.DB_DragonKnight.Get(uid); }
 	}
 
+	/// <summary>The player's dragon; null until the player has one.</summary>
+	public DragonData dragonData
+	{
+		get { return DBManager.inst.DB_Dragon.Get(uid); }
+	}
+
 	public long uid
 	{
 		get { return hostPlayer.uid; }

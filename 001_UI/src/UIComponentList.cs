@@ -41,7 +41,7 @@ public class UIComponentList : UnityEngine.MonoBehaviour
         _pool.Clear();
     }
 
-    public void SetData(long count, bool resetPosition)
+    public void SetData(long count, bool resetPosition = false)
     {
         // Returns the current cells to the pool without the dispose callback, so pooled objects
         // keep their init state.
@@ -89,7 +89,7 @@ public class UIComponentList : UnityEngine.MonoBehaviour
         }
     }
 
-    public void Clear(bool dispose)
+    public void Clear(bool dispose = false)
     {
         for (int i = 0; i < _list.Count; i++)
         {

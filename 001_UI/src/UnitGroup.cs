@@ -8,12 +8,12 @@ public class UnitGroup
 {
 	public class UnitRecord
 	{
-		public long internalID;
-		public long value;
+		public long internalId;
+		public int value;
 
-		public UnitRecord(long internalID, long value)
+		public UnitRecord(long internalId, int value)
 		{
-			this.internalID = internalID;
+			this.internalId = internalId;
 			this.value = value;
 		}
 	}
@@ -30,14 +30,14 @@ public class UnitGroup
 		foreach (DictionaryEntry entry in table)
 		{
 			long internalID = 0;
-			long value = 0;
+			int value = 0;
 			if (DB.DatabaseTools.UpdateData(entry.Key, ref internalID))
 			{
 				DB.DatabaseTools.UpdateData(entry.Value, ref value);
 				_units.Add(new UnitRecord(internalID, value));
 			}
 		}
-		_units.Sort((a, b) => a.internalID.CompareTo(b.internalID));
+		_units.Sort((a, b) => a.internalId.CompareTo(b.internalId));
 	}
 
 	public List<UnitRecord> GetUnitList()

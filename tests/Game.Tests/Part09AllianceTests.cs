@@ -14,6 +14,7 @@ public class Part09AllianceTests : IDisposable
     public Part09AllianceTests()
     {
         PlayerData.inst.hostPlayer.SetUid(901);
+        NetServerTime.inst.SetServerTime(1700000000);
         DBManager.inst.LoadDatas(Utils.Json2Object(
             "{\"user\":{\"uid\":901,\"name\":\"Lord901\",\"alliance_id\":77,\"city_id\":2901}," +
             "\"alliance\":{\"alliance_id\":77,\"acronym\":\"ALL\",\"members\":[{\"uid\":901,\"title\":5}]}}", true), 0);
@@ -98,10 +99,10 @@ public class Part09AllianceTests : IDisposable
     public void AllianceWar_StepsSplitTheFightIntoOpenAndPausedTimes()
     {
         Hashtable war = (Hashtable)Utils.Json2Object(string.Format(
-            "{{\"alliance_war\":{{\"start_time\":{0},\"end_time\":{1},\"fight_start_time\":{2},\"fight_end_time\":{1}," +
-            "\"steps\":[{{\"start_time\":{2},\"end_time\":{3}}},{{\"start_time\":{4},\"end_time\":{1}}}]}}}}",
+            "{{\"start_time\":{0},\"end_time\":{1},\"fight_start_time\":{2},\"fight_end_time\":{1}," +
+            "\"steps\":[{{\"start_time\":{2},\"end_time\":{3}}},{{\"start_time\":{4},\"end_time\":{1}}}]}}",
             Now - 1000, Now + 1000, Now - 500, Now - 100, Now + 200), true);
-        ActivityManager.Instance.Decode(war);
+        ActivityManager.Instance.allianceWar.Decode(war);
 
         AllianceWarActivityData data = ActivityManager.Instance.allianceWar;
         Assert.True(data.IsDevicedToMultiSteps);
@@ -113,27 +114,28 @@ public class Part09AllianceTests : IDisposable
     [Fact]
     public void AlliancePve_AnOlderInvasionIsIgnoredAndDefendersAreCounted()
     {
-        ActivityManager.Instance.Decode((Hashtable)Utils.Json2Object(
-            "{\"invasion\":{\"invasion\":{\"id\":5,\"groupId\":58500001,\"castleUsers\":{\"2\":{\"901\":1,\"903\":1}}}}}", true));
+        long id = ActivityManager.Instance.alliancePveData.InvasionID + 10;
+        ActivityManager.Instance.alliancePveData.Decode((Hashtable)Utils.Json2Object(
+            "{\"invasion\":{\"id\":" + id + ",\"groupId\":58500001,\"castleUsers\":{\"2\":{\"901\":1,\"903\":1}}}}", true));
         Assert.Equal(2, DemonInvasionManager.Instance.GetUserAccountInFortress(2));
         Assert.True(DemonInvasionManager.Instance.IsUserInFortress(903, 2));
 
-        ActivityManager.Instance.Decode((Hashtable)Utils.Json2Object(
-            "{\"invasion\":{\"invasion\":{\"id\":4,\"castleUsers\":{\"2\":{}}}}}", true));
-        Assert.Equal(5, ActivityManager.Instance.alliancePveData.InvasionID);
+        ActivityManager.Instance.alliancePveData.Decode((Hashtable)Utils.Json2Object(
+            "{\"invasion\":{\"id\":" + (id - 1) + ",\"castleUsers\":{\"2\":{}}}}", true));
+        Assert.Equal(id, ActivityManager.Instance.alliancePveData.InvasionID);
         Assert.Equal(2, DemonInvasionManager.Instance.GetUserAccountInFortress(2));
     }
 
     [Fact]
     public void PrestigeHuds_OnlyTheReturningPlayerSeesTheReturnButton()
     {
-        ActivityManager.Instance.Decode((Hashtable)Utils.Json2Object(string.Format(
-            "{{\"glory_callback\":{{\"start_time\":{0},\"end_time\":{1},\"user_type\":2,\"return_icon\":\"icon_return\"}}}}", Now - 10, Now + 100), true));
+        GloryCallbackActivityPayload.Instance.Decode((Hashtable)Utils.Json2Object(string.Format(
+            "{{\"start_time\":{0},\"end_time\":{1},\"user_type\":2,\"return_icon\":\"icon_return\"}}", Now - 10, Now + 100), true));
         LoadHud<PrestigeReturnHud>();
         Assert.True(_hud.activeSelf);
         Assert.Equal("icon_return", _hud.GetComponentInChildren<UISprite>(true).spriteName);
 
-        ActivityManager.Instance.Decode((Hashtable)Utils.Json2Object("{\"glory_callback\":{\"user_type\":1}}", true));
+        GloryCallbackActivityPayload.Instance.Decode((Hashtable)Utils.Json2Object("{\"user_type\":1}", true));
         Assert.False(_hud.activeSelf);
     }
 }

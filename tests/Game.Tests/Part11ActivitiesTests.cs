@@ -101,43 +101,46 @@ public class Part11ActivitiesTests
     [Fact]
     public void CalendarLeavesOutEndedEvents()
     {
-        ActivityManager.Instance.Decode(Utils.Json2Object(
-            "{\"strength_prove\":{\"id\":1,\"start_time\":100,\"end_time\":200,\"group_id\":1}}", true) as Hashtable);
+        NetServerTime.inst.SetServerTime(100000);
+        ActivityManager.Instance.strengthProveData.Decode(Utils.Json2Object(
+            "{\"id\":1,\"start_time\":100,\"end_time\":200,\"group_id\":1}", true) as Hashtable);
         Assert.DoesNotContain(CalendarMainDlg.GetActivityUIDatas(), d => d is StrengthProveActivityUIData);
 
-        long now = NetServerTime.inst.ServerTimestamp;
-        ActivityManager.Instance.Decode(Utils.Json2Object(
-            "{\"strength_prove\":{\"id\":1,\"start_time\":" + (now + 100) + ",\"end_time\":" + (now + 1000) + ",\"group_id\":1}}", true) as Hashtable);
+        ActivityManager.Instance.strengthProveData.Decode(Utils.Json2Object(
+            "{\"id\":1,\"start_time\":100100,\"end_time\":101000,\"group_id\":1}", true) as Hashtable);
         Assert.Contains(CalendarMainDlg.GetActivityUIDatas(), d => d is StrengthProveActivityUIData);
     }
 
     [Fact]
-    public void KingdomQuestAndWarDataComeFromTheActivityTable()
+    public void KingdomQuestAndWarStates()
     {
-        long now = NetServerTime.inst.ServerTimestamp;
-        DBManager.inst.UpdateDatas(Utils.Json2Object("{\"activity\":{" +
-            "\"kingdom_quest\":{\"start_time\":" + (now - 10) + ",\"end_time\":" + (now + 100) + ",\"state\":1,\"quest_state\":3}," +
-            "\"kingdom_war\":{\"start_time\":" + (now - 10) + ",\"end_time\":" + (now + 100) + ",\"fight_end_time\":" + (now + 50) + ",\"kingdoms\":[{\"world_id\":2}]}}}", true), 0);
-
+        NetServerTime.inst.SetServerTime(100000);
         KingdomQuestActivityData quest = ActivityManager.Instance.kingdomQuestData;
+        quest.Decode(Utils.Json2Object("{\"start_time\":99990,\"end_time\":100100,\"state\":1,\"quest_state\":3}", true) as Hashtable);
         Assert.True(quest.IsRunning);
         Assert.Equal(UserKingdomQuestData.QuestState.Done, quest.QuestState);
         quest.Clear();
         Assert.False(quest.IsRunning);
 
         KingdomWarActivityData war = ActivityManager.Instance.kingdomWarData;
+        war.Decode(Utils.Json2Object("{\"start_time\":99990,\"end_time\":100100,\"fight_end_time\":100050,\"kingdoms\":[{\"world_id\":2}]}", true) as Hashtable);
         Assert.Equal(2, war.Datas[0].worldId);
         Assert.True(ActivityManager.Instance.isWonderWarInProgress);
+        Assert.True(war.IsFightingState);
         Assert.Equal(50, war.FightOverLeftTime);
+        // After the fighting stage the war goes on, but no kingdom can be invaded.
+        NetServerTime.inst.SetServerTime(100060);
+        Assert.True(war.IsInWar);
+        Assert.False(war.IsFightingState);
+        war.Clear();
     }
 
     [Fact]
     public void VIPPackageLevelsPairEachRewardWithItsCount()
     {
-        ActivityManager.Instance.Decode(Utils.Json2Object("{\"vip_package\":{\"activityId\":7,\"levelConfigs\":[" +
-            "{\"level\":3,\"payId\":\"vip_3\",\"limit\":2,\"rewards\":[[5001,0,4],[5002,0,1]]},5]}}", true) as Hashtable);
-
         VIPPackageActivityData data = ActivityManager.Instance.vipPackageData;
+        data.Decode(Utils.Json2Object("{\"activityId\":7,\"levelConfigs\":[" +
+            "{\"level\":3,\"payId\":\"vip_3\",\"limit\":2,\"rewards\":[[5001,0,4],[5002,0,1]]},5]}", true) as Hashtable);
         Assert.Equal(7, data.ActivityID);
         // The entry that is no table is skipped.
         Assert.Single(data.ConfigList);

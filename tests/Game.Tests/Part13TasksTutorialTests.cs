@@ -97,8 +97,8 @@ public class Part13TasksTutorialTests : IDisposable
     [Fact]
     public void AssistantGuidePointsAtTheHudButtonThenLetsTheNpcSpeak()
     {
-        UIManager.inst.ShowPublicHUD();
-        PlayerLoop.Tick(0.02f);
+        // The HUD's own buttons are all the guide needs (not its feature entrances).
+        UIManager.inst.publicHUD.gameObject.SetActive(true);
         GameObject questBtn = UIManager.inst.publicHUD.mQuestBtn.gameObject;
 
         TinyAssistantProxy.Instance.Start(new List<TinyAssistantData>

@@ -198,7 +198,7 @@ public class Part15EquipmentTests : IDisposable
         Assert.True(popup.gemhandbookContent.gameObject.activeSelf);
         Assert.False(popup.runeHandbookContent.gameObject.activeSelf);
         var shown = new List<string>();
-        foreach (UILabel label in popup.gemhandbookContent.grid.GetComponentsInChildren<UILabel>())
+        foreach (UILabel label in popup.gemhandbookContent.GetComponentsInChildren<UILabel>())
             shown.Add(label.text);
         Assert.Equal(new[] { "opal", "ruby" }, shown.ToArray());
     }

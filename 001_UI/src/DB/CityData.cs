@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 
 namespace DB
 {
@@ -22,6 +23,8 @@ namespace DB
 		public string decoration;
 		/// <summary>"artifacts"：神器id -> {type, cd_end}。</summary>
 		public Hashtable artifacts = new Hashtable();
+		/// <summary>"avalon_artifacts"：神器宝库的槽位 -> 所装神器的item_id。</summary>
+		public Dictionary<long, long> ArtifactsDic = new Dictionary<long, long>();
 		/// <summary>和平盾与活动免战的job id（没有时为0）。</summary>
 		public int marchSlot;
 		public long peaceShieldJobId;
@@ -100,6 +103,18 @@ namespace DB
 			if (data["artifacts"] is Hashtable)
 			{
 				artifacts = (Hashtable)data["artifacts"];
+				ret = true;
+			}
+			if (data["avalon_artifacts"] is Hashtable)
+			{
+				ArtifactsDic.Clear();
+				foreach (DictionaryEntry entry in (Hashtable)data["avalon_artifacts"])
+				{
+					long pos = 0;
+					long itemId = 0;
+					if (DatabaseTools.UpdateData(entry.Key, ref pos) && DatabaseTools.UpdateData(entry.Value, ref itemId))
+						ArtifactsDic[pos] = itemId;
+				}
 				ret = true;
 			}
 			return ret;

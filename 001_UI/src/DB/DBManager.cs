@@ -30,6 +30,8 @@ namespace DB
 		public CityMapDB DB_CityMap = new CityMapDB();
 		public DemonSnipeDB DB_DemonSnipe = new DemonSnipeDB();
 		public StrengthProveDB DB_StrengthProve = new StrengthProveDB();
+		public FortuneHeraldDB DB_FortuneHerald = new FortuneHeraldDB();
+		public GoldBoxDB DB_GoldBox = new GoldBoxDB();
 		public AllianceDecorationDB DB_AllianceDecoration = new AllianceDecorationDB();
 		public UserTreasureChestDB DB_UserTreasureChest = new UserTreasureChestDB();
 		public LocalBenefitDB DB_Local_Benefit = new LocalBenefitDB();
@@ -50,11 +52,14 @@ namespace DB
 		public DragonKnightDB DB_DragonKnight = new DragonKnightDB();
 		public TacticsDB DB_Tactics = new TacticsDB();
 		public TacticsSkillDB DB_TacticsSkill = new TacticsSkillDB();
+		public LegendCardDB DB_LegendCard = new LegendCardDB();
+		public DragonDB DB_Dragon = new DragonDB();
 		public UserKingdomQuestDB DB_UserKingdomQuest = new UserKingdomQuestDB();
 		public KingdomQuestDB DB_KingdomQuest = new KingdomQuestDB();
 		public KingdomQuestLogDB DB_KingdomQuestLog = new KingdomQuestLogDB();
 		public KingdomRevolutionDB DB_KingdomRevolution = new KingdomRevolutionDB();
 		public KingdomRevolutionChestDB DB_KingdomRevolutionChest = new KingdomRevolutionChestDB();
+		public ExpeditionDB DB_Expedition = new ExpeditionDB();
 
 		InventoryDB _heroInventory = new InventoryDB(BagType.Hero);
 		InventoryDB _dragonKnightInventory = new InventoryDB(BagType.DragonKnight);
@@ -79,6 +84,8 @@ namespace DB
 			DB_CityMap.Clear();
 			DB_DemonSnipe.Clear();
 			DB_StrengthProve.Clear();
+			DB_FortuneHerald.Clear();
+			DB_GoldBox.Clear();
 			DB_AllianceDecoration.Clear();
 			DB_UserTreasureChest.Clear();
 			DB_Local_Benefit.Clear();
@@ -98,11 +105,14 @@ namespace DB
 			DB_DragonKnight.Clear();
 			DB_Tactics.Clear();
 			DB_TacticsSkill.Clear();
+			DB_LegendCard.Clear();
+			DB_Dragon.Clear();
 			DB_UserKingdomQuest.Clear();
 			DB_KingdomQuest.Clear();
 			DB_KingdomQuestLog.Clear();
 			DB_KingdomRevolution.Clear();
 			DB_KingdomRevolutionChest.Clear();
+			DB_Expedition.Clear();
 			JobManager.Instance.Clear();
 			UpdateDatas(data, timestamp);
 		}
@@ -137,6 +147,14 @@ namespace DB
 			if (tables.ContainsKey("strength_prove"))
 			{
 				DB_StrengthProve.Update(tables["strength_prove"], timestamp);
+			}
+			if (tables.ContainsKey("fortune_herald"))
+			{
+				DB_FortuneHerald.Update(tables["fortune_herald"], timestamp);
+			}
+			if (tables.ContainsKey("gold_box"))
+			{
+				DB_GoldBox.Update(tables["gold_box"], timestamp);
 			}
 			if (tables.ContainsKey("alliance_decoration"))
 			{
@@ -214,6 +232,14 @@ namespace DB
 			{
 				DB_TacticsSkill.Update(tables["tactics_skill"], timestamp);
 			}
+			if (tables.ContainsKey("legend_card"))
+			{
+				DB_LegendCard.Update(tables["legend_card"], timestamp);
+			}
+			if (tables.ContainsKey("dragon"))
+			{
+				DB_Dragon.Update(tables["dragon"], timestamp);
+			}
 			if (tables.ContainsKey("user_kingdom_quest"))
 			{
 				DB_UserKingdomQuest.Update(tables["user_kingdom_quest"], timestamp);
@@ -233,6 +259,10 @@ namespace DB
 			if (tables.ContainsKey("kingdom_revolution_chest"))
 			{
 				DB_KingdomRevolutionChest.Update(tables["kingdom_revolution_chest"], timestamp);
+			}
+			if (tables.ContainsKey("expedition"))
+			{
+				DB_Expedition.Update(tables["expedition"], timestamp);
 			}
 			if (tables.ContainsKey("gem"))
 			{

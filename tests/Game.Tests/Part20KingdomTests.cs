@@ -1,0 +1,195 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using DB;
+using IxneLix.BlackFriday;
+using UI;
+using Xunit;
+
+// Part 20, the kingdom: kingdom mobilization (quests, ranks, records), kingdom revival and the
+// kingdom war's throne ranking, against the game-server stand-in serving data/server.json.
+public class Part20KingdomTests
+{
+    private static T Field<T>(object owner, string name)
+    {
+        return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+    }
+
+    private static void Feed(string json)
+    {
+        DBManager.inst.UpdateDatas(Utils.Json2Object(json, true), 0);
+    }
+
+    /// <summary>The player joins alliance 5 and the kingdom mobilization runs, as the server tells it.</summary>
+    private static void FeedAllianceAndKingdomQuest()
+    {
+        long now = NetServerTime.inst.ServerTimestamp;
+        Feed("{\"user\":{\"uid\":1001,\"alliance_id\":5}," +
+             "\"alliance\":{\"alliance_id\":5,\"name\":\"Abc Guild\",\"acronym\":\"ABC\",\"members\":[{\"uid\":1001,\"title\":4,\"join_time\":1000}]}," +
+             "\"activity\":{\"kingdom_quest\":{\"start_time\":" + (now - 10) + ",\"end_time\":" + (now + 86400) + ",\"state\":1," +
+             "\"action_end_time\":" + (now + 86400) + "}}}");
+    }
+
+    [Fact]
+    public void KingdomMobilization_TheCalendarRowOpensTheQuestsWithTheServersScores()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            FeedAllianceAndKingdomQuest();
+            new KingdomQuestActivityUIData().DisplayActivityDetail();
+            KMQuestMainDialog dlg = UIManager.inst.GetDlg<KMQuestMainDialog>("KingdomMobilization/KMQuestMainDialog");
+            Assert.NotNull(dlg);
+
+            UILabel kingdomRank = Field<UILabel>(dlg, "_labelKingdomRank");
+            UILabel myScore = Field<UILabel>(dlg, "_labelMyScore");
+            Part11ActivitiesTests.RunUntil(() => kingdomRank.text == Utils.XLAT("event_alliance_tourney_kingdom_rank", "0", "2"));
+            Assert.Equal(Utils.XLAT("event_alliance_tourney_kingdom_rank", "0", "2"), kingdomRank.text);
+            Assert.Equal(Utils.XLAT("event_my_points_variable", "0", "300"), myScore.text);
+            // The board's two cards, one per star tab.
+            Assert.Equal(2, DBManager.inst.DB_KingdomQuest.GetDataList(0).Count);
+            Assert.Equal(101, DBManager.inst.DB_KingdomQuest.GetDataList(1)[0].QuestID);
+            Assert.Equal(2, KMQuestManager.Instance.ShowData.RankDataList.Count);
+        }
+    }
+
+    [Fact]
+    public void KingdomMobilization_AcceptTakesTheQuestOfTheSlot()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            bool? accepted = null;
+            Action<bool> onAccept = ok => accepted = ok;
+            KMQuestManager.Instance.OnRequestAccept += onAccept;
+            try
+            {
+                KMQuestManager.Instance.RequestAccept(1, 101, 201);
+                Part11ActivitiesTests.RunUntil(() => accepted != null);
+            }
+            finally
+            {
+                KMQuestManager.Instance.OnRequestAccept -= onAccept;
+            }
+            Assert.True(accepted);
+            UserKingdomQuestData mine = DBManager.inst.DB_UserKingdomQuest.GetMyQuest();
+            Assert.Equal(101, mine.QuestID);
+            Assert.Equal(1, mine.AcceptedSlot);
+            Assert.Equal(UserKingdomQuestData.QuestState.Doing, mine.State);
+        }
+    }
+
+    [Fact]
+    public void KingdomMobilization_RanksCarryNamesAndOnlyTheAllianceRankCountsQuests()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            List<PersonRankData> ranks = null;
+            Action<List<PersonRankData>> onRank = list => ranks = list;
+            KMQuestManager.Instance.OnResponsePersonRankData += onRank;
+            try
+            {
+                KMQuestManager.Instance.RequestGetAllianceUserRank();
+                Part11ActivitiesTests.RunUntil(() => ranks != null);
+                Assert.Equal(2, ranks.Count);
+                Assert.Equal(1001, ranks[0].id);
+                Assert.Equal("(ABC)Lord1001", ranks[0].rankDataName.Name);
+                Assert.Equal(5, ranks[0].accept);
+                Assert.Equal(3, ranks[0].commit);
+
+                ranks = null;
+                KMQuestManager.Instance.RequestGetKingdomAllianceRank();
+                Part11ActivitiesTests.RunUntil(() => ranks != null);
+                Assert.Equal(9, ranks[0].id);
+                Assert.Equal(-1, ranks[0].accept);
+            }
+            finally
+            {
+                KMQuestManager.Instance.OnResponsePersonRankData -= onRank;
+            }
+        }
+    }
+
+    [Fact]
+    public void KingdomMobilization_RecordPopupLoadsTheLogNewestFirst()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            Popup popup = UIManager.inst.OpenPopup("KingdomMobilization/KMKingdomRecordPopup");
+            Assert.IsType<KMKingdomRecordPopup>(popup);
+            Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_KingdomQuestLog.GetDataList().Count == 2);
+            List<KingdomQuestLogData> log = DBManager.inst.DB_KingdomQuestLog.GetDataList();
+            Assert.Equal(2, log[0].logId);
+            Assert.Equal(UserKingdomQuestData.QuestState.Commit, log[1].state);
+            Assert.Equal("(ABC)Lord1001", log[1].rankDataName.Name);
+        }
+    }
+
+    [Fact]
+    public void KingdomRevival_LoadsTasksAndChestsAndClaimsATask()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            Feed("{\"activity\":{\"kingdom_revival\":{\"id\":1,\"tab_id\":1,\"start_time\":1,\"end_time\":" +
+                 (NetServerTime.inst.ServerTimestamp + 86400) + "}}}");
+            bool loaded = false;
+            KRActivityManager.Instance.RequestGetData(() => loaded = true);
+            Part11ActivitiesTests.RunUntil(() => loaded);
+
+            // The done task sorts first; with one task done the first chest can be claimed.
+            List<ActivitySevenDayQuestMain> tasks = KRActivityManager.Instance.GetTaskList();
+            Assert.Equal(1, tasks[0].internalId);
+            Assert.Equal(KRTaskState.Done, KRActivityManager.Instance.GetTaskState(1));
+            Assert.Equal(KRTaskState.Doing, KRActivityManager.Instance.GetTaskState(2));
+            Assert.Equal(KRChestState.CanClaim, KRActivityManager.Instance.GetChestState(11));
+            Assert.True(new KingdomRevolutionUIData().HadRedPoint());
+
+            bool claimed = false;
+            KRActivityManager.Instance.RequestClaim(1, () => claimed = true);
+            Part11ActivitiesTests.RunUntil(() => claimed);
+            Assert.Equal(KRTaskState.Commit, KRActivityManager.Instance.GetTaskState(1));
+        }
+    }
+
+    [Fact]
+    public void KingdomWar_RankPopupShowsWhoHoldsTheThrone()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            WonderUtils.ShowWonderWarRankPopup(2);
+            KingdomWarRankPopup popup = UIManager.inst.GetPopup("KingdomWar/KingdomWarRankPopup") as KingdomWarRankPopup;
+            Assert.NotNull(popup);
+            Part11ActivitiesTests.RunUntil(() => Field<WonderUtils.WonderWarOccupyTimeRankData>(popup, "_rankData") != null);
+            WonderUtils.WonderWarOccupyTimeRankData rank = Field<WonderUtils.WonderWarOccupyTimeRankData>(popup, "_rankData");
+            Assert.True(rank.underWar);
+            Assert.Equal("(XYZ)Xyz Guild", rank.curOccupyAllianceData.AllianceName);
+            Assert.Equal("Lord1003", rank.occupyAllianceRankData[0].leaderName);
+            Assert.False(rank.userSame);
+        }
+    }
+
+    [Fact]
+    public void QuestCardBecomesAcceptableAtItsPrepareTime()
+    {
+        KingdomQuestData card = new KingdomQuestData();
+        card.Decode(Utils.Json2Object("{\"slot\":3,\"quest_id\":101,\"state\":0,\"prepare_time\":100,\"end_time\":500}", true) as Hashtable);
+        Assert.Equal(100, card.EndTime);
+        Assert.False(KingdomQuestDataEx.UpdateState(card, 99));
+        Assert.True(KingdomQuestDataEx.UpdateState(card, 100));
+        Assert.Equal(KingdomQuestData.RefreshState.Acceptable, card.State);
+        Assert.Equal(500, card.EndTime);
+        Assert.False(KingdomQuestDataEx.UpdateState(card, 600));
+    }
+
+    [Fact]
+    public void ShowDataKeepsTheTopThreeAndEarlierRewardsWhenAKeyIsMissing()
+    {
+        KMShowData data = new KMShowData();
+        data.Decode(Utils.Json2Object("{\"rank\":[{\"world_id\":1},{\"world_id\":2},{\"world_id\":3},{\"world_id\":4}]," +
+                                      "\"user_reward\":{\"5001\":2}}", true) as Hashtable);
+        Assert.Equal(3, data.RankDataList.Count);
+        data.Decode(Utils.Json2Object("{\"kingdom_score\":7}", true) as Hashtable);
+        Assert.Equal(3, data.RankDataList.Count);
+        Assert.Equal(new KeyValuePair<long, long>(5001, 2), data.UserRewardList[0]);
+        Assert.Equal(7, data.KingdomScore);
+    }
+}
