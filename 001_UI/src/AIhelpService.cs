@@ -45,4 +45,29 @@ public class AIhelpService
         Server = server;
         Language = language;
     }
+
+    /// <summary>Set while support has answered and the player has not looked yet.</summary>
+    public bool NewMessageFlag { get; private set; }
+
+    public void OnNewMessage()
+    {
+        NewMessageFlag = true;
+    }
+
+    public void ClearNewMessageFlag()
+    {
+        NewMessageFlag = false;
+    }
+
+    /// <summary>The support service's FAQ page; no support service runs here, so it is only logged.</summary>
+    public void ShowFAQs()
+    {
+        D.Log("AIhelp: FAQs for {0}", UserName);
+    }
+
+    /// <summary>The support chat; no support service runs here, so it is only logged.</summary>
+    public void ShowElva()
+    {
+        D.Log("AIhelp: chat for {0}", UserName);
+    }
 }

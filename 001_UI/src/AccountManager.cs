@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -120,5 +121,95 @@ public class AccountManager
     public bool NeedToShowCertifying()
     {
         return _certifyingRequired;
+    }
+
+    public event Action OnFecthAccountInfoCallback;
+    public event Action OnGetFacebookDataSuccess;
+    public event Action OnBindAccountSuccess;
+    public event Action OnUnBindAccountSuccess;
+
+    /// <summary>The bound accounts are those the login reply named; tells the account screen they are in.</summary>
+    public void SyncAccountBindData()
+    {
+        if (OnFecthAccountInfoCallback != null)
+        {
+            OnFecthAccountInfoCallback();
+        }
+    }
+
+    /// <summary>The login reply names an account type as the type's name without its prefix ("facebook", "vk"...).</summary>
+    private static bool IsType(string type, Ixnelix.IxnelixAccountType accountType)
+    {
+        return string.Equals(type, accountType.ToString().Replace("FPAccountType", string.Empty), StringComparison.OrdinalIgnoreCase);
+    }
+
+    public bool IsBind(Ixnelix.IxnelixAccountType type)
+    {
+        return !string.IsNullOrEmpty(GetAccountName(type));
+    }
+
+    public string GetAccountName(Ixnelix.IxnelixAccountType type)
+    {
+        foreach (KeyValuePair<string, string> account in _accounts)
+        {
+            if (IsType(account.Value, type))
+            {
+                return account.Key;
+            }
+        }
+        return string.Empty;
+    }
+
+    /// <summary>No sign-in service on this device gives more than the account's name.</summary>
+    public string GetAccountExtraInfo(Ixnelix.IxnelixAccountType type)
+    {
+        return string.Empty;
+    }
+
+    public bool HadBindInfo()
+    {
+        return _accounts.Count > 0;
+    }
+
+    /// <summary>The sign-in services offered; each is offered, signing in goes through the SDK.</summary>
+    public bool CanShowFacebook()
+    {
+        return true;
+    }
+
+    public bool CanShowGoolgePlay()
+    {
+        return true;
+    }
+
+    public bool CanShowVK()
+    {
+        return true;
+    }
+
+    public bool CanShowWechat()
+    {
+        return true;
+    }
+
+    /// <summary>Signs in with that service and plays its account; the SDK stand-in has no signed-in user, so the sign-in fails.</summary>
+    public void SwitchAccount(Ixnelix.IxnelixAccountType type)
+    {
+        D.Warn("account: no signed-in {0} user on this device", type);
+        UI.UIManager.inst.toast.Show(Utils.XLAT("account_login_failed"));
+    }
+
+    /// <summary>Starts a new game: this device gets a new account id and the game logs in again.</summary>
+    public void Signup()
+    {
+        PlayerPrefs.DeleteKey(ACCOUNT_ID_KEY);
+        PlayerPrefs.Save();
+        _accounts.Clear();
+        GameEngine.Instance.MarkRestartGame(GameEngine.LoadMode.Lite);
+    }
+
+    public void ShowFASQs()
+    {
+        AIhelpService.Instance.ShowFAQs();
     }
 }

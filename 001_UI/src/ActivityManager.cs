@@ -120,6 +120,7 @@ public class ActivityManager
         result.Add("vip_package", vipPackageData);
         result.Add("kingdom_war", kingdomWarData);
         result.Add("kingdom_revival", krData);
+        result.Add("kings_road", KingsRoadMgr.Instance.KingsRoadActivityInfo);
         return result;
     }
 

@@ -12,6 +12,7 @@ public enum AvalonType
 	Totem,
 	Emblem,
 	BuildingStatue,
+	Gem,
 }
 
 public class AvalonArtifactManager
@@ -250,6 +251,10 @@ public class AvalonArtifactManager
 		{
 			return ConfigManager.inst.DB_DragonEmblem.GetInfo(internalID);
 		}
+		else if(avalonType == AvalonType.Gem)
+		{
+			return ConfigManager.inst.DB_EquipmentGem.GetInfo(internalID);
+		}
 		else
 		{
 			return null;
@@ -265,6 +270,10 @@ public class AvalonArtifactManager
 		else if (avalonType == AvalonType.Emblem)
 		{
 			return ConfigManager.inst.DB_DragonEmblem.GetInfoByItemID(itemID);
+		}
+		else if (avalonType == AvalonType.Gem)
+		{
+			return ConfigManager.inst.DB_EquipmentGem.GetInfoByItemID(itemID);
 		}
 		else
 		{
@@ -282,6 +291,10 @@ public class AvalonArtifactManager
 		else if (avalonType == AvalonType.Emblem)
 		{
 			list = ConfigManager.inst.DB_DragonEmblem.GetAllInfo();
+		}
+		else if (avalonType == AvalonType.Gem)
+		{
+			list = ConfigManager.inst.DB_EquipmentGem.GetAllInfo();
 		}
 
 		return list;
@@ -779,6 +792,19 @@ public class AvalonArtifactManager
 	/// <summary>
 	/// 背包里比itemID在QUality上更高级别的anvalon是否有
 	/// </summary>
+	/// <summary>
+	/// A slot calls for attention when it is empty and an artifact of its type is at hand, or when
+	/// a better one than the worn one is.
+	/// </summary>
+	public bool HasArtifactsNotify(long slotID, long itemID)
+	{
+		if (itemID <= 0)
+		{
+			return GetAvailableCountBySlot(GetSlotTypeByIndex(slotID)) > 0;
+		}
+		return HasHigherQualityAvalon(itemID);
+	}
+
 	public bool HasHigherQualityAvalon(long itemID)
 	{
 		List<IHandbookInfo> allInfo = GetAllInfo();
@@ -891,6 +917,41 @@ public class AvalonArtifactManager
 			}
 		}
 		return false;
+	}
+
+	public const string GEM_PURITY_ITEM_ID = "item_equipment_gem_purity";
+
+	/// <summary>
+	/// A gem goes to its next level with the purity it holds (its exp) and the purity items the
+	/// player has reaching the entry's EssenceToNext.
+	/// </summary>
+	public bool CanUpgrade(long internalID, GemData gemData)
+	{
+		IHandbookInfo info = GetInfo(internalID);
+		if (info == null || gemData == null || info.NextLevelID <= 0)
+		{
+			return false;
+		}
+		return gemData.Exp + ItemBag.Instance.GetItemCount(GEM_PURITY_ITEM_ID) >= info.EssenceToNext;
+	}
+
+	/// <summary>
+	/// The lord gems of the slot's shape that are not set in a piece, one card per gem, for the
+	/// slot's choice (the slot's own gem is left out).
+	/// </summary>
+	public List<AvalonArtifactComponentData> GetGemSimpleDataListByType(int gemType, EquipmentGemSlotItemDataVO.GemSlotItemDataVO slotItemDataVO)
+	{
+		List<AvalonArtifactComponentData> list = new List<AvalonArtifactComponentData>();
+		foreach (GemData gem in DBManager.inst.DB_Gems.GetEdibleGems(GemConstant.SlotType.lord, slotItemDataVO != null && slotItemDataVO.gemData != null ? slotItemDataVO.gemData.ID : -1))
+		{
+			if ((int)gem.GemType == gemType)
+			{
+				AvalonArtifactComponentData data = new AvalonArtifactComponentData(AvalonType.Gem, gem.ConfigId, 0, gem.Quantity);
+				data.gemData = gem;
+				list.Add(data);
+			}
+		}
+		return list;
 	}
 
 	public bool IsUpgradeable(long internalID = 0)
@@ -1024,6 +1085,12 @@ public class AvalonArtifactManager
 			return "emblem_type_" + type.ToString();
 		}
 		return string.Empty;
+	}
+
+	/// <summary>The name of each slot type, in the order of the slot table's GetAllSlotTypes.</summary>
+	public List<string> GetAllSlotName()
+	{
+		return ConfigManager.inst.DB_AvalonArtifactSlot.GetAllSlotTypes().ConvertAll(GetSlotName);
 	}
 
 	public string GetSlotName(long type)

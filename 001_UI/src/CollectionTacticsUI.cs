@@ -10,6 +10,18 @@ public class CollectionTacticsUI : MonoBehaviour
         TinyAssistantProxy.Instance.StartTacticsGuide();
     }
 
+    public enum BubbleType
+    {
+        BubbleType_None = 0,
+        BubbleType_Gree = 1,
+        BubbleType_Red = 2,
+    }
+
+    public void SetBubbleType(BubbleType bubbleType)
+    {
+        SetBubbleType((int)bubbleType);
+    }
+
     public void SetBubbleType(int bubbleType)
     {
         // Only one icon shows at a time: 1 shows the point icon, 2 the skill icon, and any other

@@ -5,11 +5,10 @@ using System.Collections.Generic;
 /// </summary>
 public class ConfigAvalonArtifactSlot : ConfigBase<AvalonArtifactSlotInfo>
 {
-    /// <summary>The slot at that place of the slot order (0 = the first slot).</summary>
+    /// <summary>The slot at that position (the slot id, which also keys the equipped artifacts).</summary>
     public AvalonArtifactSlotInfo GetInfoByIndex(long index)
     {
-        List<AvalonArtifactSlotInfo> slots = SortedSlots();
-        return index >= 0 && index < slots.Count ? slots[(int)index] : null;
+        return GetInfoBySlotID(index);
     }
 
     public AvalonArtifactSlotInfo GetInfoBySlotID(long slotID)

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// The gem table.
 /// </summary>
@@ -13,5 +15,20 @@ public class ConfigEquipmentGem : ConfigBase<ConfigEquipmentGemInfo>
 				result = info;
 		}
 		return result;
+	}
+
+	public IHandbookInfo GetInfo(long internalId)
+	{
+		return GetData(internalId);
+	}
+
+	public IHandbookInfo GetInfoByItemID(long itemId)
+	{
+		return m_infoList.Find(x => x.itemID == itemId);
+	}
+
+	public List<IHandbookInfo> GetAllInfo()
+	{
+		return m_infoList.ConvertAll(x => (IHandbookInfo)x);
 	}
 }

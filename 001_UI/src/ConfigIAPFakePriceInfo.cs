@@ -10,4 +10,6 @@ public class ConfigIAPFakePriceInfo
 	public double price;
 	[Config(Name = "cny")]
 	public double cny;
+	[Config(Name = "diamond")]
+	public long diamond;
 }

@@ -322,4 +322,14 @@ public class ConfigManager
 	public ConfigIAPRewards DB_IAPRewards { get { return Load(ref _IAPRewards, "iap_rewards"); } }
 	ConfigIAPGold _IAPGold;
 	public ConfigIAPGold DB_IAPGold { get { return Load(ref _IAPGold, "iap_gold"); } }
+	ConfigIapSpecial _IapSpecial;
+	public ConfigIapSpecial DB_IapSpecial { get { return Load(ref _IapSpecial, "iap_special"); } }
+	ConfigPackageMigrateRewards _PackageMigrateRewards;
+	public ConfigPackageMigrateRewards DB_PackageMigrateRewards { get { return Load(ref _PackageMigrateRewards, "package_migrate_rewards"); } }
+	ConfigIAPPlatform _IAPPlatform;
+	public ConfigIAPPlatform DB_IAPPlatform { get { return Load(ref _IAPPlatform, "iap_platform"); } }
+	ConfigIAPPlatform _IAPPlatform_New;
+	public ConfigIAPPlatform DB_IAPPlatform_New { get { return Load(ref _IAPPlatform_New, "iap_platform_new"); } }
+	ConfigHero_Equipment _Hero_Equipment;
+	public ConfigHero_Equipment DB_Hero_Equipment { get { return Load(ref _Hero_Equipment, "hero_equipment"); } }
 }

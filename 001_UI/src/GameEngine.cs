@@ -164,6 +164,8 @@ public class GameEngine : MonoBehaviour
         KRActivityManager.Instance.Initialize();
         TacticsPayload.Instance.Initialize();
         GoldBoxManager.Instance.Init();
+        KingsRoadMgr.Instance.Init();
+        HolidayCarnivalManager.Instance.Initialize();
     }
 
     /// <summary>

@@ -29,7 +29,7 @@ public class KingsRoadMgr
 	}
 
 	//活动基本数据
-	public KingsRoadActivityInfo KingsRoadActivityInfo;	
+	public KingsRoadActivityInfo KingsRoadActivityInfo = new KingsRoadActivityInfo();	
 
 	protected List<KingRoad_SomeDayQuestList>			_QuestList = new List<KingRoad_SomeDayQuestList>();		// DB 的数据
 	protected List<KingsRoad_ChestItem>					_ChestList = new List<KingsRoad_ChestItem>();			// DB 的数据
@@ -46,6 +46,10 @@ public class KingsRoadMgr
 		DB.DBManager.inst.DB_KingsRoadQuest.onDataUpdate += KingsRoadQuest_UpdateData;
 
 		MessageHub.inst.GetPortByAction("kings_road_activity").AddEvent(OnActivityState);
+
+		// 登录时的数据在Init之前已经写入DB
+		KingsRoad_UpdateData(DBManager.inst.DB_KingsRoad.Data);
+		UpdateData();
 	}
 
 	public void Clear()

@@ -24,6 +24,9 @@ public class PaymentManager
 
     public bool IsOpenConfigMerge;
 
+    /// <summary>The project whose product ids the merged platform table names (setting "project").</summary>
+    public string Project = string.Empty;
+
     public bool IsPaidUser
     {
         get { return false; }
@@ -70,5 +73,42 @@ public class PaymentManager
     public string GetFormattedPrice(string productId, string payId)
     {
         return GetCurrencyCode(productId, payId) + GetRealPrice(productId, payId).ToString("f2", CultureInfo.InvariantCulture);
+    }
+    /// <summary>Diamonds that a pay id costs (iap_price "diamond"), 0 when it has none.</summary>
+    public long GetDiamondPrice(string payId)
+    {
+        ConfigIAPFakePriceInfo info = ConfigManager.inst.DB_IAPPrice.Get(payId);
+        return info != null ? info.diamond : 0;
+    }
+
+    public long GetDiamondPrice(IAPMonthCardInfo monthCardInfo)
+    {
+        return GetDiamondPrice(monthCardInfo.payId);
+    }
+
+    public long GetDiamondPrice(IAPGoldInfo goldInfo)
+    {
+        return GetDiamondPrice(goldInfo.id);
+    }
+
+    public long GetDiamondPrice(IAPPackageInfo packageInfo)
+    {
+        return GetDiamondPrice(packageInfo.pay_id);
+    }
+
+    public long GetDiamondPrice(IAPDailyRechargePackage package)
+    {
+        return GetDiamondPrice(package.payId);
+    }
+
+    /// <summary>The struck price beside a package's: its price scaled by the package's discount (percent).</summary>
+    public long GetOriginalDiamondPrice(IAPPackageInfo packageInfo)
+    {
+        return GetDiamondPrice(packageInfo) * packageInfo.discount / 100;
+    }
+
+    public long GetOriginalDiamondPrice(IAPDailyRechargePackage package)
+    {
+        return GetDiamondPrice(package) * package.discount / 100;
     }
 }

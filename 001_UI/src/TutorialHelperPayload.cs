@@ -841,7 +841,7 @@ public class TutorialHelperPayload {
         return o;
     }
 
-    private void Handle2UIPanel(string gameMode, string gotoType, string panelPath, object obj)
+    public void Handle2UIPanel(string gameMode, string gotoType, string panelPath, object obj)
     {
         // gameMode must be "city" or "pvp" to force a switch. Any other value opens the panel in
         // the current mode.

@@ -650,6 +650,13 @@ public static class Utils
         label.text = FormatThousands(price.ToString());
     }
 
+    /// <summary>A warning box with the given buttons; onConfirm runs on its confirm.</summary>
+    public static void ShowWarning(string content, ChooseConfirmationBox.ButtonState buttonState, Action onConfirm)
+    {
+        UI.UIManager.inst.ShowConfirmationBox(XLAT("id_uppercase_warning"), content, XLAT("id_uppercase_confirm"),
+            XLAT("id_uppercase_cancel"), buttonState, onConfirm);
+    }
+
     public static void ShowNotEnoughGoldTip()
     {
         UI.UIManager.inst.toast.Show(XLAT("toast_not_enough_gold"));

@@ -98,7 +98,7 @@ public class VIPPackageManager
     /// 购买等级礼包.
     /// </summary>
     /// <param name="config">Config.</param>
-    public void BuyPackage(VIPPackageLevelConfig config, Action complete)
+    public void BuyPackage(VIPPackageLevelConfig config, Action complete = null)
     {
         // The config's PayID is mapped to the platform product ID. The level is sent both as a
         // number and as the payload string, tagged with PACKAGE_NAME.

@@ -214,6 +214,24 @@ public class Part08Alliance1v1Tests : IDisposable
     }
 
     [Fact]
+    public void PersonalRankListsThePlayersFromTheServer()
+    {
+        JObject data = ServerData(Activity(4, true, true));
+        data["actions"]["Ava:getPersonalRank"] = JObject.Parse("{\"payload\":{\"rank\":[{\"uid\":1002,\"name\":\"Ada\",\"score\":900,\"rank\":1},"
+            + "{\"uid\":1001,\"name\":\"Lord1001\",\"score\":400,\"rank\":2}],\"my_rank\":2}}");
+        LogIn(data);
+
+        Alliance1v1ActivityPayload.Instance.ShowPersonalScoreRankView();
+        var dlg = UI.UIManager.inst.GetDlg<Alliance1v1PersonalRankDetailDialog>("Alliance1v1/Alliance1v1PersonalRankDetailDialog");
+        RunUntil(() => AllianceWarPersonalRankManager.Instance.MyRank != 0);
+
+        var rows = Field<System.Collections.Generic.List<AllianceWarPersonalRankDetailItem>>(dlg, "itemList");
+        Assert.Equal(2, rows.Count);
+        Assert.Equal("Ada", rows[0].nameLabel.text);
+        Assert.EndsWith("2", dlg.labelMyRank.text);
+    }
+
+    [Fact]
     public void MatchStatusDecodeKeepsOnlyTheSectionsGiven()
     {
         var status = new Alliance1v1ActivityData.MatchAllianceStatusData();

@@ -138,4 +138,34 @@ public class Part09AllianceTests : IDisposable
         GloryCallbackActivityPayload.Instance.Decode((Hashtable)Utils.Json2Object("{\"user_type\":1}", true));
         Assert.False(_hud.activeSelf);
     }
+
+    [Fact]
+    public void Fortress_RowsFindTheFortressByPlaceAndItsGarrisonAmongTheMarches()
+    {
+        DB.AllianceFortressData removed = null;
+        System.Action<DB.AllianceFortressData> onRemoved = data => removed = data;
+        DBManager.inst.DB_AllianceFortress.onDataRemoved += onRemoved;
+        try
+        {
+            DBManager.inst.UpdateDatas(Utils.Json2Object(
+                "{\"alliance_fortress\":[{\"fortress_id\":31,\"alliance_id\":77,\"config_id\":5,\"state\":\"defending\",\"k\":1,\"x\":40,\"y\":50}]," +
+                "\"march\":[{\"march_id\":801,\"uid\":901,\"user_name\":\"Lord901\",\"type\":\"reinforce\",\"state\":\"reinforcing\",\"target\":{\"k\":1,\"x\":40,\"y\":50}}," +
+                "{\"march_id\":802,\"uid\":902,\"type\":\"reinforce\",\"state\":\"MOVING_BACK\",\"target\":{\"k\":1,\"x\":40,\"y\":50}}," +
+                "{\"march_id\":803,\"uid\":903,\"type\":\"attack\",\"state\":\"marching\",\"target\":{\"k\":1,\"x\":41,\"y\":50}}]}", true), 0);
+
+            DB.AllianceFortressData fortress = DBManager.inst.DB_AllianceFortress.GetDataByCoordinate(new Coordinate(1, 40, 50));
+            Assert.Equal(31, fortress.fortressId);
+            Assert.True(fortress.IsComplete);
+            Assert.Equal(new System.Collections.Generic.List<long> { 801 }, AllianceBuildUtils.GetSlotData(fortress));
+            Assert.True(AllianceBuildUtils.HasRightToDemolish());
+
+            DBManager.inst.UpdateDatas(Utils.Json2Object("{\"alliance_fortress\":[{\"fortress_id\":31,\"removed\":true}]}", true), 0);
+            Assert.Same(fortress, removed);
+            Assert.Null(DBManager.inst.DB_AllianceFortress.GetDataByCoordinate(new Coordinate(1, 40, 50)));
+        }
+        finally
+        {
+            DBManager.inst.DB_AllianceFortress.onDataRemoved -= onRemoved;
+        }
+    }
 }

@@ -31,13 +31,18 @@ namespace DB
 		public DemonSnipeDB DB_DemonSnipe = new DemonSnipeDB();
 		public StrengthProveDB DB_StrengthProve = new StrengthProveDB();
 		public FortuneHeraldDB DB_FortuneHerald = new FortuneHeraldDB();
+		public HolidayCarnivalDB DB_HolidayCarnival = new HolidayCarnivalDB();
+		public VIPPackageDB DB_VIPPackage = new VIPPackageDB();
 		public GoldBoxDB DB_GoldBox = new GoldBoxDB();
 		public AllianceDecorationDB DB_AllianceDecoration = new AllianceDecorationDB();
 		public UserTreasureChestDB DB_UserTreasureChest = new UserTreasureChestDB();
+		public AllianceFortressDB DB_AllianceFortress = new AllianceFortressDB();
 		public LocalBenefitDB DB_Local_Benefit = new LocalBenefitDB();
 		public StatsDB DB_Stats = new StatsDB();
 		public MarchDB DB_March = new MarchDB();
 		public ZoneBorderDB DB_ZoneBorder = new ZoneBorderDB();
+		public KingsRoadDB DB_KingsRoad = new KingsRoadDB();
+		public KingsRoadQuestDB DB_KingsRoadQuest = new KingsRoadQuestDB();
 		public HeroDB DB_hero = new HeroDB();
 		public GemDB DB_Gems = new GemDB();
 		public AllianceWarehouseDB DB_AllianceWarehouse = new AllianceWarehouseDB();
@@ -85,13 +90,18 @@ namespace DB
 			DB_DemonSnipe.Clear();
 			DB_StrengthProve.Clear();
 			DB_FortuneHerald.Clear();
+			DB_HolidayCarnival.Clear();
+			DB_VIPPackage.Clear();
 			DB_GoldBox.Clear();
 			DB_AllianceDecoration.Clear();
 			DB_UserTreasureChest.Clear();
+			DB_AllianceFortress.Clear();
 			DB_Local_Benefit.Clear();
 			DB_Stats.Clear();
 			DB_March.Clear();
 			DB_ZoneBorder.Clear();
+			DB_KingsRoad.Clear();
+			DB_KingsRoadQuest.Clear();
 			DB_hero.Clear();
 			DB_AllianceWarehouse.Clear();
 			DB_AllianceHospital.Clear();
@@ -148,9 +158,25 @@ namespace DB
 			{
 				DB_StrengthProve.Update(tables["strength_prove"], timestamp);
 			}
+			if (tables.ContainsKey("kings_road"))
+			{
+				DB_KingsRoad.Update(tables["kings_road"], timestamp);
+			}
+			if (tables.ContainsKey("kings_road_quest"))
+			{
+				DB_KingsRoadQuest.Update(tables["kings_road_quest"], timestamp);
+			}
 			if (tables.ContainsKey("fortune_herald"))
 			{
 				DB_FortuneHerald.Update(tables["fortune_herald"], timestamp);
+			}
+			if (tables.ContainsKey("holiday_carnival"))
+			{
+				DB_HolidayCarnival.Update(tables["holiday_carnival"], timestamp);
+			}
+			if (tables.ContainsKey("vip_package"))
+			{
+				DB_VIPPackage.Update(tables["vip_package"], timestamp);
 			}
 			if (tables.ContainsKey("gold_box"))
 			{
@@ -163,6 +189,10 @@ namespace DB
 			if (tables.ContainsKey("user_treasure_chest"))
 			{
 				DB_UserTreasureChest.Update(tables["user_treasure_chest"], timestamp);
+			}
+			if (tables.ContainsKey("alliance_fortress"))
+			{
+				DB_AllianceFortress.Update(tables["alliance_fortress"], timestamp);
 			}
 			if (tables.ContainsKey("benefit"))
 			{

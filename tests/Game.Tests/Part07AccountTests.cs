@@ -1,0 +1,73 @@
+using System;
+using UI;
+using UnityEngine;
+using Xunit;
+
+// Part 07, the account screens and settings popups.
+public class Part07AccountTests
+{
+    [Fact]
+    public void AccountDialog_ShowsThePlayerAndEachServiceUnbound()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            UIManager.inst.OpenDlg("Account/AccountDialog");
+            AccountDialog dlg = UIManager.inst.GetDlg<AccountDialog>("Account/AccountDialog");
+            Assert.NotNull(dlg);
+            // The login's user and city: Lord1001, kingdom 1, stronghold level 1.
+            Assert.Equal("Lord1001", dlg.m_PlayerName.text);
+            Assert.EndsWith(" 1", dlg.m_CityLevel.text);
+            // A device without accounts: every offered service reads not bound.
+            AccountBindInfoRenderer[] rows = dlg.m_BindingGrid.GetComponentsInChildren<AccountBindInfoRenderer>(false);
+            Assert.NotEmpty(rows);
+            Assert.All(rows, r => Assert.Equal(I2.Loc.ScriptLocalization.Get("account_not_bound_status"), r.m_AccountLabel.text));
+            Assert.False(AccountManager.Instance.IsBind(Ixnelix.IxnelixAccountType.FPAccountTypeFacebook));
+        }
+    }
+
+    [Fact]
+    public void AccountSwitch_AnUnboundPlayerMustConfirmTwiceAndNoOneSignsIn()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            AccountSwitchPopup popup = (AccountSwitchPopup)UIManager.inst.OpenPopup("Account/AccountSwitchPopup", null);
+            Assert.True(AccountManager.Instance.IsNotBindAccount);
+            popup.OnFB();
+            ChooseConfirmationBox first = (ChooseConfirmationBox)UIManager.inst.GetPopup("ChooseConfirmationBox");
+            Assert.NotNull(first);
+            Assert.Equal(I2.Loc.ScriptLocalization.Get("account_warning_not_bound_switch_description"), first.contentLabel.text);
+            first.OnConfirmClick();
+            ChooseConfirmationBox second = (ChooseConfirmationBox)UIManager.inst.GetPopup("ChooseConfirmationBox");
+            Assert.Equal(I2.Loc.ScriptLocalization.Get("account_warning_not_bound_reset_description"), second.contentLabel.text);
+            second.OnConfirmClick();
+            // The sign-in service stand-in has no user: still the same guest.
+            Assert.True(AccountManager.Instance.IsNotBindAccount);
+        }
+    }
+
+    [Fact]
+    public void ForceBack_SendsCityReplaceAndClosesOnTheReply()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            ForceBackPopup popup = (ForceBackPopup)UIManager.inst.OpenPopup("ForceBackPopup", null);
+            Assert.True(ForceBackPopup.IsRunning);
+            popup.OnOkayPressed();
+            Part11ActivitiesTests.RunUntil(() => !ForceBackPopup.IsRunning);
+            Assert.False(ForceBackPopup.IsRunning);
+        }
+    }
+
+    [Fact]
+    public void HelpSettings_ContactingSupportClearsTheNewMessageTip()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            AIhelpService.Instance.OnNewMessage();
+            GameHelpSettingPopup popup = (GameHelpSettingPopup)UIManager.inst.OpenPopup("GameHelpSettingPopup", null);
+            Assert.True(popup.m_rootNewMessageTip.activeSelf);
+            popup.OnContactServiceBtnClicked();
+            Assert.False(popup.m_rootNewMessageTip.activeSelf);
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using UI;
+using UnityEngine;
+using Xunit;
+
+// Part 19, the store: special offers listed from iap_special, priced from iap_price; buying goes
+// through the billing stand-in, which never pays, so nothing is granted.
+public class Part19StoreTests
+{
+    private static void Rebuild<T>(ConfigBase<T> table, string json) where T : BaseInfo
+    {
+        table.Clear();
+        table.BuildDB(Utils.Json2Object(json, true));
+    }
+
+    [Fact]
+    public void SpecialOffers_ListTheOffersOfATypeAndAnUnpaidBuyGrantsNothing()
+    {
+        Rebuild(ConfigManager.inst.DB_IapSpecial,
+            "{\"11\":{\"id\":\"special_egg\",\"product_id\":\"com.game.special0\",\"pay_id\":\"pay_5\",\"item_id\":\"item_teleport\",\"item_count\":2,\"type\":\"dragon\",\"name\":\"egg_name\"}," +
+            "\"12\":{\"id\":\"special_other\",\"product_id\":\"com.game.special1\",\"pay_id\":\"pay_5\",\"type\":\"other\"}}");
+        Assert.Equal("special_egg", ConfigManager.inst.DB_IapSpecial.Get(11).id);
+        Assert.Single(ConfigManager.inst.DB_IapSpecial.GetByType("dragon"));
+
+        var param = new IAPSpecialMainDialog.OpenParameter { tittle = "Dragon offers", type = new List<string> { "dragon" } };
+        UIManager.inst.OpenDlg("IAP/IAPSpecialMainDialog", param);
+        Part11ActivitiesTests.RunUntil(() => UIManager.inst.GetDlg<IAPSpecialMainDialog>("IAP/IAPSpecialMainDialog") != null);
+        IAPSpecialMainDialog dlg = UIManager.inst.GetDlg<IAPSpecialMainDialog>("IAP/IAPSpecialMainDialog");
+        Assert.NotNull(dlg.mainView);
+        Assert.NotNull(dlg.mainView.titleLabel);
+        Assert.Equal("Dragon offers", dlg.mainView.titleLabel.text);
+
+        var buy = new DragonPhantomUsePopup.Parameter { iapInfo = ConfigManager.inst.DB_IapSpecial.Get("special_egg") };
+        UIManager.inst.OpenPopup("Dragon/DragonPhantomUsePopup", buy);
+        Part11ActivitiesTests.RunUntil(() => UIManager.inst.GetPopup("Dragon/DragonPhantomUsePopup") != null);
+        var popup = (DragonPhantomUsePopup)UIManager.inst.GetPopup("Dragon/DragonPhantomUsePopup");
+        long before = ItemBag.Instance.GetItemCount(ConfigManager.inst.DB_IapSpecial.Get("special_egg").ItemInfo.internalId);
+        UICamera.Click(popup.buyButton.gameObject);
+        PlayerLoop.Tick(0.02f);
+
+        // Unpaid: the offer stays open, the blocker is gone and the bag is unchanged.
+        Assert.True(UIManager.inst.IsPopupExist2("Dragon/DragonPhantomUsePopup"));
+        Assert.Equal(before, ItemBag.Instance.GetItemCount(ConfigManager.inst.DB_IapSpecial.Get("special_egg").ItemInfo.internalId));
+        UIManager.inst.CloseAllPopup();
+        UIManager.inst.CloseDlg();
+    }
+
+    [Fact]
+    public void Prices_ComeFromThePriceTableByPayId()
+    {
+        Rebuild(ConfigManager.inst.DB_IAPGold, "{\"1\":{\"id\":\"pay_5\",\"product_id\":\"com.game.gold0\",\"gold\":500,\"ex_gold\":50}}");
+        IAPGoldInfo gold = ConfigManager.inst.DB_IAPGold.GetDataList()[0];
+        Assert.True(gold.IsOverbalance);
+        ConfigManager.inst.DB_IAPPrice.BuildDB(Utils.Json2Object("{\"1\":{\"id\":\"pay_5\",\"price\":4.99,\"cny\":30,\"diamond\":300}}", true));
+        Assert.Equal(4.99, PaymentManager.Instance.GetRealPrice(gold.productId, gold.id));
+        Assert.EndsWith("4.99", PaymentManager.Instance.GetFormattedPrice(gold.productId, gold.id));
+        Assert.Equal(300, PaymentManager.Instance.GetDiamondPrice(gold));
+        Assert.Equal(0, PaymentManager.Instance.GetDiamondPrice("pay_unknown"));
+    }
+}
