@@ -37,6 +37,7 @@ public class ActivityManager
     public ActivityBaseData dkArenaActivity = new ActivityBaseData();
     public KingdomWarActivityData kingdomWarData = new KingdomWarActivityData();
     public KingdomRevolutionActivityData krData = new KingdomRevolutionActivityData();
+    public HeroExpeditionActivityData heroExpeditionData = new HeroExpeditionActivityData();
     public KingdomQuestActivityData kingdomQuestData = new KingdomQuestActivityData();
     public VIPPackageActivityData vipPackageData = new VIPPackageActivityData();
     public bool isWonderWarInProgress
@@ -120,6 +121,7 @@ public class ActivityManager
         result.Add("vip_package", vipPackageData);
         result.Add("kingdom_war", kingdomWarData);
         result.Add("kingdom_revival", krData);
+        result.Add("hero_expedition", heroExpeditionData);
         result.Add("kings_road", KingsRoadMgr.Instance.KingsRoadActivityInfo);
         return result;
     }

@@ -107,7 +107,10 @@ public class ConfigParse
 
 	static MemberInfo FindMember(Type type, string name)
 	{
-		MemberInfo[] members = type.GetMember(name, MemberTypes.Field | MemberTypes.Property, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.IgnoreCase);
+		// The exact name first: a row class may hold both the field internalId and a read-only InternalID.
+		MemberInfo[] members = type.GetMember(name, MemberTypes.Field | MemberTypes.Property, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		if (members.Length == 0)
+			members = type.GetMember(name, MemberTypes.Field | MemberTypes.Property, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.IgnoreCase);
 		return members.Length > 0 ? members[0] : null;
 	}
 

@@ -9,6 +9,8 @@ public class DragonPhantomUsePopup : Popup
     public class Parameter : PopupParameter
     {
         public IapSpecialInfo iapInfo;
+        public string title;
+        public string description;
     }
 
     public UILabel titleLabel;
@@ -32,8 +34,8 @@ public class DragonPhantomUsePopup : Popup
         IapSpecialInfo info = _param.iapInfo;
         if (info == null)
             return;
-        titleLabel.text = Utils.XLAT(info.name);
-        descriptionLabel.text = Utils.XLAT(info.description);
+        titleLabel.text = _param.title ?? Utils.XLAT(info.name);
+        descriptionLabel.text = _param.description ?? Utils.XLAT(info.description);
         countLabel.text = info.ItemCount.ToString();
         priceLabel.text = PaymentManager.Instance.GetFormattedPrice(info.ProductId, info.payId);
     }

@@ -172,6 +172,53 @@ public class ConfigEquipmentGemHandbookSort
 		return result;
 	}
 
+	/// <summary>
+	/// The suits of the slot type, each suit's categories by priority (ascending, else descending).
+	/// </summary>
+	public Dictionary<string, List<EquipmentGemHandbookSortInfo>> GetDatasDictSortByPriority(GemConstant.SlotType slotType, bool ascending)
+	{
+		Dictionary<string, List<EquipmentGemHandbookSortInfo>> result = GetDatasDict(slotType);
+		foreach (var item in result)
+		{
+			item.Value.Sort((a, b) => ascending ? Compare(a, b) : Compare(b, a));
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// The suits of the slot type whose categories hold pieces of the group: a category is a
+	/// battle one when its pieces lean to battle (tendency 0 or 2), an economy one for 1 or 3.
+	/// </summary>
+	public Dictionary<string, List<EquipmentGemHandbookSortInfo>> GetDatasDict(GemConstant.SlotType slotType, EquipmentLordGroupVO.GroupType groupType)
+	{
+		Dictionary<string, List<EquipmentGemHandbookSortInfo>> result = new Dictionary<string, List<EquipmentGemHandbookSortInfo>>();
+		foreach (var item in GetDatasDict(slotType))
+		{
+			List<EquipmentGemHandbookSortInfo> infos = item.Value.FindAll(x => GetGroupType(x) == groupType);
+			if (infos.Count > 0)
+			{
+				result.Add(item.Key, infos);
+			}
+		}
+		return result;
+	}
+
+	private static EquipmentLordGroupVO.GroupType GetGroupType(EquipmentGemHandbookSortInfo info)
+	{
+		EquipmentLordGroupVO.GroupType groupType = EquipmentLordGroupVO.GroupType.None;
+		foreach (EquipmentGemHandbookInfo handbookInfo in ConfigManager.inst.DB_GemHandbook.GetBySort(info.internalId))
+		{
+			ConfigEquipmentMainInfo equipmentInfo = ConfigManager.inst.GetEquipmentMain(BagType.Hero).GetData(handbookInfo.id);
+			if (equipmentInfo == null)
+				continue;
+			if (equipmentInfo.tendency == 1 || equipmentInfo.tendency == 3)
+				groupType = EquipmentLordGroupVO.GroupType.Economy;
+			else if (equipmentInfo.tendency == 0 || equipmentInfo.tendency == 2)
+				groupType = EquipmentLordGroupVO.GroupType.Battle;
+		}
+		return groupType;
+	}
+
 	private int Compare(EquipmentGemHandbookSortInfo a, EquipmentGemHandbookSortInfo b)
 	{
 		return Math.Sign(a.priority - b.priority);

@@ -166,6 +166,7 @@ public class GameEngine : MonoBehaviour
         GoldBoxManager.Instance.Init();
         KingsRoadMgr.Instance.Init();
         HolidayCarnivalManager.Instance.Initialize();
+        SecretTerritoryPayload.Instance.Initialize();
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UI;
 
 /// <summary>
 /// Bag panel for hero weapons: the type tabs, the grid of weapon items, and the info panel for the

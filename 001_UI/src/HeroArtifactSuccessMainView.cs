@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using I2.Loc;
 using UnityEngine;
+using UI;
 
 
 public class HeroArtifactSuccessMainView : MonoBehaviour 

@@ -99,6 +99,11 @@ public class NewTutorial
         StartPipeline("arrange_troops_in_magic_ladder");
     }
 
+    public void TriggerHeroArtifactTutorial()
+    {
+        StartPipeline("hero_artifact");
+    }
+
     public void TriggerLittleGirlTutorial()
     {
         StartPipeline("little_girl");

@@ -223,7 +223,7 @@ public class SecretTerritoryDlg : UI.Dialog
                 _diamondPriceItem.gameObject.SetActive(CustomDefine.IsDiamondEnabled);
                 if (CustomDefine.IsDiamondEnabled)
                 {
-                    _diamondPriceItem.SetData(specialPackage.payId);
+                    _diamondPriceItem.SetData(specialPackage.payId, OnBoxBuyClick);
                 }
             }
         }

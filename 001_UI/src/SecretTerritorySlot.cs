@@ -77,10 +77,10 @@ public class SecretTerritorySlot : TemplateBaseUI
                 NGUITools.SetActive(_objLocked, false);
             } else {
                 // The reward count is cast to int for display.
-                _itemIcon.SetData(_layerInfo.specialRewardId, string.Empty, toggle: true, count: (int)_layerInfo.specialRewardValue);
+                _itemIcon.SetData(_layerInfo.specialRewardId, string.Empty, useWidgetSetting: true, count: (int)_layerInfo.specialRewardValue);
             }
         } else {
-            _itemIcon.SetData(_layerInfo.specialRewardId, string.Empty, toggle: true, count: (int)_layerInfo.specialRewardValue);
+            _itemIcon.SetData(_layerInfo.specialRewardId, string.Empty, useWidgetSetting: true, count: (int)_layerInfo.specialRewardValue);
         }
     }
 

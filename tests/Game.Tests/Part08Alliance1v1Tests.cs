@@ -35,6 +35,7 @@ public class Part08Alliance1v1Tests : IDisposable
             UnityEngine.Object.Destroy(GameEngine.Instance.gameObject);
         }
         UI.UIManager.inst.CloseAllPopup();
+        UI.UIManager.inst.CloseDlg();
         PlayerLoop.Tick(0.02f);
         if (_server != null)
         {

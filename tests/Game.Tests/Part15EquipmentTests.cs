@@ -123,6 +123,20 @@ public class Part15EquipmentTests : IDisposable
     }
 
     [Fact]
+    public void TreasuryListsWornPiecesFirstThenByPriorityAndEnhanceLeavingOutPiecesOnSale()
+    {
+        UseTable(ConfigManager.inst.GetEquipmentMain(BagType.Hero), "{\"101\":{\"id\":\"eq_1\",\"type\":1,\"item_id\":1,\"priority\":1}," +
+            "\"102\":{\"id\":\"eq_2\",\"type\":2,\"item_id\":1,\"priority\":5}}");
+        Apply("{\"inventory\":[" + Piece(1, 102, 1, false) + "," + Piece(2, 101, 0, true) + "," + Piece(3, 102, 4, false) + "," +
+            "{\"item_id\":4,\"uid\":1001,\"internal_id\":102,\"enhanced\":9,\"in_sale\":true}]}");
+
+        var list = EquipmentLordManager.Instance.GetAllEquipmentLordData();
+
+        Assert.Equal(new long[] { 2, 3, 1 }, list.ConvertAll(x => x.inventoryItemData.itemId).ToArray());
+        Assert.Equal(EquipmentLordDataVO.HandleState.remove, list[0].CanHandleState);
+    }
+
+    [Fact]
     public void WornSlotsComeFromTheEquippedPiecesOfEachType()
     {
         Apply("{\"hero\":{\"uid\":1001,\"level\":12},\"inventory\":[" + Piece(1, 101, 0, true) + "," + Piece(2, 103, 0, false) + "," + Piece(3, 103, 0, true) + "]}");

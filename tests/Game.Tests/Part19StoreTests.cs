@@ -7,6 +7,16 @@ using Xunit;
 // through the billing stand-in, which never pays, so nothing is granted.
 public class Part19StoreTests
 {
+    public Part19StoreTests()
+    {
+        Resources.DataFolder = RepoData();
+    }
+
+    private static string RepoData([System.Runtime.CompilerServices.CallerFilePath] string here = "")
+    {
+        return System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(here), "..", "..", "data"));
+    }
+
     private static void Rebuild<T>(ConfigBase<T> table, string json) where T : BaseInfo
     {
         table.Clear();

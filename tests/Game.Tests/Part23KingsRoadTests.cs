@@ -49,4 +49,24 @@ public class Part23KingsRoadTests
             Assert.False(KingsRoadMgr.Instance.IsShowRedPoint_Activity());
         }
     }
+
+    [Fact]
+    public void KingsRoadExchange_TheChestCountsItsExchangeFromTheReply()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            // Past the mission end (7 days) and before the award end (8 days): the exchange phase.
+            DBManager.inst.UpdateDatas(Utils.Json2Object("{\"kings_road\": {\"uid\": 1001, \"offset_register_time\": "
+                + (NetServerTime.inst.ServerTimestamp - 7 * 86400 - 3600) + "}}", true), 0);
+            KingsRoad_ChestItem chest = KingsRoadMgr.Instance.GetChestList().Find(c => c.mainData.internalId == 21);
+            Assert.Equal(0, chest.exchangeCnt);
+            Assert.True(NetServerTime.inst.ServerTimestamp > KingsRoadMgr.Instance.GetMissionEndTime());
+
+            bool replied = false;
+            RequestManager.inst.SendRequest("kingsRoad:questExchangeReward", Utils.Hash("chest_id", 21L), (ok, payload) => replied = ok);
+            Part11ActivitiesTests.RunUntil(() => replied);
+
+            Assert.Equal(1, KingsRoadMgr.Instance.GetChestList().Find(c => c.mainData.internalId == 21).exchangeCnt);
+        }
+    }
 }

@@ -31,4 +31,28 @@ public class Part28EventsTests
             Assert.False(StrengthProveManager.Instance.HasRewardAvailable());
         }
     }
+
+    [Fact]
+    public void VIPPackage_ShowsThePurchasesLeftAndTheBillingStandInLeavesItUnbought()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            long level = PlayerData.inst.hostPlayer.VIPLevel;
+            ActivityManager.Instance.vipPackageData.Decode(Utils.Json2Object("{\"activityId\":7,\"start_time\":1,\"end_time\":2000000000," +
+                "\"levelConfigs\":[{\"level\":" + level + ",\"payId\":\"vip_pack\",\"limit\":3,\"rewards\":[[5001,0,4]]}]}", true) as Hashtable);
+            DBManager.inst.UpdateDatas(Utils.Json2Object("{\"vip_package\":{\"activity_id\":7,\"level\":" + level + ",\"buy_times\":1}}", true), 0);
+            Assert.Equal(1, VIPPackageManager.Instance.GetData(level).BuyTimes);
+
+            UIManager.inst.OpenDlg("VIP/VIPPackageDialog");
+            VIPPackageDialog dlg = UIManager.inst.GetDlg<VIPPackageDialog>("VIP/VIPPackageDialog");
+            UILabel remain = Array.Find(dlg.GetComponentsInChildren<UILabel>(true), l => l.name == "_labelRemainTimes");
+            Assert.Equal(Utils.XLAT("vip_level_bundle_purchase_attempt", "0", 2), remain.text);
+
+            bool bought = false;
+            VIPPackageManager.Instance.BuyPackage(ActivityManager.Instance.vipPackageData.ConfigList[0], () => bought = true);
+            for (int i = 0; i < 20; i++)
+                PlayerLoop.Tick(0.02f);
+            Assert.False(bought);
+        }
+    }
 }

@@ -14,6 +14,8 @@ namespace DB
 		public event Action<long> onDataChanged;
 		public event Action<long> onDataUpdated;
 		public event Action<long> onDataRemoved;
+		/// <summary>After an update, the items it changed (none: not raised).</summary>
+		public event Action<List<DataChanged>> onDataChangedList;
 
 		public Dictionary<long, ConsumableItemData> Datas
 		{
@@ -29,6 +31,7 @@ namespace DB
 
 		public void Update(object orgData, long updateTime)
 		{
+			List<DataChanged> changedList = new List<DataChanged>();
 			foreach (Hashtable row in DBManager.Rows(orgData))
 			{
 				long internalId = 0;
@@ -55,10 +58,18 @@ namespace DB
 				{
 					onDataUpdated(internalId);
 				}
+				if (changed)
+				{
+					changedList.Add(new DataChanged(internalId));
+				}
 				if (changed && onDataChanged != null)
 				{
 					onDataChanged(internalId);
 				}
+			}
+			if (changedList.Count > 0 && onDataChangedList != null)
+			{
+				onDataChangedList(changedList);
 			}
 		}
 

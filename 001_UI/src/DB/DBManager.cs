@@ -31,6 +31,7 @@ namespace DB
 		public DemonSnipeDB DB_DemonSnipe = new DemonSnipeDB();
 		public StrengthProveDB DB_StrengthProve = new StrengthProveDB();
 		public FortuneHeraldDB DB_FortuneHerald = new FortuneHeraldDB();
+		public FortuneHeraldBoxDB DB_FortuneHeraldBox = new FortuneHeraldBoxDB();
 		public HolidayCarnivalDB DB_HolidayCarnival = new HolidayCarnivalDB();
 		public VIPPackageDB DB_VIPPackage = new VIPPackageDB();
 		public GoldBoxDB DB_GoldBox = new GoldBoxDB();
@@ -90,6 +91,7 @@ namespace DB
 			DB_DemonSnipe.Clear();
 			DB_StrengthProve.Clear();
 			DB_FortuneHerald.Clear();
+			DB_FortuneHeraldBox.Clear();
 			DB_HolidayCarnival.Clear();
 			DB_VIPPackage.Clear();
 			DB_GoldBox.Clear();
@@ -169,6 +171,10 @@ namespace DB
 			if (tables.ContainsKey("fortune_herald"))
 			{
 				DB_FortuneHerald.Update(tables["fortune_herald"], timestamp);
+			}
+			if (tables.ContainsKey("fortune_herald_box"))
+			{
+				DB_FortuneHeraldBox.Update(tables["fortune_herald_box"], timestamp);
 			}
 			if (tables.ContainsKey("holiday_carnival"))
 			{

@@ -47,9 +47,10 @@ namespace DB
 		{
 			foreach (Hashtable row in DBManager.Rows(orgData))
 			{
-				long layerId = 0;
-				if (!DatabaseTools.UpdateData(row, "layer_id", ref layerId))
+				if (!row.ContainsKey("layer_id"))
 					continue;
+				long layerId = 0;
+				DatabaseTools.UpdateData(row, "layer_id", ref layerId);
 				FortuneHeraldData data = GetFortuneHeraldData(layerId);
 				if (data == null)
 				{

@@ -21,10 +21,12 @@ namespace DB
 		{
 			foreach (Hashtable row in DBManager.Rows(orgData))
 			{
+				if (!row.ContainsKey("activity_id") || !row.ContainsKey("level"))
+					continue;
 				long activityId = 0;
 				long level = 0;
-				if (!DatabaseTools.UpdateData(row, "activity_id", ref activityId) || !DatabaseTools.UpdateData(row, "level", ref level))
-					continue;
+				DatabaseTools.UpdateData(row, "activity_id", ref activityId);
+				DatabaseTools.UpdateData(row, "level", ref level);
 				KeyValuePair<long, long> key = new KeyValuePair<long, long>(activityId, level);
 				VIPPackageData data = null;
 				if (!_datas.TryGetValue(key, out data))

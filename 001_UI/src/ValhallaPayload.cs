@@ -1,0 +1,28 @@
+/// <summary>
+/// 英灵殿的数据入口；ShowCollectEffect让领到的道具（图片、数量）飞进背包。
+/// </summary>
+public class ValhallaPayload
+{
+    private static ValhallaPayload _instance;
+    public static ValhallaPayload Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new ValhallaPayload();
+            }
+            return _instance;
+        }
+    }
+
+    public void ShowCollectEffect(string imagePath, long count)
+    {
+        ItemRewardInfo.Data data = new ItemRewardInfo.Data();
+        data.icon = imagePath;
+        data.count = count;
+        RewardsCollectionAnimator.Instance.Clear();
+        RewardsCollectionAnimator.Instance.items.Add(data);
+        RewardsCollectionAnimator.Instance.CollectItems(false);
+    }
+}
