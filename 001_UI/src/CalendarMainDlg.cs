@@ -64,6 +64,7 @@ public class CalendarMainDlg : Dialog
         foreach (ActivityBaseUIData data in GetActivityUIDatas())
         {
             GameObject go = NGUITools.AddChild(grid.gameObject, itemPrefab.gameObject);
+            go.name = data.GetType().Name;
             NGUITools.SetActive(go, true);
             CalendarActivityItem item = go.GetComponent<CalendarActivityItem>();
             item.SetData(data);

@@ -167,6 +167,7 @@ public class GameEngine : MonoBehaviour
         KingsRoadMgr.Instance.Init();
         HolidayCarnivalManager.Instance.Initialize();
         SecretTerritoryPayload.Instance.Initialize();
+        ExpeditionManager.Instance.Initialize();
     }
 
     /// <summary>

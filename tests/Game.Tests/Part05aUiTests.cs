@@ -56,14 +56,13 @@ namespace Game.Tests
     {
         public Part05aUiTests()
         {
+            TestGame.Reset();
             ScreenLog.Steps.Clear();
         }
 
         public void Dispose()
         {
-            UIManager.inst.CloseAllPopup();
-            UIManager.inst.CloseDlg();
-            PlayerLoop.Tick(0.02f);
+            TestGame.Reset();
         }
 
         [Fact]
@@ -203,6 +202,8 @@ namespace Game.Tests
         [Fact]
         public void HudEntranceWithHudDetailLandsAtItsAnchor()
         {
+            // The game shows the public HUD as its engine enters the city.
+            TestGame.IdleEngine();
             UIManager.inst.ShowPublicHUD();
             PlayerLoop.Tick(0.02f);
 

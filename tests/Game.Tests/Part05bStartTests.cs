@@ -18,6 +18,7 @@ public class Part05bStartTests : IDisposable
 
     public Part05bStartTests()
     {
+        TestGame.Reset();
         _dataDir = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
         CopyDir(_repoData, _dataDir);
     }

@@ -76,11 +76,28 @@ public class Part06DataTests : IDisposable
     [Fact]
     public void TablesLoadFromTheDataFolderOnFirstUse()
     {
-        var config = new ConfigManager();
+        string dir = Path.Combine(Path.GetTempPath(), "data-tests-" + Guid.NewGuid().ToString("N"));
+        string tables = Path.Combine(dir, "TextAsset", "Config");
+        Directory.CreateDirectory(tables);
+        File.WriteAllText(Path.Combine(tables, "game_config.json"), "{\"1\":{\"id\":\"time_per_gold\",\"value\":60}}");
+        File.WriteAllText(Path.Combine(tables, "shop.json"), "{\"6001\":{\"id\":\"shopitem_speedup_5m\",\"item_id\":5001,\"price\":10}}");
+        UnityEngine.Resources.DataFolder = dir;
+        TestGame.FreshAssets();
+        try
+        {
+            var config = new ConfigManager();
 
-        Assert.Equal(60, config.DB_GameConfig.GetIntValue("time_per_gold"));
-        Assert.Equal(5001, config.DB_Shop.GetShopData("shopitem_speedup_5m").ItemInfo.internalId);
-        Assert.Null(config.DB_Building.GetData("stronghold_1"));
+            Assert.Equal(60, config.DB_GameConfig.GetIntValue("time_per_gold"));
+            Assert.Equal(5001, config.DB_Shop.GetShopData("shopitem_speedup_5m").ItemInfo.internalId);
+            // No file: an empty table.
+            Assert.Null(config.DB_Building.GetData("stronghold_1"));
+        }
+        finally
+        {
+            UnityEngine.Resources.DataFolder = RepoData();
+            TestGame.FreshAssets();
+            Directory.Delete(dir, true);
+        }
     }
 
     [Fact]

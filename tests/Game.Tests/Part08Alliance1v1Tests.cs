@@ -101,6 +101,7 @@ public class Part08Alliance1v1Tests : IDisposable
     /// <summary>Starts the stand-in on a free port and the game, and waits for the city.</summary>
     private void LogIn(JObject data)
     {
+        TestGame.Reset();
         int port = FreePort();
         _server = new GameServer.Server(data, _dataDir);
         _server.Start(port);

@@ -38,6 +38,7 @@ public class Part11ActivitiesTests
 
         public CitySession()
         {
+            TestGame.Reset();
             _dataDir = Path.Combine(Path.GetTempPath(), "activities-tests-" + Guid.NewGuid().ToString("N"));
             CopyDir(_repoData, _dataDir);
             var probe = new TcpListener(IPAddress.Loopback, 0);

@@ -226,6 +226,7 @@ public class Part15EquipmentTests : IDisposable
 
         public Session()
         {
+            TestGame.Reset();
             _dataDir = Path.Combine(Path.GetTempPath(), "equip-tests-" + Guid.NewGuid().ToString("N"));
             CopyDir(_repoData, _dataDir);
             var probe = new TcpListener(IPAddress.Loopback, 0);

@@ -45,4 +45,23 @@ public class Part16ExpeditionTests
             Assert.EndsWith("0", Field<UILabel>(dlg, "_labelBoxReward").text);
         }
     }
+
+    [Fact]
+    public void ExpeditionBenefits_ListTheServersBenefits()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            ExpeditionManager.Instance.GroupID = 1;
+            UIManager.inst.OpenPopup("Expedition/ExpeditionBenefitPopup");
+            ExpeditionBenefitPopup popup = UIManager.inst.GetPopup("Expedition/ExpeditionBenefitPopup") as ExpeditionBenefitPopup;
+            Assert.Equal("event_hero_expedition_benefit_description", Field<UILabel>(popup, "_labelDesc").text);
+            Part11ActivitiesTests.RunUntil(() => Field<System.Collections.Generic.List<Benefits.BenefitValuePair>>(popup, "_benefitPairs") != null);
+
+            // The server names the benefit by the property's internal id (3001 = troop_attack_percent).
+            var pairs = Field<System.Collections.Generic.List<Benefits.BenefitValuePair>>(popup, "_benefitPairs");
+            Assert.Single(pairs);
+            Assert.Equal("troop_attack_percent", pairs[0].propertyDefinition.ID);
+            Assert.False(Field<GameObject>(popup, "_goEmpty").activeSelf);
+        }
+    }
 }

@@ -133,6 +133,7 @@ public class Part18HeroTests : IDisposable
 
         public Session()
         {
+            TestGame.Reset();
             _dataDir = Path.Combine(Path.GetTempPath(), "hero-tests-" + Guid.NewGuid().ToString("N"));
             CopyDir(_repoData, _dataDir);
             var probe = new TcpListener(IPAddress.Loopback, 0);

@@ -127,6 +127,7 @@ public class Part21MapTests
 
         public KingdomSession()
         {
+            TestGame.Reset();
             _dataDir = Path.Combine(Path.GetTempPath(), "map-tests-" + Guid.NewGuid().ToString("N"));
             CopyDir(_repoData, _dataDir);
             var probe = new TcpListener(IPAddress.Loopback, 0);

@@ -7,22 +7,6 @@ using Xunit;
 // Part 23, King's Road: quests, exchange, rewards.
 public class Part23KingsRoadTests
 {
-    // The dialog's prefab holds its seven day slots (the placeholder leaves the array's elements null).
-    internal static void FillDaySlots()
-    {
-        GameObject prefab = (GameObject)AssetManager.Instance.Load("Prefab/UI/Dialogs/KingsRoad/KingsRoadMainDlg", typeof(GameObject));
-        GameObject slot = (GameObject)AssetManager.Instance.Load("Prefab/UI/KingsRoad/KingsRoadMainDlgDaySelectSlot", typeof(GameObject));
-        var slots = new KingsRoadMainDlgDaySelectSlot[7];
-        for (int i = 0; i < slots.Length; i++)
-        {
-            GameObject go = Object.Instantiate(slot);
-            go.transform.parent = prefab.transform;
-            slots[i] = go.GetComponent<KingsRoadMainDlgDaySelectSlot>();
-        }
-        typeof(KingsRoadMainDlg).GetField("mDaySelectList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-            .SetValue(prefab.GetComponent<KingsRoadMainDlg>(), slots);
-    }
-
     [Fact]
     public void KingsRoad_ShowsTheQuestsAndClaimingOneCommitsIt()
     {
@@ -31,7 +15,6 @@ public class Part23KingsRoadTests
             // The login's data: group 2, quest 21 done (3/3), quest 22 doing (1/5), started today.
             DBManager.inst.UpdateDatas(Utils.Json2Object("{\"kings_road\": {\"uid\": 1001, \"offset_register_time\": "
                 + (NetServerTime.inst.ServerTimestamp - 3600) + "}}", true), 0);
-            FillDaySlots();
             UIManager.inst.OpenDlg("KingsRoad/KingsRoadMainDlg");
             KingsRoadMainDlg dlg = UIManager.inst.GetDlg<KingsRoadMainDlg>("KingsRoad/KingsRoadMainDlg");
             Assert.NotNull(dlg);
@@ -40,9 +23,12 @@ public class Part23KingsRoadTests
             Assert.Equal(new long[] { 21, 22 }, tab.ConvertAll(q => q.questNetData.Questid).ToArray());
             Assert.True(KingsRoadMgr.Instance.IsShowRedPoint_Activity());
 
-            bool replied = false;
-            RequestManager.inst.SendRequest("kingsRoad:questReceiveReward", Utils.Hash("uid", 1001L, "quest_id", 21L), (ok, payload) => replied = ok);
-            Part11ActivitiesTests.RunUntil(() => replied);
+            // The done quest's row shows its claim button; claiming sends kingsRoad:questReceiveReward.
+            KingsRoadMainDlgQuestViewItem row = System.Array.Find(dlg.GetComponentsInChildren<KingsRoadMainDlgQuestViewItem>(false),
+                r => ((KingsRoadMainDlgQuestViewItemData)r.data).element.questNetData.Questid == 21);
+            Assert.NotNull(row);
+            row.OnAwardBtnClick();
+            Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_KingsRoadQuest.Get(21).State != KingsRoadQuestData.EQuestState.QUEST_STATE_DONE);
 
             Assert.Equal(KingsRoadQuestData.EQuestState.QUEST_STATE_COMMIT, DBManager.inst.DB_KingsRoadQuest.Get(21).State);
             Assert.Equal(1, KingsRoadMgr.Instance.GetRewardQuestCnt());

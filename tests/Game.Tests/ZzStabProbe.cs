@@ -1,37 +1,25 @@
 using System;
 using System.Reflection;
 using Xunit;
-using Xunit.Abstractions;
 
 public class ZzStabProbe
 {
-    private readonly ITestOutputHelper _out;
-    public ZzStabProbe(ITestOutputHelper o) { _out = o; }
-
-    private void Dump(string when)
+    private static void Dump(string when)
     {
-        var rm = RequestManager.inst;
-        var t = typeof(RequestManager);
-        object sending = t.GetField("_sending", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(rm);
-        object waiting = t.GetField("_waitingRetry", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(rm);
-        var q = (System.Collections.ICollection)t.GetField("_queue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(rm);
-        string act = sending == null ? "-" : (string)sending.GetType().GetField("action").GetValue(sending);
-        System.IO.File.AppendAllText("/tmp/stabprobe/log.txt", when + ": sending=" + act + " waiting=" + waiting + " queue=" + q.Count + "\n");
+        var db = DB.DBManager.inst.DB_Item;
+        var f = db.GetType().GetField("onDataChanged", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+        Delegate d = f == null ? null : f.GetValue(db) as Delegate;
+        string s = d == null ? "none" : string.Join(",", Array.ConvertAll(d.GetInvocationList(), x => x.Method.DeclaringType.Name + "." + x.Method.Name));
+        System.IO.File.AppendAllText("/tmp/stabprobe/log.txt", when + ": " + (f == null ? "nofield " : "") + s + "\n");
     }
 
     [Fact]
     public void Probe()
     {
         Dump("start");
-        using (var t = new Part08Alliance1v1Tests()) { try { t.PersonalRankListsThePlayersFromTheServer(); } catch (Exception e) { Dump("ex " + e.Message); } Dump("after rank"); }
-        Dump("disposed rank");
-        using (var t = new Part08Alliance1v1Tests()) { try { t.MainDialogShowsTheViewOfTheStage(1, false, false, "_signupView"); } catch (Exception e) { Dump("ex " + e.Message); } Dump("after main"); }
-        Dump("disposed main");
-        using (var t = new Part08Alliance1v1Tests()) { try { t.FightingViewEntersTheBattleOverTheMatchServer(); } catch (Exception e) { Dump("ex " + e.Message); } Dump("after fight"); }
-        Dump("disposed fight");
-        UnityEngine.PlayerLoop.Tick(0.02f);
-        System.Threading.Thread.Sleep(3000);
-        for (int i = 0; i < 50; i++) { UnityEngine.PlayerLoop.Tick(0.02f); System.Threading.Thread.Sleep(20); }
-        Dump("later");
+        try { new Part26GoldBoxTests().GoldBox_HudOpensTheMainDialogAndADrawUpdatesTheScore(); } catch (Exception e) { Dump("ex " + e.Message); }
+        Dump("after goldbox");
+        foreach (var d in UnityEngine.Object.FindObjectsOfType<GoldBoxMainDialog>())
+            System.IO.File.AppendAllText("/tmp/stabprobe/log.txt", "dlg " + d.name + " destroyed=" + (d == null) + " state=" + d._state.currentState + "\n");
     }
 }

@@ -32,6 +32,7 @@ namespace DB
 		public StrengthProveDB DB_StrengthProve = new StrengthProveDB();
 		public FortuneHeraldDB DB_FortuneHerald = new FortuneHeraldDB();
 		public FortuneHeraldBoxDB DB_FortuneHeraldBox = new FortuneHeraldBoxDB();
+		public MagicLadderDB DB_MagicLadder = new MagicLadderDB();
 		public HolidayCarnivalDB DB_HolidayCarnival = new HolidayCarnivalDB();
 		public VIPPackageDB DB_VIPPackage = new VIPPackageDB();
 		public GoldBoxDB DB_GoldBox = new GoldBoxDB();
@@ -92,6 +93,7 @@ namespace DB
 			DB_StrengthProve.Clear();
 			DB_FortuneHerald.Clear();
 			DB_FortuneHeraldBox.Clear();
+			DB_MagicLadder.Clear();
 			DB_HolidayCarnival.Clear();
 			DB_VIPPackage.Clear();
 			DB_GoldBox.Clear();
@@ -175,6 +177,10 @@ namespace DB
 			if (tables.ContainsKey("fortune_herald_box"))
 			{
 				DB_FortuneHeraldBox.Update(tables["fortune_herald_box"], timestamp);
+			}
+			if (tables.ContainsKey("magic_energy_ladder"))
+			{
+				DB_MagicLadder.Update(tables["magic_energy_ladder"], timestamp);
 			}
 			if (tables.ContainsKey("holiday_carnival"))
 			{
