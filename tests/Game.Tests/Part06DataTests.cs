@@ -12,6 +12,7 @@ public class Part06DataTests : IDisposable
 {
     public Part06DataTests()
     {
+        TestGame.Reset();
         UnityEngine.Resources.DataFolder = RepoData();
         PlayerData.inst.hostPlayer.SetUid(1001);
         DBManager.inst.LoadDatas(Utils.Json2Object(

@@ -19,6 +19,7 @@ public class Part08Alliance1v1Tests : IDisposable
 
     public Part08Alliance1v1Tests()
     {
+        TestGame.Reset();
         _dataDir = Path.Combine(Path.GetTempPath(), "a1v1-tests-" + Guid.NewGuid().ToString("N"));
         CopyDir(_repoData, _dataDir);
     }
@@ -101,7 +102,6 @@ public class Part08Alliance1v1Tests : IDisposable
     /// <summary>Starts the stand-in on a free port and the game, and waits for the city.</summary>
     private void LogIn(JObject data)
     {
-        TestGame.Reset();
         int port = FreePort();
         _server = new GameServer.Server(data, _dataDir);
         _server.Start(port);

@@ -11,6 +11,9 @@ public class Part13TasksTutorialTests : IDisposable
 {
     public Part13TasksTutorialTests()
     {
+        // The frames these tests run also tick the HUDs that earlier tests left, which read the engine as in the game.
+        TestGame.Reset();
+        TestGame.IdleEngine();
         PlayerData.inst.hostPlayer.SetUid(1301);
     }
 
@@ -22,8 +25,7 @@ public class Part13TasksTutorialTests : IDisposable
         NewTutorial.Instance.SetTutorialProgress(new NewTutorialRecord());
         NewTutorial.Instance.DataSource = null;
         JobManager.Instance.Clear();
-        UIManager.inst.CloseAllPopup();
-        PlayerLoop.Tick(0.02f);
+        TestGame.Reset();
     }
 
     private static void UseTutorials(string json)

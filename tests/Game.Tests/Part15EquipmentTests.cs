@@ -46,6 +46,7 @@ public class Part15EquipmentTests : IDisposable
         UIManager.inst.CloseAllPopup();
         PlayerLoop.Tick(0.02f);
         DBManager.inst.LoadDatas(new Hashtable(), 0);
+        TestGame.FreshConfig();
     }
 
     private static void UseTable(object table, string json)

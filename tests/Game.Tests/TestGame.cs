@@ -53,6 +53,16 @@ internal static class TestGame
     }
 
     /// <summary>
+    /// For a test that built config tables of its own: the tables load again from the data folder
+    /// on their next use, as the tests after it expect.
+    /// </summary>
+    public static void FreshConfig()
+    {
+        typeof(ConfigManager).GetField("_inst", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        FreshAssets();
+    }
+
+    /// <summary>
     /// A game engine that holds the game mode but doesn't start loading, for the screens that read
     /// GameEngine.Instance as they would in the game.
     /// </summary>
