@@ -117,6 +117,7 @@ namespace Game.Tests
         [Fact]
         public void StoryVideoPlaysOverItsFrameAndMovesOffScreenWhenCovered()
         {
+            TestGame.Reset();
             if (Object.FindObjectOfType<AudioManager>() == null)
             {
                 var audio = new GameObject("AudioManager");
