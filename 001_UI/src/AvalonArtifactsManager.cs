@@ -1181,4 +1181,6 @@ public class AvalonArtifactManager
 	public long CurrentPos;
 	public bool CurrentHasCount;
 	public long CurrentSelectPos;
+	/// <summary>The gem the gem screens work on (set by GemRepositoryMainDialog).</summary>
+	public GemData gemData;
 }

@@ -332,4 +332,6 @@ public class ConfigManager
 	public ConfigIAPPlatform DB_IAPPlatform_New { get { return Load(ref _IAPPlatform_New, "iap_platform_new"); } }
 	ConfigHero_Equipment _Hero_Equipment;
 	public ConfigHero_Equipment DB_Hero_Equipment { get { return Load(ref _Hero_Equipment, "hero_equipment"); } }
+	ConfigWorldFlag _WorldFlag;
+	public ConfigWorldFlag DB_WorldFlag { get { return Load(ref _WorldFlag, "world_flag"); } }
 }

@@ -38,6 +38,14 @@ public class DemonInvasionSystem : MonoBehaviour
         }
     }
 
+    /// <summary>The monsters walking on the map; one drops out when its object is destroyed.</summary>
+    private readonly List<MonsterBehaviourController> _monsters = new List<MonsterBehaviourController>();
+
+    public void RemoveDestoryedMonster(MonsterBehaviourController monster)
+    {
+        _monsters.Remove(monster);
+    }
+
     public void UpdateHUD(DemonInvasionHUD.TimerHUDData data)
     {
         _hud.UpdateTimer(data);

@@ -676,7 +676,7 @@ public class HolidayCarnivalManager
     }
 
     /// <summary> 获取某个物品剩余的库存！ </summary>
-    long GetShopItemLeftCount(long itemInternalId_)
+    public long GetShopItemLeftCount(long itemInternalId_)
     {
         // Sums the stock from both lists when an id appears in both. An id found in neither
         // returns 0.

@@ -57,7 +57,7 @@ public class HolidayCarnivalStorePurchasePopup : Popup
 
             // A negative left count leaves the cap alone. Only -1 keeps the exchange button
             // enabled, and a left count of 0 disables it.
-            long leftCount = ShopCommonPayload.Instance.GetShopItemLeftCount(_shopInfo.ItemInternalId);
+            long leftCount = HolidayCarnivalManager.Instance.GetShopItemLeftCount(_shopInfo.ItemInternalId);
             if (leftCount >= 0)
             {
                 allowBuyCount = Math.Min(allowBuyCount, leftCount);

@@ -679,6 +679,12 @@ public static class Utils
         s_itemTip.GetComponent<ItemTipBaseInfo>().SetData(itemId);
     }
 
+    /// <summary>A hero artifact's tip is the tip of its item.</summary>
+    public static void ShowItemTip(ParliamentHeroArtifactInfo artifactInfo, Transform target)
+    {
+        ShowItemTip(artifactInfo.itemInternalId, target);
+    }
+
     /// <summary>
     /// Shows the tip once the press has lasted half a second; StopShowItemTip on release cancels it.
     /// </summary>
