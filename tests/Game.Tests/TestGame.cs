@@ -33,6 +33,8 @@ internal static class TestGame
             UIManager.inst.CloseDlg();
         }
         UIManager.inst.HideSystemBlocker("FullScreenWait");
+        // a reward animation left playing by an earlier test keeps its blocker over the screen
+        RewardsCollectionAnimator.Instance.blocker.SetActive(false);
         if (UIManager.inst.toast != null)
         {
             UIManager.inst.toast.Hide();
