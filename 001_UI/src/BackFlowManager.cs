@@ -1,4 +1,4 @@
-using Bag;
+using UI.Kingdom;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -64,6 +64,8 @@ public class ConfigManager
 	public ConfigHonorPassTreasureOpenReward DB_ConfigHonorPassTreasureOpenReward { get { return Load(ref _ConfigHonorPassTreasureOpenReward, "honor_pass_treasure_open_reward"); } }
 	ConfigDailyDeedPriority _DailyDeedPriority;
 	public ConfigDailyDeedPriority DB_DailyDeedPriority { get { return Load(ref _DailyDeedPriority, "daily_deed_priority"); } }
+	ConfigAssistantSort _AssistantSort;
+	public ConfigAssistantSort DB_AssistantSort { get { return Load(ref _AssistantSort, "assistant_sort"); } }
 	ConfigEquipmentBaptize _EquipmentBaptize;
 	public ConfigEquipmentBaptize DB_EquipmentBaptize { get { return Load(ref _EquipmentBaptize, "equipment_baptize"); } }
 	ConfigEquipmentBaptizeGroup _EquipmentBaptizeGroup;

@@ -1,3 +1,4 @@
+using UI.Kingdom;
 using System.Collections.Generic;
 using DB;
 using I2.Loc;

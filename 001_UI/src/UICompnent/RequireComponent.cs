@@ -9,6 +9,25 @@ namespace UICompnent
     {
         public const string TagName = "Tag";
 
+        public UIGrid grid;             // holds one row per requirement
+        public GameObject itemPrefab;   // a requirement row, its label shows the amount needed
+
+        /// <summary>
+        /// Adds a row under the grid for each requirement of the data; callers clear the old rows
+        /// and reposition the grid.
+        /// </summary>
+        public void FeedData(RequireComponentData data)
+        {
+            foreach (RequireComponentData.RequireElement element in data.requires)
+            {
+                GameObject row = itemPrefab != null ? NGUITools.AddChild(grid.gameObject, itemPrefab) : NGUITools.AddChild(grid.gameObject);
+                row.name = element.requirement + "_" + element.internalID;
+                UILabel label = row.GetComponentInChildren<UILabel>();
+                if (label != null)
+                    label.text = element.need.ToString();
+            }
+        }
+
         /// <summary>
         /// Shows the requirement's "Tag" child (a package badge) when the item is sold in a store
         /// package (iapID set), hides it otherwise.
