@@ -53,6 +53,12 @@ public class Part23KingsRoadTests
             Part11ActivitiesTests.RunUntil(() => replied);
 
             Assert.Equal(1, KingsRoadMgr.Instance.GetChestList().Find(c => c.mainData.internalId == 21).exchangeCnt);
+
+            // The main dialog's exchange button opens the exchange popup (prefab KingsRoadExchangePopup).
+            UIManager.inst.OpenDlg("KingsRoad/KingsRoadMainDlg");
+            UIManager.inst.GetDlg<KingsRoadMainDlg>("KingsRoad/KingsRoadMainDlg").OnClickDuiHuanBtn();
+            PlayerLoop.Tick(0.1f);
+            Assert.IsType<KingsRoadExchangePopDlg>(UIManager.inst.GetPopup("KingsRoad/KingsRoadExchangePopup"));
         }
     }
 }
