@@ -102,6 +102,30 @@ public class CitadelSystem : MonoBehaviour
         _cameraMoved = false;
     }
 
+    /// <summary>Shows the city view (entering the city) with an object for each of the city's buildings
+    /// not placed yet: the building prefab ("Prefab/City/&lt;type&gt;") with its controller, started.</summary>
+    public void ShowCity()
+    {
+        if (citybggo != null)
+            citybggo.SetActive(true);
+        if (CMP != null)
+            CMP.gameObject.SetActive(true);
+        foreach (CityManager.BuildingItem item in CityManager.inst.GetBuildings())
+        {
+            if (item.mType == string.Empty || GetBuildControllerFromBuildingItem(item) != null)
+                continue;
+            GameObject go = Instantiate(AssetManager.Instance.HandyLoad("Prefab/City/" + item.mType, typeof(GameObject)) as GameObject);
+            go.name = item.mType;
+            go.transform.parent = BuildingRoot;
+            BuildingControllerNew controller = go.GetComponent<BuildingControllerNew>();
+            if (controller == null)
+                controller = go.AddComponent<BuildingControllerNew>();
+            controller.mBuildingItem = item;
+            GobBuildings.Add(go);
+            controller.InitBuilding();
+        }
+    }
+
     /// <summary>Hides the city view (leaving the city for the map).</summary>
     public void ForceHide()
     {

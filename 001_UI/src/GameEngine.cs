@@ -79,7 +79,12 @@ public class GameEngine : MonoBehaviour
             }
             if (value == GameMode.CityMode)
             {
+                CitadelSystem.inst.ShowCity();
                 UI.UIManager.inst.ShowPublicHUD();
+            }
+            else
+            {
+                CitadelSystem.inst.ForceHide();
             }
             if (OnGameModeReady != null)
             {

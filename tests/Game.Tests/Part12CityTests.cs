@@ -136,4 +136,19 @@ public class Part12CityTests : IDisposable
         Assert.Equal(300, city.cityTroops.totalTroopsCount);
         Assert.Equal(40, city.cityTroops.totalTrapsCount);
     }
+
+    [Fact]
+    public void EnteringTheCity_PlacesEachBuildingWithItsController()
+    {
+        TestGame.FreshConfig(); // the data folder's building table, not the rows of this class
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            BuildingController walls = CitadelSystem.inst.GetBuildControllerFromBuildingItem(CityManager.inst.GetBuildingFromType("walls"));
+            Assert.IsType<BuildingControllerWall>(walls);
+            Assert.Same(CitadelSystem.inst.CMP.transform, walls.transform.parent);
+            Assert.True(walls.gameObject.activeInHierarchy);
+            Assert.IsType<BuildingControllerNew>(CitadelSystem.inst.MStronghold);
+            Assert.Equal(4, CitadelSystem.inst.GobBuildings.Count);
+        }
+    }
 }

@@ -25,6 +25,13 @@ internal static class TestGame
             Object.DestroyImmediate(loader);
         }
         RequestManager.inst = new RequestManager();
+        // the city's building objects of an earlier login
+        foreach (GameObject building in CitadelSystem.inst.GobBuildings)
+        {
+            building.GetComponent<BuildingControllerNew>()?.Dispose();
+            Object.DestroyImmediate(building);
+        }
+        CitadelSystem.inst.GobBuildings.Clear();
         FreshAssets();
         UIManager.inst.priorityPopupQueue.Clear();
         UIManager.inst.CloseAllPopup();
