@@ -123,6 +123,28 @@ public class AccountManager
         return _certifyingRequired;
     }
 
+    /// <summary>The real-name certification the login asked for.</summary>
+    public void ShowCertifying()
+    {
+        UI.UIManager.inst.OpenPopup("Account/CertifyingPopup", null);
+    }
+
+    /// <summary>The link (a LinkerHub command) the device opened the game with; the host hands it in.</summary>
+    public string DeepLink;
+
+    /// <summary>Runs the deep link once, if there is one.</summary>
+    public bool CheckDeepLink()
+    {
+        if (string.IsNullOrEmpty(DeepLink))
+        {
+            return false;
+        }
+        string link = DeepLink;
+        DeepLink = null;
+        LinkerHub.Instance.Distribute(link);
+        return true;
+    }
+
     public event Action OnFecthAccountInfoCallback;
     public event Action OnGetFacebookDataSuccess;
     public event Action OnBindAccountSuccess;

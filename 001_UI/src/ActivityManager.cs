@@ -100,8 +100,28 @@ public class ActivityManager
         }
         if (source.ContainsKey("glory_callback"))
             GloryCallbackActivityPayload.Instance.Decode(source["glory_callback"] as Hashtable);
+        if (source.ContainsKey("season_ticket"))
+            DecodeSeasonTicket(source["season_ticket"] as Hashtable);
+        if (source.ContainsKey("fate_seal"))
+            DestinySealManager.Instance.Decode(source["fate_seal"] as Hashtable);
+        if (source.ContainsKey("diy"))
+            LotteryDiyPayload.Instance.Decode(source["diy"] as Hashtable);
+        if (source.ContainsKey("pay_rebate_14_stage"))
+            RebateByRechargePayload.Instance.Decode(source["pay_rebate_14_stage"] as Hashtable);
+        if (source.ContainsKey("dungeon_chapter"))
+            DungeonChapterPayload.Instance.Decode(source["dungeon_chapter"] as Hashtable);
         if (onActivityDataUpdate != null)
             onActivityDataUpdate();
+    }
+
+    /// <summary>The season pass's activity ("season_ticket") goes to SeasonTicketManager, whose listeners are told.</summary>
+    private void DecodeSeasonTicket(Hashtable data)
+    {
+        SeasonTicketActivityInfo info = SeasonTicketManager.Instance.SeasonTicketActivityInfo ?? new SeasonTicketActivityInfo();
+        info.Decode(data);
+        SeasonTicketManager.Instance.SeasonTicketActivityInfo = info;
+        if (SeasonTicketManager.Instance.OnSetSeasonTicketActivityInfo != null)
+            SeasonTicketManager.Instance.OnSetSeasonTicketActivityInfo(info);
     }
 
     private Dictionary<string, ActivityBaseData> DataByKey()

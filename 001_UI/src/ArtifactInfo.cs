@@ -1,5 +1,6 @@
 /// <summary>
-/// One row of the artifact table (artifact): the artifact's name and icon.
+/// One row of the artifact table (artifact): the artifact's name and icon, and the levels it adds
+/// to a dragon skill group.
 /// </summary>
 public class ArtifactInfo : BaseInfo
 {
@@ -7,6 +8,10 @@ public class ArtifactInfo : BaseInfo
     public string LocNameId;
     [Config(Name = "image")]
     public string Image;
+    [Config(Name = "dragon_skill_group_id")]
+    public long dragonSkillGroupId;
+    [Config(Name = "dragon_skill_extra_level")]
+    public int dragonSkillExtraLevel;
 
     public string Name
     {

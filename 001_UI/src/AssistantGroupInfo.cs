@@ -7,4 +7,8 @@ public class AssistantGroupInfo {
 
   [Config(Name = "loc_key")]
   public string locKey;
+
+  /// <summary>The top tab (AssistantTypeInfo.internalId) it is under.</summary>
+  [Config(Name = "type_id")]
+  public long typeId;
 }

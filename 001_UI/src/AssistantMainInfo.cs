@@ -13,6 +13,10 @@ public class AssistantMainInfo {
   [Config(Name = "loc_key")]
   public string locKey;
 
+  /// <summary>The sort row (AssistantSortInfo.internalId) it is listed under.</summary>
+  [Config(Name = "sort_id")]
+  public long sortId;
+
   [Config(Name = "formula")]
   public string formula;
 

@@ -61,6 +61,8 @@ public class AvalonArtifactInfo : BaseInfo, IHandbookInfo
     public long BenefitReqLevel_2 { get { return benefitReqLevel_2; } }
     public long BenefitReqLevel_3 { get { return benefitReqLevel_3; } }
 
+    public int quality { get { ItemStaticInfo item = ItemInfo; return item != null ? item.Quality : 0; } }
+
     public List<Benefits.BenefitValuePair> GetBenefits()
     {
         return benefits != null ? benefits.GetBenefitsPairs() : new List<Benefits.BenefitValuePair>();

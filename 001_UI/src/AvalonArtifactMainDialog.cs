@@ -1,7 +1,6 @@
 using UI;
 using System;
 using UnityEngine;
-using JALVEDOR.Core;
 using System.Collections.Generic;
 
 /// <summary>
@@ -16,7 +15,7 @@ public class AvalonArtifactMainDialog : Dialog
     public AvalonArtifactBenefitTipView TipView;
     public AvalonArtifactTreasuryView TreasuryView;
     public AvalonArtifactBenefitView BenefitView;
-    public AvalonArtifactCraftView CraftView;
+    public AvalonArtifactActivationOrCrafting CraftView;
     public UIButton ButtonPlot;
     public UIButton ButtonHandbook;
     public UILabel LabelTip;

@@ -1,15 +1,17 @@
 /// <summary>
-/// Where an avalon artifact stands for the player, from not yet generated through crafting and
-/// activation to completed.
+/// What an avalon artifact, emblem, gem or statue panel offers for the entry: activation (its
+/// blueprint is not learned yet) or crafting (learned). The screens name the two states
+/// differently (NotGenerated/Completed, TipLearn/Craft, Compose/Defuse); those names stand for
+/// the same two values.
 /// </summary>
 public enum AvalonArtifactState
 {
-    NotGenerated,
-    TipLearn,
-    Craft,
-    Crafting,
-    Compose,
     Activation,
-    Defuse,
-    Completed,
+    Crafting,
+    NotGenerated = Activation,
+    TipLearn = Activation,
+    Compose = Activation,
+    Completed = Crafting,
+    Craft = Crafting,
+    Defuse = Crafting,
 }

@@ -116,6 +116,8 @@ public class AvalonArtifactManager
 		});
 	}
 	public Action<long, long> OnRequestUpgrade;
+	/// <summary>After an upgrade: the item, its slot and the internal id of the level it reached.</summary>
+	public Action<long, long, long> OnResponseUpgrade;
 	public void RequestUpgrade(long itemID, long pos)
 	{
 		Hashtable postData = new Hashtable();
@@ -133,6 +135,11 @@ public class AvalonArtifactManager
 				if (OnRequestUpgrade != null)
 				{
 					OnRequestUpgrade(itemID, pos);
+				}
+				if (OnResponseUpgrade != null)
+				{
+					IHandbookInfo info = GetInfoByItemID(itemID);
+					OnResponseUpgrade(itemID, pos, info != null ? info.NextLevelID : 0);
 				}
 			}
 		});
@@ -254,6 +261,10 @@ public class AvalonArtifactManager
 		else if(avalonType == AvalonType.Gem)
 		{
 			return ConfigManager.inst.DB_EquipmentGem.GetInfo(internalID);
+		}
+		else if(avalonType == AvalonType.BuildingStatue)
+		{
+			return ConfigManager.inst.DB_BuildingStatue.GetInfo(internalID);
 		}
 		else
 		{
@@ -656,6 +667,17 @@ public class AvalonArtifactManager
 		return false;
 	}
 
+	/// <summary>The level the entry's benefit of that index (0 to 2) needs.</summary>
+	public long GetBenefitUnlockLevel(long internalID, int index)
+	{
+		IHandbookInfo info = GetInfo(internalID);
+		if (info == null)
+		{
+			return 0;
+		}
+		return index == 0 ? info.BenefitReqLevel_1 : index == 1 ? info.BenefitReqLevel_2 : info.BenefitReqLevel_3;
+	}
+
 	public string GetBenefitUnlockLevelTip(long avalonID, int index)
 	{
 		if (avalonType == AvalonType.Artifacts)
@@ -927,6 +949,11 @@ public class AvalonArtifactManager
 	/// </summary>
 	public bool CanUpgrade(long internalID, GemData gemData)
 	{
+		// Artifacts and emblems hold no gem: their own rule answers.
+		if (avalonType != AvalonType.Gem)
+		{
+			return CanUpgrade(internalID);
+		}
 		IHandbookInfo info = GetInfo(internalID);
 		if (info == null || gemData == null || info.NextLevelID <= 0)
 		{
@@ -936,20 +963,36 @@ public class AvalonArtifactManager
 	}
 
 	/// <summary>
-	/// The lord gems of the slot's shape that are not set in a piece, one card per gem, for the
-	/// slot's choice (the slot's own gem is left out).
+	/// The lord gems of the slot's shape for the slot's choice: first the gem set in that slot (its
+	/// Pos is the slot index), then the gems set in no piece, those of one row, level and purity
+	/// stacked into one card (overlapID lists the gem ids it stands for, Count their total).
 	/// </summary>
 	public List<AvalonArtifactComponentData> GetGemSimpleDataListByType(int gemType, EquipmentGemSlotItemDataVO.GemSlotItemDataVO slotItemDataVO)
 	{
 		List<AvalonArtifactComponentData> list = new List<AvalonArtifactComponentData>();
-		foreach (GemData gem in DBManager.inst.DB_Gems.GetEdibleGems(GemConstant.SlotType.lord, slotItemDataVO != null && slotItemDataVO.gemData != null ? slotItemDataVO.gemData.ID : -1))
+		GemData slotGem = slotItemDataVO != null ? slotItemDataVO.gemData : null;
+		if (slotGem != null && (int)slotGem.GemType == gemType)
 		{
-			if ((int)gem.GemType == gemType)
+			AvalonArtifactComponentData slotData = new AvalonArtifactComponentData(AvalonType.Gem, slotGem.ConfigId, slotItemDataVO.slotIndex, 1);
+			slotData.gemData = slotGem;
+			slotData.overlapID.Add(slotGem.ID);
+			list.Add(slotData);
+		}
+		foreach (GemData gem in DBManager.inst.DB_Gems.GetEdibleGems(GemConstant.SlotType.lord, slotGem != null ? slotGem.ID : -1))
+		{
+			if ((int)gem.GemType != gemType)
 			{
-				AvalonArtifactComponentData data = new AvalonArtifactComponentData(AvalonType.Gem, gem.ConfigId, 0, gem.Quantity);
-				data.gemData = gem;
-				list.Add(data);
+				continue;
 			}
+			AvalonArtifactComponentData stack = list.Find(x => x.Pos <= 0 && x.gemData.ConfigId == gem.ConfigId && x.gemData.Level == gem.Level && x.gemData.Exp == gem.Exp);
+			if (stack == null)
+			{
+				stack = new AvalonArtifactComponentData(AvalonType.Gem, gem.ConfigId, 0, 0);
+				stack.gemData = gem;
+				list.Add(stack);
+			}
+			stack.Count += gem.Quantity;
+			stack.overlapID.Add(gem.ID);
 		}
 		return list;
 	}
@@ -1183,4 +1226,6 @@ public class AvalonArtifactManager
 	public long CurrentSelectPos;
 	/// <summary>The gem the gem screens work on (set by GemRepositoryMainDialog).</summary>
 	public GemData gemData;
+	/// <summary>The empty gem slot the success popup may set the gem the screen shows in.</summary>
+	public EquipmentGemSlotItemDataVO.GemSlotItemDataVO CurrentGemSlotItemDataVO;
 }

@@ -43,4 +43,27 @@ public class BarracksManager
             return null;
         return JobManager.Instance.GetUnfinishedJob(building.mTrainingJobID);
     }
+
+    /// <summary>
+    /// The best troop (highest tier) of the building type (barracks, range, stables) that the city holds;
+    /// the building's tier-1 troop when it holds none of them; null for a type that trains nothing.
+    /// </summary>
+    public Unit_StatisticsInfo GetMaxUnlockedUnit(string buildingType)
+    {
+        Unit_StatisticsInfo best = null;
+        Unit_StatisticsInfo lowest = null;
+        DB.CityData city = PlayerData.inst.playerCityData;
+        foreach (Unit_StatisticsInfo unit in ConfigManager.inst.DB_Unit_Statistics.InfoList)
+        {
+            if (unit.FromBuildingType != buildingType)
+                continue;
+            if (lowest == null || unit.Troop_Tier < lowest.Troop_Tier)
+                lowest = unit;
+            long count = 0;
+            if (city != null && city.totalTroops.troops.TryGetValue(unit.ID, out count) && count > 0
+                && (best == null || unit.Troop_Tier > best.Troop_Tier))
+                best = unit;
+        }
+        return best ?? lowest;
+    }
 }

@@ -29,4 +29,7 @@ public class BuildingInfo : BaseInfo
     public string Requirement_ID_1;
     [Config(Name = "requirement_value_1")]
     public int Requirement_Value_1;
+    /// <summary>The statue slot type of the building (0: it takes no statue).</summary>
+    [Config(Name = "statue_type")]
+    public long StatueType;
 }

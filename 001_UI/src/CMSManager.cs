@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using UI;
 
 /// <summary>
 /// Field names become the JSON keys of the BI event: d_c entries are dimensions, m entries are

@@ -65,4 +65,75 @@ public static class ChatMessageManager
         message["time"] = NetServerTime.inst.ServerTimestamp;
         RequestManager.inst.SendRequest("chat:sendKingdomMessage", message);
     }
+
+    /// <summary>
+    /// Shares the player's lucky card board (share_id from "IapLuckyCard:share") in the kingdom chat, or in the
+    /// alliance chat; false when the alliance channel is asked for without an alliance.
+    /// </summary>
+    public static bool SendLuckyCardView(long time, long uid, long shareId, bool isKingdomChannel)
+    {
+        if (!isKingdomChannel && PlayerData.inst.allianceId <= 0)
+        {
+            return false;
+        }
+        Hashtable message = new Hashtable();
+        message["uid"] = uid;
+        message["name"] = PlayerData.inst.userData != null ? PlayerData.inst.userData.userName : string.Empty;
+        message["text"] = Utils.XLAT("chat_lucky_card_share", "0", message["name"]);
+        message["share_id"] = shareId;
+        message["time"] = time;
+        RequestManager.inst.SendRequest(isKingdomChannel ? "chat:sendKingdomMessage" : "chat:sendAllianceMessage", message);
+        return true;
+    }
+
+    /// <summary>
+    /// Shares a battle report to the alliance chat: the text term (filled with the other side's
+    /// name), the mail id that opens the report and whether the sharer won.
+    /// </summary>
+    static void SendWarReport(long mailID, long uid, string name, string txt, bool win)
+    {
+        Hashtable message = new Hashtable();
+        message["uid"] = uid;
+        message["name"] = PlayerData.inst.userData != null ? PlayerData.inst.userData.userName : string.Empty;
+        message["text"] = Utils.XLAT(txt, "0", name);
+        message["mail_id"] = mailID;
+        message["win"] = win;
+        message["time"] = NetServerTime.inst.ServerTimestamp;
+        RequestManager.inst.SendRequest("chat:sendAllianceMessage", message);
+    }
+
+    public static void SendWarReport_Rally(long mailID, long uid, string name, string txt, bool win)
+    {
+        SendWarReport(mailID, uid, name, txt, win);
+    }
+
+    public static void SendWarReport_BeRally(long mailID, long uid, string name, string txt, bool win)
+    {
+        SendWarReport(mailID, uid, name, txt, win);
+    }
+
+    public static void SendWarReport_Attack(long mailID, long uid, string name, bool win)
+    {
+        SendWarReport(mailID, uid, name, "chat_alliance_battle_report_attack_description", win);
+    }
+
+    public static void SendWarReport_BeAttack(long mailID, long uid, string name, bool win)
+    {
+        SendWarReport(mailID, uid, name, "chat_alliance_battle_report_defense_description", win);
+    }
+
+    /// <summary>
+    /// A touch on a chat message's link: a bookmark shows its tile (trace k, x, y) on the kingdom map.
+    /// </summary>
+    public static void OnChatMessageClick(Chat.ChatTraceData traceData)
+    {
+        if (traceData.type == Chat.ChatTraceData.TraceType.Bookmark)
+        {
+            long k = 0, x = 0, y = 0;
+            DB.DatabaseTools.UpdateData(traceData.param, "k", ref k);
+            DB.DatabaseTools.UpdateData(traceData.param, "x", ref x);
+            DB.DatabaseTools.UpdateData(traceData.param, "y", ref y);
+            UILabelPostProcess.GotoLocation(new Coordinate(k, x, y));
+        }
+    }
 }

@@ -9,6 +9,10 @@ public class AssistantSortInfo {
 
   [Config(Name = "loc_key")]
   public string locKey;
+
+  /// <summary>The group (AssistantGroupInfo.internalId) it is under.</summary>
+  [Config(Name = "group_id")]
+  public long groupId;
 }
 
 /// <summary>
@@ -22,6 +26,17 @@ public class ConfigAssistantSort {
 
     public void BuildDB(object res) {
         parse.Parse<AssistantSortInfo, string>(res as Hashtable, "id", out _dataDic, out _dataByInternalIdDic);
+    }
+
+    /// <summary>The sort rows of a group by internalId.</summary>
+    public List<AssistantSortInfo> GetByGroup(long groupId) {
+        List<AssistantSortInfo> list = new List<AssistantSortInfo>();
+        foreach (var kv in _dataByInternalIdDic) {
+            if (kv.Value.groupId == groupId) {
+                list.Add(kv.Value);
+            }
+        }
+        return list;
     }
 
     public AssistantSortInfo Get(long internalId) {

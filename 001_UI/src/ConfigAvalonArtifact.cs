@@ -15,6 +15,11 @@ public class ConfigAvalonArtifact : ConfigBase<AvalonArtifactInfo>
         return info;
     }
 
+    public AvalonArtifactInfo GetInfo(string id)
+    {
+        return m_infoDicByID != null ? GetData(id) : null;
+    }
+
     public AvalonArtifactInfo GetInfoByItemID(long itemID)
     {
         return m_infoList.Find(x => x.itemID == itemID);

@@ -33,4 +33,27 @@ public class ConfigBenefitCalc : ConfigBase<BenefitCalcInfo>
 		}
 		return baseValue * (1 + total);
 	}
+
+	public enum UnitCalcType
+	{
+		calc_load,
+	}
+
+	/// <summary>一个兵种加成后的数值（calc_load：单兵负重）。</summary>
+	public struct UnitFinalStruct
+	{
+		public float load;
+	}
+
+	/// <summary>兵种的单兵负重乘以该兵种类别的负重加成（计算键"calc_&lt;类别&gt;_load"）；兵种不存在时为0。</summary>
+	public UnitFinalStruct GetUnitFinalData(string troopId, UnitCalcType type)
+	{
+		UnitFinalStruct ret = new UnitFinalStruct();
+		Unit_StatisticsInfo unit = ConfigManager.inst.DB_Unit_Statistics.GetData(troopId);
+		if (unit != null && type == UnitCalcType.calc_load)
+		{
+			ret.load = GetFinalData(unit.GatherCapacity, string.Format("{0}_load", unit.Troop_Class_ID.Replace("class_", "calc_")));
+		}
+		return ret;
+	}
 }

@@ -15,6 +15,11 @@ public class ConfigDragonEmblem : ConfigBase<DragonEmblemInfo>
         return info;
     }
 
+    public DragonEmblemInfo GetInfo(string id)
+    {
+        return m_infoDicByID != null ? GetData(id) : null;
+    }
+
     public DragonEmblemInfo GetInfoByItemID(long itemID)
     {
         return m_infoList.Find(x => x.itemID == itemID);

@@ -1,5 +1,5 @@
 /// <summary>
-/// A dragon skill (table "dragon_skill_main"): its level and whether it is a super skill.
+/// A dragon skill (table "dragon_skill_main"): its group, its level and whether it is a super skill.
 /// </summary>
 public class ConfigDragonSkillMainInfo : BaseInfo
 {
@@ -7,4 +7,6 @@ public class ConfigDragonSkillMainInfo : BaseInfo
     public long level;
     [Config(Name = "is_super_skill")]
     public bool IsSuperSkill;
+    [Config(Name = "group_id")]
+    public long group_id;
 }

@@ -21,4 +21,11 @@ public class ConfigIAPPlatform : ConfigBase<IAPPlatformInfo>
         IAPPlatformInfo info = GetData(payId);
         return info != null ? info.GetProductID(PaymentManager.Instance.Project) : null;
     }
+
+    /// <summary>The row of a pay id on the given platform (platform column "ios" on an iPhone, else "android"); null when none.</summary>
+    public IAPPlatformInfo Get(UnityEngine.RuntimePlatform platform, string payId)
+    {
+        string name = platform == UnityEngine.RuntimePlatform.IPhonePlayer ? "ios" : "android";
+        return InfoList.Find(x => x.ID == payId && string.Equals(x.platform, name, System.StringComparison.OrdinalIgnoreCase));
+    }
 }

@@ -66,6 +66,12 @@ public class ConfigManager
 	public ConfigDailyDeedPriority DB_DailyDeedPriority { get { return Load(ref _DailyDeedPriority, "daily_deed_priority"); } }
 	ConfigAssistantSort _AssistantSort;
 	public ConfigAssistantSort DB_AssistantSort { get { return Load(ref _AssistantSort, "assistant_sort"); } }
+	ConfigAssistantType _AssistantType;
+	public ConfigAssistantType DB_AssistantType { get { return Load(ref _AssistantType, "assistant_type"); } }
+	ConfigAssistantGroup _AssistantGroup;
+	public ConfigAssistantGroup DB_AssistantGroup { get { return Load(ref _AssistantGroup, "assistant_group"); } }
+	ConfigAssistantMain _AssistantMain;
+	public ConfigAssistantMain DB_AssistantMain { get { return Load(ref _AssistantMain, "assistant_main"); } }
 	ConfigEquipmentBaptize _EquipmentBaptize;
 	public ConfigEquipmentBaptize DB_EquipmentBaptize { get { return Load(ref _EquipmentBaptize, "equipment_baptize"); } }
 	ConfigEquipmentBaptizeGroup _EquipmentBaptizeGroup;
@@ -316,6 +322,8 @@ public class ConfigManager
 	public ConfigParliamentHero DB_ParliamentHero { get { return Load(ref _ParliamentHero, "parliament_hero"); } }
 	ConfigParliamentHeroArtifact _ParliamentHeroArtifact;
 	public ConfigParliamentHeroArtifact DB_ParliamentHeroArtifact { get { return Load(ref _ParliamentHeroArtifact, "parliament_hero_artifact"); } }
+	ConfigParliamentSuitGroup _ParliamentSuitGroup;
+	public ConfigParliamentSuitGroup DB_ParliamentSuitGroup { get { return Load(ref _ParliamentSuitGroup, "parliament_suit_group"); } }
 	ConfigKingdomBuff _KingdomBuff;
 	public ConfigKingdomBuff DB_KingdomBuff { get { return Load(ref _KingdomBuff, "kingdom_buff"); } }
 	ConfigArtifact _Artifact;
@@ -336,4 +344,48 @@ public class ConfigManager
 	public ConfigHero_Equipment DB_Hero_Equipment { get { return Load(ref _Hero_Equipment, "hero_equipment"); } }
 	ConfigWorldFlag _WorldFlag;
 	public ConfigWorldFlag DB_WorldFlag { get { return Load(ref _WorldFlag, "world_flag"); } }
+	ConfigIAPPaymentLevelNew _IAPPaymentLevel_New;
+	public ConfigIAPPaymentLevelNew DB_IAPPaymentLevel_New { get { return Load(ref _IAPPaymentLevel_New, "iap_payment_level_new"); } }
+	ConfigAllianceBoss _AllianceBoss;
+	public ConfigAllianceBoss DB_AllianceBoss { get { return Load(ref _AllianceBoss, "alliance_boss"); } }
+	ConfigKingSkill _KingSkill;
+	public ConfigKingSkill DB_KingSkill { get { return Load(ref _KingSkill, "king_skill"); } }
+	ConfigDailyActivies _DailyActivies;
+	public ConfigDailyActivies DB_DailyActivies { get { return Load(ref _DailyActivies, "daily_activies"); } }
+	ConfigBuff _Buff;
+	public ConfigBuff DB_Buff { get { return Load(ref _Buff, "buff"); } }
+	ConfigSuperLoginMain _SuperLoginMain;
+	public ConfigSuperLoginMain DB_SuperLoginMain { get { return Load(ref _SuperLoginMain, "super_login_main"); } }
+	ConfigSuperLoginGroup _SuperLoginGroup;
+	public ConfigSuperLoginGroup DB_SuperLoginGroup { get { return Load(ref _SuperLoginGroup, "super_login_group"); } }
+	ConfigParliamentHeroCard _ParliamentHeroCard;
+	public ConfigParliamentHeroCard DB_ParliamentHeroCard { get { return Load(ref _ParliamentHeroCard, "parliament_hero_card"); } }
+	ConfigMerlinTrialsMain _MerlinTrialsMain;
+	public ConfigMerlinTrialsMain DB_MerlinTrialsMain { get { return Load(ref _MerlinTrialsMain, "merlin_trials_main"); } }
+	ConfigTimeLimitGoalScoreMain _TimeLimitGoalScoreMain;
+	public ConfigTimeLimitGoalScoreMain DB_TimeLimitGoalScoreMain { get { return Load(ref _TimeLimitGoalScoreMain, "time_limit_goal_score_main"); } }
+	ConfigTimeLimitGoalGroup _TimeLimitGoalGroup;
+	public ConfigTimeLimitGoalGroup DB_TimeLimitGoalGroup { get { return Load(ref _TimeLimitGoalGroup, "time_limit_goal_group"); } }
+	ConfigTimeLimitGoalMain _TimeLimitGoalMain;
+	public ConfigTimeLimitGoalMain DB_TimeLimitGoalMain { get { return Load(ref _TimeLimitGoalMain, "time_limit_goal_main"); } }
+	ConfigDragon _ConfigDragon;
+	public ConfigDragon DB_ConfigDragon { get { return Load(ref _ConfigDragon, "dragon"); } }
+	ConfigDragonSkillGroup _ConfigDragonSkillGroup;
+	public ConfigDragonSkillGroup DB_ConfigDragonSkillGroup { get { return Load(ref _ConfigDragonSkillGroup, "dragon_skill_group"); } }
+	ConfigDungeonStage _DungeonStage;
+	public ConfigDungeonStage DungeonStage { get { return Load(ref _DungeonStage, "dungeon_stage"); } }
+	ConfigDungeonLevel _DungeonLevel;
+	public ConfigDungeonLevel DungeonLevel { get { return Load(ref _DungeonLevel, "dungeon_level"); } }
+	ConfigDungeonMonsterGroup _DungeonMonsterGroup;
+	public ConfigDungeonMonsterGroup DungeonMonsterGroup { get { return Load(ref _DungeonMonsterGroup, "dungeon_monster_group"); } }
+	ConfigDungeonChest _DungeonChest;
+	public ConfigDungeonChest DB_DungeonChest { get { return Load(ref _DungeonChest, "dungeon_chest"); } }
+	ConfigDropMain _DropMain;
+	public ConfigDropMain DB_DropMain { get { return Load(ref _DropMain, "drop_main"); } }
+	ConfigQuest _Quest;
+	public ConfigQuest DB_Quest { get { return Load(ref _Quest, "quest"); } }
+	ConfigQuestGroup _QuestGroup;
+	public ConfigQuestGroup DB_QuestGroup { get { return Load(ref _QuestGroup, "quest_group"); } }
+	ConfigDungeonChapterStep _DungeonChapterStep;
+	public ConfigDungeonChapterStep DungeonChapterStep { get { return Load(ref _DungeonChapterStep, "dungeon_chapter_step"); } }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
+using UI;
 
 /// <summary>
 /// Shows up to five march slots: active marches sorted by march ID, then idle slots, then one

@@ -5,10 +5,10 @@ using DB; using System; using System.Collections.Generic; using System.Reflectio
 /// </summary>
 public class DemonInvasionSummaryPopup : BaseReportPopup {
     public UITexture icon; public UILabel level; public UILabel wave; public UILabel killMoster; public UILabel allianceScore; public UILabel userNumLabel;
-    private SystemMessage systemMessage;
+    private SystemMessage.SystemMessage systemMessage;
     public DemonInvasionSummaryPopup() { }
     public override void OnShow(UI.UIControler.UIParameter orgParam) {
-        base.OnShow(orgParam); var param = orgParam as BaseReportPopup.Parameter; if (param != null) { systemMessage = param.mail as SystemMessage; }
+        base.OnShow(orgParam); var param = orgParam as BaseReportPopup.Parameter; if (param != null) { systemMessage = param.mail as SystemMessage.SystemMessage; }
         UnityEngine.Debug.Log(Utils.Object2Json(param.mail.data)); UpdateUI();
     }
     private void UpdateUI() {

@@ -61,6 +61,12 @@ public class DragonEmblemInfo : BaseInfo, IHandbookInfo
     public long BenefitReqLevel_2 { get { return benefitReqLevel_2; } }
     public long BenefitReqLevel_3 { get { return benefitReqLevel_3; } }
 
+    /// <summary>The emblem's slot kind (its "type" column, 1 to 4).</summary>
+    public long emblemType { get { return type; } }
+    public int quality { get { ItemStaticInfo item = ItemInfo; return item != null ? item.Quality : 0; } }
+    public string LocName { get { ItemStaticInfo item = ItemInfo; return item != null ? item.LocName : string.Empty; } }
+    public string ImagePath { get { ItemStaticInfo item = ItemInfo; return item != null ? item.ImagePath : string.Empty; } }
+
     public List<Benefits.BenefitValuePair> GetBenefits()
     {
         return benefits != null ? benefits.GetBenefitsPairs() : new List<Benefits.BenefitValuePair>();

@@ -19,7 +19,7 @@ public class DragonEmblemMainPopup : UI.Popup
 
     public AvalonArtifactTreasuryView TreasuryView;
 
-    public AvalonArtifactCraftView CraftView;
+    public AvalonArtifactActivationOrCrafting CraftView;
 
     public UILabel LabelTip;
 

@@ -1,4 +1,5 @@
 using DB;
+using UI;
 using UnityEngine;
 using I2.Loc;
 using System.Collections.Generic;

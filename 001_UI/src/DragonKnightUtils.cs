@@ -15,4 +15,10 @@ public static class DragonKnightUtils
             GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.DragonKnight;
         });
     }
+
+    /// <summary>The extra dungeon runs a day the player's VIP benefits give (property "prop_dungeon_challenge_times").</summary>
+    public static int GetVIPExtraTimes()
+    {
+        return (int)DB.DBManager.inst.DB_Local_Benefit.Get("prop_dungeon_challenge_times").total;
+    }
 }

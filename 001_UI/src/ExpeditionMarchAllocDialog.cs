@@ -113,8 +113,8 @@ public class ExpeditionMarchAllocDialog : Dialog
         };
         // Removing before adding keeps exactly one ShowResult subscription if combat results
         // arrive more than once.
-        AttackShowManager.Instance.onAttackShowTerminate -= ShowResult;
-        AttackShowManager.Instance.onAttackShowTerminate += ShowResult;
+        MagicLadderAttackManager.Instance.onAttackShowTerminate -= ShowResult;
+        MagicLadderAttackManager.Instance.onAttackShowTerminate += ShowResult;
         UIManager.inst.OpenPopup("Report/AnniversaryAttackShowPopup", new AnniversaryAttackShowPopup.Parameter
         {
             para = para

@@ -49,6 +49,9 @@ public class GameEngine : MonoBehaviour
     /// <summary>The marches shown on the map.</summary>
     public March.MarchSystem marchSystem = new March.MarchSystem();
 
+    /// <summary>The chat channels and their unread counts.</summary>
+    public Chat.ChatManager ChatManager = new Chat.ChatManager();
+
     public PlayerData PlayerData
     {
         get { return PlayerData.inst; }
@@ -97,6 +100,9 @@ public class GameEngine : MonoBehaviour
     {
         Instance = this;
         DontDestroyOnLoad(gameObject);
+        // the first scene's sound player, which AudioManager.Instance looks for
+        gameObject.AddComponent<AudioSource>();
+        gameObject.AddComponent<AudioManager>();
     }
 
     private void OnDestroy()
@@ -107,6 +113,11 @@ public class GameEngine : MonoBehaviour
         }
         if (Instance == this)
         {
+            SeasonTicketManager.Instance.Dispose();
+            LuckyCardManager.Instance.Dispose();
+            SingleRebateManager.Instance.Dispose();
+            CMSManager.Instance.Dispose();
+            JackpotPayload.Instance.Dispose();
             Instance = null;
         }
     }
@@ -154,12 +165,14 @@ public class GameEngine : MonoBehaviour
         MessageHub.inst.Connect();
         _ready = true;
         CurrentGameMode = GameMode.CityMode;
+        AutoOpenManager.Instance.StartWork(null);
     }
 
     /// <summary>The managers that start once the player is logged in.</summary>
     private void InitManagers()
     {
         PVPSystem.Instance.Init();
+        ChatManager.Init();
         Alliance1v1ActivityPayload.Instance.Initialize();
         Alliance1v1MapManager.Instance.Initialize();
         BuildingHintManager.Instance.Init();
@@ -173,6 +186,16 @@ public class GameEngine : MonoBehaviour
         HolidayCarnivalManager.Instance.Initialize();
         SecretTerritoryPayload.Instance.Initialize();
         ExpeditionManager.Instance.Initialize();
+        MagicLadderManager.Instance.Initialize();
+        SeasonTicketManager.Instance.Init();
+        SuperLoginPayload.Instance.Initialize();
+        TimeLimitedGoalPayload.Instance.Initialize();
+        IAPDailyRechargePackagePayload.Instance.Initialize();
+        GameLoggedonAnnouncementPayload.Instance.Initialize();
+        LuckyCardManager.Instance.Initialize();
+        SingleRebateManager.Instance.Initialize();
+        CMSManager.Instance.Initialize();
+        JackpotPayload.Instance.Initialize();
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using I2.Loc;
+using UI;
 
 /// <summary>
 /// Lists every ladder grade as a selectable item and shows the selected grade's icon, name, cup

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using I2.Loc;
 using UnityEngine;
+using UI;
 
 /// <summary>
 /// Panel for one hero's level, star and faction bonuses; SetData rebuilds it and OnClose returns

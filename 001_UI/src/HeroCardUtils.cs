@@ -96,6 +96,41 @@ public static class HeroCardUtils
         return !IsHeroStarFull(legendId) && star != null && GetCurrentFragments(legendId) >= star.nextNeedFragments && data.Level >= star.nextNeedLevel;
     }
 
+    /// <summary>
+    /// A squad level (0-based) is in effect when at least its required number of the squad's heroes
+    /// are appointed with at least its required stars; a level requiring nothing never is.
+    /// </summary>
+    public static bool IsBenefitActivated(int index, ParliamentSuitGroupInfo suitGroup)
+    {
+        int need = suitGroup.AllSuitRequirement[index];
+        int star = suitGroup.AllSuitStarRequirement[index];
+        if (need <= 0 || star <= 0)
+            return false;
+        int count = 0;
+        foreach (LegendCardData data in DBManager.inst.DB_LegendCard.GetLegendCardListAssign())
+        {
+            ParliamentHeroInfo info = data.HeroInfo;
+            if (info != null && info.heroSuitGroup == suitGroup.internalId && data.Star >= star)
+                count++;
+        }
+        return count >= need;
+    }
+
+    /// <summary>Fills a line with a squad level's benefits, green while that level is in effect.</summary>
+    public static void InitSuitBenefitItem(HeroBookBenefitItem item, int index, ParliamentSuitGroupInfo suitGroup, bool lineEnabled)
+    {
+        string content = string.Empty;
+        foreach (Benefits.BenefitValuePair pair in suitGroup.AllSuitBenefit[index].GetBenefitsPairs(false))
+        {
+            string name = pair.propertyDefinition != null ? pair.propertyDefinition.Name : pair.internalID.ToString();
+            string value = pair.propertyDefinition != null ? pair.propertyDefinition.ConvertToDisplayString(pair.value, true, true) : pair.value.ToString();
+            content += (content.Length > 0 ? "\n" : string.Empty) + name + " " + value;
+        }
+        item.SetData(content);
+        item.SetTextColor(IsBenefitActivated(index, suitGroup) ? ColorConstant.Green : ColorConstant.White);
+        item.SetLineEnabled(lineEnabled);
+    }
+
     public static void AppointPosition(long uid, long legendId, int position, Action<bool, object> callback)
     {
         Hashtable postData = new Hashtable();

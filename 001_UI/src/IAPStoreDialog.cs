@@ -9,6 +9,8 @@ public class IAPStoreDialog : Dialog
     public class Parameter : DialogParameter
     {
         public string groupId;
+        public string enterSource;
+        public bool sortByGroupId;
     }
 
     public string GroupId { get; private set; }

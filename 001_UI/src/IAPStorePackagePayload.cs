@@ -46,6 +46,7 @@ public class IAPStorePackagePayload
         }
         _packages = packages;
         _dirty = false;
+        IAPStoreWindowManager.Instance.SetDirty();
         PushPackageDataChanged();
     }
 

@@ -61,6 +61,17 @@ public class Icon : ComponentRenderBase
         FeedData(new IconData(null, contents));
     }
 
+    /// <summary>
+    /// A player's portrait: the player's own picture (customIcon) where set, else the portrait
+    /// image, framed by the lord title; then the lines.
+    /// </summary>
+    public void SetData(string image, string customIcon, long lordTitleId, string[] contents)
+    {
+        FeedData(new IconData(null, contents));
+        CustomIconLoader.Instance.requestCustomIcon(TexIcon, image, customIcon);
+        LordTitlePayload.Instance.ApplyUserAvator(TexIcon, lordTitleId);
+    }
+
     public void LoadDefaultBackgroud()
     {
         BuilderFactory.Instance.HandyBuild(TexFrame, DEFAULT_BACKGROUND_PATH);

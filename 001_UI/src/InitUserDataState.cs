@@ -436,6 +436,7 @@ public class InitUserDataState : LoadBaseState
             {
                 NetApi.inst.RtmToken = preload["chat_token"].ToString();
             }
+            GameEngine.Instance.ChatManager.Decode(preload["chat"] as Hashtable);
 
             // Up to five numbered account slots are read. A slot is added only when both its name
             // and its type are present; mtime is parsed but not used.

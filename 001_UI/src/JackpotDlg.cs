@@ -1,9 +1,7 @@
 using DB;
-using grandTrigger;
 using System.Collections;
 using System.Collections.Generic;
 using UI;
-using UI.ChatMessage.PrivilegePopup;
 using UnityEngine;
 
 #region CLASS: JackpotRankInfo

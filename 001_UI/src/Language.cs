@@ -17,6 +17,12 @@ public class Language
         }
     }
 
+    /// <summary>The language chat texts are translated into: the one the game is shown in.</summary>
+    public static string TranslateTarget
+    {
+        get { return Instance.GetLocalizationLanguage(); }
+    }
+
     public string GetLocalizationLanguage()
     {
         return QuadaNo.Localization.Instance.CurrentLanguage;

@@ -5,6 +5,7 @@ using UI;
 /// <summary>
 /// HUD entry for the lucky-card event. Visibility is checked every second.
 /// </summary>
+[HUDDetail("LuckyCardHud", "Prefab/UI/Huds/PublicHudEntrance/LuckyCardHud", ENUM_HUDAnchor.E_TOPRIGHT_SENCOND)]
 public class LuckyCardHud: MonoBehaviour, SimpleContainer.IElement
 {
     public GameObject rootNode;

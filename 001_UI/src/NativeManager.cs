@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.Globalization;
+using UI;
 using UnityEngine;
 
 /// <summary>
@@ -22,5 +25,36 @@ public class NativeManager
     public string GetOS()
     {
         return Application.platform == RuntimePlatform.IPhonePlayer ? "iOS" : "Android";
+    }
+
+    readonly Dictionary<NativeEvent, Action> _listeners = new Dictionary<NativeEvent, Action>();
+
+    public void AddListener(NativeEvent nativeEvent, Action listener)
+    {
+        Action listeners;
+        _listeners.TryGetValue(nativeEvent, out listeners);
+        _listeners[nativeEvent] = listeners + listener;
+    }
+
+    public void RemoveListener(NativeEvent nativeEvent, Action listener)
+    {
+        Action listeners;
+        if (_listeners.TryGetValue(nativeEvent, out listeners))
+        {
+            _listeners[nativeEvent] = listeners - listener;
+        }
+    }
+
+    /// <summary>
+    /// The device's native side sends its events by name (e.g. "CMS_NEWS_NOTIFY"); each one reaches its listeners.
+    /// </summary>
+    public void OnNativeEvent(string eventName)
+    {
+        NativeEvent nativeEvent;
+        Action listeners;
+        if (Enum.TryParse(eventName, out nativeEvent) && _listeners.TryGetValue(nativeEvent, out listeners) && listeners != null)
+        {
+            listeners();
+        }
     }
 }

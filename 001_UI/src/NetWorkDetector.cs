@@ -68,6 +68,14 @@ public class NetWorkDetector
         Debug.Log(string.Format("RUM {0} [{1}] {2} {3}-{4} {5}", eventName, code, detail, startTime, endTime, duration));
     }
 
+    /// <summary>
+    /// Records one BI event (name, JSON detail) in the log.
+    /// </summary>
+    public void PushBI(string eventName, string json)
+    {
+        Debug.Log(string.Format("BI {0} {1}", eventName, json));
+    }
+
     public bool IsReadyRestart()
     {
         return _readyRestart;

@@ -109,6 +109,21 @@ public class NewTutorial
         StartPipeline("little_girl");
     }
 
+    public void TriggerSeasonTicketAllFirst()
+    {
+        StartPipeline("season_ticket_all_first");
+    }
+
+    public void TriggerSeasonTicketAllSecond()
+    {
+        StartPipeline("season_ticket_all_second");
+    }
+
+    public void TriggerSeasonTicketAllThird()
+    {
+        StartPipeline("season_ticket_all_third");
+    }
+
     void Run(List<string> steps, int from)
     {
         List<TutorialData> list = new List<TutorialData>();

@@ -18,6 +18,22 @@ public class PVPController : MonoBehaviour
         CurTile = null;
     }
 
+    /// <summary>
+    /// Sends troops to the current tile (an alliance fortress): the march dialog opens on it;
+    /// isAcMarch marks an alliance-center march.
+    /// </summary>
+    public void ReinforceCurTile(bool isAcMarch)
+    {
+        if (CurTile == null)
+            return;
+        UI.UIManager.inst.OpenDlg("MarchAllocDlg", new MarchAllocDlg.Parameter
+        {
+            location = CurTile.Location,
+            marchType = MarchAllocDlg.MarchType.fortressReinforce,
+            isAcMarch = isAcMarch
+        }, true, true, true);
+    }
+
     /// <summary>Back from the alliance war: the teleport overlay opens at the player's city.</summary>
     public void AllianceWarBackTeleport()
     {

@@ -14,6 +14,21 @@ public class ParliamentHeroCard : MonoBehaviour
     public UILabel fragmentLabel;
     public ParliamentHeroStar stars;
 
+    public UILabel LabelName
+    {
+        get { return nameLabel; }
+    }
+
+    public void SetLevelVisible(bool visible)
+    {
+        levelLabel.gameObject.SetActive(visible);
+    }
+
+    public void SetStarVisible(bool visible)
+    {
+        stars.gameObject.SetActive(visible);
+    }
+
     public void SetData(LegendCardData legendCardData)
     {
         if (legendCardData == null)

@@ -37,12 +37,16 @@ public class ParliamentHeroInfo : BaseInfo
     public bool ShowDebirsSource;
     [Config(Name = "spine_animation_default")]
     public string spineAnimationDefault;
-    [Config(Name = "spine_animation_quality")]
-    public int spineAnimationQuality;
-    [Config(Name = "spine_animation")]
-    public string spineAnimation;
-    [Config(Name = "spine_animation_image")]
-    public string spineAnimationImage;
+    [Config(Name = "spine_animation_1")] public string spineAnimation1;
+    [Config(Name = "spine_animation_2")] public string spineAnimation2;
+    [Config(Name = "spine_animation_3")] public string spineAnimation3;
+    [Config(Name = "spine_animation_4")] public string spineAnimation4;
+    [Config(Name = "spine_animation_5")] public string spineAnimation5;
+    [Config(Name = "spine_animation_6")] public string spineAnimation6;
+    [Config(Name = "spine_animation_7")] public string spineAnimation7;
+    [Config(Name = "spine_animation_8")] public string spineAnimation8;
+    [Config(Name = "priority")]
+    public int priority;
     [Config(Name = "star_requirement_1")] public int starRequirement1;
     [Config(Name = "star_requirement_2")] public int starRequirement2;
     [Config(Name = "star_requirement_3")] public int starRequirement3;
@@ -92,28 +96,36 @@ public class ParliamentHeroInfo : BaseInfo
     }
 
     public string SpineAnimationDefault { get { return spineAnimationDefault; } }
+    public string SpineAnimation1 { get { return spineAnimation1; } }
+    public string SpineAnimation2 { get { return spineAnimation2; } }
+    public string SpineAnimation3 { get { return spineAnimation3; } }
+    public string SpineAnimation4 { get { return spineAnimation4; } }
+    public string SpineAnimation5 { get { return spineAnimation5; } }
+    public string SpineAnimation6 { get { return spineAnimation6; } }
+    public string SpineAnimation7 { get { return spineAnimation7; } }
+    public string SpineAnimation8 { get { return spineAnimation8; } }
+
+    private string[] AllSpineAnimation
+    {
+        get { return new string[] { spineAnimation1, spineAnimation2, spineAnimation3, spineAnimation4, spineAnimation5, spineAnimation6, spineAnimation7, spineAnimation8 }; }
+    }
 
     public bool IsThereSpineAnimations()
     {
-        return !string.IsNullOrEmpty(spineAnimationDefault) || !string.IsNullOrEmpty(spineAnimation);
+        return !string.IsNullOrEmpty(spineAnimationDefault) || System.Array.Exists(AllSpineAnimation, x => !string.IsNullOrEmpty(x));
     }
 
-    /// <summary>The animation of an artifact quality: the special one from its quality up, else the default.</summary>
+    /// <summary>The animation of an artifact quality (1 to 8): its own column, else the default.</summary>
     public string GetSpineAnimationByQuality(long artifactQuality)
     {
-        if (!string.IsNullOrEmpty(spineAnimation) && spineAnimationQuality > 0 && artifactQuality >= spineAnimationQuality)
-        {
-            return spineAnimation;
-        }
-        return spineAnimationDefault;
+        string spine = artifactQuality >= 1 && artifactQuality <= 8 ? AllSpineAnimation[artifactQuality - 1] : null;
+        return string.IsNullOrEmpty(spine) ? spineAnimationDefault : spine;
     }
 
+    /// <summary>What the portrait shows for an artifact quality: its animation, else the hero's image.</summary>
     public string GetSpineAnimationImagePathByQuality(long artifactQuality)
     {
-        if (!string.IsNullOrEmpty(spineAnimationImage) && spineAnimationQuality > 0 && artifactQuality >= spineAnimationQuality)
-        {
-            return "Texture/Hero/" + spineAnimationImage;
-        }
-        return DisplayImagePath;
+        string spine = GetSpineAnimationByQuality(artifactQuality);
+        return string.IsNullOrEmpty(spine) ? DisplayImagePath : spine;
     }
 }

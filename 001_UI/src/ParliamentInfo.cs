@@ -16,4 +16,12 @@ public class ParliamentInfo : BaseInfo
     public string Name { get { return Utils.XLAT(name); } }
 
     public string TitleImagePath { get { return "Texture/HeroCard/" + titleImage; } }
+
+    /// <summary>The position's number (its ID).</summary>
+    public int GetPosition()
+    {
+        int position;
+        int.TryParse(ID, out position);
+        return position;
+    }
 }

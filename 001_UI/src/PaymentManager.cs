@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using Ixnelix;
 
@@ -26,6 +27,9 @@ public class PaymentManager
 
     /// <summary>The project whose product ids the merged platform table names (setting "project").</summary>
     public string Project = string.Empty;
+
+    /// <summary>The products the store lists: none in this build.</summary>
+    public List<IxnelixProduct> ProductList = new List<IxnelixProduct>();
 
     public bool IsPaidUser
     {

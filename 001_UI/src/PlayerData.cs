@@ -31,6 +31,12 @@ public class PlayerData
 
 	public AllianceTechManager allianceTechManager = new AllianceTechManager();
 
+	/// <summary>The alliance's rallies (loaded on demand).</summary>
+	public AllianceWarManager allianceWarManager = new AllianceWarManager();
+
+	/// <summary>The player's mail boxes.</summary>
+	public MailController mail = new MailController();
+
 	/// <summary>Whether the Merlin trials are open to the player (MerlinTrialsHelper's data).</summary>
 	public bool MerlinTrialsOpen;
 

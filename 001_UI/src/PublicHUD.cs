@@ -17,6 +17,7 @@ public class PublicHUD : MonoBehaviour
     public UIButton mKingdomBtn;
     public HeroMiniDlg heroMiniDlg;
     public ActivityCenterHud activityCenterHud;
+    public TutorialHelperHUD tutorialHelperHUD;
 
     public SimpleContainer leftAnchor;
     public SimpleContainer rightAnchor;

@@ -20,6 +20,11 @@ public class Reward
 
 	public Dictionary<string, int> rewards = new Dictionary<string, int>();
 
+	/// <summary>
+	/// A mail's reward items (SystemMessage.reward).
+	/// </summary>
+	public List<ItemReward> items;
+
 	public void Parse(object data)
 	{
 		Hashtable table = data as Hashtable;

@@ -8,6 +8,7 @@ public class SeasonTicketActivityInfo
         Open = 1,
         Show = 2,
         Done = 3,
+        Close = 4,
     }
     public long cityLevelLimit;
 

@@ -9,6 +9,7 @@ using UnityEngine;
 /// HUD icon showing pass level or a new marker, time left and a reminder dot; it opens the pass
 /// after the server returns activity data.
 /// </summary>
+[HUDDetail("SeasonTicketHUD", "Prefab/UI/Huds/PublicHudEntrance/SeasonTicketHUD", ENUM_HUDAnchor.Right)]
 public class SeasonTicketHUD : MonoBehaviour, SimpleContainer.IElement
 {
     public GameObject rootNode;
@@ -26,6 +27,7 @@ public class SeasonTicketHUD : MonoBehaviour, SimpleContainer.IElement
 
     public  void Init()
     {
+        UIEventListener.Get(gameObject).onClick = go => OnClickSeasonTicket();
         SeasonTicketManager.Instance.OnResponseGetSeasonTicketActivity += OnResponseGetSeasonTicketActivity;
         SeasonTicketManager.Instance.OnSetSeasonTicketActivityInfo += OnSetSeasonTicketActivityInfo;
         DBManager.inst.DB_UserSeasonTicket.onDataChanged += OnUserSeasonTicket;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UI;
 
+[HUDDetail("SingleRebateHUD", "Prefab/UI/Huds/PublicHudEntrance/SingleRebateHUD", ENUM_HUDAnchor.E_TOPRIGHT_SENCOND)]
 public class SingleRebateHUD : MonoBehaviour,SimpleContainer.IElement
 {
 	public GameObject rootNode;

@@ -104,7 +104,7 @@ public class ThreeYearSuperLoginHeroSlot : MonoBehaviour
             long internalId = 0;
             long.TryParse(pair.Key, out internalId);
             ItemStaticInfo itemInfo =
-               ConfigManager.inst._DB_Items.GetItem(internalId);
+               ConfigManager.inst.DB_Items.GetItem(internalId);
 
             if (itemInfo != null)
             {

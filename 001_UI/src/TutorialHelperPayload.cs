@@ -653,7 +653,7 @@ public class TutorialHelperPayload {
                 // after the request returns.
                 if (MerlinTowerPayload.Instance.IsActivityOn)
                 {
-                    if (MerlinTowerTowerState.STATE_TOWER == MerlinTowerPayload.Instance.TowerState)
+                    if (MerlinTowerState.Opened == MerlinTowerPayload.Instance.TowerState)
                     {
                         UIManager.inst.OpenDlg("MerlinTower/MerlinTowerDlg", null, true, true, true);
                     }

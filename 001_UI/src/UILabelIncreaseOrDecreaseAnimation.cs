@@ -24,7 +24,7 @@ public class UILabelIncreaseOrDecreaseAnimation : MonoBehaviour
     private bool _increase = true;
     private float _startTime;
 
-    public void Play(double startValue, double endValue, Action onAnimationEnd)
+    public void Play(double startValue, double endValue, Action onAnimationEnd = null)
     {
         if (null == label)
         {

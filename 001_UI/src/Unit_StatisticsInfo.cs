@@ -25,4 +25,6 @@ public class Unit_StatisticsInfo : BaseInfo
     public float Heal_Time;
     [Config(Name = "heal_time_cal_key")]
     public string HEAL_TIME_CAL_LEY;
+    [Config(Name = "gather_capacity")]
+    public int GatherCapacity;
 }

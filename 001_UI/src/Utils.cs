@@ -57,6 +57,12 @@ public static class Utils
         return XLAT(key);
     }
 
+    /// <summary>The term's text, or defaultText when the language source has no such term.</summary>
+    public static string XLATNoParam(string key, string defaultText, bool fixForRTL)
+    {
+        return I2.Loc.LocalizationManager.GetTermTranslation(key) ?? defaultText;
+    }
+
     static string[] ToStrings(object[] args)
     {
         if (args == null)
@@ -460,6 +466,14 @@ public static class Utils
     public static void SetPortrait(UITexture texture, string path, bool useWidgetSetting = false, bool forceReload = false, Action<string> onPortraitLoaded = null, bool needTempIcon = true)
     {
         texture.gameObject.AddMissingComponent<PlayerPortraitSetter>().SetPortrait(path, useWidgetSetting, forceReload, onPortraitLoaded, needTempIcon);
+    }
+
+    /// <summary>Drops the texture's pending portrait callback, so a load that lands later calls nothing.</summary>
+    public static void ResetPortrait(UITexture texture)
+    {
+        PlayerPortraitSetter setter = texture.GetComponent<PlayerPortraitSetter>();
+        if (setter != null)
+            setter.ResetPortraitLoadedCallback();
     }
 
     /// <summary>
@@ -888,6 +902,43 @@ public static class Utils
     }
 
     /// <summary>Opens the store's package list (this month's specials, all packages...) the parameter names.</summary>
+    /// <summary>
+    /// The seven-day event shows by itself once a day in the account's first seven days.
+    /// </summary>
+    public static bool IsShowSevenDay()
+    {
+        DB.UserData user = PlayerData.inst.userData;
+        return user != null && NetServerTime.inst.ServerTimestamp - user.CTime < 7 * 86400
+            && !NetServerTime.inst.IsToday(PlayerPrefsEx.GetIntByUid("seven_days_show_time"));
+    }
+
+    /// <summary>
+    /// The player signed in for today's daily reward.
+    /// </summary>
+    public static bool IsSignedIn()
+    {
+        DB.UserData user = PlayerData.inst.userData;
+        return user != null && NetServerTime.inst.IsToday(user.signInTime);
+    }
+
+    /// <summary>
+    /// Offers the first package on sale in the recommended package dialog; false when none is.
+    /// </summary>
+    public static bool ShowRecommendIAPPackagePopupByPolicy(bool isFromFirstLoading)
+    {
+        List<IAPStorePackage> packages = IAPStorePackagePayload.Instance.GetAvailablePackages();
+        if (packages == null || packages.Count == 0)
+        {
+            return false;
+        }
+        UI.UIManager.inst.OpenDlg("IAP/IAPRecommendedPackageDialog", new IAPRecommendedPackageDialog.Parameter
+        {
+            package = packages[0],
+            isFromFirstLoading = isFromFirstLoading
+        }, true, true, true);
+        return true;
+    }
+
     public static void ShowMonthlySpecialStore(IAPStoreMonthlySpecialDlg.Parameter param)
     {
         UI.UIManager.inst.OpenDlg("IAP/IAPStoreMonthlySpecialDlg", param);

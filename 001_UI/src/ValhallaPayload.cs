@@ -16,6 +16,27 @@ public class ValhallaPayload
         }
     }
 
+    /// <summary>
+    /// The player's alliance has a hero hall (英灵殿).
+    /// </summary>
+    public bool CanOpenValhalla()
+    {
+        return DB.DBManager.inst.DB_AllianceValhalla.GetMyValhallaData() != null;
+    }
+
+    /// <summary>
+    /// Opens a hero hall dialog (path) with its parameter.
+    /// </summary>
+    public void OpenValhallaFunction(string path, UI.Dialog.DialogParameter param)
+    {
+        UI.UIManager.inst.OpenDlg(path, param, true, true, true);
+    }
+
+    public void OpenValhallaMainUI()
+    {
+        OpenValhallaFunction("Valhalla/ValhallaMainDlg", null);
+    }
+
     public void ShowCollectEffect(string imagePath, long count)
     {
         ItemRewardInfo.Data data = new ItemRewardInfo.Data();

@@ -70,4 +70,25 @@ public class Part07AccountTests
             Assert.False(popup.m_rootNewMessageTip.activeSelf);
         }
     }
+
+    [Fact]
+    public void AccountMoveMail_ListsTheMoveRewardsAndAllowsTheMoveOnlyBeforeExpiry()
+    {
+        TestGame.Reset();
+        NetServerTime.inst.SetServerTime(1700000000);
+        ConfigManager.inst.DB_PackageMigrateRewards.BuildDB(Utils.Json2Object("{\"1\":{\"id\":\"package_migrate_reward\",\"Rewards\":{\"5001\":3}}}", true));
+        var mail = new SystemMessage.SystemMessage();
+        mail.ApplyData((System.Collections.Hashtable)Utils.Json2Object("{\"mail_id\":61,\"category\":2,\"attachment_expiration\":1700003600}", true));
+        var popup = (AccountMoveMailPopup)UIManager.inst.OpenPopup("Report/AccountMoveMailPopup", new BaseReportPopup.Parameter { mail = mail });
+        var rewards = (IconListComponentData)popup.ric.data;
+        Assert.Equal("x3", rewards.data[0].contents[1]);
+        var move = (UIButton)typeof(AccountMoveMailPopup).GetField("_buttonStartMove", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(popup);
+        Assert.True(move.isEnabled);
+
+        mail.attachmentExpiration = 1699999999;
+        popup.UpdateReceiveTime();
+        Assert.False(move.isEnabled);
+        Assert.Equal(Utils.XLAT("mail_notice_reward_expired"), popup.receiveTimeLabel.text);
+        TestGame.FreshConfig();
+    }
 }

@@ -267,4 +267,28 @@ public class Part08Alliance1v1Tests : IDisposable
 
         Assert.True(round.CanSignup);
     }
+
+    [Fact]
+    public void BattleLogListsTheFieldReportsAndARowOpensItsMonsterReport()
+    {
+        LogIn(ServerData(Activity(4, true)));
+        ConfigManager.inst.DB_Alliance1v1Monster.Clear();
+        ConfigManager.inst.DB_Alliance1v1Monster.BuildDB(Utils.Json2Object("{\"1\":{\"id\":\"monster_low\",\"name\":\"monster_low_name\",\"icon\":\"m1\"}}", true));
+        var log = (Alliance1v1LogPopup)UI.UIManager.inst.OpenPopup("Alliance1v1/Alliance1v1LogPopup", null);
+        // What the battle field tab does: the AVA box loads from "Mail:getMailList".
+        MailList box = PlayerData.inst.mail.GetMailListOfType(MailCategory.AVA);
+        log.SetMailList(box);
+        RunUntil(() => box.LoadedCount == 2);
+        Assert.False(log.noItem.gameObject.activeSelf);
+
+        // The wrap content fills its second row with the older mail: the low monster report.
+        var row = NGUITools.AddChild(log.wc.gameObject, AssetManager.Instance.Load("Prefab/UI/Mail/MailListRender") as GameObject);
+        log.wc.onInitializeItem(row, 1, -1);
+        Assert.Equal(Utils.XLAT("mail_subject_attack_alliance_fight_monster"), row.GetComponent<MailListRender>().subjectLabel.text);
+        UICamera.Click(row);
+        var report = (Alliance1v1LowMonsterReportPopup)UI.UIManager.inst.GetPopup("Alliance1v1/Alliance1v1LowMonsterReportPopup");
+        Assert.Equal("75%", report.hp.text);
+        Assert.Equal(0.75f, report.bloodbar.value, 3);
+        TestGame.FreshConfig();
+    }
 }

@@ -168,4 +168,120 @@ public class Part09AllianceTests : IDisposable
             DBManager.inst.DB_AllianceFortress.onDataRemoved -= onRemoved;
         }
     }
+
+    private static T Field<T>(object target, string name)
+    {
+        return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(target);
+    }
+
+    private static Chat.ChatMessage Message(string json)
+    {
+        var message = new Chat.ChatMessage();
+        message.Decode(Utils.Json2Object(json, true));
+        return message;
+    }
+
+    [Fact]
+    public void ChatBar_ShowsAnotherPlayersMessageWithALinkOnItsCoordinate()
+    {
+        var go = UnityEngine.Object.Instantiate(AssetManager.Instance.Load("Prefab/UI/Chat/ChatBar") as GameObject);
+        try
+        {
+            ChatBar bar = go.GetComponent<ChatBar>();
+            bar.SetInfo(Message("{\"uid\":902,\"name\":\"Ann\",\"alliance_tag\":\"ALL\",\"vip_level\":3," +
+                "\"text\":\"meet at K:1 X:20 Y:30\",\"time\":" + (Now - 90) + "}"));
+
+            object panel = Field<object>(bar, "panel");
+            Assert.True(Field<Transform>(panel, "OthersContainer").gameObject.activeSelf);
+            Assert.False(Field<Transform>(panel, "SenderContainer").gameObject.activeSelf);
+            Assert.Equal("(ALL)Ann", Field<UILabel>(panel, "Other_userName").text);
+            Assert.Equal("VIP3", Field<UILabel>(panel, "Other_VIP_Level").text);
+            UILabel text = Field<UILabel>(panel, "Other_msg");
+            Assert.Equal("meet at K:1 X:20 Y:30", text.text);
+            Assert.NotNull(text.transform.Find("K:1 X:20 Y:30"));
+            Assert.NotEqual(Utils.XLAT("chat_time_less_than_min"), Field<UILabel>(panel, "Other_time").text);
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(go);
+        }
+    }
+
+    [Fact]
+    public void ChatBar_ALinkOfAKindTheClientDoesNotKnowShowsTheOldVersionNotice()
+    {
+        Assert.Equal(Chat.ChatTraceData.TraceType.Bookmark, Message("{\"trace\":{\"type\":\"Bookmark\",\"k\":1}}").traceData.type);
+        Assert.Equal(Chat.ChatTraceData.TraceType.Empty, Message("{\"text\":\"hi\"}").traceData.type);
+        Assert.Equal(Chat.ChatTraceData.TraceType.NoDefined, Message("{\"trace\":{\"type\":\"99\"}}").traceData.type);
+
+        var go = UnityEngine.Object.Instantiate(AssetManager.Instance.Load("Prefab/UI/Chat/ChatBar") as GameObject);
+        try
+        {
+            ChatBar bar = go.GetComponent<ChatBar>();
+            bar.SetInfo(Message("{\"uid\":902,\"text\":\"new thing\",\"trace\":{\"type\":\"GuildParade\"}}"));
+            object panel = Field<object>(bar, "panel");
+            Assert.Equal(Utils.XLAT("old_version_cannot_do_this_description"), Field<UILabel>(panel, "Other_msg").text);
+            // only plain texts can be translated
+            Assert.False(Field<UIButton>(panel, "BT_translate").gameObject.activeSelf);
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(go);
+        }
+    }
+
+    [Fact]
+    public void ChatContactBar_ShowsTheUnreadMessagesOfTheContactsChannel()
+    {
+        GameEngine engine = TestGame.IdleEngine();
+        var go = UnityEngine.Object.Instantiate(AssetManager.Instance.Load("Prefab/UI/Chat/ChatContactBar") as GameObject);
+        try
+        {
+            DBManager.inst.UpdateDatas(Utils.Json2Object("{\"user\":{\"uid\":902,\"name\":\"Ann\",\"channel_id\":5502}}", true), 0);
+            engine.ChatManager.Decode(Utils.Json2Object("{\"kingdom_channel_id\":1,\"alliance_channel_id\":2,\"unread\":{\"5502\":2}}", true) as Hashtable);
+            engine.ChatManager.Init();
+            // a message pushed on her channel adds one; the player's own doesn't
+            MessageHub.inst.GetPortByAction("chat_message").Dispatch(Utils.Json2Object("{\"channel_id\":5502,\"uid\":902,\"text\":\"hi\"}", true));
+            MessageHub.inst.GetPortByAction("chat_message").Dispatch(Utils.Json2Object("{\"channel_id\":5502,\"uid\":901,\"text\":\"hello\"}", true));
+
+            ChatContactBar bar = go.GetComponent<ChatContactBar>();
+            bar.Setup(902, true);
+            object panel = Field<object>(bar, "panel");
+            Assert.Equal("3", Field<UILabel>(panel, "unreadMsgCount").text);
+            Assert.True(Field<Transform>(panel, "unreadMsgContainer").gameObject.activeSelf);
+            bar.UpdateOnlineStatus(new System.Collections.Generic.List<long> { 5501 });
+            Assert.False(bar.isOnline);
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(go);
+            UnityEngine.Object.DestroyImmediate(engine.gameObject);
+        }
+    }
+
+    [Fact]
+    public void FortressEmptySlot_JoinOpensTheReinforceMarchOnTheSelectedTile()
+    {
+        var go = UnityEngine.Object.Instantiate(AssetManager.Instance.Load("Prefab/UI/Alliance/AllianceFortressEmptySlotItem") as GameObject);
+        try
+        {
+            DBManager.inst.UpdateDatas(Utils.Json2Object("{\"city\":{\"city_id\":2901,\"uid\":901}}", true), 0);
+            // the fortress tile of kingdom 1, selected on the map
+            PVPMapData.MapData.ActiveKingdoms[1] = new ActiveKingdom(1, 0);
+            PVPSystem.Instance.Controller.SelectTile(new Coordinate(1, 40, 50));
+            go.GetComponent<AllianceFortressEmptySlotItem>().Join();
+
+            var dlg = UIManager.inst.GetTopController() as MarchAllocDlg;
+            Assert.NotNull(dlg);
+            var param = Field<MarchAllocDlg.Parameter>(dlg, "_param");
+            Assert.Equal(new Coordinate(1, 40, 50), param.location);
+            Assert.Equal(MarchAllocDlg.MarchType.fortressReinforce, param.marchType);
+        }
+        finally
+        {
+            PVPSystem.Instance.Controller.CloseCircle();
+            PVPMapData.MapData.ActiveKingdoms.Remove(1);
+            UnityEngine.Object.Destroy(go);
+        }
+    }
 }

@@ -148,4 +148,154 @@ public class Part11ActivitiesTests
         Assert.Equal(new long[] { 5001, 5002 }, data.ConfigList[0].RewardList);
         Assert.Equal(new long[] { 4, 1 }, data.ConfigList[0].CountList);
     }
+
+    [Fact]
+    public void MomentsMail_ConfirmingACountrySendsItAndLocksThePicker()
+    {
+        using (new CitySession())
+        {
+            var mail = new AbstractMailEntry();
+            mail.ApplyData((Hashtable)Utils.Json2Object("{\"mail_id\":41,\"body\":{\"campaign_id\":\"c1\",\"rewardGroupIds\":\"US,,FR\"}}", true));
+            var popup = (MomentSelectCountryMailPopup)UIManager.inst.OpenPopup("Report/MomentSelectCountryMailPopup", new BaseReportPopup.Parameter { mail = mail });
+            var rows = (System.Collections.Generic.List<MomentCountryItem>)typeof(MomentSelectCountryMailPopup)
+                .GetField("_allCountryItem", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(popup);
+            Assert.Equal(new[] { "US", "FR" }, rows.ConvertAll(r => r.CountryCode).ToArray());
+
+            ((UIToggle)typeof(MomentCountryItem).GetField("_toggle", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(rows[1])).value = true;
+            popup.OnButtonConfirmSelectClicked();
+            RunUntil(() => "FR".Equals(mail.body["choosed"]));
+            Assert.Equal("FR", mail.body["choosed"]);
+        }
+    }
+
+    private static T Field<T>(object o, string name)
+    {
+        return (T)o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+    }
+
+    [Fact]
+    public void ThreeYearSuperLogin_ShowsTheCalendarAndClaimingADaySendsTheRequest()
+    {
+        using (new CitySession())
+        {
+            RunUntil(() => SuperLoginPayload.Instance.CanClaimRewardToday(SuperLoginPayload.THREE_YEAR_GROUP));
+            var popup = (ThreeYearSuperLoginPopup)UIManager.inst.OpenPopup("SuperLogin/SuperLoginThreeYearPopup");
+            var cards = Field<System.Collections.Generic.List<ThreeYearSuperLoginItemSlot>>(popup, "_allItems");
+            // 15 days: 14 cards and the hero slot for the last.
+            Assert.Equal(14, cards.Count);
+            ThreeYearSuperLoginItemSlot day3 = cards[2], day4 = cards[3];
+            Assert.True(Field<GameObject>(day3, "_dailyCardClaimed").activeSelf);
+            Assert.True(Field<GameObject>(day4, "_dailyCardActived").activeSelf);
+            Assert.Equal(SuperLoginPayload.DailyRewardState.CANT_GET, cards[4].RewardState);
+
+            day4.OnDailyCardPressed();
+            var claim = Assert.IsType<ThreeYearSuperLoginRewardPopup>(UIManager.inst.GetTopController());
+            Assert.True(Field<UIButton>(claim, "_receiveGiftButton").isEnabled);
+            claim.OnClaimBtnPressed();
+            RunUntil(() => day4.RewardState == SuperLoginPayload.DailyRewardState.HAS_GOT);
+            Assert.Equal(SuperLoginPayload.DailyRewardState.HAS_GOT, day4.RewardState);
+            Assert.True(Field<GameObject>(day4, "_dailyCardClaimed").activeSelf);
+            Assert.Equal(4, ItemBag.Instance.GetItemCount(5001));
+        }
+    }
+
+    [Fact]
+    public void SuperLoginStates_ComeFromTheServerAndTheDayFromTheStart()
+    {
+        NetServerTime.inst.SetServerTime(1000000 + 2 * 86400 + 5);
+        SuperLoginPayload.Instance.Decode(Utils.Json2Object("{\"super_log_in_anniversary_3\":{\"start_time\":1000000,\"end_time\":1000000" +
+            "0,\"days\":{\"1\":\"has_got\",\"2\":\"expired\",\"15\":\"not_claimed\",\"3\":\"bogus\"}}}", true));
+        Assert.Equal(3, SuperLoginPayload.Instance.Current3AnniDay);
+        Assert.True(SuperLoginPayload.Instance.IsThreeYearSuperLoginOn);
+        Assert.Equal(SuperLoginPayload.DailyRewardState.NOT_CLAIMED, SuperLoginPayload.Instance.GetRewardState(SuperLoginPayload.THREE_YEAR_GROUP, 15));
+        // A state the client does not know, or a day the server left out, can't be got.
+        Assert.Equal(SuperLoginPayload.DailyRewardState.CANT_GET, SuperLoginPayload.Instance.GetRewardState(SuperLoginPayload.THREE_YEAR_GROUP, 3));
+        Assert.False(SuperLoginPayload.Instance.CanClaimRewardToday(SuperLoginPayload.THREE_YEAR_GROUP));
+
+        NetServerTime.inst.SetServerTime(10000000);
+        Assert.False(SuperLoginPayload.Instance.IsThreeYearSuperLoginOn);
+        NetServerTime.inst.SetServerTime(999999);
+        Assert.Equal(0, SuperLoginPayload.Instance.Current3AnniDay);
+    }
+
+    [Fact]
+    public void TimeLimitedGoal_TheLoginFetchCountsReachedChestsAndAClaimSendsTheRequest()
+    {
+        using (new CitySession())
+        {
+            RunUntil(() => TimeLimitedGoalPayload.Instance.CurrentActivity != null);
+            Assert.True(TimeLimitedGoalPayload.Instance.IsRunning());
+            Assert.Equal(350, TimeLimitedGoalPayload.Instance.MaxScore);
+            Assert.Equal(350, TimeLimitedGoalPayload.Instance.CurrentScore);
+            // Chests at 100, 300 and 600: two reached, none claimed.
+            Assert.Equal(2, TimeLimitedGoalPayload.Instance.RedPoint);
+
+            TimeLimitedGoalPayload.Instance.Claim(1);
+            RunUntil(() => TimeLimitedGoalPayload.Instance.HasClaim(1));
+            Assert.Equal(1, TimeLimitedGoalPayload.Instance.RedPoint);
+        }
+    }
+
+    [Fact]
+    public void TimeLimitedGoalTiers_GroupByTypeNameAndFindTheHighestTarget()
+    {
+        NetServerTime.inst.SetServerTime(5000);
+        ConfigManager.inst.DB_TimeLimitGoalGroup.Clear();
+        ConfigManager.inst.DB_TimeLimitGoalGroup.BuildDB(Utils.Json2Object("{\"7\":{\"id\":\"7\",\"type\":\"other\"}}", true));
+        ConfigManager.inst.DB_TimeLimitGoalScoreMain.Clear();
+        ConfigManager.inst.DB_TimeLimitGoalScoreMain.BuildDB(Utils.Json2Object("{" +
+            "\"71\":{\"id\":\"71\",\"group_id\":7,\"tier\":\"left\",\"type\":2,\"name\":\"armor\",\"score\":200}," +
+            "\"72\":{\"id\":\"72\",\"group_id\":7,\"tier\":\"left\",\"type\":1,\"name\":\"helmet\",\"score\":300,\"priority\":2}," +
+            "\"73\":{\"id\":\"73\",\"group_id\":7,\"tier\":\"left\",\"type\":1,\"name\":\"helmet\",\"score\":100,\"priority\":1}," +
+            "\"74\":{\"id\":\"74\",\"group_id\":7,\"tier\":\"right\",\"type\":1,\"name\":\"helmet\",\"score\":50}," +
+            "\"81\":{\"id\":\"81\",\"group_id\":8,\"tier\":\"left\",\"type\":3,\"name\":\"boots\",\"score\":900}}", true));
+        TimeLimitedGoalPayload.Instance.Decode(Utils.Json2Object(
+            "{\"id\":1,\"config_id\":7,\"score\":600,\"start_time\":1000,\"end_time\":9000,\"details\":{\"72\":600}}", true));
+
+        var tiers = TimeLimitedGoalPayload.Instance.GetTargetScoreData();
+        // One entry per type name of group 7's current tier, by type.
+        Assert.Equal(new[] { "helmet", "armor" }, tiers.ConvertAll(t => t.Title).ToArray());
+        Assert.Equal(300, tiers[0].GetMaxScore());
+        Assert.Equal(new long[] { 73, 72 }, tiers[0].GetData().ConvertAll(d => d.DataId).ToArray());
+        Assert.True(TimeLimitedGoalPayload.Instance.IsMaxScore(1, 72));
+        Assert.False(TimeLimitedGoalPayload.Instance.IsMaxScore(1, 73));
+        Assert.Single(TimeLimitedGoalPayload.Instance.GetPreTargetScoreData());
+        // 600 bought against a 300 target: two of it.
+        Assert.Equal(2, TimeLimitedGoalPayload.Instance.GetItemCount(72));
+        TimeLimitedGoalPayload.Instance.Dispose();
+    }
+
+    [Fact]
+    public void CMS_APushLightsTheHudAndAnUnpaidCmsPurchaseIsReportedFailedToTheCms()
+    {
+        using (new CitySession())
+        {
+            SwitchManager.Instance.Append(Utils.Hash("is_cms_info_center", 1));
+            CMSHUD hud = UnityEngine.Object.Instantiate(AssetManager.Instance.Load("Prefab/UI/Huds/CMSHUD") as GameObject).GetComponent<CMSHUD>();
+            GameObject redPoint = (GameObject)typeof(CMSHUD).GetField("_redPoint", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(hud);
+            try
+            {
+                Assert.False(redPoint.activeSelf);
+                // The server's "CMS" push: news for the info center.
+                MessageHub.inst.GetPortByAction("CMS").Dispatch(new Hashtable());
+                Assert.True(CMSManager.Instance.NotifyPushNews);
+                Assert.True(redPoint.activeSelf);
+                hud.OnButtonClick();
+                Assert.False(redPoint.activeSelf);
+
+                var sent = new System.Collections.Generic.List<string>();
+                Application.LogCallback log = (text, trace, type) => { if (text.StartsWith("ixnelix: cms")) sent.Add(text); };
+                Application.logMessageReceived += log;
+                CMSManager.Instance.BuyProduct(Utils.Hash("windowId", "w1", "cmsProductId", "c1", "iapId", "package_speedup_1", "pay_id", "pay_4_99", "groupName", "group_speedup"));
+                PlayerLoop.Tick(0.02f);
+                Application.logMessageReceived -= log;
+                // The billing stand-in never pays: the CMS page is told the payment failed.
+                Assert.Contains(sent, text => text.Contains("cmsPayFailed"));
+            }
+            finally
+            {
+                UnityEngine.Object.Destroy(hud.gameObject);
+            }
+        }
+    }
 }

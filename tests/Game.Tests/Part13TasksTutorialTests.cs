@@ -196,4 +196,55 @@ public class Part13TasksTutorialTests : IDisposable
         Assert.False(DailyTaskManager.Instance.IsBuildingQueueIdle);
         Assert.True(BuildQueueManager.Instance.IsNormalQueueFull());
     }
+
+    private static T Field<T>(object o, string name)
+    {
+        return (T)o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+    }
+
+    [Fact]
+    public void TutorialHelper_TheHudOpensThePopupWithTheServerProgressAndAnEntryGoesToItsPanel()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            TutorialHelperHUD hud = UIManager.inst.publicHUD.tutorialHelperHUD;
+            // No group quest left: the entrance shows.
+            Assert.True(Field<GameObject>(hud, "_root").activeSelf);
+            hud.OnHelperButtonClick();
+            var popup = Assert.IsType<TutorialHelperPopup>(UIManager.inst.GetTopController());
+            // The tabs fill in once the server's progress is in.
+            Part11ActivitiesTests.RunUntil(() => Field<TutorialHelperTabView>(popup, "_topTabView").TypeInfo != null);
+            Assert.False(TutorialHelperPayload.Instance.IsEntranceRedPointShow);
+
+            // First tab, first group: its one-entry sort shows the entry, the two-entry sort only its row.
+            TutorialHelperContentSubSlot[] slots = popup.GetComponentsInChildren<TutorialHelperContentSubSlot>(false);
+            Assert.Single(slots);
+            Assert.Equal("([fe3f3f]2[-]/5)", Field<UILabel>(slots[0], "_progress").text);
+            UILabel queues = Array.Find(popup.GetComponentsInChildren<UILabel>(false), l => l.text == Utils.XLAT("tutorial_helper_sort_queues"));
+            UICamera.Click(queues.gameObject);
+            Assert.Equal(3, popup.GetComponentsInChildren<TutorialHelperContentSubSlot>(false).Length);
+
+            slots[0].OnGotoClick();
+            Assert.True(UIManager.inst.IsPopupExist("QuickSearchPopup"));
+            Assert.False(UIManager.inst.IsPopupExist("Tutorial/TutorialHelperPopup"));
+        }
+    }
+
+    [Fact]
+    public void TutorialHelperEntranceHidesWhileAGroupQuestRunsAndThePopupPlaceIsKept()
+    {
+        DBManager.inst.UpdateDatas(Utils.Json2Object("{\"quest\":[{\"quest_id\":31,\"group_id\":3,\"status\":0},{\"quest_id\":32,\"status\":0}]}", true), 0);
+        Assert.False(TutorialHelperPayload.Instance.IsEntranceShow);
+        DBManager.inst.UpdateDatas(Utils.Json2Object("{\"quest\":[{\"quest_id\":31,\"status\":1}]}", true), 0);
+        Assert.True(TutorialHelperPayload.Instance.IsEntranceShow);
+
+        TutorialHelperPayload.Instance.CacheHelperPopupCacheData(new TutorialHelperPayload.TutorialHelperPopupCacheData(3, 12, 40, -215.5f, "2,5"));
+        var cache = new TutorialHelperPayload.TutorialHelperPopupCacheData();
+        TutorialHelperPayload.Instance.GetHelperPopupCacheData(ref cache);
+        Assert.Equal(new object[] { 3L, 12L, 40L, -215.5f, "2,5" }, new object[] { cache.typeId, cache.groupId, cache.sortId, cache.midScrollViewPositionY, cache.expandedSortStr });
+        // A '|' in the stored text spoils the five fields: all defaults.
+        TutorialHelperPayload.Instance.CacheHelperPopupCacheData(new TutorialHelperPayload.TutorialHelperPopupCacheData(3, 12, 40, 0f, "2|5"));
+        TutorialHelperPayload.Instance.GetHelperPopupCacheData(ref cache);
+        Assert.Equal(0, cache.typeId);
+    }
 }

@@ -120,4 +120,47 @@ public class Part14DemonTests : IDisposable
         DBManager.inst.UpdateDatas(Utils.Json2Object("{\"demon_snipe\":[{\"uid\":1401,\"quest_id\":6102,\"status\":1}]}", true), 0);
         Assert.True(DemonSnipeManager.Instance.HasRewardCollectableByGroup("sniper_demon"));
     }
+
+    [Fact]
+    public void InvasionSummaryMail_ShowsTheWaveKillsScoreAndPlayers()
+    {
+        var mail = new SystemMessage.SystemMessage();
+        mail.ApplyData((Hashtable)Utils.Json2Object("{\"mail_id\":51,\"category\":2,\"body\":{\"data\":{\"stage\":7,\"userNum\":12,\"score\":3400,\"killedSpecialMonsters\":3,\"win\":true}}}", true));
+        var popup = (DemonInvasionSummaryPopup)UIManager.inst.OpenPopup("Report/DemonInvasionSummaryPopup", new BaseReportPopup.Parameter { mail = mail });
+        Assert.Equal("7", popup.wave.text);
+        Assert.Equal("3", popup.killMoster.text);
+        Assert.Equal("3400", popup.allianceScore.text);
+        Assert.Equal("12", popup.userNumLabel.text);
+    }
+
+    [Fact]
+    public void DemonBossDialog_ShowsTheSnipeCountdownAndTheBossWithNoSummonWithoutItsItem()
+    {
+        ActivityManager.Instance.demonSnipeActivityData.Decode((Hashtable)Utils.Json2Object(
+            "{\"sniper_demon\":{\"start_time\":1699990000,\"end_time\":1700003600}}", true));
+        UIManager.inst.OpenDlg("DemonBoss/DemonBossDlg", null, true, true);
+        var dlg = Assert.IsType<DemonBossDlg>(UIManager.inst.GetTopController());
+        Assert.Equal(Utils.XLAT("event_prove_strength_count_down", "0", Utils.FormatTime(3600, true, false, true)),
+            Field<UILabel>(dlg, "_labelSubtitle").text);
+
+        // The boss's row, and the view's reward slots as its prefab holds them.
+        Rebuild(ConfigManager.inst.DB_WorldBoss, "{\"1\":{\"id\":\"demon_chieftain\",\"loc_name_id\":\"demon_chieftain_name\"," +
+            "\"loc_description_id\":\"demon_chieftain_desc\",\"image\":\"demon_chieftain\"}}");
+        DemonBossMonsterView boss = Field<DemonBossMonsterView>(dlg, "_bossView");
+        var slots = new RewardNormalItem[6];
+        for (int i = 0; i < slots.Length; i++)
+            slots[i] = ((GameObject)UnityEngine.Object.Instantiate(AssetManager.Instance.HandyLoad("Prefab/UI/RewardNormalItem", typeof(GameObject)))).GetComponent<RewardNormalItem>();
+        typeof(DemonBossMonsterView).GetField("_rewardItems", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(boss, slots);
+        boss.Show(DemonBossMonsterView.MonsterType.DemonBoss);
+        Assert.Equal(Utils.XLAT("demon_chieftain_name"), Field<UILabel>(boss, "_labelName").text);
+        Assert.Equal(Utils.XLAT("event_demon_lord_summon_button"), Field<UILabel>(boss, "_labelButtonText").text);
+        // No summoner item held: the summon button is off.
+        Assert.False(Field<UIButton>(boss, "_buttonGoto").isEnabled);
+        UIManager.inst.CloseDlg();
+    }
+
+    private static T Field<T>(object o, string name)
+    {
+        return (T)o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+    }
 }

@@ -219,6 +219,120 @@ public class Part15EquipmentTests : IDisposable
     }
 
     /// <summary>Logs in against a stand-in serving data/server.json (its "Equipment:disassemble" reply).</summary>
+    [Fact]
+    public void LordEquipmentShowsThePieceAndEnhancesItAtTheForge()
+    {
+        using (var session = new Session())
+        {
+            // Enhancing needs a forge; the next level costs nothing here.
+            UseTable(ConfigManager.inst.DB_Building, "{\"90\":{\"id\":\"forge_1\",\"type\":\"forge\",\"type_id\":9,\"level\":1}}");
+            UseTable(ConfigManager.inst.DB_Items, "{\"1\":{\"id\":\"item_sword\",\"loc_name_id\":\"sword\",\"type\":\"equipment\"}}");
+            UseTable(ConfigManager.inst.GetEquipmentMain(BagType.Hero), "{\"101\":{\"id\":\"eq_1\",\"type\":1,\"item_id\":1}}");
+            UseTable(ConfigManager.inst.GetEquipmentProperty(BagType.Hero),
+                "{\"1\":{\"id\":\"101_0\",\"equip_id\":101,\"enhance_level\":0,\"benefits\":{}},\"2\":{\"id\":\"101_1\",\"equip_id\":101,\"enhance_level\":1,\"benefits\":{}}}");
+            Apply("{\"hero\":{\"uid\":1001,\"level\":1},\"city_map\":[{\"building_id\":9,\"uid\":1001,\"city_id\":2001,\"type_id\":9,\"level\":1}]," +
+                "\"inventory\":[" + Piece(5101, 101, 0, true) + "]}");
+            var piece = DBManager.inst.GetInventory(BagType.Hero).GetMyItemByItemID(5101);
+            PanelPaths("Prefab/UI/Dialogs/EquipmentLord/EquipmentLordMainDialog");
+            PanelPaths("Prefab/UI/Popups/EquipmentLord/EquipmentLordEnhancePopup");
+            var dlg = UIManager.inst.OpenDlg("EquipmentLord/EquipmentLordMainDialog", new EquipmentLordMainDialog.OpenParameter
+            {
+                bagType = BagType.Hero,
+                equipmentType = HeroItemType.WEAPON,
+                inventoryItemData = piece,
+            }) as EquipmentLordMainDialog;
+            PlayerLoop.Tick(0.02f);
+
+            dlg.OnClickItem(EquipmentLordManager.Instance.GetAllEquipmentLordData()[0], true);
+            Assert.Equal("sword", dlg.mainView.equipmentInfo.nameLabel.text);
+
+            dlg.OnClickEnhanceBtn();
+            var enhance = (EquipmentLordEnhancePopup)UIManager.inst.GetPopup("EquipmentLord/EquipmentLordEnhancePopup");
+            enhance.OnClickEnhanceBtn();
+            session.RunUntil(() => piece.enhanced == 1 && UIManager.inst.GetPopup("EquipmentLord/EquipmentLordSuccessPopup") != null);
+
+            Assert.Equal(1, piece.enhanced);
+            Assert.NotNull(UIManager.inst.GetPopup("EquipmentLord/EquipmentLordSuccessPopup"));
+            UIManager.inst.CloseDlg();
+        }
+    }
+
+    [Fact]
+    public void PolishShowsThePiecesPropertyAndSendsTheRefine()
+    {
+        using (var session = new Session())
+        {
+            // The sword at its top enhance level, one attack property (group 1, level 0 of 5), one
+            // polish stone a refine.
+            UseTable(ConfigManager.inst.DB_Items, "{\"1\":{\"id\":\"item_sword\",\"loc_name_id\":\"sword\",\"type\":\"equipment\"}," +
+                "\"7301\":{\"id\":\"item_polish_stone\",\"loc_name_id\":\"stone\",\"type\":\"resource\"}}");
+            UseTable(ConfigManager.inst.GetEquipmentMain(BagType.Hero), "{\"101\":{\"id\":\"eq_1\",\"type\":1,\"item_id\":1,\"loc_name_id\":\"sword\"}}");
+            UseTable(ConfigManager.inst.GetEquipmentProperty(BagType.Hero), "{\"1\":{\"id\":\"101_0\",\"equip_id\":101,\"enhance_level\":0,\"benefits\":{}}}");
+            ConfigManager.inst.DB_Properties.BuildDB(Utils.Json2Object("{\"3001\":{\"id\":\"troop_attack_percent\",\"name\":\"prop_attack\"}}", true));
+            UseTable(ConfigManager.inst.DB_EquipmentBaptize, "{\"1\":{\"id\":\"b101\",\"equip_id\":101,\"baptize_group_1\":1,\"normal_item_id_1\":7301,\"normal_item_value_1\":1}}");
+            UseTable(ConfigManager.inst.DB_EquipmentBaptizeGroup, "{\"1\":{\"id\":\"g1\",\"level_limit\":5}}");
+            UseTable(ConfigManager.inst.DB_EquipmentBaptizeLevel, "{\"1\":{\"id\":\"g1_0\",\"baptize_group\":1,\"baptize_level\":0,\"Benefits\":{\"3001\":10}}," +
+                "\"2\":{\"id\":\"g1_1\",\"baptize_group\":1,\"baptize_level\":1,\"Benefits\":{\"3001\":20}}," +
+                "\"3\":{\"id\":\"g1_5\",\"baptize_group\":1,\"baptize_level\":5,\"Benefits\":{\"3001\":50}}}");
+            Apply("{\"inventory\":[{\"item_id\":5101,\"uid\":1001,\"internal_id\":101,\"enhanced\":0,\"refine_levels\":[0]}]," +
+                "\"item\":[{\"item_id\":7301,\"uid\":1001,\"quantity\":2}]}");
+            // The prefab's rows: a piece, a property, a material.
+            var prefab = (AssetManager.Instance.Load("Prefab/UI/Dialogs/EquipmentPolish/EquipmentPolishMainDlg") as GameObject).GetComponent<EquipmentPolishMainDlg>();
+            prefab._equipmentTemplate.GetComponent<EquipmentPolishRender>();
+            prefab._propertyTemplate.GetComponent<EquipmentPolishPropertyRender>();
+            prefab._itemTemplate.GetComponent<EquipmentPolishItemRender>();
+            foreach (var button in new[] { prefab._polishButton, prefab._resetButton })
+                if (button.GetComponentInChildren<UILabel>() == null)
+                    new GameObject("label").AddComponent<UILabel>().transform.SetParent(button.transform);
+            var dlg = UIManager.inst.OpenDlg("EquipmentPolish/EquipmentPolishMainDlg", new EquipmentPolishMainDlg.OpenParamter
+            {
+                inventoryItemData = DBManager.inst.GetInventory(BagType.Hero).GetMyItemByItemID(5101),
+            }) as EquipmentPolishMainDlg;
+            PlayerLoop.Tick(0.02f);
+            Assert.Equal("sword", dlg._equipmentLabel.text);
+
+            dlg.OnPolishBtnClicked();
+            session.RunUntil(() => UIManager.inst.GetPopup("EquipmentPolish/EquipmentPolishComfirmPopup") != null);
+
+            Assert.Equal(new List<int> { 1 }, DBManager.inst.GetInventory(BagType.Hero).GetMyItemByItemID(5101).CurrentRefineLevelList);
+            Assert.NotNull(UIManager.inst.GetPopup("EquipmentPolish/EquipmentPolishComfirmPopup"));
+            UIManager.inst.CloseAllPopup();
+            UIManager.inst.CloseDlg();
+        }
+    }
+
+    // The panels a prefab loads by path (benefits, gems, baptize, suit), named after their field.
+    private static void PanelPaths(string prefabPath)
+    {
+        var names = new Dictionary<string, string>
+        {
+            { "benefitsLoad", "EquipmentLordBenefitsInfo" }, { "gemLoad", "EquipmentLordGemInfo" },
+            { "baptizeLoad", "EquipmentLordBaptizeInfo" }, { "suitLoad", "EquipmentLordSuitInfo" },
+        };
+        var prefab = AssetManager.Instance.Load(prefabPath) as GameObject;
+        foreach (var load in prefab.GetComponentsInChildren<LoadPrefabPool>(true))
+            load.prefabPath = "Prefab/UI/Common/" + names[load.gameObject.name];
+    }
+
+    [Fact]
+    public void EnhancingWithoutAForgeOnlySaysSo()
+    {
+        UseTable(ConfigManager.inst.GetEquipmentProperty(BagType.Hero),
+            "{\"1\":{\"id\":\"101_0\",\"equip_id\":101,\"enhance_level\":0,\"benefits\":{}},\"2\":{\"id\":\"101_1\",\"equip_id\":101,\"enhance_level\":1,\"benefits\":{}}}");
+        Apply("{\"hero\":{\"uid\":1001,\"level\":1},\"inventory\":[" + Piece(5101, 101, 0, true) + "]}");
+        PanelPaths("Prefab/UI/Popups/EquipmentLord/EquipmentLordEnhancePopup");
+        var popup = UIManager.inst.OpenPopup("EquipmentLord/EquipmentLordEnhancePopup", new EquipmentLordEnhancePopup.OpenParameter
+        {
+            dataVO = EquipmentLordManager.Instance.GetAllEquipmentLordData().Find(x => x.inventoryItemData != null && x.inventoryItemData.itemId == 5101),
+        }) as EquipmentLordEnhancePopup;
+        PlayerLoop.Tick(0.02f);
+
+        popup.OnClickEnhanceBtn();
+
+        Assert.Equal("toast_no_forge_build", UIManager.inst.toast.label.text);
+        Assert.Equal(0, DBManager.inst.GetInventory(BagType.Hero).GetMyItemByItemID(5101).enhanced);
+    }
+
     private sealed class Session : IDisposable
     {
         private readonly GameServer.Server _server;

@@ -48,4 +48,121 @@ public class Part17LuckyTests
             Assert.Equal(5, data.GetRemainCount(out total, FortuneHeraldManager.QualityType.bronze));
         }
     }
+
+    private static T Field<T>(object owner, string name)
+    {
+        return (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
+    }
+
+    /// <summary>The board's prefab: six card anchors and the card template (the placeholder holds neither).</summary>
+    private static void BuildBoard(LuckyCardDlg dlg)
+    {
+        LuckyCardView view = Field<LuckyCardView>(dlg, "_cardView");
+        for (int i = 1; i <= 6; i++)
+        {
+            GameObject anchor = new GameObject("slot" + i);
+            anchor.transform.parent = view.transform;
+            anchor.AddComponent<SlotPosition>().index = i;
+        }
+        typeof(LuckyCardView).GetField("_objItemPrefab", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .SetValue(view, AssetManager.Instance.Load("Prefab/UI/Dialogs/LuckyCard/LuckyCardSlot") as GameObject);
+    }
+
+    [Fact]
+    public void LuckyCard_HudOpensTheBoardAFlipDrawsAndAResetStartsOver()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            // IapLuckyCard:getActivityConf of the login: open, coin 7001 (3 in the bag).
+            Part11ActivitiesTests.RunUntil(() => LuckyCardManager.Instance.IsActivityOpen);
+            Assert.Equal(3, LuckyCardManager.Instance.PropCount);
+            GameObject entrance = System.Linq.Enumerable.First(UIManager.inst.publicHUD.Entrances, go => go.name == "LuckyCardHud");
+            LuckyCardHud hud = entrance.GetComponent<LuckyCardHud>();
+            Part11ActivitiesTests.RunUntil(() => hud.Visible, 3);
+            Assert.True(hud.Visible);
+
+            hud.OnEntranceClicked();
+            LuckyCardDlg dlg = UIManager.inst.GetDlg<LuckyCardDlg>("LuckyCard/LuckyCardDlg");
+            BuildBoard(dlg);
+            // getUserData: the board before the start, the start button shown.
+            Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapLuckyCard.Get() != null);
+            PlayerLoop.Tick(0.02f);
+            Assert.True(Field<UIButton>(dlg, "_buttonStart").gameObject.activeSelf);
+            Assert.Equal("3", Field<UILabel>(dlg, "_labelPropCount").text);
+
+            dlg.OnStartClick();
+            Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapLuckyCard.Get().State == IapLuckyCardData.ActivityState.STARTED);
+            PlayerLoop.Tick(0.02f);
+            Assert.False(Field<UIButton>(dlg, "_buttonStart").gameObject.activeSelf);
+            LuckyCardSlot first = Field<LuckyCardView>(dlg, "_cardView").transform.Find("slot1").GetComponentInChildren<LuckyCardSlot>();
+            // The first flip costs lucky_card_req step 1 = 1 coin.
+            Assert.Equal("1", Field<UILabel>(first, "_labelPropNeed").text);
+
+            // The card at pos 1 turns up 1 teleport and the coin is spent.
+            first.OnOpenButtonClick();
+            Part11ActivitiesTests.RunUntil(() => LuckyCardManager.Instance.CurStep == 2);
+            Assert.Equal(1, LuckyCardManager.Instance.GetCardDataByPos(1).Step);
+            Assert.Equal(2, LuckyCardManager.Instance.PropCount);
+            Assert.Equal("2", Field<UILabel>(first, "_labelPropNeed").text);
+            Assert.Equal("2", Field<UILabel>(dlg, "_labelPropCount").text);
+
+            dlg.OnHistoryClick();
+            LuckyCardHistoryPopup history = UIManager.inst.GetPopup("LuckyCard/LuckyCardHistoryPopup") as LuckyCardHistoryPopup;
+            Assert.Equal(Utils.XLAT("fate_casino_share_button"), Field<UILabel>(history, "_labelButton").text);
+            UIManager.inst.CloseAllPopup();
+
+            // One free reset left: the started board asks first, then resets.
+            dlg.OnResetClick();
+            LuckyCardResetPopup confirm = UIManager.inst.GetPopup("LuckyCard/LuckyCardResetPopup") as LuckyCardResetPopup;
+            Assert.True(Field<UIButton>(confirm, "_buttonResetFree").gameObject.activeSelf);
+            confirm.OnResetClick();
+            Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapLuckyCard.Get().State == IapLuckyCardData.ActivityState.UNSTART);
+            Assert.False(LuckyCardManager.Instance.IsResetFree);
+            Assert.Equal(1, LuckyCardManager.Instance.CurStep);
+        }
+    }
+
+    private static GameObject[] Blanks(int count)
+    {
+        GameObject[] objects = new GameObject[count];
+        for (int i = 0; i < count; i++)
+            objects[i] = new GameObject("blank" + i);
+        return objects;
+    }
+
+    [Fact]
+    public void Jackpot_ShowsThePotAndItsWinnersAndAGoldPlayStopsTheReelsOnTheWin()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            // jackpot:getJackpotInfo of the login: the pot and its last winner.
+            Part11ActivitiesTests.RunUntil(() => JackpotPayload.Instance.CurrentJackpot == 120000);
+            // The prefab's reels, their effects and the winner row template.
+            JackpotDlg prefab = (AssetManager.Instance.Load("Prefab/UI/Dialogs/Jackpot/JackpotDlg") as GameObject).GetComponent<JackpotDlg>();
+            prefab.itemPrefab = AssetManager.Instance.Load("Prefab/UI/Common/JackpotRankSlotRenderer") as GameObject;
+            prefab.itemSlot = System.Array.ConvertAll(Blanks(5), go => go.AddComponent<UITexture>());
+            prefab.itemStopEffect = Blanks(5);
+            prefab.itemSingleMultiEffect = Blanks(5);
+            prefab.itemFiveMultiEffect = Blanks(5);
+
+            CasinoFunHelper.Instance.ShowJackpotScene();
+            JackpotDlg dlg = UIManager.inst.GetDlg<JackpotDlg>("Jackpot/JackpotDlg");
+            Assert.Equal("120000", dlg.jackpot.text);
+            JackpotRankSlotRenderer winner = dlg.grid.GetComponentInChildren<JackpotRankSlotRenderer>();
+            Assert.Equal("K1 (ABC)Lord2002", winner.player.text);
+            Assert.Equal(Utils.FormatThousands("90000"), winner.winGoldAmount.text);
+            Assert.Equal("100", dlg.costGoldCount.text);
+
+            // A gold play (100 of the 500): the item 5001 once; the first three reels stop on it.
+            dlg.OnCoinsBetBtnPressed();
+            Part11ActivitiesTests.RunUntil(() => UIManager.inst.GetPopup("Jackpot/JackpotRewardPopup") != null);
+            Assert.Equal(400, PlayerData.inst.userData.currency.gold);
+            Assert.False(dlg.coinsBetButton.isEnabled);
+            Assert.Equal(new[] { true, true, true, false, false }, System.Array.ConvertAll(dlg.itemSingleMultiEffect, go => go.activeSelf));
+            Assert.True(System.Array.TrueForAll(dlg.itemStopEffect, go => go.activeSelf));
+
+            UIManager.inst.CloseAllPopup();
+            Assert.True(Field<bool>(dlg, "rewardCollected"));
+        }
+    }
 }

@@ -36,7 +36,205 @@ public class Part18HeroTests : IDisposable
     public void Dispose()
     {
         UIManager.inst.toast.Hide();
+        UIManager.inst.CloseAllPopup();
         PlayerLoop.Tick(0.02f);
+        TestGame.FreshConfig();
+    }
+
+    /// <summary>
+    /// Two positions, three heroes of squad 7 (level 1 of the squad: 2 appointed heroes at 1 star;
+    /// level 2: 2 at 3 stars), hero 101 appointed to 1 at 3 stars, 102 to 2 at 1 star, 103 owned only.
+    /// </summary>
+    private static void LoadParliament(long uid = 1801)
+    {
+        ConfigManager.inst.DB_Properties.BuildDB(Utils.Json2Object(
+            "{\"5\":{\"id\":\"prop_attack\",\"name\":\"Attack\",\"format\":1}}", true));
+        ConfigManager.inst.DB_Parliament.Clear();
+        ConfigManager.inst.DB_Parliament.BuildDB(Utils.Json2Object(
+            "{\"1\":{\"id\":\"1\",\"name\":\"Architect\",\"priority\":2},\"2\":{\"id\":\"2\",\"name\":\"Explorer\",\"priority\":1}}", true));
+        ConfigManager.inst.DB_ParliamentHero.Clear();
+        ConfigManager.inst.DB_ParliamentHero.BuildDB(Utils.Json2Object(
+            "{\"101\":{\"id\":\"hero_a\",\"name\":\"Aldric\",\"parliament_position\":1,\"hero_suit_group\":7,\"max_level\":10,\"level_exp\":100,\"level_exp_growth\":50,\"fragment_item_id\":9001,\"show_score_1\":100,\"show_score_3\":300,\"show_score_5\":500,\"level_benefit\":5,\"level_benefit_value\":0.01}," +
+            "\"102\":{\"id\":\"hero_b\",\"name\":\"Brena\",\"parliament_position\":2,\"hero_suit_group\":7,\"max_level\":10,\"show_score_5\":400,\"level_benefit\":5,\"level_benefit_value\":0.02,\"level_benefit_growth\":0.01}," +
+            "\"103\":{\"id\":\"hero_c\",\"name\":\"Corin\",\"parliament_position\":1,\"hero_suit_group\":7,\"max_level\":10,\"fragment_item_id\":9003,\"show_score_5\":600}}", true));
+        ConfigManager.inst.DB_ParliamentSuitGroup.Clear();
+        ConfigManager.inst.DB_ParliamentSuitGroup.BuildDB(Utils.Json2Object(
+            "{\"7\":{\"id\":\"suit_7\",\"name\":\"Vanguard\",\"suit_requirement_1\":2,\"suit_star_requirement_1\":1,\"suit_requirement_2\":2,\"suit_star_requirement_2\":3," +
+            "\"suit_benefit_1\":{\"5\":0.1},\"suit_benefit_2\":{\"5\":0.2}}}", true));
+        ConfigManager.inst.DB_ParliamentHeroStar.Clear();
+        ConfigManager.inst.DB_ParliamentHeroStar.BuildDB(Utils.Json2Object(
+            "{\"1\":{\"id\":\"0\",\"next_need_fragments\":60,\"next_need_level\":1}}", true));
+        DBManager.inst.UpdateDatas(Utils.Json2Object(
+            "{\"legend_card\":[{\"uid\":" + uid + ",\"legend_id\":101,\"level\":3,\"star\":3,\"xp\":40,\"position\":1}," +
+            "{\"uid\":" + uid + ",\"legend_id\":102,\"level\":1,\"star\":1,\"position\":2}," +
+            "{\"uid\":" + uid + ",\"legend_id\":103,\"level\":1,\"star\":5,\"position\":0}]}", true), 0);
+    }
+
+    [Fact]
+    public void SquadLevelsTakeEnoughAppointedHeroesAtTheirStars()
+    {
+        LoadParliament();
+        ParliamentSuitGroupInfo squad = ConfigManager.inst.DB_ParliamentSuitGroup.Get(7);
+        // Level 1: 101 (3 stars) and 102 (1 star) are appointed. Level 2 needs two at 3 stars: the
+        // 5-star 103 is not appointed, so it doesn't count. Level 3 asks nothing and never applies.
+        Assert.True(HeroCardUtils.IsBenefitActivated(0, squad));
+        Assert.False(HeroCardUtils.IsBenefitActivated(1, squad));
+        Assert.False(HeroCardUtils.IsBenefitActivated(2, squad));
+
+        DBManager.inst.UpdateDatas(Utils.Json2Object("{\"legend_card\":{\"uid\":1801,\"legend_id\":102,\"star\":3}}", true), 0);
+        Assert.True(HeroCardUtils.IsBenefitActivated(1, squad));
+
+        // Resigning one of the two leaves every level off.
+        DBManager.inst.UpdateDatas(Utils.Json2Object("{\"legend_card\":{\"uid\":1801,\"legend_id\":101,\"position\":0}}", true), 0);
+        Assert.False(HeroCardUtils.IsBenefitActivated(0, squad));
+    }
+
+    [Fact]
+    public void HeroDetailShowsTheOwnedHerosNameScoreAndLevel()
+    {
+        LoadParliament();
+        // the popup's prefab: the squad card template holds its slot
+        var prefab = (GameObject)AssetManager.Instance.Load(UIManager.POPUP_PATH + "HeroCard/HeroInventoryDetailPopup");
+        Field<GameObject>(Field<HeroInventoryHeroView>(prefab.GetComponent<HeroInventoryDetailPopup>(), "_heroView"), "_heroCardSuitPrefab").GetComponent<HeroCardSuitSubSlot>();
+        var popup = UIManager.inst.OpenPopup("HeroCard/HeroInventoryDetailPopup",
+            new HeroInventoryDetailPopup.Parameter { legendId = 101 }) as HeroInventoryDetailPopup;
+        PlayerLoop.Tick(0.02f);
+
+        Assert.Contains("Aldric", Field<UILabel>(popup, "_labelHeroName").text);
+        Assert.Equal(Utils.XLAT("hero_council_score", "0", 300L, "1", 500L), Field<UILabel>(popup, "_labelHeroScore").text);
+        HeroInventoryHeroView view = Field<HeroInventoryHeroView>(popup, "_heroView");
+        Assert.Equal("40/200", Field<UILabel>(view, "_levelProgressText").text);
+    }
+
+    [Fact]
+    public void FragmentDetailShowsTheBestScoreOfAHeroNotOwned()
+    {
+        LoadParliament();
+        var prefab = (GameObject)AssetManager.Instance.Load(UIManager.POPUP_PATH + "HeroCard/HeroInventoryFragmentDetailPopup");
+        Field<GameObject>(Field<HeroInventoryHeroView>(prefab.GetComponent<HeroInventoryFragmentDetailPopup>(), "_heroView"), "_heroCardSuitPrefab").GetComponent<HeroCardSuitSubSlot>();
+        var popup = UIManager.inst.OpenPopup("HeroCard/HeroInventoryFragmentDetailPopup",
+            new HeroInventoryDetailPopup.Parameter { legendId = 103 }) as HeroInventoryFragmentDetailPopup;
+        PlayerLoop.Tick(0.02f);
+
+        Assert.Equal(Utils.XLAT("hero_hero_high_score", "0", 600L), Field<UILabel>(popup, "_labelHeroScore").text);
+    }
+
+    [Fact]
+    public void AdditionPopupListsTheSquadLevelInEffect()
+    {
+        LoadParliament();
+        // the popup's prefab: each title and benefit row holds its "Label"
+        var prefab = (GameObject)AssetManager.Instance.Load(UIManager.POPUP_PATH + "HeroCard/HeroParliamentAdditionPopup");
+        foreach (string template in new[] { "_BenefitTitleTemplate", "_BenefitItemTemplate" })
+            NGUITools.AddChild(Field<GameObject>(prefab.GetComponent<HeroParliamentAdditionPopup>(), template)).AddComponent<UILabel>().name = "Label";
+        var popup = UIManager.inst.OpenPopup("HeroCard/HeroParliamentAdditionPopup") as HeroParliamentAdditionPopup;
+        PlayerLoop.Tick(0.02f);
+
+        UITable table = Field<UITable>(popup, "_BenefitsTable");
+        var texts = new System.Collections.Generic.List<string>();
+        foreach (UILabel label in table.GetComponentsInChildren<UILabel>(true))
+            texts.Add(label.text);
+        Assert.Contains(Utils.XLAT("parliament_hero_suit_level_", "0", "Vanguard", "1", "1"), texts);
+        Assert.Contains("Attack +10%", texts);
+        Assert.DoesNotContain("Attack +20%", texts);
+    }
+
+    /// <summary>What the parliament dialog's prefab holds that a blank placeholder lacks.</summary>
+    private static void PrepareParliamentPrefab()
+    {
+        // the dialog's prefab: each title row holds its tab frames
+        var prefab = (GameObject)AssetManager.Instance.Load(UIManager.DIALOG_PATH + "HeroCard/HeroParliamentNewDialog");
+        HeroParliamentTitleView titleView = Field<HeroParliamentTitleView>(prefab.GetComponent<HeroParliamentNewDialog>(), "m_titleView");
+        GameObject row = Field<PrefabPool>(titleView, "m_titleSlotPool").game_Prefab;
+        if (row.transform.Find("SelectedFrame") != null)
+            return;
+        NGUITools.AddChild(row).name = "UnSelectedFrame";
+        NGUITools.AddChild(row).name = "SelectedFrame";
+        // the benefit views' squad card templates hold their slot
+        Field<GameObject>(Field<HeroBenefitView>(titleView, "m_benefitsView"), "_heroCardSuitPrefab").GetComponent<HeroCardSuitSubSlot>();
+        Field<GameObject>(Field<HeroBenefitView>(Field<HeroPositionAssignView>(prefab.GetComponent<HeroParliamentNewDialog>(), "m_assignView"), "m_benefitsView"), "_heroCardSuitPrefab").GetComponent<HeroCardSuitSubSlot>();
+        // and the assign view's left panel its two slides (the hide one starts at x 0)
+        GameObject left = Field<GameObject>(Field<HeroPositionAssignView>(prefab.GetComponent<HeroParliamentNewDialog>(), "m_assignView"), "m_leftRoot");
+        NGUITools.AddChild(left).AddComponent<TweenPosition>().from = Vector3.zero;
+        NGUITools.AddChild(left).AddComponent<TweenPosition>().from = new Vector3(-600f, 0f, 0f);
+    }
+
+    [Fact]
+    public void AppointingAHeroSendsItAndShowsTheSwap()
+    {
+        using (var session = new Session())
+        {
+            LoadParliament(1001);
+            PrepareParliamentPrefab();
+            var dlg = UIManager.inst.OpenDlg("HeroCard/HeroParliamentNewDialog") as HeroParliamentNewDialog;
+            PlayerLoop.Tick(0.02f);
+            HeroParliamentTitleView titleView = Field<HeroParliamentTitleView>(dlg, "m_titleView");
+            Field<UIButtonBar>(titleView, "m_titleSlotTab").SelectedIndex = 1;   // the architect, held by Aldric
+            titleView.OnAssignClicked();
+
+            // the assign view lists the architect's heroes; Corin is picked and appointed ("Legend:appoint")
+            HeroPositionAssignView assignView = Field<HeroPositionAssignView>(dlg, "m_assignView");
+            var heroes = Field<System.Collections.Generic.List<ParliamentHeroItemWrapper>>(assignView, "m_parliamentHeroList");
+            Assert.Equal(2, heroes.Count);
+            var cards = Field<System.Collections.Generic.List<LegendCardData>>(assignView, "m_legendCardDataList");
+            heroes[cards.FindIndex(c => c.LegendId == 103)].OnHeroFrameClicked();
+            assignView.OnAssignButtonClicked();
+
+            session.RunUntil(() => UIManager.inst.IsPopupExist("HeroCard/HeroAppointmentPopup"));
+            Assert.True(UIManager.inst.IsPopupExist("HeroCard/HeroAppointmentPopup"));
+            Assert.Equal(1, DBManager.inst.DB_LegendCard.GetLegendCardData(1001, 103).Position);
+            Assert.False(DBManager.inst.DB_LegendCard.GetLegendCardData(1001, 101).PositionAssigned);
+            UIManager.inst.CloseDlg();
+        }
+    }
+
+    [Fact]
+    public void ParliamentListsEachPositionWithTheHeroHoldingIt()
+    {
+        LoadParliament();
+        PrepareParliamentPrefab();
+        var dlg = UIManager.inst.OpenDlg("HeroCard/HeroParliamentNewDialog") as HeroParliamentNewDialog;
+        PlayerLoop.Tick(0.02f);
+
+        var rows = Field<System.Collections.Generic.List<HeroParliamentTitleItem>>(Field<HeroParliamentTitleView>(dlg, "m_titleView"), "parliamentItemList");
+        Assert.Equal(2, rows.Count);
+        // by priority: the explorer (held by Brena) before the architect (Aldric)
+        Assert.Equal("Explorer", Field<UILabel>(rows[0], "_titleName").text);
+        Assert.Contains("Brena", Field<UILabel>(rows[0], "_heroName").text);
+        Assert.Contains("Aldric", Field<UILabel>(rows[1], "_heroName").text);
+        UIManager.inst.CloseDlg();
+    }
+
+    [Fact]
+    public void ParliamentShowsTheSelectedHerosBenefitsAndWeapon()
+    {
+        LoadParliament();
+        PrepareParliamentPrefab();
+        var dlg = UIManager.inst.OpenDlg("HeroCard/HeroParliamentNewDialog") as HeroParliamentNewDialog;
+        PlayerLoop.Tick(0.02f);
+        HeroParliamentTitleView titleView = Field<HeroParliamentTitleView>(dlg, "m_titleView");
+
+        // the explorer's hero (Brena, level 1 of 10): this level's benefit and the next one's
+        HeroBenefitView benefits = Field<HeroBenefitView>(titleView, "m_benefitsView");
+        var rows = Field<System.Collections.Generic.List<HeroBookBenefitItem>>(benefits, "_itemBaseBenefitList");
+        Assert.Equal(2, rows.Count);
+        Assert.EndsWith("Attack 2%", Field<UILabel>(rows[0], "_content").text);
+        Assert.EndsWith("Attack 3%", Field<UILabel>(rows[1], "_content").text);
+
+        // the weapon tab: she wields none
+        Field<UIButtonBar>(titleView, "m_benefitAndWeaponTab").SelectedIndex = 1;
+        HeroWeaponView weapon = Field<HeroWeaponView>(titleView, "m_weaponView");
+        Assert.True(Field<GameObject>(titleView, "m_weaponRoot").activeSelf);
+        Assert.True(Field<GameObject>(weapon, "m_noWeaponRoot").activeSelf);
+        UIManager.inst.CloseDlg();
+    }
+
+    private static T Field<T>(object target, string name)
+    {
+        Type type = target.GetType();
+        while (type.GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance) == null)
+            type = type.BaseType;
+        return (T)type.GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(target);
     }
 
     [Fact]

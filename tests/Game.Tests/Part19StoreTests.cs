@@ -67,4 +67,73 @@ public class Part19StoreTests
         Assert.Equal(300, PaymentManager.Instance.GetDiamondPrice(gold));
         Assert.Equal(0, PaymentManager.Instance.GetDiamondPrice("pay_unknown"));
     }
+
+    private static T Field<T>(object owner, string name)
+    {
+        return (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
+    }
+
+    /// <summary>What the prefab holds and the placeholder lacks: a list's cell template.</summary>
+    internal static void SetTemplate(object owner, string field, string templatePrefab)
+    {
+        owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
+            .SetValue(owner, AssetManager.Instance.Load("Prefab/UI/Common/" + templatePrefab) as GameObject);
+    }
+
+    [Fact]
+    public void StoreWindow_ListsThePackagesOfATabAndAnUnpaidBuyLeavesThemUnbought()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            IAPStorePackagePayload.Instance.RequestServerData();
+            Part11ActivitiesTests.RunUntil(() => IAPStorePackagePayload.Instance.GetAllPackages().Count == 2);
+            // One tab a category that has packages on sale, then gold.
+            Assert.Equal(new[] { "iap_category_pack", "iap_category_gold" }, IAPStoreWindowManager.Instance.GetNameList());
+
+            UIManager.inst.OpenDlg("IAP/IAPStoreWindowDialog");
+            IAPStoreWindowDialog dlg = UIManager.inst.GetDlg<IAPStoreWindowDialog>("IAP/IAPStoreWindowDialog");
+            UICustomContainer container = Field<UICustomContainer>(dlg, "_customContainer");
+            container.templates.Add(AssetManager.Instance.Load("Prefab/UI/Common/IAPStoreWindowPackageComponent") as GameObject);
+            IAPStorePackagePayload.Instance.PushPackageDataChanged();
+            var cells = new List<IAPStoreWindowPackageComponent>();
+            container.ForeachInstance((go, data) => cells.Add(go.GetComponent<IAPStoreWindowPackageComponent>()));
+            // The group's package on sale, one cell for the group.
+            Assert.Single(cells);
+
+            object bought = null;
+            System.Action<object> onBought = result => bought = result;
+            IAPStorePackagePayload.Instance.OnPurchaseSucceed += onBought;
+            cells[0].OnBuyClick();
+            PlayerLoop.Tick(0.02f);
+            IAPStorePackagePayload.Instance.OnPurchaseSucceed -= onBought;
+            Assert.Null(bought);
+            Assert.False(IAPStorePackagePayload.Instance.CheckDirty());
+        }
+    }
+
+    [Fact]
+    public void PackageDialog_PagesThroughTheGroupAndAddsTheLuckyCardDrawsOfItsPayId()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            Part11ActivitiesTests.RunUntil(() => LuckyCardManager.Instance.IsActivityOpen);
+            IAPStorePackagePayload.Instance.RequestServerData();
+            Part11ActivitiesTests.RunUntil(() => IAPStorePackagePayload.Instance.GetAllPackages().Count == 2);
+            GameObject prefab = AssetManager.Instance.Load("Prefab/UI/Dialogs/IAP/IAPPackageDialog") as GameObject;
+            SetTemplate(Field<UIComponentList>(prefab.GetComponent<IAPPackageDialog>(), "_itemList"), "_template", "IAPStoreContentRenderer");
+
+            IAPPackageDialog.ShowThis(101);
+            IAPPackageDialog dlg = UIManager.inst.GetDlg<IAPPackageDialog>("IAP/IAPPackageDialog");
+            // pay_4_99 is pay level 1, which the lucky card event rewards with 5 coins: they come first.
+            var rewards = Field<List<Reward.RewardsValuePair>>(dlg, "_rewards");
+            Assert.Equal(new long[] { 7001, 5001 }, rewards.ConvertAll(r => r.internalID));
+            Assert.Equal(5, rewards[0].value);
+            Assert.False(Field<UIButton>(dlg, "_buttonPrev").gameObject.activeSelf);
+
+            dlg.OnNextClick();
+            rewards = Field<List<Reward.RewardsValuePair>>(dlg, "_rewards");
+            Assert.Equal(new long[] { 5001, 5002 }, rewards.ConvertAll(r => r.internalID));
+            Assert.False(Field<UIButton>(dlg, "_buttonNext").gameObject.activeSelf);
+        }
+    }
 }

@@ -3,12 +3,16 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using DB;
+using I2.Loc;
 using IxneLix.BlackFriday;
 using UI;
+using UI.Kingdom;
+using UnityEngine;
 using Xunit;
 
 // Part 20, the kingdom: kingdom mobilization (quests, ranks, records), kingdom revival and the
-// kingdom war's throne ranking, against the game-server stand-in serving data/server.json.
+// kingdom war's throne ranking, against the game-server stand-in serving data/server.json; and
+// the kingdom buff rows (value, the king skill's war supply use, expiry).
 public class Part20KingdomTests
 {
     private static T Field<T>(object owner, string name)
@@ -196,5 +200,95 @@ public class Part20KingdomTests
         Assert.Equal(3, data.RankDataList.Count);
         Assert.Equal(new KeyValuePair<long, long>(5001, 2), data.UserRewardList[0]);
         Assert.Equal(7, data.KingdomScore);
+    }
+
+    [Fact]
+    public void KingdomBuffRow_ShowsTheBuffAndTheWarSuppliesUsedAndEnds()
+    {
+        PlayerData.inst.hostPlayer.SetUid(1001);
+        LanguageSource source = LanguageSource.FromCsv("Key,en\nthrone_king_skill_2_limit,Used {0}\n");
+        LocalizationManager.AddSource(source);
+        string language = LocalizationManager.CurrentLanguage;
+        LocalizationManager.CurrentLanguage = "en";
+        KingdomBuffSubItemRenderer row = UnityEngine.Object.Instantiate(AssetManager.Instance.Load("Prefab/UI/Kingdom/KingdomBuffSubItemRenderer") as GameObject).GetComponent<KingdomBuffSubItemRenderer>();
+        try
+        {
+            ConfigManager.inst.DB_KingSkill.BuildDB(Utils.Json2Object("{\"1\":{\"id\":\"ks_1\",\"type\":\"after_war_training\",\"kingdom_buff_id\":77}}", true));
+            ConfigManager.inst.DB_Properties.BuildDB(Utils.Json2Object("{\"3001\":{\"id\":\"troop_attack_percent\",\"name\":\"prop_attack\"}}", true));
+            ConfigManager.inst.DB_KingdomBuff.BuildDB(Utils.Json2Object("{\"77\":{\"id\":\"kb_77\",\"benefit_id\":3001,\"benefit_value\":0.15,\"image\":\"kb\"}}", true));
+            Feed("{\"user_benefit_param\":{\"uid\":1001,\"kingdom_train_total\":10,\"kingdom_train_left\":3}}");
+            int finished = 0;
+            row.onKingdomBuffFinished = () => finished++;
+            KingdomBuffPayload.KingdomBuffData buff = new KingdomBuffPayload.KingdomBuffData
+            {
+                buffType = KingdomBuffPayload.KingdomBuffType.KINGDOM,
+                buffId = 77,
+                benefitValue = 0.15,
+                finishedTime = NetServerTime.inst.ServerTimestamp + 60,
+            };
+
+            row.SetData(buff);
+            Assert.Equal("+15%", row.buffValue.text);
+            Assert.True(row.buffValue.gameObject.activeSelf);
+            // 10 war supplies, 3 left: 7 used.
+            Assert.Equal("Used 7/10", row.buffExtInfo.text);
+            Assert.Equal(0, finished);
+            row.ClearData();
+
+            // All used: the count turns red; past its end the row reports the buff finished.
+            Feed("{\"user_benefit_param\":{\"uid\":1001,\"kingdom_train_left\":0}}");
+            buff.finishedTime = NetServerTime.inst.ServerTimestamp - 1;
+            row.SetData(buff);
+            Assert.Equal("Used [ff0000]10/10[-]", row.buffExtInfo.text);
+            Assert.Equal(1, finished);
+        }
+        finally
+        {
+            row.ClearData();
+            UnityEngine.Object.Destroy(row.gameObject);
+            LocalizationManager.Sources.Remove(source);
+            LocalizationManager.CurrentLanguage = language;
+            TestGame.FreshConfig();
+        }
+    }
+
+    private static BaseReportPopup.Parameter Mail(string record)
+    {
+        var mail = new AbstractMailEntry();
+        mail.ApplyData((Hashtable)Utils.Json2Object(record, true));
+        return new BaseReportPopup.Parameter { mail = mail };
+    }
+
+    [Fact]
+    public void KMRewardsMail_ClaimingDisablesTheButtonOnTheServersReply()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            var popup = (KMRewardsMailPopup)UIManager.inst.OpenPopup("Report/KMRewardsMailPopup", Mail(
+                "{\"mail_id\":31,\"category\":2,\"body\":\"mail_kingdom_mobilization_reward\",\"attachment_status\":1,\"attachment\":{\"item\":{\"5001\":2}}}"));
+            Assert.Equal(Utils.XLAT("mail_kingdom_mobilization_reward"), popup.content.text);
+            UIButton claim = popup.btnCollection.GetComponent<UIButton>();
+            if (UnityEngine.Object.FindObjectOfType<AudioManager>() == null)
+                GameEngine.Instance.gameObject.AddComponent<AudioManager>();
+            Assert.True(popup.btnCollection.activeSelf);
+            Assert.True(claim.isEnabled);
+
+            popup.OnClaimRewardClicked();
+            Part11ActivitiesTests.RunUntil(() => !claim.isEnabled);
+            Assert.False(claim.isEnabled);
+        }
+    }
+
+    [Fact]
+    public void KingdomWarAssignMail_ListsTheFourResourcesAssigned()
+    {
+        TestGame.Reset();
+        var popup = (KingdomWarAssignPopup)UIManager.inst.OpenPopup("Report/KingdomWarAssignPopup", Mail(
+            "{\"mail_id\":32,\"type\":6,\"body\":\"mail_wonder_war_assign\",\"data\":{\"resource\":{\"food\":1200,\"ore\":5}}}"));
+        var rows = ((IconListComponentData)Field<RewardItemComponent>(popup, "_ric").data).data;
+        Assert.Equal(4, rows.Count);
+        Assert.Equal("+" + Utils.FormatShortThousandsLong(1200), rows[0].contents[1]);
+        Assert.Equal("+0", rows[1].contents[1]);
+        Assert.Equal(Utils.XLAT("mail_wonder_war_assign"), Field<UILabel>(popup, "_content").text);
     }
 }

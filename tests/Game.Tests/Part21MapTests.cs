@@ -10,7 +10,8 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-// Part 21, the world map: its tiles and coordinates, marches, and the map's screens.
+// Part 21, the world map: its tiles and coordinates, marches, and the map's screens; the magic
+// ladder's rob tab (rival rows, refresh).
 public class Part21MapTests
 {
     private static Hashtable Row(params object[] pairs)
@@ -340,5 +341,42 @@ public class Part21MapTests
         Assert.Equal("demon_invade_goblin_boss_name", popup.GetComponent<DemonInvasionMonsterDetailsPopup>().monsterName.text);
         UI.UIManager.inst.CloseAllPopup();
         UnityEngine.Object.Destroy(demon);
+    }
+
+    [Fact]
+    public void RobTab_ListsTheRivalsAndRefreshesThemFromTheServer()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            DBManager.inst.UpdateDatas(Utils.Json2Object("{\"magic_energy_ladder\":{\"uid\":1001,\"rivals\":[{\"uid\":2101}]}," +
+                "\"user\":[{\"uid\":2101,\"name\":\"Rival A\",\"power\":5000}]}", true), 0);
+            RobResourcesTab tab = UnityEngine.Object.Instantiate(AssetManager.Instance.Load("Prefab/UI/MagicLadder/RobResourcesTab") as GameObject).GetComponent<RobResourcesTab>();
+            // The prefab's row template.
+            GameObject template = UnityEngine.Object.Instantiate(AssetManager.Instance.Load("Prefab/UI/MagicLadder/RobItemRender") as GameObject);
+            template.transform.parent = tab.transform;
+            tab._template = template;
+            try
+            {
+                tab.InitTab();
+                RobItemRender row = Assert.Single(tab._grid.GetComponentsInChildren<RobItemRender>(false));
+                Assert.Equal("Rival A", row._playerName.text);
+
+                tab.OnRefreshBtnClicked();
+                DateTime end = DateTime.UtcNow.AddSeconds(20);
+                while (tab._grid.GetComponentsInChildren<RobItemRender>(false).Length != 2 && DateTime.UtcNow < end)
+                {
+                    PlayerLoop.Tick(0.02f);
+                    System.Threading.Thread.Sleep(5);
+                }
+                RobItemRender[] rows = tab._grid.GetComponentsInChildren<RobItemRender>(false);
+                Assert.Equal(new[] { "Rival A", "Rival B" }, Array.ConvertAll(rows, r => r._playerName.text));
+                Assert.Equal("7,000", rows[1]._power.text);
+            }
+            finally
+            {
+                tab.DisposeTab(true);
+                UnityEngine.Object.Destroy(tab.gameObject);
+            }
+        }
     }
 }

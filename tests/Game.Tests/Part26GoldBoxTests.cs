@@ -47,4 +47,36 @@ public class Part26GoldBoxTests
         data.Decode(Utils.Hash("start_time", now - 100, "end_time", now + 10, "show_end_time", now + 100));
         Assert.False(data.isShow());
     }
+
+    [Fact]
+    public void GoldBoxGetMore_ListsTheWaysToEarnAndItsBuyButtonOpensTheTokenPackages()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            // The gold box event with its token 5002, and the player's draws, as the login gives them.
+            DBManager.inst.UpdateDatas(Utils.Json2Object("{\"activity\":{\"gold_box\":{\"start_time\":1700000000,\"end_time\":1999000000,\"item_id\":5002}}," +
+                "\"gold_box\":{\"uid\":1001,\"score\":40,\"num\":3}}", true), 0);
+            IAPStorePackagePayload.Instance.RequestServerData();
+            Part11ActivitiesTests.RunUntil(() => IAPStorePackagePayload.Instance.GetAllPackages().Count == 2);
+            GameObject prefab = AssetManager.Instance.Load("Prefab/UI/Dialogs/IAP/IAPPackageDialog") as GameObject;
+            Part19StoreTests.SetTemplate(typeof(IAPPackageDialog).GetField("_itemList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .GetValue(prefab.GetComponent<IAPPackageDialog>()), "_template", "IAPStoreContentRenderer");
+            GameObject popupPrefab = AssetManager.Instance.Load("Prefab/UI/Popups/GoldBox/GoldBoxGetMorePopup") as GameObject;
+            UIComponentList gotoList = (UIComponentList)typeof(GoldBoxGetMorePopup).GetField("_gotoComponentList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .GetValue(popupPrefab.GetComponent<GoldBoxGetMorePopup>());
+            Part19StoreTests.SetTemplate(gotoList, "_template", "GoldBoxGetMoreGoToComponent");
+
+            UIManager.inst.OpenPopup("GoldBox/GoldBoxGetMorePopup", null);
+            GoldBoxGetMorePopup popup = UIManager.inst.GetPopup("GoldBox/GoldBoxGetMorePopup") as GoldBoxGetMorePopup;
+            UIComponentList shown = (UIComponentList)typeof(GoldBoxGetMorePopup).GetField("_gotoComponentList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(popup);
+            // The gold box drop row: visit first, then monsters.
+            Assert.NotNull(shown.GetChild(1));
+            Assert.Null(shown.GetChild(2));
+
+            // The token (item 5002) is sold in package group 101.
+            popup.OnBuyClicked();
+            Assert.NotNull(UIManager.inst.GetDlg<IAPPackageDialog>("IAP/IAPPackageDialog"));
+            Assert.False(UIManager.inst.IsPopupExist2("GoldBox/GoldBoxGetMorePopup"));
+        }
+    }
 }

@@ -55,4 +55,102 @@ public class Part28EventsTests
             Assert.False(bought);
         }
     }
+
+    private static string RepoData([System.Runtime.CompilerServices.CallerFilePath] string here = "")
+    {
+        return System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(here), "..", "..", "data"));
+    }
+
+    private static T Field<T>(object owner, string name)
+    {
+        return (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
+    }
+
+    [Fact]
+    public void SingleRebate_HudOpensTheTiersAndAClaimSpendsTheClaimableTimes()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            // IapSingleRebate:checkActivity of the login: open, tier 1 (3 times) and tier 2 (once).
+            Part11ActivitiesTests.RunUntil(() => SingleRebateManager.Instance.IsActivityOpen);
+            GameObject entrance = System.Linq.Enumerable.First(UIManager.inst.publicHUD.Entrances, go => go.name == "SingleRebateHUD");
+            SingleRebateHUD hud = entrance.GetComponent<SingleRebateHUD>();
+            Part11ActivitiesTests.RunUntil(() => hud.Visible, 3);
+            Assert.True(hud.Visible);
+            GameObject prefab = AssetManager.Instance.Load("Prefab/UI/Dialogs/SingleRebate/SingleRebateDlg") as GameObject;
+            Part19StoreTests.SetTemplate(prefab.GetComponent<SingleRebateDlg>(), "_itemPrefab", "SingleRebateSlot");
+
+            hud.OnEntranceClicked();
+            SingleRebateDlg dlg = UIManager.inst.GetDlg<SingleRebateDlg>("SingleRebate/SingleRebateDlg");
+            // getUserData: tier 1 received once, one claim waiting.
+            Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapSingleRebate.Get() != null);
+            SingleRebateSlot tier1 = (SingleRebateSlot)Field<TemplateAutoGenerator>(dlg, "_autoGenerator").GetSlotByIndex(0);
+            Assert.Equal(1, ((SingleRebateManager.ActivityConfigData)tier1.Data).InternalId);
+            Assert.Equal(Utils.XLAT("event_top_up_remaining", "0", 2, "1", 3), Field<UILabel>(tier1, "_labelLeftTimes").text);
+            Assert.True(Field<UIButton>(tier1, "_buttonClaim").gameObject.activeSelf);
+            Assert.EndsWith("4.99", ((SingleRebateManager.ActivityConfigData)tier1.Data).CurFormattedPrice);
+
+            tier1.OnClaimClick();
+            Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapSingleRebate.Get().GetCanClaimTimesById(1) == 0);
+            // One time left to earn by paying: the store button instead of the claim.
+            Assert.Equal(Utils.XLAT("event_top_up_remaining", "0", 1, "1", 3), Field<UILabel>(tier1, "_labelLeftTimes").text);
+            Assert.False(Field<UIButton>(tier1, "_buttonClaim").gameObject.activeSelf);
+            Assert.True(Field<UIButton>(tier1, "_buttonGoto").gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void SingleRebate_TimesLeftAreTheTierTimesLessTheReceivedOnesAndNeverBelowZero()
+    {
+        var tier = new SingleRebateManager.ActivityConfigData();
+        tier.Decode(9, Utils.Json2Object("{\"times\":3,\"rewards\":{\"5001\":2,\"5002\":1}}", true) as Hashtable);
+        Assert.Equal(2, tier.RewardList.Count);
+        DBManager.inst.UpdateDatas(Utils.Json2Object("{\"iap_single_rebate\":{\"uid\":1001,\"received\":{\"9\":1},\"can_claim\":{\"9\":2}}}", true), 0);
+        Assert.Equal(2, tier.LeftTimes);
+        Assert.Equal(2, tier.CurCanClaimTimes);
+        DBManager.inst.UpdateDatas(Utils.Json2Object("{\"iap_single_rebate\":{\"uid\":1001,\"received\":{\"9\":5},\"can_claim\":{}}}", true), 0);
+        Assert.Equal(0, tier.LeftTimes);
+        Assert.Equal(0, tier.CurCanClaimTimes);
+    }
+
+    [Fact]
+    public void GradingRewards_ShowsTheFirstGradeAndASelectedGradesRewardsAndProduction()
+    {
+        TestGame.Reset();
+        Resources.DataFolder = RepoData();
+        try
+        {
+            ConfigManager.inst.DB_MagicEnergyLadder.BuildDB(Utils.Json2Object(
+                "{\"1\":{\"id\":\"bronze\",\"rank\":1,\"name\":\"grade_bronze\",\"min_score\":0,\"food_recover_rate\":10,\"DailyRewards\":{\"5001\":2},\"SeasonRewards\":{\"5002\":1}}," +
+                "\"2\":{\"id\":\"silver\",\"rank\":2,\"name\":\"grade_silver\",\"min_score\":1200,\"food_recover_rate\":20,\"DailyRewards\":{\"5001\":4,\"5002\":1},\"SeasonRewards\":{\"5002\":2}}}", true));
+            // The prefab's templates: a grade item and a reward icon (with its drag area).
+            GradingRewardsDlg prefab = (AssetManager.Instance.Load("Prefab/UI/Dialogs/MagicLadder/GradingRewardsDlg") as GameObject).GetComponent<GradingRewardsDlg>();
+            prefab._gradingTemplate = AssetManager.Instance.Load("Prefab/UI/Common/GradingItemRender") as GameObject;
+            GameObject icon = UnityEngine.Object.Instantiate(AssetManager.Instance.Load("Prefab/UI/Common/Icon") as GameObject);
+            new GameObject("drag").AddComponent<UIDragScrollView>().transform.parent = icon.transform;
+            prefab._rewardsTab._template = icon;
+
+            UIManager.inst.OpenDlg("MagicLadder/GradingRewardsDlg");
+            GradingRewardsDlg dlg = UIManager.inst.GetDlg<GradingRewardsDlg>("MagicLadder/GradingRewardsDlg");
+            // No ladder record: the first grade, its daily and season rewards.
+            Assert.Equal(">=0", dlg._cupCount.text);
+            Assert.Equal(2, Field<System.Collections.Generic.List<Icon>>(dlg._rewardsTab, "_icons").Count);
+
+            var renders = Field<System.Collections.Generic.List<GradingItemRender>>(dlg, "_renders");
+            GradingItemRender silver = renders.Find(r => r.Data.magicLadderInfo.rank == 2);
+            silver.OnClick();
+            Assert.True(silver.Selected);
+            Assert.Equal(">=1200", dlg._cupCount.text);
+            Assert.Equal(3, Field<System.Collections.Generic.List<Icon>>(dlg._rewardsTab, "_icons").Count);
+
+            dlg._uiButtonBar.SelectedIndex = 1;
+            Assert.False(dlg._rewardsTab.gameObject.activeSelf);
+            Assert.Equal(Utils.XLAT("event_magic_tower_production_resource", "0", 20, "1", "0", "2", "0"), dlg._productivityTab._foodLabel.text);
+            UIManager.inst.CloseDlg();
+        }
+        finally
+        {
+            TestGame.FreshConfig();
+        }
+    }
 }

@@ -25,8 +25,34 @@ namespace DB
 		public Hashtable artifacts = new Hashtable();
 		/// <summary>"avalon_artifacts"：神器宝库的槽位 -> 所装神器的item_id。</summary>
 		public Dictionary<long, long> ArtifactsDic = new Dictionary<long, long>();
+		/// <summary>"building_statues"：建筑id -> 所嵌神像的item_id。</summary>
+		public Dictionary<long, long> BuildingStatueDic = new Dictionary<long, long>();
 		/// <summary>和平盾与活动免战的job id（没有时为0）。</summary>
 		public int marchSlot;
+
+		/// <summary>一套保存的出征配置：带不带龙、各兵种的数量。</summary>
+		public class MarchSetData
+		{
+			public bool isDragonIn;
+			public Dictionary<string, int> troops = new Dictionary<string, int>();
+		}
+
+		/// <summary>解锁的出征配置槽数（"march_set_slot"）与各槽保存的配置（"march_sets"：槽号(从1起) -> {with_dragon, troops}）。</summary>
+		public int marchSetSlot;
+		public Dictionary<int, MarchSetData> marchSets = new Dictionary<int, MarchSetData>();
+
+		public int GetSetMarchSlot()
+		{
+			return marchSetSlot;
+		}
+
+		/// <summary>槽号从1起；该槽没有保存配置时为null。</summary>
+		public MarchSetData GetMarchSetData(int index)
+		{
+			MarchSetData data = null;
+			marchSets.TryGetValue(index, out data);
+			return data;
+		}
 		public long peaceShieldJobId;
 		public long activityShieldJobId;
 		/// <summary>联盟1v1医院：伤兵（"ava_troops"）、治疗job id与死亡总数。</summary>
@@ -80,6 +106,31 @@ namespace DB
 			}
 			ret |= DatabaseTools.UpdateData(data, "decoration", ref decoration);
 			ret |= DatabaseTools.UpdateData(data, "march_slot", ref marchSlot);
+			ret |= DatabaseTools.UpdateData(data, "march_set_slot", ref marchSetSlot);
+			if (data["march_sets"] is Hashtable)
+			{
+				marchSets.Clear();
+				foreach (DictionaryEntry entry in (Hashtable)data["march_sets"])
+				{
+					int index = 0;
+					Hashtable row = entry.Value as Hashtable;
+					if (row == null || !DatabaseTools.UpdateData(entry.Key, ref index))
+						continue;
+					MarchSetData set = new MarchSetData();
+					DatabaseTools.UpdateData(row, "with_dragon", ref set.isDragonIn);
+					if (row["troops"] is Hashtable)
+					{
+						foreach (DictionaryEntry troop in (Hashtable)row["troops"])
+						{
+							int count = 0;
+							DatabaseTools.UpdateData(troop.Value, ref count);
+							set.troops[troop.Key.ToString()] = count;
+						}
+					}
+					marchSets[index] = set;
+				}
+				ret = true;
+			}
 			ret |= DatabaseTools.UpdateData(data, "peace_shield_job_id", ref peaceShieldJobId);
 			ret |= DatabaseTools.UpdateData(data, "activity_shield_job_id", ref activityShieldJobId);
 			if (data["troops"] is Hashtable)
@@ -114,6 +165,18 @@ namespace DB
 					long itemId = 0;
 					if (DatabaseTools.UpdateData(entry.Key, ref pos) && DatabaseTools.UpdateData(entry.Value, ref itemId))
 						ArtifactsDic[pos] = itemId;
+				}
+				ret = true;
+			}
+			if (data["building_statues"] is Hashtable)
+			{
+				BuildingStatueDic.Clear();
+				foreach (DictionaryEntry entry in (Hashtable)data["building_statues"])
+				{
+					long buildingId = 0;
+					long itemId = 0;
+					if (DatabaseTools.UpdateData(entry.Key, ref buildingId) && DatabaseTools.UpdateData(entry.Value, ref itemId) && itemId > 0)
+						BuildingStatueDic[buildingId] = itemId;
 				}
 				ret = true;
 			}

@@ -47,26 +47,36 @@ namespace DB
 		public KingsRoadQuestDB DB_KingsRoadQuest = new KingsRoadQuestDB();
 		public HeroDB DB_hero = new HeroDB();
 		public GemDB DB_Gems = new GemDB();
+		public ArtifactDB DB_Artifact = new ArtifactDB();
 		public AllianceWarehouseDB DB_AllianceWarehouse = new AllianceWarehouseDB();
 		public AllianceHospitalDB DB_AllianceHospital = new AllianceHospitalDB();
 		public AllianceValhallaDB DB_AllianceValhalla = new AllianceValhallaDB();
 		public RallyDB DB_Rally = new RallyDB();
+		public AllianceTempleDB DB_AllianceTemple = new AllianceTempleDB();
+		public AllianceSuperMineDB DB_AllianceSuperMine = new AllianceSuperMineDB();
 		public AllianceMagicDB DB_AllianceMagic = new AllianceMagicDB();
 		public LegendTempleDB DB_LegendTemple = new LegendTempleDB();
 		public AllianceTechDB DB_AllianceTech = new AllianceTechDB();
 		public TimerChestDB DB_Local_TimerChest = new TimerChestDB();
 		public DailyActivesDB DB_DailyActives = new DailyActivesDB();
+		public QuestDB DB_Quest = new QuestDB();
 		public DragonKnightDB DB_DragonKnight = new DragonKnightDB();
+		public DragonKnightDungeonDB DB_DragonKnightDungeon = new DragonKnightDungeonDB();
 		public TacticsDB DB_Tactics = new TacticsDB();
 		public TacticsSkillDB DB_TacticsSkill = new TacticsSkillDB();
 		public LegendCardDB DB_LegendCard = new LegendCardDB();
 		public DragonDB DB_Dragon = new DragonDB();
+		public UserBenefitParamDB DB_UserBenefitParam = new UserBenefitParamDB();
 		public UserKingdomQuestDB DB_UserKingdomQuest = new UserKingdomQuestDB();
 		public KingdomQuestDB DB_KingdomQuest = new KingdomQuestDB();
 		public KingdomQuestLogDB DB_KingdomQuestLog = new KingdomQuestLogDB();
 		public KingdomRevolutionDB DB_KingdomRevolution = new KingdomRevolutionDB();
 		public KingdomRevolutionChestDB DB_KingdomRevolutionChest = new KingdomRevolutionChestDB();
 		public ExpeditionDB DB_Expedition = new ExpeditionDB();
+		public UserSeasonTicketDB DB_UserSeasonTicket = new UserSeasonTicketDB();
+		public UserSeasonTicketQuestDB DB_UserSeasonTicketQuest = new UserSeasonTicketQuestDB();
+		public IapLuckyCardDB DB_IapLuckyCard = new IapLuckyCardDB();
+		public IapSingleRebateDB DB_IapSingleRebate = new IapSingleRebateDB();
 
 		InventoryDB _heroInventory = new InventoryDB(BagType.Hero);
 		InventoryDB _dragonKnightInventory = new InventoryDB(BagType.DragonKnight);
@@ -83,6 +93,7 @@ namespace DB
 		{
 			_heroInventory.Clear();
 			DB_Gems.Clear();
+			DB_Artifact.Clear();
 			_dragonKnightInventory.Clear();
 			DB_Item.Clear();
 			DB_User.Clear();
@@ -111,22 +122,31 @@ namespace DB
 			DB_AllianceHospital.Clear();
 			DB_AllianceValhalla.Clear();
 			DB_Rally.Clear();
+			DB_AllianceTemple.Clear();
+			DB_AllianceSuperMine.Clear();
 			DB_AllianceMagic.Clear();
 			DB_LegendTemple.Clear();
 			DB_AllianceTech.Clear();
 			DB_Local_TimerChest.Clear();
 			DB_DailyActives.Clear();
+			DB_Quest.Clear();
 			DB_DragonKnight.Clear();
+			DB_DragonKnightDungeon.Clear();
 			DB_Tactics.Clear();
 			DB_TacticsSkill.Clear();
 			DB_LegendCard.Clear();
 			DB_Dragon.Clear();
+			DB_UserBenefitParam.Clear();
 			DB_UserKingdomQuest.Clear();
 			DB_KingdomQuest.Clear();
 			DB_KingdomQuestLog.Clear();
 			DB_KingdomRevolution.Clear();
 			DB_KingdomRevolutionChest.Clear();
 			DB_Expedition.Clear();
+			DB_UserSeasonTicket.Clear();
+			DB_UserSeasonTicketQuest.Clear();
+			DB_IapLuckyCard.Clear();
+			DB_IapSingleRebate.Clear();
 			JobManager.Instance.Clear();
 			UpdateDatas(data, timestamp);
 		}
@@ -150,9 +170,17 @@ namespace DB
 			{
 				DB_Alliance.Update(tables["alliance"], timestamp);
 			}
+			if (tables.ContainsKey("user_benefit_param"))
+			{
+				DB_UserBenefitParam.Update(tables["user_benefit_param"], timestamp);
+			}
 			if (tables.ContainsKey("city_map"))
 			{
 				DB_CityMap.Update(tables["city_map"], timestamp);
+			}
+			if (tables.ContainsKey("quest"))
+			{
+				DB_Quest.Update(tables["quest"], timestamp);
 			}
 			if (tables.ContainsKey("demon_snipe"))
 			{
@@ -242,6 +270,14 @@ namespace DB
 			{
 				DB_Rally.Update(tables["rally"], timestamp);
 			}
+			if (tables.ContainsKey("alliance_temple"))
+			{
+				DB_AllianceTemple.Update(tables["alliance_temple"], timestamp);
+			}
+			if (tables.ContainsKey("alliance_super_mine"))
+			{
+				DB_AllianceSuperMine.Update(tables["alliance_super_mine"], timestamp);
+			}
 			if (tables.ContainsKey("alliance_magic"))
 			{
 				DB_AllianceMagic.Update(tables["alliance_magic"], timestamp);
@@ -265,6 +301,10 @@ namespace DB
 			if (tables.ContainsKey("dragon_knight"))
 			{
 				DB_DragonKnight.Update(tables["dragon_knight"], timestamp);
+			}
+			if (tables.ContainsKey("dragon_knight_dungeon"))
+			{
+				DB_DragonKnightDungeon.Update(tables["dragon_knight_dungeon"], timestamp);
 			}
 			if (tables.ContainsKey("tactics"))
 			{
@@ -306,9 +346,21 @@ namespace DB
 			{
 				DB_Expedition.Update(tables["expedition"], timestamp);
 			}
+			if (tables.ContainsKey("user_season_ticket"))
+			{
+				DB_UserSeasonTicket.Update(tables["user_season_ticket"], timestamp);
+			}
+			if (tables.ContainsKey("user_season_ticket_quest"))
+			{
+				DB_UserSeasonTicketQuest.Update(tables["user_season_ticket_quest"], timestamp);
+			}
 			if (tables.ContainsKey("gem"))
 			{
 				DB_Gems.Update(tables["gem"], timestamp);
+			}
+			if (tables.ContainsKey("artifact"))
+			{
+				DB_Artifact.Update(tables["artifact"], timestamp);
 			}
 			if (tables.ContainsKey("inventory"))
 			{
@@ -317,6 +369,14 @@ namespace DB
 			if (tables.ContainsKey("dk_inventory"))
 			{
 				_dragonKnightInventory.Update(tables["dk_inventory"], timestamp);
+			}
+			if (tables.ContainsKey("iap_lucky_card"))
+			{
+				DB_IapLuckyCard.Update(tables["iap_lucky_card"], timestamp);
+			}
+			if (tables.ContainsKey("iap_single_rebate"))
+			{
+				DB_IapSingleRebate.Update(tables["iap_single_rebate"], timestamp);
 			}
 			if (tables.ContainsKey("item"))
 			{

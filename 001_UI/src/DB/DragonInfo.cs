@@ -7,8 +7,8 @@ namespace DB
 	/// </summary>
 	public class DragonInfo
 	{
-		public int level;
-		public int tendency;
+		public long level;
+		public DragonData.Tendency tendency;
 		public bool isPhantom;
 
 		public bool Decode(Hashtable data)

@@ -95,6 +95,43 @@ namespace DB
 		}
 
 		/// <summary>
+		/// 本机玩家可镶嵌宝石的装备：每件至少一个已按强化等级解锁的宝石孔（孔从1起编号）。
+		/// </summary>
+		public List<EquipmentGemSlotItemDataVO> CanInlaidEquipment()
+		{
+			List<EquipmentGemSlotItemDataVO> list = new List<EquipmentGemSlotItemDataVO>();
+			foreach (InventoryItemData data in GetMyItemList())
+			{
+				ConfigEquipmentMainInfo info = data.equipment;
+				if (info == null)
+				{
+					continue;
+				}
+				List<EquipmentGemSlotItemDataVO.GemSlotItemDataVO> slots = new List<EquipmentGemSlotItemDataVO.GemSlotItemDataVO>();
+				List<GemSlotConditions.Condition> conditions = info.GemSlotConditions.ConditionList;
+				for (int i = 0; i < conditions.Count; i++)
+				{
+					if (conditions[i].requiredLv <= data.enhanced)
+					{
+						slots.Add(new EquipmentGemSlotItemDataVO.GemSlotItemDataVO(i + 1, conditions[i].gemType, data.inlaidGems.GetGemOnSlot(i + 1), data));
+					}
+				}
+				if (slots.Count > 0)
+				{
+					EquipmentGemSlotItemDataVO vo = new EquipmentGemSlotItemDataVO();
+					vo.equipmentInfo = info;
+					vo.isEquiped = data.isEquipped;
+					vo.enhanceLevel = data.enhanced;
+					vo.itemInfo = ConfigManager.inst.DB_Items.GetItem(info.itemID);
+					vo.slotItemDataVOList = slots;
+					vo.inventoryItemData = data;
+					list.Add(vo);
+				}
+			}
+			return list;
+		}
+
+		/// <summary>
 		/// 行里"removed"为真时移除该装备。
 		/// </summary>
 		public void Update(object orgData, long updateTime)

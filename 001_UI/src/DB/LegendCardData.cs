@@ -54,6 +54,12 @@ namespace DB
 			get { return ArtifactItemInternalId != 0 ? ConfigManager.inst.DB_ParliamentHeroArtifact.GetDataByItemInternalId(ArtifactItemInternalId) : null; }
 		}
 
+		/// <summary>The artifact type the hero wields: its position's.</summary>
+		public UI.HeroArtifactType HeroArtifactType
+		{
+			get { return (UI.HeroArtifactType)Position; }
+		}
+
 		public bool HaveEquipedArtifact
 		{
 			get { return ArtifactInfo != null; }

@@ -20,6 +20,8 @@ namespace DB
 		}
 
 		public long uid;
+		/// <summary>防守阵容（"defend_troops"：兵种id -> 数量），没设置过时为null。</summary>
+		public Hashtable DefendTroops;
 		public long LadderCup;
 		public long Grading;
 		public List<Rival> RivalList = new List<Rival>();
@@ -35,10 +37,20 @@ namespace DB
 		public bool IsLevelUp;
 		public bool HasClaimableRes;
 
+		public long UID
+		{
+			get { return uid; }
+		}
+
 		public bool Decode(Hashtable data)
 		{
 			bool ret = false;
 			ret |= DatabaseTools.UpdateData(data, "uid", ref uid);
+			if (data["defend_troops"] is Hashtable)
+			{
+				DefendTroops = (Hashtable)data["defend_troops"];
+				ret = true;
+			}
 			ret |= DatabaseTools.UpdateData(data, "ladder_cup", ref LadderCup);
 			ret |= DatabaseTools.UpdateData(data, "grading", ref Grading);
 			ret |= DatabaseTools.UpdateData(data, "season_refresh_time", ref SeasonRefreshTime);

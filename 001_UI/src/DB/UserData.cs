@@ -29,7 +29,7 @@ namespace DB
 		public long cityId;
 		public long power;
 		public long world_id;
-		public string channelId = string.Empty;
+		public long channelId;
 		public string language = string.Empty;
 		public Currency currency = new Currency();
 		public long portrait;
@@ -85,6 +85,10 @@ namespace DB
 		/// When the account was created (seconds).
 		/// </summary>
 		public long CTime;
+		/// <summary>
+		/// When the player last signed in for the daily reward (seconds).
+		/// </summary>
+		public long signInTime;
 
 		public bool Decode(Hashtable data)
 		{
@@ -109,6 +113,7 @@ namespace DB
 			ret |= DatabaseTools.UpdateData(data, "vip_points", ref vipPoints);
 			ret |= DatabaseTools.UpdateData(data, "is_shut_up", ref IsShutUp);
 			ret |= DatabaseTools.UpdateData(data, "ctime", ref CTime);
+			ret |= DatabaseTools.UpdateData(data, "sign_in_time", ref signInTime);
 			if (data.ContainsKey("currency"))
 			{
 				ret |= currency.Decode(data["currency"] as Hashtable);

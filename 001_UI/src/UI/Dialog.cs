@@ -10,6 +10,15 @@ namespace UI
     {
         public class DialogParameter : UIParameter { }
 
+        /// <summary>The back and close buttons of the dialog's frame.</summary>
+        public class UIManagerPanel
+        {
+            public UIButton BT_Back;
+            public UIButton BT_Close;
+        }
+
+        public UIManagerPanel uiManagerPanel = new UIManagerPanel();
+
         /// <summary>
         /// The path the dialog was opened by (below Prefab/UI/Dialogs/).
         /// </summary>

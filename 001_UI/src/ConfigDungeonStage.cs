@@ -1,0 +1,6 @@
+/// <summary>
+/// The dungeon's stages (table "dungeon_stage"), by internalId or by id.
+/// </summary>
+public class ConfigDungeonStage : ConfigBase<DungeonStageInfo>
+{
+}

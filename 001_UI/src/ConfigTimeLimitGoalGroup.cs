@@ -1,0 +1,6 @@
+/// <summary>
+/// Time-limited goal groups by config id.
+/// </summary>
+public class ConfigTimeLimitGoalGroup : ConfigBase<TimeLimitGoalGroupInfo>
+{
+}

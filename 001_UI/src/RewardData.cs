@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// A mail's attachment as the server sends it: item id -> count.
+/// </summary>
+public class RewardData
+{
+    public Dictionary<string, int> item;
+}
