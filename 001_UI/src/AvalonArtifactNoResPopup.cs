@@ -33,8 +33,9 @@ public class AvalonArtifactNoResPopup : Popup
         else if (manager.AvalonType == AvalonType.Emblem)
         {
             long essence = PlayerData.inst.userData.EmblemEssence;
+            ItemStaticInfo essenceItem = ConfigManager.inst.DB_Items.GetItem("item_dragon_emblem_essence");
             if (essence < info.EssenceContains)
-                lacks.Add(Utils.XLAT("item_dragon_emblem_essence") + " " + essence + "/" + info.EssenceContains);
+                lacks.Add((essenceItem != null ? essenceItem.LocName : string.Empty) + " " + essence + "/" + info.EssenceContains);
         }
         else
         {

@@ -17,6 +17,7 @@ public class PublicHUD : MonoBehaviour
     public UIButton mKingdomBtn;
     public HeroMiniDlg heroMiniDlg;
     public ActivityCenterHud activityCenterHud;
+    public Alliance1v1EntryButtonHud alliance1v1EntryButtonHud;
     public TutorialHelperHUD tutorialHelperHUD;
 
     public SimpleContainer leftAnchor;
@@ -116,6 +117,11 @@ public class PublicHUD : MonoBehaviour
             rightAnchor.RegisterElement(activityCenterHud);
             UIEventListener.Get(activityCenterHud.gameObject).onClick = go => activityCenterHud.OnActivityBtPressed();
         }
+        if (alliance1v1EntryButtonHud != null)
+        {
+            leftAnchor.RegisterElement(alliance1v1EntryButtonHud);
+            UIEventListener.Get(alliance1v1EntryButtonHud.gameObject).onClick = go => alliance1v1EntryButtonHud.OnButtonClicked();
+        }
         leftAnchor.Initialize();
         rightAnchor.Initialize();
         middleAnchor.Initialize();
@@ -133,6 +139,10 @@ public class PublicHUD : MonoBehaviour
         var go = NGUITools.AddChild(anchor.gameObject, prefab);
         go.name = detail.HUDClassName;
         _entrances.Add(go);
+        // The entrance prefab's button calls its OnEntranceClicked, where the class has one.
+        var onClick = type.GetMethod("OnEntranceClicked", Type.EmptyTypes);
+        if (onClick != null)
+            UIEventListener.Get(go).onClick = g => onClick.Invoke(go.GetComponent(type), null);
         var element = go.GetComponent(type) as SimpleContainer.IElement;
         if (element != null)
             anchor.RegisterElement(element);

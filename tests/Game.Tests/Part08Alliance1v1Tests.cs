@@ -157,6 +157,23 @@ public class Part08Alliance1v1Tests : IDisposable
         return dlg;
     }
 
+    [Fact]
+    public void CityHudEntryShowsWhileARoundIsOpenAndOpensTheActivity()
+    {
+        // A member of an alliance at login, while round 1 runs, with the event switched on.
+        JObject data = ServerData(Activity(4, false));
+        data["login"]["data"]["activity"]["ava_1v1"] = Activity(4, false);
+        data["login"]["data"]["user"]["alliance_id"] = 9;
+        data["login"]["payload"]["func_switch"] = new JObject { ["is_ava"] = 1 };
+        LogIn(data);
+        var entry = UI.UIManager.inst.publicHUD.alliance1v1EntryButtonHud;
+        RunUntil(() => entry.Visible && entry.GetComponentInChildren<UILabel>().text != "");
+        Assert.True(entry.Visible);
+        PlayerPrefsEx.SetIntByUid(Alliance1v1ActivityPayload.AVA_HELP_FIRST_TIME_SHOW, 1);
+        UICamera.Click(entry.gameObject);
+        Assert.NotNull(UI.UIManager.inst.GetDlg<Alliance1v1ActivityMainDlg>("Alliance1v1/Alliance1v1ActivityMainDlg"));
+    }
+
     [Theory]
     [InlineData(1, false, false, "_signupView")]
     [InlineData(2, true, false, "_waitingView")]

@@ -45,7 +45,7 @@ public class Part10ArtifactsTests : IDisposable
         UseTable(ConfigManager.inst.DB_AvalonArtifactSlot, "{\"1\":{\"id\":\"slot_1\",\"slot_id\":1,\"slot_type\":1,\"need_stronghold_level\":0}," +
             "\"2\":{\"id\":\"slot_2\",\"slot_id\":2,\"slot_type\":1,\"need_stronghold_level\":0}}");
         UseTable(ConfigManager.inst.DB_AvalonArtifact,
-            "{\"1\":{\"id\":\"sword\",\"item_id\":7101,\"type\":1,\"can_learn\":true,\"learning_item_id\":7110,\"learning_item_value\":1,\"Materials\":{\"7111\":2},\"Benefits\":{}}," +
+            "{\"1\":{\"id\":\"sword\",\"item_id\":7101,\"handbook_id\":11,\"type\":1,\"can_learn\":true,\"learning_item_id\":7110,\"learning_item_value\":1,\"Materials\":{\"7111\":2},\"Benefits\":{}}," +
             "\"2\":{\"id\":\"spear\",\"item_id\":7102,\"type\":1,\"can_learn\":true,\"learning_item_id\":7110,\"learning_item_value\":1,\"Materials\":{\"7111\":5},\"Benefits\":{}}}");
     }
 
@@ -179,6 +179,27 @@ public class Part10ArtifactsTests : IDisposable
             UICamera.Click(tip.ButtonEquip.gameObject);
             session.RunUntil(() => PlayerData.inst.playerCityData.ArtifactsDic.ContainsKey(1));
             Assert.Equal(7101, PlayerData.inst.playerCityData.ArtifactsDic[1]);
+        }
+    }
+
+    [Fact]
+    public void HandbookListsEachCategorysArtifactsWithTheirSlot()
+    {
+        using (new Session())
+        {
+            UseTables();
+            UseTable(ConfigManager.inst.DB_GemHandbookSort, "{\"1\":{\"id\":\"hs_1\",\"slot_type\":\"avalon_artifacts\",\"priority\":1,\"name\":\"blades\"}}");
+            UseTable(ConfigManager.inst.DB_GemHandbook, "{\"11\":{\"id\":\"hb_sword\",\"sort_id\":\"1\",\"name\":\"sword\"}}");
+            var dlg = OpenMainDialog();
+
+            dlg.OnHandbookClick(null);
+
+            var popup = (HandbookPopup)UIManager.inst.GetPopup("HandbookPopup");
+            Assert.Equal("building_artifact_illustration", popup.LabelTitle.text);
+            var lines = new System.Collections.Generic.List<string>();
+            foreach (var label in popup.PrefabPool.GetComponentsInChildren<UILabel>(false))
+                lines.Add(label.text);
+            Assert.Equal(new[] { "blades", "sword building_artifact_slot_1" }, lines.ToArray());
         }
     }
 

@@ -81,7 +81,7 @@ public class Part17LuckyTests
             Part11ActivitiesTests.RunUntil(() => hud.Visible, 3);
             Assert.True(hud.Visible);
 
-            hud.OnEntranceClicked();
+            UICamera.Click(entrance);
             LuckyCardDlg dlg = UIManager.inst.GetDlg<LuckyCardDlg>("LuckyCard/LuckyCardDlg");
             BuildBoard(dlg);
             // getUserData: the board before the start, the start button shown.
@@ -135,7 +135,8 @@ public class Part17LuckyTests
     {
         using (new Part11ActivitiesTests.CitySession())
         {
-            // jackpot:getJackpotInfo of the login: the pot and its last winner.
+            // jackpot:getJackpotInfo of the login: the pot and its last winner (not an earlier login's).
+            JackpotPayload.Instance.CurrentJackpot = 0;
             Part11ActivitiesTests.RunUntil(() => JackpotPayload.Instance.CurrentJackpot == 120000);
             // The prefab's reels, their effects and the winner row template.
             JackpotDlg prefab = (AssetManager.Instance.Load("Prefab/UI/Dialogs/Jackpot/JackpotDlg") as GameObject).GetComponent<JackpotDlg>();

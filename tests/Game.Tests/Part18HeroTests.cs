@@ -56,7 +56,8 @@ public class Part18HeroTests : IDisposable
         ConfigManager.inst.DB_ParliamentHero.BuildDB(Utils.Json2Object(
             "{\"101\":{\"id\":\"hero_a\",\"name\":\"Aldric\",\"parliament_position\":1,\"hero_suit_group\":7,\"max_level\":10,\"level_exp\":100,\"level_exp_growth\":50,\"fragment_item_id\":9001,\"show_score_1\":100,\"show_score_3\":300,\"show_score_5\":500,\"level_benefit\":5,\"level_benefit_value\":0.01}," +
             "\"102\":{\"id\":\"hero_b\",\"name\":\"Brena\",\"parliament_position\":2,\"hero_suit_group\":7,\"max_level\":10,\"show_score_5\":400,\"level_benefit\":5,\"level_benefit_value\":0.02,\"level_benefit_growth\":0.01}," +
-            "\"103\":{\"id\":\"hero_c\",\"name\":\"Corin\",\"parliament_position\":1,\"hero_suit_group\":7,\"max_level\":10,\"fragment_item_id\":9003,\"show_score_5\":600}}", true));
+            "\"103\":{\"id\":\"hero_c\",\"name\":\"Corin\",\"parliament_position\":1,\"hero_suit_group\":7,\"max_level\":10,\"fragment_item_id\":9003,\"show_score_5\":600}," +
+            "\"104\":{\"id\":\"hero_d\",\"name\":\"Dara\",\"parliament_position\":2,\"max_level\":10,\"fragment_item_id\":9004}}", true));
         ConfigManager.inst.DB_ParliamentSuitGroup.Clear();
         ConfigManager.inst.DB_ParliamentSuitGroup.BuildDB(Utils.Json2Object(
             "{\"7\":{\"id\":\"suit_7\",\"name\":\"Vanguard\",\"suit_requirement_1\":2,\"suit_star_requirement_1\":1,\"suit_requirement_2\":2,\"suit_star_requirement_2\":3," +
@@ -117,6 +118,31 @@ public class Part18HeroTests : IDisposable
         PlayerLoop.Tick(0.02f);
 
         Assert.Equal(Utils.XLAT("hero_hero_high_score", "0", 600L), Field<UILabel>(popup, "_labelHeroScore").text);
+    }
+
+    [Fact]
+    public void EnoughFragmentsSummonTheHeroAndShowIt()
+    {
+        using (var session = new Session())
+        {
+            LoadParliament(1001);
+            DBManager.inst.UpdateDatas(Utils.Json2Object("{\"item\":{\"item_id\":9004,\"quantity\":60}}", true), 0);
+            var go = UnityEngine.Object.Instantiate(AssetManager.Instance.Load("Prefab/UI/HeroCard/HeroInventorySlotEx") as GameObject);
+            HeroInventorySlotEx slot = go.GetComponent<HeroInventorySlotEx>();
+            slot.SetData(ConfigManager.inst.DB_ParliamentHero.Get(104));
+            Assert.True(Field<GameObject>(slot, "_summonableButtonNode").activeSelf);
+
+            // "Legend:chipSummon" gives the card; the lucky draw shows who came
+            slot.OnHeroCardClicked();
+            session.RunUntil(() => UIManager.inst.GetTopController() is HeroRecruitLuckyDrawDialog);
+            var dlg = UIManager.inst.GetTopController() as HeroRecruitLuckyDrawDialog;
+            Assert.NotNull(dlg);
+            Assert.Contains("Dara", Field<UILabel>(dlg, "_name").text);
+            Assert.NotNull(DBManager.inst.DB_LegendCard.GetLegendCardData(1001, 104));
+            Assert.False(Field<GameObject>(slot, "_summonableButtonNode").activeSelf);
+            UIManager.inst.CloseDlg();
+            UnityEngine.Object.Destroy(go);
+        }
     }
 
     [Fact]
