@@ -164,6 +164,37 @@ public class Part17LuckyTests
 
             UIManager.inst.CloseAllPopup();
             Assert.True(Field<bool>(dlg, "rewardCollected"));
+
+            // Short of the play's gold: the vault popup instead of a play.
+            DBManager.inst.UpdateDatas(Utils.Json2Object("{\"user\":{\"uid\":1001,\"currency\":{\"gold\":50,\"diamond\":0,\"steel\":0}}}", true), 0);
+            dlg.OnCoinsBetBtnPressed();
+            Assert.NotNull(UIManager.inst.GetPopup("Vault/VaultConfirmationPopup"));
         }
+    }
+
+    [Fact]
+    public void LuckyCard_AMultiplierWaitsForTheNextItemDrawnAndTheNextFlipCostsTheNextStep()
+    {
+        // Pos 1 and 2 are x2 multipliers drawn at steps 1 and 2, pos 3 the teleport not drawn yet; pos 4 is the best card.
+        string board = "{\"iap_lucky_card\":{\"uid\":1001,\"state\":1,\"reset_times\":3,\"tmp_pool\":{\"best\":4,\"cards\":[" +
+            "{\"pos\":2,\"step\":2,\"item_id\":0,\"value\":2},{\"pos\":1,\"step\":1,\"item_id\":0,\"value\":2}," +
+            "{\"pos\":3,\"step\":{0},\"item_id\":5002,\"value\":1},{\"pos\":4,\"step\":0,\"item_id\":5001,\"value\":9}]}}}";
+        DBManager.inst.UpdateDatas(Utils.Json2Object(board.Replace("{0}", "0"), true), 0);
+        IapLuckyCardData.PoolCardData first = LuckyCardManager.Instance.GetCardDataByPos(1);
+        Assert.True(first.IsMultiplier);
+        Assert.False(LuckyCardManager.Instance.IsCardActived(first));
+        Assert.Equal(3, LuckyCardManager.Instance.CurStep);
+        // Best is the card's place in the list (from 1), not its pos.
+        Assert.Equal(4, LuckyCardManager.Instance.Pos2Index(4));
+        Assert.True(LuckyCardManager.Instance.IsBestItem(LuckyCardManager.Instance.Pos2Index(4)));
+        Assert.Equal(-1, LuckyCardManager.Instance.Pos2Index(0));
+        // More resets used than free ones: none left, not below zero.
+        Assert.Equal(0, LuckyCardManager.Instance.LeftFreeResetTimes);
+
+        // The item drawn at step 3 takes both multipliers.
+        DBManager.inst.UpdateDatas(Utils.Json2Object(board.Replace("{0}", "3"), true), 0);
+        Assert.True(LuckyCardManager.Instance.IsCardActived(LuckyCardManager.Instance.GetCardDataByPos(1)));
+        Assert.True(LuckyCardManager.Instance.IsCardActived(LuckyCardManager.Instance.GetCardDataByPos(2)));
+        Assert.Equal(4, LuckyCardManager.Instance.CurStep);
     }
 }
