@@ -1,6 +1,6 @@
 // Stand-in for a button's click wiring in a prefab (NGUI's onClick list, set in the editor): a touch
 // (OnClick) calls the named method of the prefab's behaviour. The placeholder prefabs get one on
-// each child that the data folder's buttons.json names: {"PrefabName": {"child/path": "Method"}}.
+// each child that the data folder's buttons/*.json name: {"PrefabName": {"child/path": "Method"}}.
 using System;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
