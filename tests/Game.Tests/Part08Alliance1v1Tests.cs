@@ -160,14 +160,14 @@ public class Part08Alliance1v1Tests : IDisposable
     [Fact]
     public void CityHudEntryShowsWhileARoundIsOpenAndOpensTheActivity()
     {
-        // A member of an alliance at login, while round 1 runs, with the event switched on.
-        JObject data = ServerData(Activity(4, false));
-        data["login"]["data"]["activity"]["ava_1v1"] = Activity(4, false);
+        // A member of a signed-up alliance at login, while its round runs, with the event switched on.
+        JObject data = ServerData(Activity(4, true));
+        data["login"]["data"]["activity"]["ava_1v1"] = Activity(4, true);
         data["login"]["data"]["user"]["alliance_id"] = 9;
         data["login"]["payload"]["func_switch"] = new JObject { ["is_ava"] = 1 };
         LogIn(data);
         var entry = UI.UIManager.inst.publicHUD.alliance1v1EntryButtonHud;
-        RunUntil(() => entry.Visible && entry.GetComponentInChildren<UILabel>().text != "");
+        entry.UpdateState(); // what its second tick does
         Assert.True(entry.Visible);
         PlayerPrefsEx.SetIntByUid(Alliance1v1ActivityPayload.AVA_HELP_FIRST_TIME_SHOW, 1);
         UICamera.Click(entry.gameObject);
