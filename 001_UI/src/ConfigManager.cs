@@ -388,4 +388,6 @@ public class ConfigManager
 	public ConfigQuestGroup DB_QuestGroup { get { return Load(ref _QuestGroup, "quest_group"); } }
 	ConfigDungeonChapterStep _DungeonChapterStep;
 	public ConfigDungeonChapterStep DungeonChapterStep { get { return Load(ref _DungeonChapterStep, "dungeon_chapter_step"); } }
+	ConfigFestivalVisit _FestivalVisit;
+	public ConfigFestivalVisit DB_FestivalVisit { get { return Load(ref _FestivalVisit, "festival_visit"); } }
 }

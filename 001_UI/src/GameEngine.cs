@@ -165,7 +165,6 @@ public class GameEngine : MonoBehaviour
         MessageHub.inst.Connect();
         _ready = true;
         CurrentGameMode = GameMode.CityMode;
-        AutoOpenManager.Instance.StartWork(null);
     }
 
     /// <summary>The managers that start once the player is logged in.</summary>

@@ -14,10 +14,19 @@ namespace UnityEngine
 
         void OnClick()
         {
-            MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
-                null, Type.EmptyTypes, null);
-            try { m.Invoke(target, null); }
+            // the prefab's behaviour, else the nearest behaviour above the button that has the method (a view inside the prefab)
+            MonoBehaviour owner = target;
+            MethodInfo m = Find(owner);
+            for (Transform t = transform; m == null && t != null; t = t.parent)
+                foreach (MonoBehaviour mb in t.GetComponents<MonoBehaviour>())
+                    if (m == null && (m = Find(mb)) != null) owner = mb;
+            try { m.Invoke(owner, null); }
             catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+        }
+
+        MethodInfo Find(MonoBehaviour mb)
+        {
+            return mb.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
         }
     }
 }

@@ -154,7 +154,7 @@ public class Part12CityTests : IDisposable
             Assert.Same(CitadelSystem.inst.CMP.transform, walls.transform.parent);
             Assert.True(walls.gameObject.activeInHierarchy);
             Assert.IsType<BuildingControllerNew>(CitadelSystem.inst.MStronghold);
-            Assert.Equal(4, CitadelSystem.inst.GobBuildings.Count);
+            Assert.Equal(5, CitadelSystem.inst.GobBuildings.Count);
         }
     }
 

@@ -247,4 +247,26 @@ public class Part13TasksTutorialTests : IDisposable
         TutorialHelperPayload.Instance.GetHelperPopupCacheData(ref cache);
         Assert.Equal(0, cache.typeId);
     }
+
+    [Fact]
+    public void AutoOpen_AfterLoginOpensTheSignInThenTheCalendarTheLoginDataAsksFor()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            Part11ActivitiesTests.RunUntil(() => SuperLoginPayload.Instance.CanClaimRewardToday(SuperLoginPayload.THREE_YEAR_GROUP));
+            AutoOpenManager.Instance.StartWork(null);
+            // Not signed in today: the sign-in popup comes first, and nothing else while it is open.
+            Part11ActivitiesTests.RunUntil(() => UIManager.inst.IsPopupExist("Sign/SignPopup"));
+            Assert.True(UIManager.inst.IsPopupExist("Sign/SignPopup"));
+            for (int i = 0; i < 5; i++)
+                PlayerLoop.Tick(0.02f);
+            Assert.False(UIManager.inst.IsPopupExist("SuperLogin/SuperLoginThreeYearPopup"));
+
+            UIManager.inst.CloseAllPopup();
+            // Then the checks that may each open one: the three-year calendar has a day to claim.
+            Part11ActivitiesTests.RunUntil(() => UIManager.inst.IsPopupExist("SuperLogin/SuperLoginThreeYearPopup"));
+            Assert.True(UIManager.inst.IsPopupExist("SuperLogin/SuperLoginThreeYearPopup"));
+            UIManager.inst.CloseAllPopup();
+        }
+    }
 }

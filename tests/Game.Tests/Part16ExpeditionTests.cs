@@ -306,4 +306,28 @@ public class Part16ExpeditionTests
             Assert.NotNull(UIManager.inst.GetDlg<ExpeditionMarchAllocDialog>("Expedition/ExpeditionMarchAllocDialog"));
         }
     }
+
+    [Fact]
+    public void MagicLadderBattleLog_ListsTheLostDefencesAndARowTakesRevenge()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            UIManager.inst.OpenDlg("MagicLadder/MagicLadderLogPopup", null, true, true, true);
+            BattleLogPopup log = UIManager.inst.GetDlg<BattleLogPopup>("MagicLadder/MagicLadderLogPopup");
+            // The lost defences tab comes first: one row, the rival who took 300 food and 12 cups.
+            var rows = (System.Collections.Generic.List<MagicLadderBattleLogItemRender>)Member(log, "_renders");
+            Part11ActivitiesTests.RunUntil(() => rows.Count == 1);
+            Assert.Single(rows);
+            Assert.Contains("Rival3001", rows[0]._playerName.text);
+
+            // Revenge opens the march on that rival, for that report.
+            rows[0].OnRevengeBtnClicked();
+            MagicLadderMarchAllocDlg march = UIManager.inst.GetDlg<MagicLadderMarchAllocDlg>("MagicLadder/MagicLadderMarchAllocDlg");
+            var param = (MagicLadderMarchAllocDlg.Parameter)Member(march, "param");
+            Assert.True(param.isRevenge);
+            Assert.Equal(3001, param.rivalUID);
+            Assert.Equal(77, param.reportID);
+            Assert.Equal(300, MagicLadderManager.Instance.revengeResourceData.food);
+        }
+    }
 }

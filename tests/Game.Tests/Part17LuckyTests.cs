@@ -135,9 +135,10 @@ public class Part17LuckyTests
     {
         using (new Part11ActivitiesTests.CitySession())
         {
-            // jackpot:getJackpotInfo of the login: the pot and its last winner (not an earlier login's).
-            JackpotPayload.Instance.CurrentJackpot = 0;
-            Part11ActivitiesTests.RunUntil(() => JackpotPayload.Instance.CurrentJackpot == 120000);
+            // jackpot:getJackpotInfo: the pot and its last winner.
+            bool got = false;
+            JackpotPayload.Instance.RequestServerData((ok, data) => got = ok);
+            Part11ActivitiesTests.RunUntil(() => got);
             // The prefab's reels, their effects and the winner row template.
             JackpotDlg prefab = (AssetManager.Instance.Load("Prefab/UI/Dialogs/Jackpot/JackpotDlg") as GameObject).GetComponent<JackpotDlg>();
             prefab.itemPrefab = AssetManager.Instance.Load("Prefab/UI/Common/JackpotRankSlotRenderer") as GameObject;
@@ -155,13 +156,19 @@ public class Part17LuckyTests
             Assert.Equal("100", dlg.costGoldCount.text);
 
             // A gold play (100 of the 500): the item 5001 once; the first three reels stop on it.
+            JackpotRewardPopup shown = null;
+            System.Action onOpened = () => shown = shown ?? UIManager.inst.GetPopup("Jackpot/JackpotRewardPopup") as JackpotRewardPopup;
+            UIManager.inst.onPopupOpened += onOpened;
             dlg.OnCoinsBetBtnPressed();
-            Part11ActivitiesTests.RunUntil(() => UIManager.inst.GetPopup("Jackpot/JackpotRewardPopup") != null);
-            Assert.Equal(400, PlayerData.inst.userData.currency.gold);
+            Part11ActivitiesTests.RunUntil(() => PlayerData.inst.userData.currency.gold == 400 && !dlg.coinsBetButton.isEnabled);
             Assert.False(dlg.coinsBetButton.isEnabled);
+            Part11ActivitiesTests.RunUntil(() => shown != null);
+            UIManager.inst.onPopupOpened -= onOpened;
+            Assert.NotNull(shown);
             Assert.Equal(new[] { true, true, true, false, false }, System.Array.ConvertAll(dlg.itemSingleMultiEffect, go => go.activeSelf));
             Assert.True(System.Array.TrueForAll(dlg.itemStopEffect, go => go.activeSelf));
 
+            // Closing the reward collects it.
             UIManager.inst.CloseAllPopup();
             Assert.True(Field<bool>(dlg, "rewardCollected"));
 

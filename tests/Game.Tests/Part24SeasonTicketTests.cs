@@ -51,6 +51,10 @@ public class Part24SeasonTicketTests
     /// <summary>A pool's template sits under the pool in the prefab; a category holds its row template the same way.</summary>
     private static GameObject CategoryTemplate(PrefabPool pool)
     {
+        if (pool.game_Prefab.GetComponent<SeasonTicketChallengeCategoryView>() != null)
+        {
+            return pool.game_Prefab;
+        }
         GameObject category = NGUITools.AddChild(pool.gameObject, Prefab("Prefab/UI/SeasonTicket/SeasonTicketChallengeCategoryView"));
         PrefabPool rows = category.GetComponent<SeasonTicketChallengeCategoryView>().prefabPool;
         rows.game_Prefab = NGUITools.AddChild(rows.gameObject, Prefab("Prefab/UI/SeasonTicket/SeasonTicketChallengeItem"));

@@ -153,4 +153,39 @@ public class Part28EventsTests
             TestGame.FreshConfig();
         }
     }
+
+    [Fact]
+    public void FestivalVisit_TheGoldBoxNpcShowsItsVisitsLeftSpiritCostAndRewards()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            try
+            {
+                // The NPC (festival_visit 1, of the gold box's drop row 1): 3 visits a day for 10 spirit; 2 tokens and one more reward.
+                ConfigManager.inst.DB_FestivalVisit.BuildDB(Utils.Json2Object("{\"1\":{\"id\":\"visit_gold\",\"daily_times\":3,\"cost_energy\":10," +
+                    "\"special_item_group\":1,\"special_item_reward_value\":2,\"reward_display_image_1\":\"icon_a\",\"reward_display_name_1\":\"name_a\"}}", true));
+                PVPMapData.MapData.UpdateTiles(Utils.Json2Object("[{\"k\":1,\"x\":10,\"y\":20,\"type\":\"EventVisitNPC\",\"resource_id\":1}]", true));
+                // Visited once today; the hero has 5 spirit.
+                DBManager.inst.UpdateDatas(Utils.Json2Object("{\"hero\":{\"uid\":" + PlayerData.inst.cityId + ",\"spirit\":5}," +
+                    "\"stats\":[{\"name\":\"visit_npc_daily_times@id=1\",\"count\":1,\"mtime\":" + NetServerTime.inst.ServerTimestamp + "}]}", true), 0);
+                FestivalVisitDlg prefab = (AssetManager.Instance.Load("Prefab/UI/Dialogs/FestivalVisitDlg") as GameObject).GetComponent<FestivalVisitDlg>();
+                prefab.rewardPrefabPool.game_Prefab = UnityEngine.Object.Instantiate(AssetManager.Instance.Load("Prefab/UI/Common/ItemStaticInfoComponent") as GameObject);
+
+                UIManager.inst.OpenDlg("FestivalVisitDlg", new FestivalVisitDlg.Parameter { coordinate = new Coordinate(1, 10, 20) }, true, true, true);
+                FestivalVisitDlg dlg = UIManager.inst.GetDlg<FestivalVisitDlg>("FestivalVisitDlg");
+                Assert.True(dlg.spiritObj.activeSelf);
+                Assert.Equal("2", dlg.leftCount.text);
+                Assert.Equal("10", dlg.itemCost.text);
+                Assert.Equal(Color.red, dlg.itemCost.color);
+                Assert.False(dlg.attackBt.isEnabled);
+                var rewards = new System.Collections.Generic.List<ItemStaticInfoComponent>();
+                dlg.rewardPrefabPool.GetAllSpawnList(ref rewards);
+                Assert.Equal("name_a", System.Linq.Enumerable.Last(rewards, r => r.gameObject.activeSelf).nameLabel.text);
+            }
+            finally
+            {
+                TestGame.FreshConfig();
+            }
+        }
+    }
 }
