@@ -207,6 +207,8 @@ public class Part13TasksTutorialTests : IDisposable
     {
         using (new Part11ActivitiesTests.CitySession())
         {
+            // No place kept from an earlier opening.
+            TutorialHelperPayload.Instance.CacheHelperPopupCacheData(new TutorialHelperPayload.TutorialHelperPopupCacheData());
             TutorialHelperHUD hud = UIManager.inst.publicHUD.tutorialHelperHUD;
             // No group quest left: the entrance shows.
             Assert.True(Field<GameObject>(hud, "_root").activeSelf);
@@ -267,6 +269,24 @@ public class Part13TasksTutorialTests : IDisposable
             Part11ActivitiesTests.RunUntil(() => UIManager.inst.IsPopupExist("SuperLogin/SuperLoginThreeYearPopup"));
             Assert.True(UIManager.inst.IsPopupExist("SuperLogin/SuperLoginThreeYearPopup"));
             UIManager.inst.CloseAllPopup();
+        }
+    }
+
+    [Fact]
+    public void DailyTaskPopup_OpensFromTheButtonAndShowsTheWaitingTimerChest()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            var button = ((GameObject)UnityEngine.Object.Instantiate(AssetManager.Instance.HandyLoad("Prefab/UI/Huds/DailyTaskBtn", typeof(GameObject)))).GetComponent<DailyTaskBtn>();
+            button.Init();
+            button.OnClick();
+            var popup = Assert.IsType<DailyTaskPopup>(UIManager.inst.GetTopController());
+            // The timer chest's next time has passed: the gift row shows it.
+            Assert.True(popup.popupView.giftTask.m_giftObj.activeSelf);
+            Assert.True(popup.popupView.giftTask.gameObject.activeSelf);
+            popup.ClosePopupEventHandler();
+            Assert.False(UIManager.inst.IsPopupExist("DailyTaskPopup"));
+            button.Dispose();
         }
     }
 }
