@@ -13,7 +13,7 @@ public class AlliancePveActivityUIData : ActivityBaseUIData
 	private Dictionary<string,string> param = new Dictionary<string, string>();
 	public AlliancePveActivityUIData ():base()
 	{
-
+		Data = ActivityManager.Instance.alliancePveData;
 	}
 
     protected AlliancePveActivityData AlliancePveData { get { return Data as AlliancePveActivityData; } }

@@ -664,6 +664,11 @@ public class InitUserDataState : LoadBaseState
                 AnniversaryIapPayload.Instance.SetTimeFromServer(preload["annv_conf"] as Hashtable);
             }
 
+            if (preload.ContainsKey("back_flow") && preload["back_flow"] != null)
+            {
+                BackFlowManager.Instance.Decode(preload["back_flow"]);
+            }
+
             if (PlayerData.inst.userData != null)
             {
                 AccountManager.Instance.KingdomID = PlayerData.inst.userData.world_id;

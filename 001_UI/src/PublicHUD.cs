@@ -139,10 +139,6 @@ public class PublicHUD : MonoBehaviour
         var go = NGUITools.AddChild(anchor.gameObject, prefab);
         go.name = detail.HUDClassName;
         _entrances.Add(go);
-        // The entrance prefab's button calls its OnEntranceClicked, where the class has one.
-        var onClick = type.GetMethod("OnEntranceClicked", Type.EmptyTypes);
-        if (onClick != null)
-            UIEventListener.Get(go).onClick = g => onClick.Invoke(go.GetComponent(type), null);
         var element = go.GetComponent(type) as SimpleContainer.IElement;
         if (element != null)
             anchor.RegisterElement(element);

@@ -101,7 +101,7 @@ public class Part12CityTests : IDisposable
         BuildingHintPopup popup = UIManager.inst.GetPopup("BuildingHintPopup") as BuildingHintPopup;
         Assert.NotNull(popup);
         Assert.Equal("idle_barracks_1", popup.LB_description.text);
-        popup.OnClickPanel();
+        UICamera.Click(popup.transform.Find("panel").gameObject);
         Assert.Equal("idle_barracks_2", popup.LB_description.text);
     }
 

@@ -277,6 +277,23 @@ public class Part13TasksTutorialTests : IDisposable
     {
         using (new Part11ActivitiesTests.CitySession())
         {
+            // The first level of the troop buildings the popup lists (none built yet).
+            ConfigBuilding buildings = ConfigManager.inst.DB_Building;
+            buildings.Clear();
+            buildings.BuildDB(Utils.Json2Object("{\"11\":{\"id\":\"barracks_1\",\"type\":\"barracks\",\"level\":1}," +
+                "\"12\":{\"id\":\"stables_1\",\"type\":\"stables\",\"level\":1},\"13\":{\"id\":\"range_1\",\"type\":\"range\",\"level\":1}," +
+                "\"14\":{\"id\":\"workshop_1\",\"type\":\"workshop\",\"level\":1},\"15\":{\"id\":\"university_1\",\"type\":\"university\",\"level\":1}}", true));
+            // The popup's prefab holds five march rows.
+            var prefab = (GameObject)AssetManager.Instance.HandyLoad("Prefab/UI/Popups/DailyTaskPopup", typeof(GameObject));
+            DailyTaskMarch march = prefab.GetComponent<DailyTaskPopup>().popupView.marchTask;
+            march.marchItems = new DailyTaskMarchItem[5];
+            for (int i = 0; i < 5; i++)
+            {
+                march.marchItems[i] = ((GameObject)UnityEngine.Object.Instantiate(AssetManager.Instance.HandyLoad("Prefab/UI/DailyTaskMarchItem", typeof(GameObject)))).GetComponent<DailyTaskMarchItem>();
+                march.marchItems[i].transform.parent = march.transform;
+            }
+            // The energy row reads the hero's row under the city's id.
+            DBManager.inst.UpdateDatas(Utils.Json2Object("{\"hero\":[{\"uid\":" + PlayerData.inst.cityId + ",\"spirit\":10}]}", true), 0);
             var button = ((GameObject)UnityEngine.Object.Instantiate(AssetManager.Instance.HandyLoad("Prefab/UI/Huds/DailyTaskBtn", typeof(GameObject)))).GetComponent<DailyTaskBtn>();
             button.Init();
             button.OnClick();
@@ -287,6 +304,8 @@ public class Part13TasksTutorialTests : IDisposable
             popup.ClosePopupEventHandler();
             Assert.False(UIManager.inst.IsPopupExist("DailyTaskPopup"));
             button.Dispose();
+            buildings.Clear();
+            buildings.BuildDB(new Hashtable());
         }
     }
 }

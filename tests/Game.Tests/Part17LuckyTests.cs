@@ -81,7 +81,7 @@ public class Part17LuckyTests
             Part11ActivitiesTests.RunUntil(() => hud.Visible, 3);
             Assert.True(hud.Visible);
 
-            UICamera.Click(entrance);
+            UICamera.Click(hud.rootNode);
             LuckyCardDlg dlg = UIManager.inst.GetDlg<LuckyCardDlg>("LuckyCard/LuckyCardDlg");
             BuildBoard(dlg);
             // getUserData: the board before the start, the start button shown.
@@ -90,7 +90,7 @@ public class Part17LuckyTests
             Assert.True(Field<UIButton>(dlg, "_buttonStart").gameObject.activeSelf);
             Assert.Equal("3", Field<UILabel>(dlg, "_labelPropCount").text);
 
-            dlg.OnStartClick();
+            UICamera.Click(Field<UIButton>(dlg, "_buttonStart").gameObject);
             Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapLuckyCard.Get().State == IapLuckyCardData.ActivityState.STARTED);
             PlayerLoop.Tick(0.02f);
             Assert.False(Field<UIButton>(dlg, "_buttonStart").gameObject.activeSelf);
@@ -112,10 +112,10 @@ public class Part17LuckyTests
             UIManager.inst.CloseAllPopup();
 
             // One free reset left: the started board asks first, then resets.
-            dlg.OnResetClick();
+            UICamera.Click(Field<UIButton>(dlg, "_buttonResetFree").gameObject);
             LuckyCardResetPopup confirm = UIManager.inst.GetPopup("LuckyCard/LuckyCardResetPopup") as LuckyCardResetPopup;
             Assert.True(Field<UIButton>(confirm, "_buttonResetFree").gameObject.activeSelf);
-            confirm.OnResetClick();
+            UICamera.Click(Field<UIButton>(confirm, "_buttonResetFree").gameObject);
             Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapLuckyCard.Get().State == IapLuckyCardData.ActivityState.UNSTART);
             Assert.False(LuckyCardManager.Instance.IsResetFree);
             Assert.Equal(1, LuckyCardManager.Instance.CurStep);
@@ -159,7 +159,7 @@ public class Part17LuckyTests
             JackpotRewardPopup shown = null;
             System.Action onOpened = () => shown = shown ?? UIManager.inst.GetPopup("Jackpot/JackpotRewardPopup") as JackpotRewardPopup;
             UIManager.inst.onPopupOpened += onOpened;
-            dlg.OnCoinsBetBtnPressed();
+            UICamera.Click(dlg.coinsBetButton.gameObject);
             Part11ActivitiesTests.RunUntil(() => PlayerData.inst.userData.currency.gold == 400 && !dlg.coinsBetButton.isEnabled);
             Assert.False(dlg.coinsBetButton.isEnabled);
             Part11ActivitiesTests.RunUntil(() => shown != null);
