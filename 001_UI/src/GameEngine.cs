@@ -118,6 +118,7 @@ public class GameEngine : MonoBehaviour
             SingleRebateManager.Instance.Dispose();
             CMSManager.Instance.Dispose();
             JackpotPayload.Instance.Dispose();
+            BuildingHintManager.Instance.Dispose();
             Instance = null;
         }
     }

@@ -18,6 +18,8 @@ public class PublicHUD : MonoBehaviour
     public HeroMiniDlg heroMiniDlg;
     public ActivityCenterHud activityCenterHud;
     public Alliance1v1EntryButtonHud alliance1v1EntryButtonHud;
+    public AllianceChestHud allianceChestHud;
+    public PersonalChestHud personalChestHud;
     public TutorialHelperHUD tutorialHelperHUD;
 
     public SimpleContainer leftAnchor;
@@ -121,6 +123,16 @@ public class PublicHUD : MonoBehaviour
         {
             leftAnchor.RegisterElement(alliance1v1EntryButtonHud);
             UIEventListener.Get(alliance1v1EntryButtonHud.gameObject).onClick = go => alliance1v1EntryButtonHud.OnButtonClicked();
+        }
+        if (allianceChestHud != null)
+        {
+            leftAnchor.RegisterElement(allianceChestHud);
+            UIEventListener.Get(allianceChestHud.gameObject).onClick = go => allianceChestHud.OnButtonChestLibraryClicked();
+        }
+        if (personalChestHud != null)
+        {
+            leftAnchor.RegisterElement(personalChestHud);
+            UIEventListener.Get(personalChestHud.gameObject).onClick = go => personalChestHud.OnButtonPersonalChestClicked();
         }
         leftAnchor.Initialize();
         rightAnchor.Initialize();
