@@ -127,6 +127,23 @@ public class Part09AllianceTests : IDisposable
     }
 
     [Fact]
+    public void AlliancePve_TheActivityCenterListsTheInvasionWhileItRuns()
+    {
+        ActivityManager.Instance.alliancePveData.Decode((Hashtable)Utils.Json2Object(
+            "{\"activity\":{\"showTime\":" + (Now - 200) + ",\"startTime\":" + (Now - 100) + ",\"endTime\":" + (Now + 100) + "}}", true));
+        try
+        {
+            ActivityBaseUIData row = CalendarMainDlg.GetActivityUIDatas().Find(d => d is AlliancePveActivityUIData);
+            Assert.NotNull(row);
+            Assert.Equal(Now + 100, row.EndTime);
+        }
+        finally
+        {
+            ActivityManager.Instance.alliancePveData.Decode((Hashtable)Utils.Json2Object("{\"activity\":{}}", true));
+        }
+    }
+
+    [Fact]
     public void PrestigeHuds_OnlyTheReturningPlayerSeesTheReturnButton()
     {
         GloryCallbackActivityPayload.Instance.Decode((Hashtable)Utils.Json2Object(string.Format(

@@ -82,7 +82,7 @@ public class Part10ArtifactsTests : IDisposable
     [Fact]
     public void MainScreenCraftsTheLearnedArtifactAndWearsItInTheSlot()
     {
-        using (var session = new Session())
+        using (var session = new TestGame.Session())
         {
             UseTables();
             Apply("{\"stats\":[{\"name\":\"avalon_artifact_learned@id=7101\",\"count\":1}],\"item\":[{\"item_id\":7111,\"uid\":1001,\"quantity\":2}]}");
@@ -112,7 +112,7 @@ public class Part10ArtifactsTests : IDisposable
     [Fact]
     public void MainScreenActivatesABlueprintWithItsScroll()
     {
-        using (var session = new Session())
+        using (var session = new TestGame.Session())
         {
             UseTables();
             Apply("{\"item\":[{\"item_id\":7110,\"uid\":1001,\"quantity\":1}]}");
@@ -134,7 +134,7 @@ public class Part10ArtifactsTests : IDisposable
     [Fact]
     public void CraftingWithoutTheMaterialsSaysWhatIsMissing()
     {
-        using (new Session())
+        using (new TestGame.Session())
         {
             UseTables();
             Apply("{\"stats\":[{\"name\":\"avalon_artifact_learned@id=7101\",\"count\":1}],\"item\":[{\"item_id\":7111,\"uid\":1001,\"quantity\":1}]}");
@@ -151,7 +151,7 @@ public class Part10ArtifactsTests : IDisposable
     [Fact]
     public void TreasuryShowsTheHolyMaterialsAndWearsAnOwnedArtifact()
     {
-        using (var session = new Session())
+        using (var session = new TestGame.Session())
         {
             UseTables();
             Apply("{\"item\":[{\"item_id\":7101,\"uid\":1001,\"quantity\":1},{\"item_id\":7111,\"uid\":1001,\"quantity\":1200}," +
@@ -185,7 +185,7 @@ public class Part10ArtifactsTests : IDisposable
     [Fact]
     public void HandbookListsEachCategorysArtifactsWithTheirSlot()
     {
-        using (new Session())
+        using (new TestGame.Session())
         {
             UseTables();
             UseTable(ConfigManager.inst.DB_GemHandbookSort, "{\"1\":{\"id\":\"hs_1\",\"slot_type\":\"avalon_artifacts\",\"priority\":1,\"name\":\"blades\"}}");
@@ -206,66 +206,5 @@ public class Part10ArtifactsTests : IDisposable
     private static object Field(object target, string name)
     {
         return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-    }
-
-    private sealed class Session : IDisposable
-    {
-        private readonly GameServer.Server _server;
-        private readonly string _dataDir;
-        private readonly string _repoData = RepoData();
-
-        public Session()
-        {
-            TestGame.Reset();
-            _dataDir = Path.Combine(Path.GetTempPath(), "artifacts-tests-" + Guid.NewGuid().ToString("N"));
-            CopyDir(_repoData, _dataDir);
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            _server = new GameServer.Server(JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "server.json"))), _dataDir);
-            _server.Start(port);
-            var settings = JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "AppSetting.json")));
-            settings["server_url"] = "http://127.0.0.1:" + port;
-            File.WriteAllText(Path.Combine(_dataDir, "AppSetting.json"), settings.ToString());
-            Resources.DataFolder = _dataDir;
-            new GameObject("GameEngine").AddComponent<GameEngine>();
-            RunUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.CityMode);
-        }
-
-        public void RunUntil(Func<bool> done, double seconds = 20)
-        {
-            DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-            while (!done() && DateTime.UtcNow < end)
-            {
-                PlayerLoop.Tick(0.02f);
-                System.Threading.Thread.Sleep(5);
-            }
-        }
-
-        public void Dispose()
-        {
-            UnityEngine.Object.Destroy(GameEngine.Instance.gameObject);
-            UIManager.inst.CloseDlg();
-            UIManager.inst.CloseAllPopup();
-            PlayerLoop.Tick(0.02f);
-            _server.Stop();
-            Resources.DataFolder = _repoData;
-            Directory.Delete(_dataDir, true);
-        }
-
-        private static string RepoData([CallerFilePath] string here = "")
-        {
-            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "..", "data"));
-        }
-
-        private static void CopyDir(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string file in Directory.GetFiles(from))
-                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
-            foreach (string dir in Directory.GetDirectories(from))
-                CopyDir(dir, Path.Combine(to, Path.GetFileName(dir)));
-        }
     }
 }

@@ -67,7 +67,7 @@ public class Part15EquipmentTests : IDisposable
     [Fact]
     public void DecomposeShowsWhatThePieceGivesBackAndSendsTheDisassemble()
     {
-        using (var session = new Session())
+        using (var session = new TestGame.Session())
         {
             Apply("{\"gem\":[{\"gem_id\":801,\"uid\":1001,\"config_id\":1,\"level\":1,\"quantity\":1,\"slot_type\":3,\"inlaid\":true}]," +
                 "\"inventory\":[{\"item_id\":5001,\"uid\":1001,\"internal_id\":101,\"enhanced\":1,\"inlaid_gems\":{\"1\":801}}]}");
@@ -222,7 +222,7 @@ public class Part15EquipmentTests : IDisposable
     [Fact]
     public void LordEquipmentShowsThePieceAndEnhancesItAtTheForge()
     {
-        using (var session = new Session())
+        using (var session = new TestGame.Session())
         {
             // Enhancing needs a forge; the next level costs nothing here.
             UseTable(ConfigManager.inst.DB_Building, "{\"90\":{\"id\":\"forge_1\",\"type\":\"forge\",\"type_id\":9,\"level\":1}}");
@@ -260,7 +260,7 @@ public class Part15EquipmentTests : IDisposable
     [Fact]
     public void PolishShowsThePiecesPropertyAndSendsTheRefine()
     {
-        using (var session = new Session())
+        using (var session = new TestGame.Session())
         {
             // The sword at its top enhance level, one attack property (group 1, level 0 of 5), one
             // polish stone a refine.
@@ -331,65 +331,5 @@ public class Part15EquipmentTests : IDisposable
 
         Assert.Equal("toast_no_forge_build", UIManager.inst.toast.label.text);
         Assert.Equal(0, DBManager.inst.GetInventory(BagType.Hero).GetMyItemByItemID(5101).enhanced);
-    }
-
-    private sealed class Session : IDisposable
-    {
-        private readonly GameServer.Server _server;
-        private readonly string _dataDir;
-        private readonly string _repoData = RepoData();
-
-        public Session()
-        {
-            TestGame.Reset();
-            _dataDir = Path.Combine(Path.GetTempPath(), "equip-tests-" + Guid.NewGuid().ToString("N"));
-            CopyDir(_repoData, _dataDir);
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            _server = new GameServer.Server(JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "server.json"))), _dataDir);
-            _server.Start(port);
-            var settings = JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "AppSetting.json")));
-            settings["server_url"] = "http://127.0.0.1:" + port;
-            File.WriteAllText(Path.Combine(_dataDir, "AppSetting.json"), settings.ToString());
-            Resources.DataFolder = _dataDir;
-            new GameObject("GameEngine").AddComponent<GameEngine>();
-            RunUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.CityMode);
-        }
-
-        public void RunUntil(Func<bool> done, double seconds = 20)
-        {
-            DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-            while (!done() && DateTime.UtcNow < end)
-            {
-                PlayerLoop.Tick(0.02f);
-                System.Threading.Thread.Sleep(5);
-            }
-        }
-
-        public void Dispose()
-        {
-            UnityEngine.Object.Destroy(GameEngine.Instance.gameObject);
-            UIManager.inst.CloseAllPopup();
-            PlayerLoop.Tick(0.02f);
-            _server.Stop();
-            Resources.DataFolder = _repoData;
-            Directory.Delete(_dataDir, true);
-        }
-
-        private static string RepoData([CallerFilePath] string here = "")
-        {
-            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "..", "data"));
-        }
-
-        private static void CopyDir(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string file in Directory.GetFiles(from))
-                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
-            foreach (string dir in Directory.GetDirectories(from))
-                CopyDir(dir, Path.Combine(to, Path.GetFileName(dir)));
-        }
     }
 }

@@ -78,7 +78,7 @@ public class Part25GemsTests : IDisposable
     [Fact]
     public void RepositorySetsTheChosenGemInTheSlotAndTakesItOut()
     {
-        using (var session = new Session())
+        using (var session = new TestGame.Session())
         {
             UseTables();
             ApplyPieceAndGems();
@@ -122,7 +122,7 @@ public class Part25GemsTests : IDisposable
     [Fact]
     public void SmeltChoosesAllShowsThePurityAndSendsTheGems()
     {
-        using (var session = new Session())
+        using (var session = new TestGame.Session())
         {
             UseTables();
             Apply("{\"gem\":[" + Gem(812, 1, 10, 1, false) + "," + Gem(814, 2, 0, 2, false) + "]}");
@@ -237,7 +237,7 @@ public class Part25GemsTests : IDisposable
     [Fact]
     public void EmblemScreenShowsTheSkillBarAndSetsTheEmblemInTheSlot()
     {
-        using (var session = new Session())
+        using (var session = new TestGame.Session())
         {
             UseDragonTables();
             // The prefab's eight skill bar slots and four tab red points.
@@ -277,66 +277,5 @@ public class Part25GemsTests : IDisposable
         Assert.Equal(5, ConfigManager.inst.DB_ConfigDragon.GetSlotUnlockLevel(2));
         // An empty open slot with a blade at hand calls for attention.
         Assert.True(DragonEmblemManager.Instance.DragonEmblemRedPoint("attack"));
-    }
-
-    private sealed class Session : IDisposable
-    {
-        private readonly GameServer.Server _server;
-        private readonly string _dataDir;
-        private readonly string _repoData = RepoData();
-
-        public Session()
-        {
-            TestGame.Reset();
-            _dataDir = Path.Combine(Path.GetTempPath(), "gems-tests-" + Guid.NewGuid().ToString("N"));
-            CopyDir(_repoData, _dataDir);
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            _server = new GameServer.Server(JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "server.json"))), _dataDir);
-            _server.Start(port);
-            var settings = JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "AppSetting.json")));
-            settings["server_url"] = "http://127.0.0.1:" + port;
-            File.WriteAllText(Path.Combine(_dataDir, "AppSetting.json"), settings.ToString());
-            Resources.DataFolder = _dataDir;
-            new GameObject("GameEngine").AddComponent<GameEngine>();
-            RunUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.CityMode);
-        }
-
-        public void RunUntil(Func<bool> done, double seconds = 20)
-        {
-            DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-            while (!done() && DateTime.UtcNow < end)
-            {
-                PlayerLoop.Tick(0.02f);
-                System.Threading.Thread.Sleep(5);
-            }
-        }
-
-        public void Dispose()
-        {
-            UnityEngine.Object.Destroy(GameEngine.Instance.gameObject);
-            UIManager.inst.CloseDlg();
-            UIManager.inst.CloseAllPopup();
-            PlayerLoop.Tick(0.02f);
-            _server.Stop();
-            Resources.DataFolder = _repoData;
-            Directory.Delete(_dataDir, true);
-        }
-
-        private static string RepoData([CallerFilePath] string here = "")
-        {
-            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "..", "data"));
-        }
-
-        private static void CopyDir(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string file in Directory.GetFiles(from))
-                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
-            foreach (string dir in Directory.GetDirectories(from))
-                CopyDir(dir, Path.Combine(to, Path.GetFileName(dir)));
-        }
     }
 }

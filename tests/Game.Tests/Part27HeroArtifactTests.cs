@@ -70,7 +70,7 @@ public class Part27HeroArtifactTests : IDisposable
     [Fact]
     public void MakeSendsTheRequestAndShowsTheMadeArtifact()
     {
-        using (var session = new Session())
+        using (var session = new TestGame.Session())
         {
             UseTables();
             Apply("{\"item\":[{\"item_id\":9101,\"uid\":1001,\"quantity\":2}]}");
@@ -89,7 +89,7 @@ public class Part27HeroArtifactTests : IDisposable
     [Fact]
     public void EnhanceFromTheBagSendsTheRequestAndShowsTheNextStage()
     {
-        using (var session = new Session())
+        using (var session = new TestGame.Session())
         {
             UseTables();
             Apply("{\"item\":[{\"item_id\":9201,\"uid\":1001,\"quantity\":1},{\"item_id\":9101,\"uid\":1001,\"quantity\":3}]}");
@@ -113,7 +113,7 @@ public class Part27HeroArtifactTests : IDisposable
     [Fact]
     public void DecomposeFromTheBagSendsTheRequestAndEmptiesTheBag()
     {
-        using (var session = new Session())
+        using (var session = new TestGame.Session())
         {
             UseTables();
             Apply("{\"item\":[{\"item_id\":9201,\"uid\":1001,\"quantity\":1}]}");
@@ -135,7 +135,7 @@ public class Part27HeroArtifactTests : IDisposable
     [Fact]
     public void EquipNeedsAHeroOnThePositionThenShowsTheChange()
     {
-        using (var session = new Session())
+        using (var session = new TestGame.Session())
         {
             UseTables();
             Apply("{\"item\":[{\"item_id\":9201,\"uid\":1001,\"quantity\":1}]}");
@@ -157,67 +157,4 @@ public class Part27HeroArtifactTests : IDisposable
     }
 
     /// <summary>Logs in against a stand-in serving data/server.json.</summary>
-    private sealed class Session : IDisposable
-    {
-        private readonly GameServer.Server _server;
-        private readonly string _dataDir;
-        private readonly string _repoData = RepoData();
-
-        public Session()
-        {
-            TestGame.Reset();
-            _dataDir = Path.Combine(Path.GetTempPath(), "heroart-tests-" + Guid.NewGuid().ToString("N"));
-            CopyDir(_repoData, _dataDir);
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            _server = new GameServer.Server(JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "server.json"))), _dataDir);
-            _server.Start(port);
-            var settings = JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "AppSetting.json")));
-            settings["server_url"] = "http://127.0.0.1:" + port;
-            File.WriteAllText(Path.Combine(_dataDir, "AppSetting.json"), settings.ToString());
-            Resources.DataFolder = _dataDir;
-            new GameObject("GameEngine").AddComponent<GameEngine>();
-            RunUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.CityMode);
-        }
-
-        public void RunUntil(Func<bool> done, double seconds = 20)
-        {
-            DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-            while (!done() && DateTime.UtcNow < end)
-            {
-                PlayerLoop.Tick(0.02f);
-                System.Threading.Thread.Sleep(5);
-            }
-        }
-
-        public void Dispose()
-        {
-            UnityEngine.Object.Destroy(GameEngine.Instance.gameObject);
-            UIManager.inst.CloseAllPopup();
-            while (UIManager.inst.GetTopController() is Dialog)
-            {
-                UIManager.inst.CloseDlg();
-            }
-            PlayerLoop.Tick(0.02f);
-            _server.Stop();
-            Resources.DataFolder = _repoData;
-            Directory.Delete(_dataDir, true);
-        }
-
-        private static string RepoData([CallerFilePath] string here = "")
-        {
-            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "..", "data"));
-        }
-
-        private static void CopyDir(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string file in Directory.GetFiles(from))
-                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
-            foreach (string dir in Directory.GetDirectories(from))
-                CopyDir(dir, Path.Combine(to, Path.GetFileName(dir)));
-        }
-    }
 }

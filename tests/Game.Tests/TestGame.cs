@@ -1,3 +1,8 @@
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using Newtonsoft.Json.Linq;
 using UI;
 using UnityEngine;
 
@@ -81,5 +86,73 @@ internal static class TestGame
         engine.enabled = false;
         engine.CurrentGameMode = mode;
         return engine;
+    }
+
+    /// <summary>
+    /// A logged-in game against the game-server stand-in: a copy of the repo's data folder, the
+    /// stand-in on a free port of this machine, the game pointed at it and run into the city.
+    /// </summary>
+    public sealed class Session : System.IDisposable
+    {
+        private readonly GameServer.Server _server;
+        private readonly string _dataDir;
+        private readonly string _repoData = RepoData();
+
+        public Session()
+        {
+            Reset();
+            _dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));
+            CopyDir(_repoData, _dataDir);
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            _server = new GameServer.Server(JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "server.json"))), _dataDir);
+            _server.Start(port);
+            var settings = JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "AppSetting.json")));
+            settings["server_url"] = "http://127.0.0.1:" + port;
+            File.WriteAllText(Path.Combine(_dataDir, "AppSetting.json"), settings.ToString());
+            Resources.DataFolder = _dataDir;
+            new GameObject("GameEngine").AddComponent<GameEngine>();
+            RunUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.CityMode);
+        }
+
+        public void RunUntil(System.Func<bool> done, double seconds = 20)
+        {
+            System.DateTime end = System.DateTime.UtcNow.AddSeconds(seconds);
+            while (!done() && System.DateTime.UtcNow < end)
+            {
+                PlayerLoop.Tick(0.02f);
+                System.Threading.Thread.Sleep(5);
+            }
+        }
+
+        public void Dispose()
+        {
+            Object.Destroy(GameEngine.Instance.gameObject);
+            UIManager.inst.CloseAllPopup();
+            while (UIManager.inst.GetTopController() is Dialog)
+            {
+                UIManager.inst.CloseDlg();
+            }
+            PlayerLoop.Tick(0.02f);
+            _server.Stop();
+            Resources.DataFolder = _repoData;
+            Directory.Delete(_dataDir, true);
+        }
+
+        private static string RepoData([CallerFilePath] string here = "")
+        {
+            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "..", "data"));
+        }
+
+        private static void CopyDir(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from))
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+            foreach (string dir in Directory.GetDirectories(from))
+                CopyDir(dir, Path.Combine(to, Path.GetFileName(dir)));
+        }
     }
 }
