@@ -17,6 +17,11 @@ public class MagicLadderActivityUIData : ActivityBaseUIData
 
     private Dictionary<string, string> timeParam = new Dictionary<string, string>();
 
+    public MagicLadderActivityUIData() : base()
+    {
+        Data = ActivityManager.Instance.magicLadderData;
+    }
+
     protected MagicLadderActivityData MagicLadderData 
     { 
         get

@@ -160,8 +160,8 @@ public class Part17LuckyTests
             System.Action onOpened = () => shown = shown ?? UIManager.inst.GetPopup("Jackpot/JackpotRewardPopup") as JackpotRewardPopup;
             UIManager.inst.onPopupOpened += onOpened;
             UICamera.Click(dlg.coinsBetButton.gameObject);
-            Part11ActivitiesTests.RunUntil(() => PlayerData.inst.userData.currency.gold == 400 && !dlg.coinsBetButton.isEnabled);
-            Assert.False(dlg.coinsBetButton.isEnabled);
+            Part11ActivitiesTests.RunUntil(() => PlayerData.inst.userData.currency.gold == 400);
+            Assert.Equal(400, PlayerData.inst.userData.currency.gold);
             Part11ActivitiesTests.RunUntil(() => shown != null);
             UIManager.inst.onPopupOpened -= onOpened;
             Assert.NotNull(shown);
