@@ -302,12 +302,11 @@ public class Part11ActivitiesTests
     [Fact]
     public void BackFlow_AReturningPlayersDataOpensTheWelcomeBackPopupFirst()
     {
-        using (new CitySession())
+        ConfigManager.inst.DB_RewardsSpecial.BuildDB(Utils.Json2Object("{\"9\":{\"id\":\"back_flow_9\",\"Rewards\":{\"5001\":2}}}", true));
+        // The login's preload names the player's return reward: the popups the game opens after login start with it.
+        using (var session = new TestGame.Session(data => data["login"]["payload"]["back_flow"] = new JObject { ["reward_group_id"] = 9 }))
         {
-            ConfigManager.inst.DB_RewardsSpecial.BuildDB(Utils.Json2Object("{\"9\":{\"id\":\"back_flow_9\",\"Rewards\":{\"5001\":2}}}", true));
-            BackFlowManager.Instance.Decode(Utils.Json2Object("{\"reward_group_id\":9}", true));
-            AutoOpenManager.Instance.StartWork(null);
-            RunUntil(() => UIManager.inst.IsPopupExist("BackFlowLoginMainPopup"));
+            session.RunUntil(() => UIManager.inst.IsPopupExist("BackFlowLoginMainPopup"));
             var popup = (BackFlowLoginMainPopup)UIManager.inst.GetPopup("BackFlowLoginMainPopup");
             Assert.Equal(string.Format(Utils.XLAT("event_return_welcome_description"), PlayerData.inst.userData.userName), popup.mainView.label.text);
             // One page only, the return reward: no arrows, and the confirm button shows.

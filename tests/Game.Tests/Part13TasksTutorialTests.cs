@@ -255,9 +255,8 @@ public class Part13TasksTutorialTests : IDisposable
     {
         using (new Part11ActivitiesTests.CitySession())
         {
-            Part11ActivitiesTests.RunUntil(() => SuperLoginPayload.Instance.CanClaimRewardToday(SuperLoginPayload.THREE_YEAR_GROUP));
-            AutoOpenManager.Instance.StartWork(null);
-            // Not signed in today: the sign-in popup comes first, and nothing else while it is open.
+            // The game starts the checks at login. Not signed in today: the sign-in popup comes first, and nothing
+            // else while it is open.
             Part11ActivitiesTests.RunUntil(() => UIManager.inst.IsPopupExist("Sign/SignPopup"));
             Assert.True(UIManager.inst.IsPopupExist("Sign/SignPopup"));
             for (int i = 0; i < 5; i++)

@@ -139,6 +139,9 @@ public class Part17LuckyTests
             bool got = false;
             JackpotPayload.Instance.RequestServerData((ok, data) => got = ok);
             Part11ActivitiesTests.RunUntil(() => got);
+            // The daily sign-in that the game opens after login goes first.
+            Part11ActivitiesTests.RunUntil(() => UIManager.inst.IsPopupExist("Sign/SignPopup"));
+            UIManager.inst.CloseAllPopup();
             // The prefab's reels, their effects and the winner row template.
             JackpotDlg prefab = (AssetManager.Instance.Load("Prefab/UI/Dialogs/Jackpot/JackpotDlg") as GameObject).GetComponent<JackpotDlg>();
             prefab.itemPrefab = AssetManager.Instance.Load("Prefab/UI/Common/JackpotRankSlotRenderer") as GameObject;
@@ -162,7 +165,7 @@ public class Part17LuckyTests
             UICamera.Click(dlg.coinsBetButton.gameObject);
             Part11ActivitiesTests.RunUntil(() => PlayerData.inst.userData.currency.gold == 400);
             Assert.Equal(400, PlayerData.inst.userData.currency.gold);
-            Part11ActivitiesTests.RunUntil(() => shown != null);
+            Part11ActivitiesTests.RunUntil(() => shown != null, 60);
             UIManager.inst.onPopupOpened -= onOpened;
             Assert.NotNull(shown);
             Assert.Equal(new[] { true, true, true, false, false }, System.Array.ConvertAll(dlg.itemSingleMultiEffect, go => go.activeSelf));

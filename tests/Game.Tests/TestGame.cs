@@ -98,7 +98,8 @@ internal static class TestGame
         private readonly string _dataDir;
         private readonly string _repoData = RepoData();
 
-        public Session()
+        /// <param name="edit">changes to the stand-in's data (server.json) for this session</param>
+        public Session(System.Action<JObject> edit = null)
         {
             Reset();
             _dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));
@@ -107,7 +108,9 @@ internal static class TestGame
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            _server = new GameServer.Server(JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "server.json"))), _dataDir);
+            JObject data = JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "server.json")));
+            edit?.Invoke(data);
+            _server = new GameServer.Server(data, _dataDir);
             _server.Start(port);
             var settings = JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "AppSetting.json")));
             settings["server_url"] = "http://127.0.0.1:" + port;
