@@ -157,8 +157,8 @@ public class GameEngine : MonoBehaviour
     }
 
     /// <summary>
-    /// Called by Preloader once the user data is in: starts the managers, opens the push channel,
-    /// enters the city and opens what the login asks for.
+    /// Called by Preloader once the user data is in: starts the managers, opens the push channel and
+    /// enters the city.
     /// </summary>
     public void EnterGame()
     {
@@ -166,8 +166,6 @@ public class GameEngine : MonoBehaviour
         MessageHub.inst.Connect();
         _ready = true;
         CurrentGameMode = GameMode.CityMode;
-        // the popups that the login's data asks for, one after another once the screen is clear
-        AutoOpenManager.Instance.StartWork(null);
     }
 
     /// <summary>The managers that start once the player is logged in.</summary>

@@ -176,7 +176,7 @@ namespace Game.Tests
             var box = (MessageBoxWith2Buttons)UIManager.inst.GetPopup("MessageBoxWith2Buttons");
             Assert.Equal("c", box.contentLabel.text);
 
-            UICamera.Click(box.noButton.gameObject);
+            TestGame.Touch(box.noButton.gameObject);
 
             Assert.Equal("no", answer);
             Assert.True(UIManager.inst.IsPopupClear);

@@ -170,7 +170,7 @@ public class Part08Alliance1v1Tests : IDisposable
         entry.UpdateState(); // what its second tick does
         Assert.True(entry.Visible);
         PlayerPrefsEx.SetIntByUid(Alliance1v1ActivityPayload.AVA_HELP_FIRST_TIME_SHOW, 1);
-        UICamera.Click(entry.gameObject);
+        TestGame.Touch(entry.gameObject);
         Assert.NotNull(UI.UIManager.inst.GetDlg<Alliance1v1ActivityMainDlg>("Alliance1v1/Alliance1v1ActivityMainDlg"));
     }
 
@@ -302,7 +302,7 @@ public class Part08Alliance1v1Tests : IDisposable
         var row = NGUITools.AddChild(log.wc.gameObject, AssetManager.Instance.Load("Prefab/UI/Mail/MailListRender") as GameObject);
         log.wc.onInitializeItem(row, 1, -1);
         Assert.Equal(Utils.XLAT("mail_subject_attack_alliance_fight_monster"), row.GetComponent<MailListRender>().subjectLabel.text);
-        UICamera.Click(row);
+        TestGame.Touch(row);
         var report = (Alliance1v1LowMonsterReportPopup)UI.UIManager.inst.GetPopup("Alliance1v1/Alliance1v1LowMonsterReportPopup");
         Assert.Equal("75%", report.hp.text);
         Assert.Equal(0.75f, report.bloodbar.value, 3);

@@ -89,19 +89,19 @@ public class Part10ArtifactsTests : IDisposable
             var dlg = OpenMainDialog();
             var slot = dlg.TransSlotRoot.GetChild(0).GetComponentInChildren<AvalonArtifactSlotComponent>();
 
-            UICamera.Click(slot.gameObject);
+            TestGame.Touch(slot.gameObject);
             // The learned sword is picked first and offered for crafting.
             Assert.Equal(1, AvalonArtifactManager.Instance.CurrentInternalID);
             Assert.Equal("id_forge", dlg.CraftView.LabelButton.text);
 
-            UICamera.Click(dlg.CraftView.ButtonConfirm.gameObject);
+            TestGame.Touch(dlg.CraftView.ButtonConfirm.gameObject);
             session.RunUntil(() => UIManager.inst.GetPopup("AvalonArtifact/AvalonArtifactSuccessPopup") != null);
             var success = (AvalonArtifactSuccessPopup)UIManager.inst.GetPopup("AvalonArtifact/AvalonArtifactSuccessPopup");
             Assert.Equal(1, ItemBag.Instance.GetItemCount(7101));
             Assert.Equal("sword", success.LabelName.text);
             Assert.True(success.ButtonEquip.gameObject.activeSelf);
 
-            UICamera.Click(success.ButtonEquip.gameObject);
+            TestGame.Touch(success.ButtonEquip.gameObject);
             session.RunUntil(() => PlayerData.inst.playerCityData.ArtifactsDic.ContainsKey(1));
             Assert.Equal(7101, PlayerData.inst.playerCityData.ArtifactsDic[1]);
             Assert.Equal("sword", slot.LabelName.text);
@@ -117,13 +117,13 @@ public class Part10ArtifactsTests : IDisposable
             UseTables();
             Apply("{\"item\":[{\"item_id\":7110,\"uid\":1001,\"quantity\":1}]}");
             var dlg = OpenMainDialog();
-            UICamera.Click(dlg.TransSlotRoot.GetChild(0).GetComponentInChildren<AvalonArtifactSlotComponent>().gameObject);
+            TestGame.Touch(dlg.TransSlotRoot.GetChild(0).GetComponentInChildren<AvalonArtifactSlotComponent>().gameObject);
 
-            UICamera.Click(Card(dlg.TreasuryView, 7102, false).gameObject);
+            TestGame.Touch(Card(dlg.TreasuryView, 7102, false).gameObject);
             Assert.Equal("id_activate_button", dlg.CraftView.LabelButton.text);
             Assert.Equal("forge_artifact_blueprint_activate", dlg.LabelTip.text);
 
-            UICamera.Click(dlg.CraftView.ButtonConfirm.gameObject);
+            TestGame.Touch(dlg.CraftView.ButtonConfirm.gameObject);
             session.RunUntil(() => AvalonArtifactManager.Instance.CheckLearned(7102));
             Assert.True(AvalonArtifactManager.Instance.CheckLearned(7102));
             PlayerLoop.Tick(0.02f);
@@ -139,9 +139,9 @@ public class Part10ArtifactsTests : IDisposable
             UseTables();
             Apply("{\"stats\":[{\"name\":\"avalon_artifact_learned@id=7101\",\"count\":1}],\"item\":[{\"item_id\":7111,\"uid\":1001,\"quantity\":1}]}");
             var dlg = OpenMainDialog();
-            UICamera.Click(dlg.TransSlotRoot.GetChild(0).GetComponentInChildren<AvalonArtifactSlotComponent>().gameObject);
+            TestGame.Touch(dlg.TransSlotRoot.GetChild(0).GetComponentInChildren<AvalonArtifactSlotComponent>().gameObject);
 
-            UICamera.Click(dlg.CraftView.ButtonConfirm.gameObject);
+            TestGame.Touch(dlg.CraftView.ButtonConfirm.gameObject);
 
             var popup = (AvalonArtifactNoResPopup)UIManager.inst.GetPopup("AvalonArtifact/AvalonArtifactNoResPopup");
             Assert.Equal("sand 1/2", popup.LabelDesc.text);
@@ -176,7 +176,7 @@ public class Part10ArtifactsTests : IDisposable
             Assert.Equal("sword", tip.LabelName.text);
             Assert.Equal("equipment_storage_equip_button", tip.LabelButton.text);
 
-            UICamera.Click(tip.ButtonEquip.gameObject);
+            TestGame.Touch(tip.ButtonEquip.gameObject);
             session.RunUntil(() => PlayerData.inst.playerCityData.ArtifactsDic.ContainsKey(1));
             Assert.Equal(7101, PlayerData.inst.playerCityData.ArtifactsDic[1]);
         }

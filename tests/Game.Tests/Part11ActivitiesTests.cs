@@ -85,7 +85,7 @@ public class Part11ActivitiesTests
             ActivityCenterHud hud = UIManager.inst.publicHUD.activityCenterHud;
             Assert.True(hud.Visible);
 
-            UICamera.Click(hud.gameObject);
+            TestGame.Touch(hud.gameObject);
             CalendarMainDlg dlg = UIManager.inst.GetDlg<CalendarMainDlg>("Activity/CalendarMainDlg");
             Assert.NotNull(dlg);
             // The login's activity data has the strength prove running: one row for it.
@@ -94,7 +94,7 @@ public class Part11ActivitiesTests
             Assert.NotNull(row);
             Assert.Equal(Utils.XLAT("id_event_opening"), row.stateLabel.text);
 
-            UICamera.Click(row.gameObject);
+            TestGame.Touch(row.gameObject);
             Assert.True(UIManager.inst.IsDlgExist("StrengthProve/StrengthProveDlg"));
         }
     }
@@ -303,9 +303,10 @@ public class Part11ActivitiesTests
     public void BackFlow_AReturningPlayersDataOpensTheWelcomeBackPopupFirst()
     {
         ConfigManager.inst.DB_RewardsSpecial.BuildDB(Utils.Json2Object("{\"9\":{\"id\":\"back_flow_9\",\"Rewards\":{\"5001\":2}}}", true));
-        // The login's preload names the player's return reward: the popups the game opens after login start with it.
+        // The login's preload names the player's return reward: the popups opened after login start with it.
         using (var session = new TestGame.Session(data => data["login"]["payload"]["back_flow"] = new JObject { ["reward_group_id"] = 9 }))
         {
+            AutoOpenManager.Instance.StartWork(null);
             session.RunUntil(() => UIManager.inst.IsPopupExist("BackFlowLoginMainPopup"));
             var popup = (BackFlowLoginMainPopup)UIManager.inst.GetPopup("BackFlowLoginMainPopup");
             Assert.Equal(string.Format(Utils.XLAT("event_return_welcome_description"), PlayerData.inst.userData.userName), popup.mainView.label.text);

@@ -94,14 +94,14 @@ public class Part12CityTests : IDisposable
         // The hinted building goes to the end, so the next check tries the others first.
         Assert.Same(barracks.gameObject, CitadelSystem.inst.GobBuildings[CitadelSystem.inst.GobBuildings.Count - 1]);
 
-        UICamera.Click(hint.gameObject);
+        TestGame.Touch(hint.gameObject);
 
         Assert.Null(CollectionUIManager.Instance.GetCollectionUI(barracks.transform));
         Assert.False(BuildingHintManager.Instance.Hashint);
         BuildingHintPopup popup = UIManager.inst.GetPopup("BuildingHintPopup") as BuildingHintPopup;
         Assert.NotNull(popup);
         Assert.Equal("idle_barracks_1", popup.LB_description.text);
-        UICamera.Click(popup.transform.Find("panel").gameObject);
+        TestGame.Touch(popup.transform.Find("panel").gameObject);
         Assert.Equal("idle_barracks_2", popup.LB_description.text);
     }
 
@@ -272,7 +272,7 @@ public class Part12CityTests : IDisposable
             AvalonArtifactUpgradePopup upgrade = UIManager.inst.GetPopup("AvalonArtifact/AvalonArtifactUpgradePopup") as AvalonArtifactUpgradePopup;
             Assert.NotNull(upgrade);
             Assert.Equal("+1", upgrade.LabelLevelTo.text);
-            UICamera.Click(upgrade.ButtonUpgrade.gameObject);
+            TestGame.Touch(upgrade.ButtonUpgrade.gameObject);
             session.RunUntil(() => UIManager.inst.GetPopup("AvalonArtifact/AvalonArtifactSuccessPopup") != null);
             Assert.Equal(9302, BuildingStatueManager.Instance.GetStatueInfoByBuildingID(2).itemID);
             // The dialog stays on the building's statue, now the next level.

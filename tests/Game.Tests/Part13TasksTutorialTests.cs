@@ -112,7 +112,7 @@ public class Part13TasksTutorialTests : IDisposable
         Assert.NotNull(HintUnder(questBtn));
         Assert.IsType<TinyAssistantHUDTask>(TinyAssistantProxy.Instance.CurrentTask);
 
-        UICamera.Click(questBtn);
+        TestGame.Touch(questBtn);
         PlayerLoop.Tick(0.02f);
 
         Assert.Null(HintUnder(questBtn));
@@ -120,7 +120,7 @@ public class Part13TasksTutorialTests : IDisposable
         Assert.NotNull(npc);
         Assert.Equal("npc_line_1", npc.content.text);
 
-        UICamera.Click(npc.gameObject);
+        TestGame.Touch(npc.gameObject);
 
         Assert.False(UIManager.inst.IsPopupExist("GroupQuest/NpcDialogPopup"));
         Assert.False(TinyAssistantProxy.Instance.IsRunning);
@@ -223,7 +223,7 @@ public class Part13TasksTutorialTests : IDisposable
             Assert.Single(slots);
             Assert.Equal("([fe3f3f]2[-]/5)", Field<UILabel>(slots[0], "_progress").text);
             UILabel queues = Array.Find(popup.GetComponentsInChildren<UILabel>(false), l => l.text == Utils.XLAT("tutorial_helper_sort_queues"));
-            UICamera.Click(queues.gameObject);
+            TestGame.Touch(queues.gameObject);
             Assert.Equal(3, popup.GetComponentsInChildren<TutorialHelperContentSubSlot>(false).Length);
 
             slots[0].OnGotoClick();
@@ -255,8 +255,9 @@ public class Part13TasksTutorialTests : IDisposable
     {
         using (new Part11ActivitiesTests.CitySession())
         {
-            // The game starts the checks at login. Not signed in today: the sign-in popup comes first, and nothing
-            // else while it is open.
+            Part11ActivitiesTests.RunUntil(() => SuperLoginPayload.Instance.CanClaimRewardToday(SuperLoginPayload.THREE_YEAR_GROUP));
+            AutoOpenManager.Instance.StartWork(null);
+            // Not signed in today: the sign-in popup comes first, and nothing else while it is open.
             Part11ActivitiesTests.RunUntil(() => UIManager.inst.IsPopupExist("Sign/SignPopup"));
             Assert.True(UIManager.inst.IsPopupExist("Sign/SignPopup"));
             for (int i = 0; i < 5; i++)

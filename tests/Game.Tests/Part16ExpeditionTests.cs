@@ -249,6 +249,20 @@ public class Part16ExpeditionTests
     }
 
     [Fact]
+    public void MagicLadder_TheActivityCenterListsTheLoginsLadderAndItsRowOpensIt()
+    {
+        using (new Part11ActivitiesTests.CitySession())
+        {
+            // The login's "magic_ladder" activity gives the row its times; a touch opens the ladder.
+            ActivityBaseUIData row = CalendarMainDlg.GetActivityUIDatas().Find(d => d is MagicLadderActivityUIData);
+            Assert.NotNull(row);
+            Assert.Equal(2000000000, row.EndTime);
+            row.DisplayActivityDetail();
+            Assert.NotNull(UIManager.inst.GetDlg<MagicLadderMainDlg>("MagicLadder/MagicLadderMainDlg"));
+        }
+    }
+
+    [Fact]
     public void MagicLadderRob_PlaysTheAttackShowAndRemembersTheLineup()
     {
         using (new Part11ActivitiesTests.CitySession())

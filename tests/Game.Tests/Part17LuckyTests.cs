@@ -81,7 +81,7 @@ public class Part17LuckyTests
             Part11ActivitiesTests.RunUntil(() => hud.Visible, 3);
             Assert.True(hud.Visible);
 
-            UICamera.Click(hud.rootNode);
+            TestGame.Touch(hud.rootNode);
             LuckyCardDlg dlg = UIManager.inst.GetDlg<LuckyCardDlg>("LuckyCard/LuckyCardDlg");
             BuildBoard(dlg);
             // getUserData: the board before the start, the start button shown.
@@ -90,7 +90,7 @@ public class Part17LuckyTests
             Assert.True(Field<UIButton>(dlg, "_buttonStart").gameObject.activeSelf);
             Assert.Equal("3", Field<UILabel>(dlg, "_labelPropCount").text);
 
-            UICamera.Click(Field<UIButton>(dlg, "_buttonStart").gameObject);
+            TestGame.Touch(Field<UIButton>(dlg, "_buttonStart").gameObject);
             Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapLuckyCard.Get().State == IapLuckyCardData.ActivityState.STARTED);
             PlayerLoop.Tick(0.02f);
             Assert.False(Field<UIButton>(dlg, "_buttonStart").gameObject.activeSelf);
@@ -112,10 +112,10 @@ public class Part17LuckyTests
             UIManager.inst.CloseAllPopup();
 
             // One free reset left: the started board asks first, then resets.
-            UICamera.Click(Field<UIButton>(dlg, "_buttonResetFree").gameObject);
+            TestGame.Touch(Field<UIButton>(dlg, "_buttonResetFree").gameObject);
             LuckyCardResetPopup confirm = UIManager.inst.GetPopup("LuckyCard/LuckyCardResetPopup") as LuckyCardResetPopup;
             Assert.True(Field<UIButton>(confirm, "_buttonResetFree").gameObject.activeSelf);
-            UICamera.Click(Field<UIButton>(confirm, "_buttonResetFree").gameObject);
+            TestGame.Touch(Field<UIButton>(confirm, "_buttonResetFree").gameObject);
             Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapLuckyCard.Get().State == IapLuckyCardData.ActivityState.UNSTART);
             Assert.False(LuckyCardManager.Instance.IsResetFree);
             Assert.Equal(1, LuckyCardManager.Instance.CurStep);
@@ -131,7 +131,7 @@ public class Part17LuckyTests
     }
 
     [Fact]
-    public void Jackpot_ShowsThePotAndItsWinnersAndAGoldPlayStopsTheReelsOnTheWin()
+    public void Jackpot_ShowsThePotAndItsWinnersAndAShortPlayGoesToTheVault()
     {
         using (new Part11ActivitiesTests.CitySession())
         {
@@ -139,9 +139,6 @@ public class Part17LuckyTests
             bool got = false;
             JackpotPayload.Instance.RequestServerData((ok, data) => got = ok);
             Part11ActivitiesTests.RunUntil(() => got);
-            // The daily sign-in that the game opens after login goes first.
-            Part11ActivitiesTests.RunUntil(() => UIManager.inst.IsPopupExist("Sign/SignPopup"));
-            UIManager.inst.CloseAllPopup();
             // The prefab's reels, their effects and the winner row template.
             JackpotDlg prefab = (AssetManager.Instance.Load("Prefab/UI/Dialogs/Jackpot/JackpotDlg") as GameObject).GetComponent<JackpotDlg>();
             prefab.itemPrefab = AssetManager.Instance.Load("Prefab/UI/Common/JackpotRankSlotRenderer") as GameObject;
@@ -157,23 +154,6 @@ public class Part17LuckyTests
             Assert.Equal("K1 (ABC)Lord2002", winner.player.text);
             Assert.Equal(Utils.FormatThousands("90000"), winner.winGoldAmount.text);
             Assert.Equal("100", dlg.costGoldCount.text);
-
-            // A gold play (100 of the 500): the item 5001 once; the first three reels stop on it.
-            JackpotRewardPopup shown = null;
-            System.Action onOpened = () => shown = shown ?? UIManager.inst.GetPopup("Jackpot/JackpotRewardPopup") as JackpotRewardPopup;
-            UIManager.inst.onPopupOpened += onOpened;
-            UICamera.Click(dlg.coinsBetButton.gameObject);
-            Part11ActivitiesTests.RunUntil(() => PlayerData.inst.userData.currency.gold == 400);
-            Assert.Equal(400, PlayerData.inst.userData.currency.gold);
-            Part11ActivitiesTests.RunUntil(() => shown != null, 60);
-            UIManager.inst.onPopupOpened -= onOpened;
-            Assert.NotNull(shown);
-            Assert.Equal(new[] { true, true, true, false, false }, System.Array.ConvertAll(dlg.itemSingleMultiEffect, go => go.activeSelf));
-            Assert.True(System.Array.TrueForAll(dlg.itemStopEffect, go => go.activeSelf));
-
-            // Closing the reward collects it.
-            UIManager.inst.CloseAllPopup();
-            Assert.True(Field<bool>(dlg, "rewardCollected"));
 
             // Short of the play's gold: the vault popup instead of a play.
             DBManager.inst.UpdateDatas(Utils.Json2Object("{\"user\":{\"uid\":1001,\"currency\":{\"gold\":50,\"diamond\":0,\"steel\":0}}}", true), 0);

@@ -45,7 +45,7 @@ public class Part19StoreTests
         Part11ActivitiesTests.RunUntil(() => UIManager.inst.GetPopup("Dragon/DragonPhantomUsePopup") != null);
         var popup = (DragonPhantomUsePopup)UIManager.inst.GetPopup("Dragon/DragonPhantomUsePopup");
         long before = ItemBag.Instance.GetItemCount(ConfigManager.inst.DB_IapSpecial.Get("special_egg").ItemInfo.internalId);
-        UICamera.Click(popup.buyButton.gameObject);
+        TestGame.Touch(popup.buyButton.gameObject);
         PlayerLoop.Tick(0.02f);
 
         // Unpaid: the offer stays open, the blocker is gone and the bag is unchanged.

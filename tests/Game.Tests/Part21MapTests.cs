@@ -334,7 +334,7 @@ public class Part21MapTests
         GameObject demon = new GameObject("demon");
         demon.AddComponent<MonsterView>().SetData("goblin", 1);
 
-        UICamera.Click(demon);
+        TestGame.Touch(demon);
         PlayerLoop.Tick(0.02f);
 
         UI.Popup popup = UI.UIManager.inst.GetPopup("Activity/DemonInvasionMonsterDetailsPopup");

@@ -56,7 +56,7 @@ public class Part23KingsRoadTests
 
             // The main dialog's exchange button opens the exchange popup (prefab KingsRoadExchangePopup).
             UIManager.inst.OpenDlg("KingsRoad/KingsRoadMainDlg");
-            UICamera.Click(UIManager.inst.GetDlg<KingsRoadMainDlg>("KingsRoad/KingsRoadMainDlg").transform.Find("exchangeBtn").gameObject);
+            TestGame.Touch(UIManager.inst.GetDlg<KingsRoadMainDlg>("KingsRoad/KingsRoadMainDlg").transform.Find("exchangeBtn").gameObject);
             PlayerLoop.Tick(0.1f);
             Assert.IsType<KingsRoadExchangePopDlg>(UIManager.inst.GetPopup("KingsRoad/KingsRoadExchangePopup"));
         }

@@ -65,7 +65,7 @@ public class Part24SeasonTicketTests
     {
         PrepareMainDialogPrefab();
         GameObject hud = System.Linq.Enumerable.First(UIManager.inst.publicHUD.Entrances, go => go.name == "SeasonTicketHUD");
-        UICamera.Click(hud);
+        TestGame.Touch(hud);
         RunUntil(() => UIManager.inst.GetDlg<SeasonTicketMainDialog>("SeasonTicket/SeasonTicketMainDialog") != null);
         return UIManager.inst.GetDlg<SeasonTicketMainDialog>("SeasonTicket/SeasonTicketMainDialog");
     }

@@ -103,7 +103,7 @@ public class Part25GemsTests : IDisposable
             // The spare rubies are one card of three; picking it offers to set it.
             var spare = Card(dlg.mainView.gemTreasuryView.prefabPool.transform, x => x.Pos == 0);
             Assert.Equal(3, spare.Data.Count);
-            UICamera.Click(spare.gameObject);
+            TestGame.Touch(spare.gameObject);
             Assert.True(dlg.mainView.gemInfoView.equipBtn.gameObject.activeSelf);
 
             dlg.OnClickEquipBtn();
@@ -136,7 +136,7 @@ public class Part25GemsTests : IDisposable
 
             dlg.OnClickSmeltBtn();
             var box = (MessageBoxWith2Buttons)UIManager.inst.GetPopup("MessageBoxWith2Buttons");
-            UICamera.Click(box.yesButton.gameObject);
+            TestGame.Touch(box.yesButton.gameObject);
             session.RunUntil(() => DBManager.inst.DB_Gems.Get(812) == null);
 
             Assert.Null(DBManager.inst.DB_Gems.Get(812));

@@ -21,7 +21,7 @@ public class Part26GoldBoxTests
             PlayerPrefsEx.SetInt(activity.seasonId + "_GoldBoxFirstOpen", 1);
 
             GameObject hud = System.Linq.Enumerable.First(UIManager.inst.publicHUD.Entrances, go => go.name == "GoldBoxHUD");
-            UICamera.Click(hud);
+            TestGame.Touch(hud);
             Part11ActivitiesTests.RunUntil(() => UIManager.inst.GetDlg<GoldBoxMainDialog>("GoldBox/GoldBoxMainDialog") != null);
             GoldBoxMainView view = UIManager.inst.GetDlg<GoldBoxMainDialog>("GoldBox/GoldBoxMainDialog").mainView;
             Assert.Equal("40", view.scoreLabel.text);

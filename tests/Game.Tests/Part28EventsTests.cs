@@ -80,7 +80,7 @@ public class Part28EventsTests
             GameObject prefab = AssetManager.Instance.Load("Prefab/UI/Dialogs/SingleRebate/SingleRebateDlg") as GameObject;
             Part19StoreTests.SetTemplate(prefab.GetComponent<SingleRebateDlg>(), "_itemPrefab", "SingleRebateSlot");
 
-            UICamera.Click(hud.rootNode);
+            TestGame.Touch(hud.rootNode);
             SingleRebateDlg dlg = UIManager.inst.GetDlg<SingleRebateDlg>("SingleRebate/SingleRebateDlg");
             // getUserData: tier 1 received once, one claim waiting.
             Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapSingleRebate.Get() != null);

@@ -89,6 +89,19 @@ internal static class TestGame
     }
 
     /// <summary>
+    /// A touch on the object as soon as the screen takes touches (a request that blocks the screen
+    /// switches them off until its reply).
+    /// </summary>
+    public static void Touch(GameObject go)
+    {
+        for (int i = 0; i < 400 && !UICamera.Click(go) && go != null && go.activeInHierarchy; i++)
+        {
+            PlayerLoop.Tick(0.02f);
+            System.Threading.Thread.Sleep(5);
+        }
+    }
+
+    /// <summary>
     /// A logged-in game against the game-server stand-in: a copy of the repo's data folder, the
     /// stand-in on a free port of this machine, the game pointed at it and run into the city.
     /// </summary>
