@@ -46,9 +46,7 @@ public class Part12CityTests : IDisposable
         }
         UIManager.inst.CloseAllPopup();
         PlayerLoop.Tick(0.02f);
-        Rebuild(ConfigManager.inst.DB_Building, ConfigManager.LoadTable("building"));
-        Rebuild(ConfigManager.inst.DB_Unit_Statistics, ConfigManager.LoadTable("unit_statistics"));
-        Rebuild(ConfigManager.inst.DB_BuildingIdle, ConfigManager.LoadTable("building_idle"));
+        TestGame.FreshConfig(); // the tables rebuilt above load again from the data folder
     }
 
     private static void Rebuild<T>(ConfigBase<T> table, string json) where T : BaseInfo
