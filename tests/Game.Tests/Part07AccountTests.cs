@@ -9,7 +9,7 @@ public class Part07AccountTests
     [Fact]
     public void AccountDialog_ShowsThePlayerAndEachServiceUnbound()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             UIManager.inst.OpenDlg("Account/AccountDialog");
             AccountDialog dlg = UIManager.inst.GetDlg<AccountDialog>("Account/AccountDialog");
@@ -28,7 +28,7 @@ public class Part07AccountTests
     [Fact]
     public void AccountSwitch_AnUnboundPlayerMustConfirmTwiceAndNoOneSignsIn()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             AccountSwitchPopup popup = (AccountSwitchPopup)UIManager.inst.OpenPopup("Account/AccountSwitchPopup", null);
             Assert.True(AccountManager.Instance.IsNotBindAccount);
@@ -48,7 +48,7 @@ public class Part07AccountTests
     [Fact]
     public void ForceBack_SendsCityReplaceAndClosesOnTheReply()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             ForceBackPopup popup = (ForceBackPopup)UIManager.inst.OpenPopup("ForceBackPopup", null);
             Assert.True(ForceBackPopup.IsRunning);
@@ -61,7 +61,7 @@ public class Part07AccountTests
     [Fact]
     public void HelpSettings_ContactingSupportClearsTheNewMessageTip()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             AIhelpService.Instance.OnNewMessage();
             GameHelpSettingPopup popup = (GameHelpSettingPopup)UIManager.inst.OpenPopup("GameHelpSettingPopup", null);

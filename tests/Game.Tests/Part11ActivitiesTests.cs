@@ -1,9 +1,5 @@
 using System;
 using System.Collections;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using DB;
 using Newtonsoft.Json.Linq;
 using UI;
@@ -14,11 +10,6 @@ using Xunit;
 // ActivityManager keeps (kingdom quest, kingdom war, VIP package).
 public class Part11ActivitiesTests
 {
-    private static string RepoData([CallerFilePath] string here = "")
-    {
-        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "..", "data"));
-    }
-
     internal static void RunUntil(Func<bool> done, double seconds = 20)
     {
         DateTime end = DateTime.UtcNow.AddSeconds(seconds);
@@ -29,58 +20,10 @@ public class Part11ActivitiesTests
         }
     }
 
-    /// <summary>Logs in against a stand-in serving data/server.json and enters the city.</summary>
-    internal sealed class CitySession : IDisposable
-    {
-        private readonly GameServer.Server _server;
-        private readonly string _dataDir;
-        private readonly string _repoData = RepoData();
-
-        public CitySession()
-        {
-            TestGame.Reset();
-            _dataDir = Path.Combine(Path.GetTempPath(), "activities-tests-" + Guid.NewGuid().ToString("N"));
-            CopyDir(_repoData, _dataDir);
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            _server = new GameServer.Server(JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "server.json"))), _dataDir);
-            _server.Start(port);
-            var settings = JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "AppSetting.json")));
-            settings["server_url"] = "http://127.0.0.1:" + port;
-            File.WriteAllText(Path.Combine(_dataDir, "AppSetting.json"), settings.ToString());
-            Resources.DataFolder = _dataDir;
-            new GameObject("GameEngine").AddComponent<GameEngine>();
-            RunUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.CityMode && UIManager.inst.publicHUD != null);
-        }
-
-        public void Dispose()
-        {
-            UIManager.inst.CloseAllPopup();
-            while (UIManager.inst.GetTopController() is Dialog)
-                UIManager.inst.CloseDlg();
-            UnityEngine.Object.Destroy(GameEngine.Instance.gameObject);
-            PlayerLoop.Tick(0.02f);
-            _server.Stop();
-            Resources.DataFolder = _repoData;
-            Directory.Delete(_dataDir, true);
-        }
-
-        private static void CopyDir(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string file in Directory.GetFiles(from))
-                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
-            foreach (string dir in Directory.GetDirectories(from))
-                CopyDir(dir, Path.Combine(to, Path.GetFileName(dir)));
-        }
-    }
-
     [Fact]
     public void ActivityCenterHud_ListsTheRunningEventsAndOpensOne()
     {
-        using (new CitySession())
+        using (new TestGame.Session())
         {
             ActivityCenterHud hud = UIManager.inst.publicHUD.activityCenterHud;
             Assert.True(hud.Visible);
@@ -152,7 +95,7 @@ public class Part11ActivitiesTests
     [Fact]
     public void MomentsMail_ConfirmingACountrySendsItAndLocksThePicker()
     {
-        using (new CitySession())
+        using (new TestGame.Session())
         {
             var mail = new AbstractMailEntry();
             mail.ApplyData((Hashtable)Utils.Json2Object("{\"mail_id\":41,\"body\":{\"campaign_id\":\"c1\",\"rewardGroupIds\":\"US,,FR\"}}", true));
@@ -176,7 +119,7 @@ public class Part11ActivitiesTests
     [Fact]
     public void ThreeYearSuperLogin_ShowsTheCalendarAndClaimingADaySendsTheRequest()
     {
-        using (new CitySession())
+        using (new TestGame.Session())
         {
             RunUntil(() => SuperLoginPayload.Instance.CanClaimRewardToday(SuperLoginPayload.THREE_YEAR_GROUP));
             var popup = (ThreeYearSuperLoginPopup)UIManager.inst.OpenPopup("SuperLogin/SuperLoginThreeYearPopup");
@@ -221,7 +164,7 @@ public class Part11ActivitiesTests
     [Fact]
     public void TimeLimitedGoal_TheLoginFetchCountsReachedChestsAndAClaimSendsTheRequest()
     {
-        using (new CitySession())
+        using (new TestGame.Session())
         {
             RunUntil(() => TimeLimitedGoalPayload.Instance.CurrentActivity != null);
             Assert.True(TimeLimitedGoalPayload.Instance.IsRunning());
@@ -268,7 +211,7 @@ public class Part11ActivitiesTests
     [Fact]
     public void CMS_APushLightsTheHudAndAnUnpaidCmsPurchaseIsReportedFailedToTheCms()
     {
-        using (new CitySession())
+        using (new TestGame.Session())
         {
             SwitchManager.Instance.Append(Utils.Hash("is_cms_info_center", 1));
             CMSHUD hud = UnityEngine.Object.Instantiate(AssetManager.Instance.Load("Prefab/UI/Huds/CMSHUD") as GameObject).GetComponent<CMSHUD>();

@@ -145,7 +145,7 @@ public class Part12CityTests : IDisposable
     public void EnteringTheCity_PlacesEachBuildingWithItsController()
     {
         TestGame.FreshConfig(); // the data folder's building table, not the rows of this class
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             BuildingController walls = CitadelSystem.inst.GetBuildControllerFromBuildingItem(CityManager.inst.GetBuildingFromType("walls"));
             Assert.IsType<BuildingControllerWall>(walls);

@@ -205,7 +205,7 @@ public class Part13TasksTutorialTests : IDisposable
     [Fact]
     public void TutorialHelper_TheHudOpensThePopupWithTheServerProgressAndAnEntryGoesToItsPanel()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             // No place kept from an earlier opening.
             TutorialHelperPayload.Instance.CacheHelperPopupCacheData(new TutorialHelperPayload.TutorialHelperPopupCacheData());
@@ -253,7 +253,7 @@ public class Part13TasksTutorialTests : IDisposable
     [Fact]
     public void AutoOpen_AfterLoginOpensTheSignInThenTheCalendarTheLoginDataAsksFor()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             Part11ActivitiesTests.RunUntil(() => SuperLoginPayload.Instance.CanClaimRewardToday(SuperLoginPayload.THREE_YEAR_GROUP));
             AutoOpenManager.Instance.StartWork(null);
@@ -275,7 +275,7 @@ public class Part13TasksTutorialTests : IDisposable
     [Fact]
     public void DailyTaskPopup_OpensFromTheButtonAndShowsTheWaitingTimerChest()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             // The first level of the troop buildings the popup lists (none built yet).
             ConfigBuilding buildings = ConfigManager.inst.DB_Building;

@@ -16,7 +16,7 @@ public class Part16ExpeditionTests
     [Fact]
     public void SecretTerritory_ShowsTheBoxAndItsSourcesAndClaimsTheCards()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             ActivityManager.Instance.fortuneHeraldData.Decode(Utils.Hash("group_id", "fortune_herald_1"));
             DBManager.inst.UpdateDatas(Utils.Json2Object("{\"fortune_herald_box\":{\"uid\":" + PlayerData.inst.uid +
@@ -50,7 +50,7 @@ public class Part16ExpeditionTests
     [Fact]
     public void ExpeditionBenefits_ListTheServersBenefits()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             ExpeditionManager.Instance.GroupID = 1;
             UIManager.inst.OpenPopup("Expedition/ExpeditionBenefitPopup");
@@ -81,7 +81,7 @@ public class Part16ExpeditionTests
     [Fact]
     public void MagicLadderDefendTroops_OfferTheBestTroopOfEachBuildingWithinTheCapacityAndAreSaved()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             GiveTroops("{\"infantry_t1\":100,\"infantry_t2\":50,\"ranged_t1\":10}");
             bool saved = false;
@@ -118,7 +118,7 @@ public class Part16ExpeditionTests
     [Fact]
     public void MarchAllocation_SendsTheChosenTroopsToTheMonsterAndCloses()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             GiveTroops("{\"infantry_t1\":100,\"ranged_t1\":40}");
             UIManager.inst.OpenDlg("MarchAllocDlg", new MarchAllocDlg.Parameter { location = new Coordinate(1, 642, 1283), marchType = MarchAllocDlg.MarchType.monsterAttack }, true, true, true);
@@ -138,7 +138,7 @@ public class Part16ExpeditionTests
     [Fact]
     public void MarchTimerRow_RecallsTheMarchAndOpensItsSpeedUp()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             DBManager.inst.UpdateDatas(Utils.Json2Object("{\"march\":[{\"march_id\":9001,\"uid\":1001,\"type\":\"monster_attack\",\"state\":1,\"start_time\":1,\"end_time\":" + (NetServerTime.inst.ServerTimestamp + 90) + "}]}", true), 0);
             MarchData march = DBManager.inst.DB_March.Get(9001);
@@ -162,7 +162,7 @@ public class Part16ExpeditionTests
     [Fact]
     public void DungeonLevelDetails_ShowTheRunsLeftAndTheRewardsAndAskForStamina()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             // Stage 1-1 is behind the knight's progress (1-2): cleared; one of its 3 daily runs used today.
             DBManager.inst.UpdateDatas(Utils.Json2Object("{\"dragon_knight\":{\"uid\":1001,\"spirit\":25,\"chapter\":1,\"stage\":2,\"dungeon\":{\"history\":{\"1\":{\"1\":1}}}}," +
@@ -190,7 +190,7 @@ public class Part16ExpeditionTests
     [Fact]
     public void ExpeditionMarch_ShowsTheServersTroopsAndPlaysTheBattle()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             ExpeditionManager.Instance.GroupID = 1;
             // The scene's music player (the show puts the city music back when it ends).
@@ -226,7 +226,7 @@ public class Part16ExpeditionTests
     [Fact]
     public void MagicLadder_TheTowerOpensTheLadderWithTheServersRecordAndItsDefenceSetup()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             // A touch on the tower asks for the event; the season runs and the player is in, so the ladder opens.
             BuildingControllerMagicLadder tower = new GameObject("magic_ladder").AddComponent<BuildingControllerMagicLadder>();
@@ -251,7 +251,7 @@ public class Part16ExpeditionTests
     [Fact]
     public void MagicLadder_TheActivityCenterListsTheLoginsLadderAndItsRowOpensIt()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             // The login's "magic_ladder" activity gives the row its times; a touch opens the ladder.
             ActivityBaseUIData row = CalendarMainDlg.GetActivityUIDatas().Find(d => d is MagicLadderActivityUIData);
@@ -265,7 +265,7 @@ public class Part16ExpeditionTests
     [Fact]
     public void MagicLadderRob_PlaysTheAttackShowAndRemembersTheLineup()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             GiveTroops("{\"infantry_t2\":50,\"ranged_t1\":10}");
             if (Object.FindObjectOfType<AudioManager>() == null)
@@ -299,7 +299,7 @@ public class Part16ExpeditionTests
     [Fact]
     public void ExpeditionMain_ShowsTheLayersCitiesAndAnEnemyLeadsToItsMarch()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             ExpeditionManager.Instance.GroupID = 1;
             DBManager.inst.UpdateDatas(Utils.Json2Object("{\"expedition\":{\"uid\":1001,\"levels\":{},\"rewards\":{},\"chests\":{}}}", true), 0);
@@ -324,7 +324,7 @@ public class Part16ExpeditionTests
     [Fact]
     public void MagicLadderBattleLog_ListsTheLostDefencesAndARowTakesRevenge()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             UIManager.inst.OpenDlg("MagicLadder/MagicLadderLogPopup", null, true, true, true);
             BattleLogPopup log = UIManager.inst.GetDlg<BattleLogPopup>("MagicLadder/MagicLadderLogPopup");

@@ -13,7 +13,7 @@ public class Part17LuckyTests
     [Fact]
     public void FortuneHerald_PoolCountsAndHistoryComeFromTheDrawRecord()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             DBManager.inst.DB_FortuneHerald.GroupId = "fortune_herald_1";
             DBManager.inst.UpdateDatas(Utils.Json2Object("{\"fortune_herald\":{\"layer_id\":11,\"amount\":7,\"reset_times\":0," +
@@ -71,7 +71,7 @@ public class Part17LuckyTests
     [Fact]
     public void LuckyCard_HudOpensTheBoardAFlipDrawsAndAResetStartsOver()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             // IapLuckyCard:getActivityConf of the login: open, coin 7001 (3 in the bag).
             Part11ActivitiesTests.RunUntil(() => LuckyCardManager.Instance.IsActivityOpen);
@@ -133,7 +133,7 @@ public class Part17LuckyTests
     [Fact]
     public void Jackpot_ShowsThePotAndItsWinnersAndAShortPlayGoesToTheVault()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             // jackpot:getJackpotInfo: the pot and its last winner.
             bool got = false;

@@ -83,7 +83,7 @@ public class Part19StoreTests
     [Fact]
     public void StoreWindow_ListsThePackagesOfATabAndAnUnpaidBuyLeavesThemUnbought()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             IAPStorePackagePayload.Instance.RequestServerData();
             Part11ActivitiesTests.RunUntil(() => IAPStorePackagePayload.Instance.GetAllPackages().Count == 2);
@@ -114,7 +114,7 @@ public class Part19StoreTests
     [Fact]
     public void PackageDialog_PagesThroughTheGroupAndAddsTheLuckyCardDrawsOfItsPayId()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             Part11ActivitiesTests.RunUntil(() => LuckyCardManager.Instance.IsActivityOpen);
             IAPStorePackagePayload.Instance.RequestServerData();

@@ -38,7 +38,7 @@ public class Part20KingdomTests
     [Fact]
     public void KingdomMobilization_TheCalendarRowOpensTheQuestsWithTheServersScores()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             FeedAllianceAndKingdomQuest();
             // The blank prefab's release slider has no layer sprites (a stand-in prefab leaves
@@ -65,7 +65,7 @@ public class Part20KingdomTests
     [Fact]
     public void KingdomMobilization_AcceptTakesTheQuestOfTheSlot()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             bool? accepted = null;
             Action<bool> onAccept = ok => accepted = ok;
@@ -90,7 +90,7 @@ public class Part20KingdomTests
     [Fact]
     public void KingdomMobilization_RanksCarryNamesAndOnlyTheAllianceRankCountsQuests()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             List<PersonRankData> ranks = null;
             Action<List<PersonRankData>> onRank = list => ranks = list;
@@ -121,7 +121,7 @@ public class Part20KingdomTests
     [Fact]
     public void KingdomMobilization_RecordPopupLoadsTheLogNewestFirst()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             Popup popup = UIManager.inst.OpenPopup("KingdomMobilization/KMKingdomRecordPopup");
             Assert.IsType<KMKingdomRecordPopup>(popup);
@@ -136,7 +136,7 @@ public class Part20KingdomTests
     [Fact]
     public void KingdomRevival_LoadsTasksAndChestsAndClaimsATask()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             Feed("{\"activity\":{\"kingdom_revival\":{\"id\":1,\"tab_id\":1,\"start_time\":1,\"end_time\":" +
                  (NetServerTime.inst.ServerTimestamp + 86400) + "}}}");
@@ -162,7 +162,7 @@ public class Part20KingdomTests
     [Fact]
     public void KingdomWar_RankPopupShowsWhoHoldsTheThrone()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             WonderUtils.ShowWonderWarRankPopup(2);
             KingdomWarRankPopup popup = UIManager.inst.GetPopup("KingdomWar/KingdomWarRankPopup") as KingdomWarRankPopup;
@@ -262,7 +262,7 @@ public class Part20KingdomTests
     [Fact]
     public void KMRewardsMail_ClaimingDisablesTheButtonOnTheServersReply()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             var popup = (KMRewardsMailPopup)UIManager.inst.OpenPopup("Report/KMRewardsMailPopup", Mail(
                 "{\"mail_id\":31,\"category\":2,\"body\":\"mail_kingdom_mobilization_reward\",\"attachment_status\":1,\"attachment\":{\"item\":{\"5001\":2}}}"));

@@ -346,7 +346,7 @@ public class Part21MapTests
     [Fact]
     public void RobTab_ListsTheRivalsAndRefreshesThemFromTheServer()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             DBManager.inst.UpdateDatas(Utils.Json2Object("{\"magic_energy_ladder\":{\"uid\":1001,\"rivals\":[{\"uid\":2101}]}," +
                 "\"user\":[{\"uid\":2101,\"name\":\"Rival A\",\"power\":5000}]}", true), 0);

@@ -10,7 +10,7 @@ public class Part23KingsRoadTests
     [Fact]
     public void KingsRoad_ShowsTheQuestsAndClaimingOneCommitsIt()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             // The login's data: group 2, quest 21 done (3/3), quest 22 doing (1/5), started today.
             DBManager.inst.UpdateDatas(Utils.Json2Object("{\"kings_road\": {\"uid\": 1001, \"offset_register_time\": "
@@ -39,7 +39,7 @@ public class Part23KingsRoadTests
     [Fact]
     public void KingsRoadExchange_TheChestCountsItsExchangeFromTheReply()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             // Past the mission end (7 days) and before the award end (8 days): the exchange phase.
             DBManager.inst.UpdateDatas(Utils.Json2Object("{\"kings_road\": {\"uid\": 1001, \"offset_register_time\": "

@@ -78,7 +78,7 @@ public class Part24SeasonTicketTests
     [Fact]
     public void Hud_ShowsOnTheLoginsSeasonTicketAndOpensTheMainDialog()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             SeasonTicketHUD hud = SeasonTicketManager.Instance.SeasonTicketHud;
             Assert.True(hud.Visible);
@@ -96,7 +96,7 @@ public class Part24SeasonTicketTests
     [Fact]
     public void MainDialog_ShowsTheLevelTheRewardsAndTheChallenges()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             SeasonTicketMainDialog dlg = OpenFromHud();
             SeasonTicketMainView view = dlg.mainView;
@@ -118,7 +118,7 @@ public class Part24SeasonTicketTests
     [Fact]
     public void StartPopup_StartsTheSeasonAndCloses()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             OpenFromHud();
             SeasonTicketStartPopup popup = UIManager.inst.GetPopup("SeasonTicket/SeasonTicketStartPopup") as SeasonTicketStartPopup;
@@ -132,7 +132,7 @@ public class Part24SeasonTicketTests
     [Fact]
     public void ClaimingAReward_SendsTheClaimAndTheRewardShowsClaimed()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             SeasonTicketMainDialog dlg = OpenFromHud();
             HonorPassMainInfo free1 = ConfigManager.inst.DB_HonorPassMain.GetData(1);
@@ -151,7 +151,7 @@ public class Part24SeasonTicketTests
     [Fact]
     public void ClaimingAChallenge_SendsItsQuestAndTheLevelUpPopupShowsTheNewLevel()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             PrepareLevelUpPrefab();
             SeasonTicketMainDialog dlg = OpenFromHud();
@@ -200,7 +200,7 @@ public class Part24SeasonTicketTests
     [Fact]
     public void ActivatePopup_OpensOnceForAnOpenSeasonAndLeadsToTheHud()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             SeasonTicketManager manager = SeasonTicketManager.Instance;
             PlayerPrefs.DeleteKey(string.Format("{0}_{1}_ActivatePopup", PlayerData.inst.uid, manager.SeasonTicketActivityInfo.id));
@@ -222,7 +222,7 @@ public class Part24SeasonTicketTests
     [Fact]
     public void ChestOpenDialog_OpensTheChestWithTheKeyAndShowsWhatCameOut()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             SeasonTicketComposeAndUseInfo result = null;
             Action<long, long, SeasonTicketComposeAndUseInfo> onResult = (id, count, info) => result = info;
@@ -287,7 +287,7 @@ public class Part24SeasonTicketTests
     [Fact]
     public void OpenTimesRewards_AreReachedByTheOpenCountAndClaimedOnce()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             // 6 chests opened: the reward at 5 is reached, the one at 20 is 14 away.
             UserSeasonTicketData data = MyData;

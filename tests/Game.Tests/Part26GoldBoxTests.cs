@@ -11,7 +11,7 @@ public class Part26GoldBoxTests
     [Fact]
     public void GoldBox_HudOpensTheMainDialogAndADrawUpdatesTheScore()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             // The login's "op": "open" fetched the drop and score tables with goldBox:getConfig.
             Part11ActivitiesTests.RunUntil(() => ConfigManager.inst.DB_GoldenBoxDrop.InfoList != null && ConfigManager.inst.DB_GoldenBoxDrop.InfoList.Count == 2);
@@ -51,7 +51,7 @@ public class Part26GoldBoxTests
     [Fact]
     public void GoldBoxGetMore_ListsTheWaysToEarnAndItsBuyButtonOpensTheTokenPackages()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             // The gold box event with its token 5002, and the player's draws, as the login gives them.
             DBManager.inst.UpdateDatas(Utils.Json2Object("{\"activity\":{\"gold_box\":{\"start_time\":1700000000,\"end_time\":1999000000,\"item_id\":5002}}," +

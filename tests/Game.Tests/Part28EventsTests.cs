@@ -11,7 +11,7 @@ public class Part28EventsTests
     [Fact]
     public void StrengthProve_ShowsTheGroupAndClaimingAStageMarksItClaimed()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             UIManager.inst.OpenDlg("StrengthProve/StrengthProveDlg", null);
             StrengthProveDlg dlg = UIManager.inst.GetDlg<StrengthProveDlg>("StrengthProve/StrengthProveDlg");
@@ -35,7 +35,7 @@ public class Part28EventsTests
     [Fact]
     public void VIPPackage_ShowsThePurchasesLeftAndTheBillingStandInLeavesItUnbought()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             long level = PlayerData.inst.hostPlayer.VIPLevel;
             ActivityManager.Instance.vipPackageData.Decode(Utils.Json2Object("{\"activityId\":7,\"start_time\":1,\"end_time\":2000000000," +
@@ -69,7 +69,7 @@ public class Part28EventsTests
     [Fact]
     public void SingleRebate_HudOpensTheTiersAndAClaimSpendsTheClaimableTimes()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             // IapSingleRebate:checkActivity of the login: open, tier 1 (3 times) and tier 2 (once).
             Part11ActivitiesTests.RunUntil(() => SingleRebateManager.Instance.IsActivityOpen);
@@ -157,7 +157,7 @@ public class Part28EventsTests
     [Fact]
     public void FestivalVisit_TheGoldBoxNpcShowsItsVisitsLeftSpiritCostAndRewards()
     {
-        using (new Part11ActivitiesTests.CitySession())
+        using (new TestGame.Session())
         {
             try
             {

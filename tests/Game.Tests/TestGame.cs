@@ -130,7 +130,7 @@ internal static class TestGame
             File.WriteAllText(Path.Combine(_dataDir, "AppSetting.json"), settings.ToString());
             Resources.DataFolder = _dataDir;
             new GameObject("GameEngine").AddComponent<GameEngine>();
-            RunUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.CityMode);
+            RunUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.CityMode && UIManager.inst.publicHUD != null);
         }
 
         public void RunUntil(System.Func<bool> done, double seconds = 20)
