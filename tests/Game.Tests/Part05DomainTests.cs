@@ -41,8 +41,7 @@ namespace Game.Tests
             finally
             {
                 JobManager.Instance.Clear();
-                buildings.Clear();
-                buildings.BuildDB(new Hashtable());
+                TestGame.FreshConfig();
             }
         }
 

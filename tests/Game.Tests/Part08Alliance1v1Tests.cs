@@ -26,6 +26,7 @@ public class Part08Alliance1v1Tests : IDisposable
 
     public void Dispose()
     {
+        TestGame.FreshConfig();
         GameServer.MatchServer.Stop();
         if (NewNetworkManager.Instance.IsConnected)
         {

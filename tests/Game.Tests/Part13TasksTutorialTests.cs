@@ -304,8 +304,7 @@ public class Part13TasksTutorialTests : IDisposable
             popup.ClosePopupEventHandler();
             Assert.False(UIManager.inst.IsPopupExist("DailyTaskPopup"));
             button.Dispose();
-            buildings.Clear();
-            buildings.BuildDB(new Hashtable());
+            TestGame.FreshConfig();
         }
     }
 }
