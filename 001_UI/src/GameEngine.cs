@@ -157,8 +157,8 @@ public class GameEngine : MonoBehaviour
     }
 
     /// <summary>
-    /// Called by Preloader once the user data is in: starts the managers, opens the push channel and
-    /// enters the city.
+    /// Called by Preloader once the user data is in: starts the managers, opens the push channel,
+    /// enters the city and runs the checks of the popups that open on entering it.
     /// </summary>
     public void EnterGame()
     {
@@ -166,6 +166,7 @@ public class GameEngine : MonoBehaviour
         MessageHub.inst.Connect();
         _ready = true;
         CurrentGameMode = GameMode.CityMode;
+        AutoOpenManager.Instance.StartWork(null);
     }
 
     /// <summary>The managers that start once the player is logged in.</summary>
@@ -191,6 +192,7 @@ public class GameEngine : MonoBehaviour
         SuperLoginPayload.Instance.Initialize();
         TimeLimitedGoalPayload.Instance.Initialize();
         IAPDailyRechargePackagePayload.Instance.Initialize();
+        IAPStorePackagePayload.Instance.RequestServerData();
         GameLoggedonAnnouncementPayload.Instance.Initialize();
         LuckyCardManager.Instance.Initialize();
         SingleRebateManager.Instance.Initialize();

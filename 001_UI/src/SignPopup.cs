@@ -9,4 +9,9 @@ public class SignPopup : Popup
     {
         public bool isFromFirstLoading;
     }
+
+    public void OnCloseClick()
+    {
+        UIManager.inst.ClosePopup(this.ID);
+    }
 }

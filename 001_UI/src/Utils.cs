@@ -345,13 +345,15 @@ public static class Utils
     }
 
     /// <summary>
-    /// A copy of the object through JSON, sharing nothing with it.
+    /// A copy of the object through JSON, sharing nothing with it; a [Serializable] class is copied
+    /// field by field, private fields included, as a binary copy would.
     /// </summary>
     public static T DeepCopy<T>(T obj)
     {
         if (obj == null)
             return default(T);
-        return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(Newtonsoft.Json.JsonConvert.SerializeObject(obj));
+        var settings = new Newtonsoft.Json.JsonSerializerSettings { ContractResolver = new Newtonsoft.Json.Serialization.DefaultContractResolver { IgnoreSerializableAttribute = false } };
+        return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(Newtonsoft.Json.JsonConvert.SerializeObject(obj, settings), settings);
     }
 
     /// <summary>

@@ -119,9 +119,10 @@ public class Part11ActivitiesTests
     [Fact]
     public void ThreeYearSuperLogin_ShowsTheCalendarAndClaimingADaySendsTheRequest()
     {
-        using (new TestGame.Session())
+        using (new TestGame.Session(autoOpen: true))
         {
-            RunUntil(() => SuperLoginPayload.Instance.CanClaimRewardToday(SuperLoginPayload.THREE_YEAR_GROUP));
+            // The daily sign-in popup that the game opens after login holds back the calendar it opens next.
+            RunUntil(() => SuperLoginPayload.Instance.CanClaimRewardToday(SuperLoginPayload.THREE_YEAR_GROUP) && UIManager.inst.IsPopupExist("Sign/SignPopup"));
             var popup = (ThreeYearSuperLoginPopup)UIManager.inst.OpenPopup("SuperLogin/SuperLoginThreeYearPopup");
             var cards = Field<System.Collections.Generic.List<ThreeYearSuperLoginItemSlot>>(popup, "_allItems");
             // 15 days: 14 cards and the hero slot for the last.
@@ -247,9 +248,8 @@ public class Part11ActivitiesTests
     {
         ConfigManager.inst.DB_RewardsSpecial.BuildDB(Utils.Json2Object("{\"9\":{\"id\":\"back_flow_9\",\"Rewards\":{\"5001\":2}}}", true));
         // The login's preload names the player's return reward: the popups opened after login start with it.
-        using (var session = new TestGame.Session(data => data["login"]["payload"]["back_flow"] = new JObject { ["reward_group_id"] = 9 }))
+        using (var session = new TestGame.Session(data => data["login"]["payload"]["back_flow"] = new JObject { ["reward_group_id"] = 9 }, autoOpen: true))
         {
-            AutoOpenManager.Instance.StartWork(null);
             session.RunUntil(() => UIManager.inst.IsPopupExist("BackFlowLoginMainPopup"));
             var popup = (BackFlowLoginMainPopup)UIManager.inst.GetPopup("BackFlowLoginMainPopup");
             Assert.Equal(string.Format(Utils.XLAT("event_return_welcome_description"), PlayerData.inst.userData.userName), popup.mainView.label.text);

@@ -253,11 +253,10 @@ public class Part13TasksTutorialTests : IDisposable
     [Fact]
     public void AutoOpen_AfterLoginOpensTheSignInThenTheCalendarTheLoginDataAsksFor()
     {
-        using (new TestGame.Session())
+        using (new TestGame.Session(autoOpen: true))
         {
             Part11ActivitiesTests.RunUntil(() => SuperLoginPayload.Instance.CanClaimRewardToday(SuperLoginPayload.THREE_YEAR_GROUP));
-            AutoOpenManager.Instance.StartWork(null);
-            // Not signed in today: the sign-in popup comes first, and nothing else while it is open.
+            // The game runs the checks on entering the city. Not signed in today: the sign-in popup comes first, and nothing else while it is open.
             Part11ActivitiesTests.RunUntil(() => UIManager.inst.IsPopupExist("Sign/SignPopup"));
             Assert.True(UIManager.inst.IsPopupExist("Sign/SignPopup"));
             for (int i = 0; i < 5; i++)

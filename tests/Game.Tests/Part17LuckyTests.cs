@@ -155,6 +155,24 @@ public class Part17LuckyTests
             Assert.Equal(Utils.FormatThousands("90000"), winner.winGoldAmount.text);
             Assert.Equal("100", dlg.costGoldCount.text);
 
+            // A gold play (100 of the 500): the item 5001 once; the first three reels stop on it.
+            JackpotRewardPopup shown = null;
+            System.Action onOpened = () => shown = shown ?? UIManager.inst.GetPopup("Jackpot/JackpotRewardPopup") as JackpotRewardPopup;
+            UIManager.inst.onPopupOpened += onOpened;
+            TestGame.Touch(dlg.coinsBetButton.gameObject);
+            Part11ActivitiesTests.RunUntil(() => PlayerData.inst.userData.currency.gold == 400);
+            Assert.Equal(400, PlayerData.inst.userData.currency.gold);
+            System.Console.WriteLine("JACKPOT after reply: dlg alive=" + (dlg != null) + " active=" + (dlg != null && dlg.gameObject.activeInHierarchy) + " top=" + UIManager.inst.GetTopController());
+            Part11ActivitiesTests.RunUntil(() => shown != null, 60);
+            UIManager.inst.onPopupOpened -= onOpened;
+            Assert.NotNull(shown);
+            Assert.Equal(new[] { true, true, true, false, false }, System.Array.ConvertAll(dlg.itemSingleMultiEffect, go => go.activeSelf));
+            Assert.True(System.Array.TrueForAll(dlg.itemStopEffect, go => go.activeSelf));
+
+            // Closing the reward collects it.
+            UIManager.inst.CloseAllPopup();
+            Assert.True(Field<bool>(dlg, "rewardCollected"));
+
             // Short of the play's gold: the vault popup instead of a play.
             DBManager.inst.UpdateDatas(Utils.Json2Object("{\"user\":{\"uid\":1001,\"currency\":{\"gold\":50,\"diamond\":0,\"steel\":0}}}", true), 0);
             dlg.OnCoinsBetBtnPressed();

@@ -112,7 +112,12 @@ internal static class TestGame
         private readonly string _repoData = RepoData();
 
         /// <param name="edit">changes to the stand-in's data (server.json) for this session</param>
-        public Session(System.Action<JObject> edit = null)
+        /// <param name="autoOpen">
+        /// false: the player has seen today's popups that the game opens after login (AutoOpenManager):
+        /// signed in today, no day of the login calendars to claim, the calendar, monthly store and season
+        /// ticket popups already shown; so no screen opens by itself over the test's
+        /// </param>
+        public Session(System.Action<JObject> edit = null, bool autoOpen = false)
         {
             Reset();
             _dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));
@@ -122,6 +127,17 @@ internal static class TestGame
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             JObject data = JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "server.json")));
+            if (!autoOpen)
+            {
+                long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                data["login"]["data"]["user"]["sign_in_time"] = now;
+                foreach (JValue day in data.SelectTokens("['superLogin:getInfo'].payload.*.days.*"))
+                    if ((string)day == "can_get")
+                        day.Value = "has_got";
+                foreach (string key in new[] { "activity_kngith_start_show_time", "monthly_special_show_time" })
+                    PlayerPrefs.SetInt(data["uid"] + "_" + key, (int)now);
+                PlayerPrefs.SetInt(data["uid"] + "_" + data["login"]["data"]["activity"]["season_ticket"]["id"] + "_ActivatePopup", 1);
+            }
             edit?.Invoke(data);
             _server = new GameServer.Server(data, _dataDir);
             _server.Start(port);
@@ -131,6 +147,9 @@ internal static class TestGame
             Resources.DataFolder = _dataDir;
             new GameObject("GameEngine").AddComponent<GameEngine>();
             RunUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.CityMode && UIManager.inst.publicHUD != null);
+            // the frames in which the game runs those checks, one a frame
+            for (int i = 0; i < 30; i++)
+                PlayerLoop.Tick(0.02f);
         }
 
         public void RunUntil(System.Func<bool> done, double seconds = 20)
