@@ -51,8 +51,14 @@ public class CalendarMainDlg : Dialog
             catch (NullReferenceException)
             {
                 // An entry that stands for one group of its event (demon snipe) reads its group
-                // from Data, which no group hands it here.
+                // from Data: one entry a group, below.
             }
+        }
+        foreach (string group in ActivityManager.Instance.demonSnipeActivityData.ExtDataDict.Keys)
+        {
+            DemonSnipeActivityUIData snipe = new DemonSnipeActivityUIData() { Data = group };
+            if (snipe.EndTime > 0 && !snipe.IsFinish())
+                result.Add(snipe);
         }
         result.Sort((a, b) => a.StartTime.CompareTo(b.StartTime));
         return result;

@@ -20,6 +20,9 @@ public class PublicHUD : MonoBehaviour
     public Alliance1v1EntryButtonHud alliance1v1EntryButtonHud;
     public AllianceChestHud allianceChestHud;
     public PersonalChestHud personalChestHud;
+    public AllianceWarBriefHud allianceWarBriefHud;
+    public PrestigeCallbackHud prestigeCallbackHud;
+    public PrestigeReturnHud prestigeReturnHud;
     public TutorialHelperHUD tutorialHelperHUD;
 
     public SimpleContainer leftAnchor;
@@ -133,6 +136,21 @@ public class PublicHUD : MonoBehaviour
         {
             leftAnchor.RegisterElement(personalChestHud);
             UIEventListener.Get(personalChestHud.gameObject).onClick = go => personalChestHud.OnButtonPersonalChestClicked();
+        }
+        if (allianceWarBriefHud != null)
+        {
+            leftAnchor.RegisterElement(allianceWarBriefHud);
+            UIEventListener.Get(allianceWarBriefHud.gameObject).onClick = go => allianceWarBriefHud.OnButtonAllianceWarBriefClicked();
+        }
+        if (prestigeCallbackHud != null)
+        {
+            leftAnchor.RegisterElement(prestigeCallbackHud);
+            UIEventListener.Get(prestigeCallbackHud.gameObject).onClick = go => prestigeCallbackHud.OnButtonPrestigeCallbackClicked();
+        }
+        if (prestigeReturnHud != null)
+        {
+            leftAnchor.RegisterElement(prestigeReturnHud);
+            UIEventListener.Get(prestigeReturnHud.gameObject).onClick = go => prestigeReturnHud.OnButtonPrestigeReturnClicked();
         }
         leftAnchor.Initialize();
         rightAnchor.Initialize();

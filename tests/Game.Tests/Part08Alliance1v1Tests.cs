@@ -234,6 +234,35 @@ public class Part08Alliance1v1Tests : IDisposable
     }
 
     [Fact]
+    public void MatchResultFromTheMatchServerOpensTheResultOfBothAlliances()
+    {
+        string matchFile = Path.Combine(_dataDir, "match.json");
+        JObject match = JObject.Parse(File.ReadAllText(matchFile));
+        ((JArray)match["pushes"]).Add(JObject.Parse("{\"msg\":\"CSendMatchResult\",\"payload\":{\"Result\":{\"allianceStats\":"
+            + "{\"100\":{\"score\":1200},\"200\":{\"score\":900}},\"winnerId\":\"100\"},\"PlayerScore\":400}}"));
+        File.WriteAllText(matchFile, match.ToString());
+        int matchPort = GameServer.MatchServer.Start(0, matchFile);
+        JObject data = ServerData(Activity(4, true));
+        data["actions"]["Ava:getRoomDetails"] = JObject.Parse("{\"payload\":{\"user_pass\":\"pass-1001\",\"domains\":[\"127.0.0.1:"
+            + matchPort + "\"],\"room\":{\"id\":7,\"world_id\":2000001}}}");
+        // The player's city stands in the match's world at login: the game joins the match again.
+        data["login"]["data"]["user"]["current_world_id"] = 2000001;
+        data["login"]["data"]["city"]["k"] = 2000001;
+        data["login"]["data"]["activity"]["ava_1v1"] = Activity(4, true);
+        LogIn(data);
+
+        Alliance1v1ResultPopup dlg = null;
+        RunUntil(() => (dlg = UI.UIManager.inst.GetDlg<Alliance1v1ResultPopup>("Alliance1v1/AllianceVersusResultlDlg")) != null);
+        PlayerLoop.Tick(0.02f); // shown on the next frame
+
+        var vs = Field<Alliance1v1AllianceVsView>(dlg, "_vsView");
+        // The player's side is the region's ("left" is not "ARegion": the right), with its alliance from the activity data.
+        Assert.Equal("1200", Field<UILabel>(vs, "_labelOppAllianceScore").text);
+        Assert.Equal("(IW)Iron Wolves", Field<UILabel>(Field<Alliance1v1AllianceDetailUI>(vs, "_oppAllianceUi"), "_labelAllianceName").text);
+        Assert.Equal("400", Field<UILabel>(dlg, "_labelPersonalScore").text);
+    }
+
+    [Fact]
     public void PersonalRankListsThePlayersFromTheServer()
     {
         JObject data = ServerData(Activity(4, true, true));

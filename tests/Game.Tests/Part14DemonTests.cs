@@ -122,6 +122,15 @@ public class Part14DemonTests : IDisposable
     }
 
     [Fact]
+    public void DemonSnipe_TheActivityCenterListsOneEntryAGroup()
+    {
+        ActivityManager.Instance.demonSnipeActivityData.Decode((Hashtable)Utils.Json2Object(
+            "{\"sniper_demon\":{\"start_time\":1699990000,\"end_time\":1700003600},\"over\":{\"start_time\":1,\"end_time\":2}}", true));
+        var snipes = CalendarMainDlg.GetActivityUIDatas().FindAll(d => d is DemonSnipeActivityUIData);
+        Assert.Equal(new[] { "sniper_demon" }, snipes.ConvertAll(d => ((DemonSnipeActivityUIData)d).CurGroupStr).ToArray());
+    }
+
+    [Fact]
     public void InvasionSummaryMail_ShowsTheWaveKillsScoreAndPlayers()
     {
         var mail = new SystemMessage.SystemMessage();

@@ -28,7 +28,7 @@ public class Part18HeroTests : IDisposable
             "\"13\":{\"id\":\"skill_inf_3\",\"skill_id\":1,\"skill_level\":3,\"skill_point_consumption\":4}," +
             "\"21\":{\"id\":\"skill_cav_1\",\"skill_id\":2,\"skill_level\":1,\"skill_point_consumption\":3}}", true));
         DBManager.inst.LoadDatas(Utils.Json2Object(
-            "{\"user\":{\"uid\":1801,\"name\":\"Lord\"}," +
+            "{\"user\":{\"uid\":1801,\"name\":\"Lord\"},\"city\":{\"city_id\":1802,\"uid\":1801}," +
             "\"tactics\":{\"uid\":1801,\"current_book\":5,\"total_book\":9,\"book_job_id\":0}," +
             "\"tactics_skill\":[{\"uid\":1801,\"skill_id\":1,\"level\":1},{\"uid\":1801,\"skill_id\":2,\"level\":0}]}", true), 0);
     }
@@ -348,6 +348,40 @@ public class Part18HeroTests : IDisposable
         }
     }
 
+    [Fact]
+    public void UpgradingASkillSendsItAndShowsTheNextLevel()
+    {
+        using (var session = new Session())
+        {
+            var dlg = UIManager.inst.OpenDlg("Tactics/TacticsUpgradeDlg", new TacticsUpgradeDlg.Parameter { skillId = 1 });
+            PlayerLoop.Tick(0.02f); // the dialog's sync request goes out first, at the end of its first frame
+            TestGame.Touch(dlg.transform.Find("_buttonUpgrade").gameObject);
+
+            // "Tactics:upgradeSkill" answers with skill 1 at level 2 and one book left.
+            UILabel level = dlg.transform.Find("_tacticsSlot/_labelSkillLevel").GetComponent<UILabel>();
+            session.RunUntil(() => level.text.EndsWith(": 2/3"));
+            Assert.EndsWith(": 2/3", level.text);
+            Assert.Equal(1, TacticsPayload.Instance.GetTacticsPoint());
+        }
+    }
+
+    [Fact]
+    public void MakingABookSendsTheResearchAndClosesTheDialog()
+    {
+        using (var session = new Session())
+        {
+            var dlg = UIManager.inst.OpenDlg("TacticsMakeBookDlg", new TacticsMakeBookDlg.Parameter());
+            // Book 10 (army_skill_points.json) takes the war rally at level 1, 1000 food and wood and one item 9101: all there.
+            TestGame.Touch(dlg.transform.Find("mBuildBtn").gameObject);
+
+            // "Tactics:researchBook" answers with 10 books made: the dialog tells the book is started and closes.
+            session.RunUntil(() => !UIManager.inst.IsDlgExist("TacticsMakeBookDlg"));
+            Assert.False(UIManager.inst.IsDlgExist("TacticsMakeBookDlg"));
+            Assert.Equal(10L, DBManager.inst.DB_Tactics.Get(1001).total_book);
+            Assert.Equal(Utils.XLAT("toast_kings_secret_start_learning"), UIManager.inst.toast.label.text);
+        }
+    }
+
     /// <summary>Logs in against a stand-in serving data/server.json (its "Tactics:*" replies).</summary>
     private sealed class Session : IDisposable
     {
@@ -383,7 +417,7 @@ public class Part18HeroTests : IDisposable
                 "{\"1\":{\"id\":\"skill_inf\",\"army_type\":\"infantry\",\"level_limit\":3}}", true));
             ConfigManager.inst.DB_ArmySkillLevel.Clear();
             ConfigManager.inst.DB_ArmySkillLevel.BuildDB(Utils.Json2Object(
-                "{\"11\":{\"id\":\"skill_inf_1\",\"skill_id\":1,\"skill_level\":1,\"skill_point_consumption\":1}," +
+                "{\"11\":{\"id\":\"skill_inf_1\",\"skill_id\":1,\"skill_level\":1,\"skill_point_consumption\":1,\"Requirements\":{\"buildings\":{\"3\":1}}}," +
                 "\"12\":{\"id\":\"skill_inf_2\",\"skill_id\":1,\"skill_level\":2,\"skill_point_consumption\":2}}", true));
         }
 

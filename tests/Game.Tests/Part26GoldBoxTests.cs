@@ -14,7 +14,7 @@ public class Part26GoldBoxTests
         using (new TestGame.Session())
         {
             // The login's "op": "open" fetched the drop and score tables with goldBox:getConfig.
-            Part11ActivitiesTests.RunUntil(() => ConfigManager.inst.DB_GoldenBoxDrop.InfoList != null && ConfigManager.inst.DB_GoldenBoxDrop.InfoList.Count == 2);
+            Part11ActivitiesTests.RunUntil(() => ConfigManager.inst.DB_GoldenBoxDrop.InfoList != null && ConfigManager.inst.DB_GoldenBoxDrop.InfoList.Count == 3);
             GoldBoxActivityData activity = ActivityManager.Instance.goldBoxActivityData;
             Assert.True(activity.IsOpen());
             Assert.False(activity.isShow());
