@@ -119,6 +119,7 @@ public class GameEngine : MonoBehaviour
             CMSManager.Instance.Dispose();
             JackpotPayload.Instance.Dispose();
             BuildingHintManager.Instance.Dispose();
+            HolidayCarnivalManager.Instance.Dispose();
             Instance = null;
         }
     }

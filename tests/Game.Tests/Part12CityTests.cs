@@ -368,6 +368,7 @@ public class Part12CityTests : IDisposable
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             _data = JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "server.json")));
+            TestGame.SeenLoginPopups(_data);
             _server = new GameServer.Server(_data, _dataDir);
             _server.Start(port);
             JObject settings = JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "AppSetting.json")));

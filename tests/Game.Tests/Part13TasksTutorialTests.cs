@@ -15,6 +15,7 @@ public class Part13TasksTutorialTests : IDisposable
         TestGame.Reset();
         TestGame.IdleEngine();
         PlayerData.inst.hostPlayer.SetUid(1301);
+        DBManager.inst.UpdateDatas(Utils.Json2Object("{\"user\":[{\"uid\":1301,\"name\":\"Lord1301\"}]}", true), 0);
     }
 
     public void Dispose()

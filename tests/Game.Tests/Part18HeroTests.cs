@@ -1,11 +1,6 @@
 using System;
 using System.Collections;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using DB;
-using Newtonsoft.Json.Linq;
 using UI;
 using UnityEngine;
 using Xunit;
@@ -123,8 +118,9 @@ public class Part18HeroTests : IDisposable
     [Fact]
     public void EnoughFragmentsSummonTheHeroAndShowIt()
     {
-        using (var session = new Session())
+        using (var session = new TestGame.Session())
         {
+            Rebuild();
             LoadParliament(1001);
             DBManager.inst.UpdateDatas(Utils.Json2Object("{\"item\":{\"item_id\":9004,\"quantity\":60}}", true), 0);
             var go = UnityEngine.Object.Instantiate(AssetManager.Instance.Load("Prefab/UI/HeroCard/HeroInventorySlotEx") as GameObject);
@@ -188,8 +184,9 @@ public class Part18HeroTests : IDisposable
     [Fact]
     public void AppointingAHeroSendsItAndShowsTheSwap()
     {
-        using (var session = new Session())
+        using (var session = new TestGame.Session())
         {
+            Rebuild();
             LoadParliament(1001);
             PrepareParliamentPrefab();
             var dlg = UIManager.inst.OpenDlg("HeroCard/HeroParliamentNewDialog") as HeroParliamentNewDialog;
@@ -315,8 +312,9 @@ public class Part18HeroTests : IDisposable
     [Fact]
     public void TacticsDialogShowsThePointsTheServerSyncs()
     {
-        using (var session = new Session())
+        using (var session = new TestGame.Session())
         {
+            Rebuild();
             ConfigManager.inst.DB_ArmySkill.Clear();
             ConfigManager.inst.DB_ArmySkill.BuildDB(new Hashtable());
             var dlg = UIManager.inst.OpenDlg("Tactics/TacticsMainDlg") as TacticsMainDlg;
@@ -333,8 +331,9 @@ public class Part18HeroTests : IDisposable
     [Fact]
     public void ResetPopupSendsTheResetAndReportsThePointsItGaveBack()
     {
-        using (var session = new Session())
+        using (var session = new TestGame.Session())
         {
+            Rebuild();
             DBManager.inst.UpdateDatas(Utils.Json2Object(
                 "{\"tactics_skill\":{\"uid\":1001,\"skill_id\":1,\"level\":1},\"tactics\":{\"uid\":1001,\"current_book\":6}}", true), 0);
             var popup = UIManager.inst.OpenPopup("Tactics/TacticsSkillResetPopup") as TacticsSkillResetPopup;
@@ -351,8 +350,9 @@ public class Part18HeroTests : IDisposable
     [Fact]
     public void UpgradingASkillSendsItAndShowsTheNextLevel()
     {
-        using (var session = new Session())
+        using (var session = new TestGame.Session())
         {
+            Rebuild();
             var dlg = UIManager.inst.OpenDlg("Tactics/TacticsUpgradeDlg", new TacticsUpgradeDlg.Parameter { skillId = 1 });
             PlayerLoop.Tick(0.02f); // the dialog's sync request goes out first, at the end of its first frame
             TestGame.Touch(dlg.transform.Find("_buttonUpgrade").gameObject);
@@ -368,8 +368,9 @@ public class Part18HeroTests : IDisposable
     [Fact]
     public void MakingABookSendsTheResearchAndClosesTheDialog()
     {
-        using (var session = new Session())
+        using (var session = new TestGame.Session())
         {
+            Rebuild();
             var dlg = UIManager.inst.OpenDlg("TacticsMakeBookDlg", new TacticsMakeBookDlg.Parameter());
             // Book 10 (army_skill_points.json) takes the war rally at level 1, 1000 food and wood and one item 9101: all there.
             TestGame.Touch(dlg.transform.Find("mBuildBtn").gameObject);
@@ -382,77 +383,15 @@ public class Part18HeroTests : IDisposable
         }
     }
 
-    /// <summary>Logs in against a stand-in serving data/server.json (its "Tactics:*" replies).</summary>
-    private sealed class Session : IDisposable
+    /// <summary>The skill tables of the test (login reloads nothing of them, but another test may have), after the login.</summary>
+    private static void Rebuild()
     {
-        private readonly GameServer.Server _server;
-        private readonly string _dataDir;
-        private readonly string _repoData = RepoData();
-
-        public Session()
-        {
-            TestGame.Reset();
-            _dataDir = Path.Combine(Path.GetTempPath(), "hero-tests-" + Guid.NewGuid().ToString("N"));
-            CopyDir(_repoData, _dataDir);
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            _server = new GameServer.Server(JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "server.json"))), _dataDir);
-            _server.Start(port);
-            var settings = JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "AppSetting.json")));
-            settings["server_url"] = "http://127.0.0.1:" + port;
-            File.WriteAllText(Path.Combine(_dataDir, "AppSetting.json"), settings.ToString());
-            Resources.DataFolder = _dataDir;
-            new GameObject("GameEngine").AddComponent<GameEngine>();
-            RunUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.CityMode);
-            Rebuild();
-        }
-
-        /// <summary>The skill tables of the test (login reloads nothing of them, but another test may have).</summary>
-        private static void Rebuild()
-        {
-            ConfigManager.inst.DB_ArmySkill.Clear();
-            ConfigManager.inst.DB_ArmySkill.BuildDB(Utils.Json2Object(
-                "{\"1\":{\"id\":\"skill_inf\",\"army_type\":\"infantry\",\"level_limit\":3}}", true));
-            ConfigManager.inst.DB_ArmySkillLevel.Clear();
-            ConfigManager.inst.DB_ArmySkillLevel.BuildDB(Utils.Json2Object(
-                "{\"11\":{\"id\":\"skill_inf_1\",\"skill_id\":1,\"skill_level\":1,\"skill_point_consumption\":1,\"Requirements\":{\"buildings\":{\"3\":1}}}," +
-                "\"12\":{\"id\":\"skill_inf_2\",\"skill_id\":1,\"skill_level\":2,\"skill_point_consumption\":2}}", true));
-        }
-
-        public void RunUntil(Func<bool> done, double seconds = 20)
-        {
-            DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-            while (!done() && DateTime.UtcNow < end)
-            {
-                PlayerLoop.Tick(0.02f);
-                System.Threading.Thread.Sleep(5);
-            }
-        }
-
-        public void Dispose()
-        {
-            UnityEngine.Object.Destroy(GameEngine.Instance.gameObject);
-            UIManager.inst.CloseAllPopup();
-            PlayerLoop.Tick(0.02f);
-            _server.Stop();
-            Resources.DataFolder = _repoData;
-            Directory.Delete(_dataDir, true);
-        }
-
-        private static string RepoData([CallerFilePath] string here = "")
-        {
-            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "..", "data"));
-        }
-
-        private static void CopyDir(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string file in Directory.GetFiles(from))
-                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
-            foreach (string dir in Directory.GetDirectories(from))
-                CopyDir(dir, Path.Combine(to, Path.GetFileName(dir)));
-        }
+        ConfigManager.inst.DB_ArmySkill.Clear();
+        ConfigManager.inst.DB_ArmySkill.BuildDB(Utils.Json2Object(
+            "{\"1\":{\"id\":\"skill_inf\",\"army_type\":\"infantry\",\"level_limit\":3}}", true));
+        ConfigManager.inst.DB_ArmySkillLevel.Clear();
+        ConfigManager.inst.DB_ArmySkillLevel.BuildDB(Utils.Json2Object(
+            "{\"11\":{\"id\":\"skill_inf_1\",\"skill_id\":1,\"skill_level\":1,\"skill_point_consumption\":1,\"Requirements\":{\"buildings\":{\"3\":1}}}," +
+            "\"12\":{\"id\":\"skill_inf_2\",\"skill_id\":1,\"skill_level\":2,\"skill_point_consumption\":2}}", true));
     }
 }

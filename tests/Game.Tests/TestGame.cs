@@ -102,6 +102,23 @@ internal static class TestGame
     }
 
     /// <summary>
+    /// The player of the stand-in's data has seen today's popups that the game opens after login
+    /// (AutoOpenManager): signed in today, no day of the login calendars to claim, the calendar,
+    /// monthly store and season ticket popups already shown; so no screen opens by itself over a test's.
+    /// </summary>
+    public static void SeenLoginPopups(JObject data)
+    {
+        long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        data["login"]["data"]["user"]["sign_in_time"] = now;
+        foreach (JValue day in data.SelectTokens("['superLogin:getInfo'].payload.*.days.*"))
+            if ((string)day == "can_get")
+                day.Value = "has_got";
+        foreach (string key in new[] { "activity_kngith_start_show_time", "monthly_special_show_time" })
+            PlayerPrefs.SetInt(data["uid"] + "_" + key, (int)now);
+        PlayerPrefs.SetInt(data["uid"] + "_" + data["login"]["data"]["activity"]["season_ticket"]["id"] + "_ActivatePopup", 1);
+    }
+
+    /// <summary>
     /// A logged-in game against the game-server stand-in: a copy of the repo's data folder, the
     /// stand-in on a free port of this machine, the game pointed at it and run into the city.
     /// </summary>
@@ -112,11 +129,7 @@ internal static class TestGame
         private readonly string _repoData = RepoData();
 
         /// <param name="edit">changes to the stand-in's data (server.json) for this session</param>
-        /// <param name="autoOpen">
-        /// false: the player has seen today's popups that the game opens after login (AutoOpenManager):
-        /// signed in today, no day of the login calendars to claim, the calendar, monthly store and season
-        /// ticket popups already shown; so no screen opens by itself over the test's
-        /// </param>
+        /// <param name="autoOpen">false: the player has seen today's login popups (SeenLoginPopups)</param>
         public Session(System.Action<JObject> edit = null, bool autoOpen = false)
         {
             Reset();
@@ -128,16 +141,7 @@ internal static class TestGame
             probe.Stop();
             JObject data = JObject.Parse(File.ReadAllText(Path.Combine(_dataDir, "server.json")));
             if (!autoOpen)
-            {
-                long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-                data["login"]["data"]["user"]["sign_in_time"] = now;
-                foreach (JValue day in data.SelectTokens("['superLogin:getInfo'].payload.*.days.*"))
-                    if ((string)day == "can_get")
-                        day.Value = "has_got";
-                foreach (string key in new[] { "activity_kngith_start_show_time", "monthly_special_show_time" })
-                    PlayerPrefs.SetInt(data["uid"] + "_" + key, (int)now);
-                PlayerPrefs.SetInt(data["uid"] + "_" + data["login"]["data"]["activity"]["season_ticket"]["id"] + "_ActivatePopup", 1);
-            }
+                SeenLoginPopups(data);
             edit?.Invoke(data);
             _server = new GameServer.Server(data, _dataDir);
             _server.Start(port);
