@@ -9,9 +9,4 @@ public class SignPopup : Popup
     {
         public bool isFromFirstLoading;
     }
-
-    public void OnCloseClick()
-    {
-        UIManager.inst.ClosePopup(this.ID);
-    }
 }

@@ -96,6 +96,28 @@ public class Part09AllianceTests : IDisposable
     }
 
     [Fact]
+    public void AllianceWarBriefHud_ShowsOnlyForAnAllianceInTheWar()
+    {
+        GameEngine engine = TestGame.IdleEngine(); // the HUD follows the game mode
+        AllianceWarBriefHud hud = LoadHud<AllianceWarBriefHud>();
+        GameObject root = _hud.transform.Find("_root").gameObject;
+        Hashtable activity = (Hashtable)Utils.Json2Object(string.Format(
+            "{{\"alliance_war\":{{\"start_time\":{0},\"end_time\":{1},\"fight_start_time\":{0},\"fight_end_time\":{1},\"steps\":[]}}}}", Now - 10, Now + 100), true);
+        ActivityManager.Instance.Decode(activity);
+        Assert.False(root.activeSelf);
+
+        DBManager.inst.UpdateDatas(Utils.Json2Object("{\"user\":{\"uid\":901,\"ac_alliance_id\":77}}", true), 0);
+        ActivityManager.Instance.Decode(activity);
+
+        Assert.True(root.activeSelf);
+        Assert.Equal(Utils.FormatTime(100, true, true, true), _hud.transform.Find("_labelLeftTime").GetComponent<UILabel>().text);
+        hud.Dispose();
+        UnityEngine.Object.Destroy(_hud);
+        _hud = null;
+        UnityEngine.Object.DestroyImmediate(engine.gameObject);
+    }
+
+    [Fact]
     public void AllianceWar_StepsSplitTheFightIntoOpenAndPausedTimes()
     {
         Hashtable war = (Hashtable)Utils.Json2Object(string.Format(

@@ -183,39 +183,11 @@ public class Part12CityTests : IDisposable
         DBManager.inst.UpdateDatas(Utils.Json2Object(json, true), 0);
     }
 
-    private static T Panel<T>(Component parent) where T : Component
-    {
-        GameObject go = UnityEngine.Object.Instantiate(AssetManager.Instance.Load("Prefab/UI/" + typeof(T).Name) as GameObject);
-        go.transform.parent = parent.transform;
-        return go.GetComponent<T>();
-    }
-
     private static BuildingStatueMainDialog OpenStatueDialog()
     {
-        PrepareStatueDialog();
         BuildingStatueMainDialog dlg = UIManager.inst.OpenDlg("BuildingStatue/BuildingStatueDlg", null, true, true, true) as BuildingStatueMainDialog;
         PlayerLoop.Tick(0.02f);
         return dlg;
-    }
-
-    private static void PrepareStatueDialog()
-    {
-        // The list templates of the prefab: the slot rows and the handbook/statue cards.
-        GameObject prefab = AssetManager.Instance.Load("Prefab/UI/Dialogs/BuildingStatue/BuildingStatueDlg") as GameObject;
-        BuildingStatueMainView view = prefab.GetComponent<BuildingStatueMainDialog>().mainView;
-        // The panels nest deeper than the stand-in fills a prefab: they come as prefabs of their own
-        // (once: the loaded prefab is kept).
-        if (view.handbookInfoView.activeteView.icon.TexIcon == null)
-        {
-            view.handbookInfoView = Panel<BuildingStatueHandbookInfoView>(view);
-            view.statueInfoView = Panel<BuildingStatueStatueInfoView>(view);
-        }
-        if (view.slotListView.prefabPool.game_Prefab.GetComponent<BuildingStatueSlotView>() == null)
-        {
-            view.slotListView.prefabPool.game_Prefab = Panel<BuildingStatueSlotView>(view.slotListView.prefabPool).gameObject;
-            view.treasuryView.handbookPrefabPool.game_Prefab = Panel<HandbookCraftDataItem>(view.treasuryView.handbookPrefabPool).gameObject;
-            view.treasuryView.prefabPool.game_Prefab = Panel<HandbookCraftDataItem>(view.treasuryView.prefabPool).gameObject;
-        }
     }
 
     [Fact]
@@ -298,7 +270,6 @@ public class Part12CityTests : IDisposable
         try
         {
             Assert.Same(bubble, StrongholdBuildingBubble.Instance);
-            bubble.growUp.SetActive(false);
             stronghold.SetActive(true);
 
             // A design can be activated: within a second of the game's clock the bubble shows.
@@ -306,7 +277,6 @@ public class Part12CityTests : IDisposable
                 PlayerLoop.Tick(0.02f);
             Assert.True(bubble.statueObj.activeSelf);
 
-            PrepareStatueDialog();
             bubble.OnClickStatueObj();
             Assert.NotNull(UIManager.inst.GetDlg<BuildingStatueMainDialog>("BuildingStatue/BuildingStatueDlg"));
             Assert.False(bubble.statueObj.activeSelf);

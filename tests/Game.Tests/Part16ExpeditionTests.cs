@@ -22,9 +22,6 @@ public class Part16ExpeditionTests
             DBManager.inst.UpdateDatas(Utils.Json2Object("{\"fortune_herald_box\":{\"uid\":" + PlayerData.inst.uid +
                 ",\"amount\":12,\"open\":true,\"trace\":{\"monster\":5,\"resource\":7}}}", true), 0);
 
-            // The box picture holds its particles as a child in the prefab.
-            GameObject prefab = (GameObject)AssetManager.Instance.Load("Prefab/UI/Dialogs/FortuneHerald/SecretTerritoryDlg", typeof(GameObject));
-            new GameObject("particles").transform.parent = Field<UITexture>(prefab.GetComponent<SecretTerritoryDlg>(), "_textureBox").transform;
             UIManager.inst.OpenDlg("FortuneHerald/SecretTerritoryDlg", null, true, true);
             SecretTerritoryDlg dlg = UIManager.inst.GetDlg<SecretTerritoryDlg>("FortuneHerald/SecretTerritoryDlg");
             Assert.EndsWith("12", Field<UILabel>(dlg, "_labelBoxReward").text);

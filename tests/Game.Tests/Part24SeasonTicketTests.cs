@@ -14,56 +14,8 @@ public class Part24SeasonTicketTests
         Part11ActivitiesTests.RunUntil(done);
     }
 
-    private static GameObject Prefab(string path)
-    {
-        return AssetManager.Instance.Load(path) as GameObject;
-    }
-
-    /// <summary>A child at a path under root, made as the prefab has it, with its component.</summary>
-    private static T Child<T>(GameObject root, string path) where T : Component
-    {
-        Transform parent = root.transform;
-        foreach (string name in path.Split('/'))
-        {
-            Transform child = parent.Find(name);
-            if (child == null)
-            {
-                child = new GameObject(name).transform;
-                child.parent = parent;
-            }
-            parent = child;
-        }
-        return parent.gameObject.GetComponent<T>() ?? parent.gameObject.AddComponent<T>();
-    }
-
-    /// <summary>The list templates the main dialog's prefab holds: the level rows (on a grid), the challenge categories and rows.</summary>
-    private static void PrepareMainDialogPrefab()
-    {
-        SeasonTicketMainDialog prefab = Prefab("Prefab/UI/Dialogs/SeasonTicket/SeasonTicketMainDialog").GetComponent<SeasonTicketMainDialog>();
-        RecycleScrollView levels = prefab.mainView.rewardView.recyleScrollView;
-        levels.table = null;
-        levels.itemTemplateList = new List<GameObject> { Prefab("Prefab/UI/SeasonTicket/SeasonTicketRewardColumn") };
-        SeasonTicketChallengeView challenges = prefab.mainView.challengeView;
-        challenges.prefabPoolDaily.game_Prefab = CategoryTemplate(challenges.prefabPoolDaily);
-        challenges.prefabPoolSeason.game_Prefab = CategoryTemplate(challenges.prefabPoolSeason);
-    }
-
-    /// <summary>A pool's template sits under the pool in the prefab; a category holds its row template the same way.</summary>
-    private static GameObject CategoryTemplate(PrefabPool pool)
-    {
-        if (pool.game_Prefab.GetComponent<SeasonTicketChallengeCategoryView>() != null)
-        {
-            return pool.game_Prefab;
-        }
-        GameObject category = NGUITools.AddChild(pool.gameObject, Prefab("Prefab/UI/SeasonTicket/SeasonTicketChallengeCategoryView"));
-        PrefabPool rows = category.GetComponent<SeasonTicketChallengeCategoryView>().prefabPool;
-        rows.game_Prefab = NGUITools.AddChild(rows.gameObject, Prefab("Prefab/UI/SeasonTicket/SeasonTicketChallengeItem"));
-        return category;
-    }
-
     private static SeasonTicketMainDialog OpenFromHud()
     {
-        PrepareMainDialogPrefab();
         GameObject hud = System.Linq.Enumerable.First(UIManager.inst.publicHUD.Entrances, go => go.name == "SeasonTicketHUD");
         TestGame.Touch(hud);
         RunUntil(() => UIManager.inst.GetDlg<SeasonTicketMainDialog>("SeasonTicket/SeasonTicketMainDialog") != null);
@@ -153,7 +105,6 @@ public class Part24SeasonTicketTests
     {
         using (new TestGame.Session())
         {
-            PrepareLevelUpPrefab();
             SeasonTicketMainDialog dlg = OpenFromHud();
             dlg.mainView.tab.SelectedIndex = 1;
             SeasonTicketChallengeCategoryView category = dlg.mainView.challengeView.prefabPoolDaily.GetComponentInChildren<SeasonTicketChallengeCategoryView>();
@@ -169,31 +120,6 @@ public class Part24SeasonTicketTests
             // Below level 6 the popup lists the level's rewards of the groups the player holds.
             Assert.Equal("2", popup.mainView.m_rewardView.GameObject().transform.Find("Left/Label").GetComponent<UILabel>().text);
             Assert.False(popup.mainView.m_unlockView.GameObject().activeSelf);
-        }
-    }
-
-    /// <summary>The children the level-up popup's views look up by path.</summary>
-    private static void PrepareLevelUpPrefab()
-    {
-        GameObject root = Prefab("Prefab/UI/Popups/SeasonTicket/SeasonTicketLevelUpPopup");
-        Child<UIButton>(root, "Btn_Close");
-        foreach (string view in new[] { "Big", "Small" })
-        {
-            GameObject go = Child<Transform>(root, view).gameObject;
-            Child<UILabel>(go, "Left/Label");
-            Child<UILabel>(go, "Left/title");
-            Child<UILabel>(go, "Left/title_reward");
-            Child<UILabel>(go, "Top/p_title_lable");
-            Child<UILabel>(go, "Top/p_des__lable");
-            Child<UIButton>(go, "Buttons/Btn_Blue_Large_1000");
-            Child<UIScrollView>(go, "Scroll View");
-            foreach (string grid in new[] { "Left/Grid", "Scroll View/Grid" })
-            {
-                Child<UIGrid>(go, grid);
-                Child<UITexture>(go, grid + "/RewardItem/Icon");
-                Child<UILabel>(go, grid + "/RewardItem/Value");
-                Child<UITexture>(go, grid + "/RewardItem/Frame");
-            }
         }
     }
 
