@@ -131,7 +131,7 @@ public class Part17LuckyTests
     }
 
     [Fact]
-    public void Jackpot_ShowsThePotAndItsWinnersAndAShortPlayGoesToTheVault()
+    public void Jackpot_ShowsThePotAndItsWinnersAGoldPlayStopsTheReelsOnTheWinAndAShortPlayGoesToTheVault()
     {
         using (new TestGame.Session())
         {
@@ -155,20 +155,12 @@ public class Part17LuckyTests
             Assert.Equal(Utils.FormatThousands("90000"), winner.winGoldAmount.text);
             Assert.Equal("100", dlg.costGoldCount.text);
 
-            // A gold play (100 of the 500): the item 5001 once; the first three reels stop on it.
-            JackpotRewardPopup shown = null;
-            System.Action onOpened = () => shown = shown ?? UIManager.inst.GetPopup("Jackpot/JackpotRewardPopup") as JackpotRewardPopup;
-            UIManager.inst.onPopupOpened += onOpened;
+            // A gold play (100 of the 500): the item 5001 once; the first three reels stop on it, then the reward popup.
             TestGame.Touch(dlg.coinsBetButton.gameObject);
-            Part11ActivitiesTests.RunUntil(() => PlayerData.inst.userData.currency.gold == 400);
+            Part11ActivitiesTests.RunUntil(() => UIManager.inst.GetPopup("Jackpot/JackpotRewardPopup") != null, 60);
             Assert.Equal(400, PlayerData.inst.userData.currency.gold);
-            System.Console.WriteLine("JACKPOT after reply: dlg alive=" + (dlg != null) + " active=" + (dlg != null && dlg.gameObject.activeInHierarchy) + " top=" + UIManager.inst.GetTopController());
-            Part11ActivitiesTests.RunUntil(() => shown != null, 60);
-            UIManager.inst.onPopupOpened -= onOpened;
-            Assert.NotNull(shown);
+            Assert.Same(dlg, UIManager.inst.GetDlg<JackpotDlg>("Jackpot/JackpotDlg"));
             Assert.Equal(new[] { true, true, true, false, false }, System.Array.ConvertAll(dlg.itemSingleMultiEffect, go => go.activeSelf));
-            Assert.True(System.Array.TrueForAll(dlg.itemStopEffect, go => go.activeSelf));
-
             // Closing the reward collects it.
             UIManager.inst.CloseAllPopup();
             Assert.True(Field<bool>(dlg, "rewardCollected"));

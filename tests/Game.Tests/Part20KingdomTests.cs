@@ -41,14 +41,9 @@ public class Part20KingdomTests
         using (new TestGame.Session())
         {
             FeedAllianceAndKingdomQuest();
-            // The blank prefab's release slider has no layer sprites (a stand-in prefab leaves
-            // arrays empty), so drawing it may throw; the request is out by then.
-            Record.Exception(() => new KingdomQuestActivityUIData().DisplayActivityDetail());
+            new KingdomQuestActivityUIData().DisplayActivityDetail();
             KMQuestMainDialog dlg = UIManager.inst.GetDlg<KMQuestMainDialog>("KingdomMobilization/KMQuestMainDialog");
             Assert.NotNull(dlg);
-            MultiLayerSlider slider = Field<MultiLayerSlider>(dlg, "_sliderPublishTimes");
-            typeof(MultiLayerSlider).GetField("_foregrounds", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(slider, new[] { slider.gameObject.AddComponent<UISprite>() });
 
             UILabel kingdomRank = Field<UILabel>(dlg, "_labelKingdomRank");
             UILabel myScore = Field<UILabel>(dlg, "_labelMyScore");
