@@ -167,7 +167,6 @@ public class PublicHUD : MonoBehaviour
         }
         var anchor = GetAnchor(detail.HUDAnchor);
         var go = NGUITools.AddChild(anchor.gameObject, prefab);
-        go.name = detail.HUDClassName;
         _entrances.Add(go);
         var element = go.GetComponent(type) as SimpleContainer.IElement;
         if (element != null)

@@ -76,7 +76,7 @@ public class Part17LuckyTests
             // IapLuckyCard:getActivityConf of the login: open, coin 7001 (3 in the bag).
             Part11ActivitiesTests.RunUntil(() => LuckyCardManager.Instance.IsActivityOpen);
             Assert.Equal(3, LuckyCardManager.Instance.PropCount);
-            GameObject entrance = System.Linq.Enumerable.First(UIManager.inst.publicHUD.Entrances, go => go.name == "LuckyCardHud");
+            GameObject entrance = System.Linq.Enumerable.First(UIManager.inst.publicHUD.Entrances, go => go.name == "LuckyCardHud(Clone)");
             LuckyCardHud hud = entrance.GetComponent<LuckyCardHud>();
             Part11ActivitiesTests.RunUntil(() => hud.Visible, 3);
             Assert.True(hud.Visible);

@@ -16,7 +16,7 @@ public class Part24SeasonTicketTests
 
     private static SeasonTicketMainDialog OpenFromHud()
     {
-        GameObject hud = System.Linq.Enumerable.First(UIManager.inst.publicHUD.Entrances, go => go.name == "SeasonTicketHUD");
+        GameObject hud = System.Linq.Enumerable.First(UIManager.inst.publicHUD.Entrances, go => go.name == "SeasonTicketHUD(Clone)");
         TestGame.Touch(hud);
         RunUntil(() => UIManager.inst.GetDlg<SeasonTicketMainDialog>("SeasonTicket/SeasonTicketMainDialog") != null);
         return UIManager.inst.GetDlg<SeasonTicketMainDialog>("SeasonTicket/SeasonTicketMainDialog");

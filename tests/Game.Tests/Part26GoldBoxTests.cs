@@ -20,7 +20,7 @@ public class Part26GoldBoxTests
             Assert.False(activity.isShow());
             PlayerPrefsEx.SetInt(activity.seasonId + "_GoldBoxFirstOpen", 1);
 
-            GameObject hud = System.Linq.Enumerable.First(UIManager.inst.publicHUD.Entrances, go => go.name == "GoldBoxHUD");
+            GameObject hud = System.Linq.Enumerable.First(UIManager.inst.publicHUD.Entrances, go => go.name == "GoldBoxHUD(Clone)");
             TestGame.Touch(hud);
             Part11ActivitiesTests.RunUntil(() => UIManager.inst.GetDlg<GoldBoxMainDialog>("GoldBox/GoldBoxMainDialog") != null);
             GoldBoxMainView view = UIManager.inst.GetDlg<GoldBoxMainDialog>("GoldBox/GoldBoxMainDialog").mainView;

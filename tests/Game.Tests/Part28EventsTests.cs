@@ -73,7 +73,7 @@ public class Part28EventsTests
         {
             // IapSingleRebate:checkActivity of the login: open, tier 1 (3 times) and tier 2 (once).
             Part11ActivitiesTests.RunUntil(() => SingleRebateManager.Instance.IsActivityOpen);
-            GameObject entrance = System.Linq.Enumerable.First(UIManager.inst.publicHUD.Entrances, go => go.name == "SingleRebateHUD");
+            GameObject entrance = System.Linq.Enumerable.First(UIManager.inst.publicHUD.Entrances, go => go.name == "SingleRebateHUD(Clone)");
             SingleRebateHUD hud = entrance.GetComponent<SingleRebateHUD>();
             Part11ActivitiesTests.RunUntil(() => hud.Visible, 3);
             Assert.True(hud.Visible);
