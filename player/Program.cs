@@ -2,7 +2,7 @@
 // GameEngine), runs the frames, and between frames reads standard input in place of the touch
 // screen and the display:
 //   click <path of a GameObject>   touches it (NGUI's UICamera.Click)
-//   screen                         prints the open dialogs, popups and HUDs with their active labels
+//   screen                         prints the open dialogs, popups, HUDs and overlays (toasts, tutorial) with their active labels
 //   quit                           ends
 using System;
 using System.Collections.Concurrent;
@@ -14,7 +14,7 @@ namespace Player
 {
     public static class Program
     {
-        private static readonly string[] Layers = { "Huds", "Dialogs", "Popups" };
+        private static readonly string[] Layers = { "Huds", "Dialogs", "Popups", "OverlayCamera" };
 
         public static void Main(string[] args)
         {

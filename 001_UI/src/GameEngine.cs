@@ -120,6 +120,8 @@ public class GameEngine : MonoBehaviour
             JackpotPayload.Instance.Dispose();
             BuildingHintManager.Instance.Dispose();
             HolidayCarnivalManager.Instance.Dispose();
+            if (UI.UIManager.inst.publicHUD != null)
+                UI.UIManager.inst.publicHUD.Dispose();
             Instance = null;
         }
     }

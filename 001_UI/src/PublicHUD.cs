@@ -23,6 +23,10 @@ public class PublicHUD : MonoBehaviour
     public AllianceWarBriefHud allianceWarBriefHud;
     public PrestigeCallbackHud prestigeCallbackHud;
     public PrestigeReturnHud prestigeReturnHud;
+    public VIPPackageHUD vipPackageHUD;
+    public CMSShareHUD cmsShareHUD;
+    public ThreeYearHud threeYearHud;
+    public DailyTaskBtn dailyTaskBtn;
     public TutorialHelperHUD tutorialHelperHUD;
 
     public SimpleContainer leftAnchor;
@@ -30,7 +34,9 @@ public class PublicHUD : MonoBehaviour
     public SimpleContainer middleAnchor;
 
     bool _entrancesLoaded;
+    bool _buttonsLive;
     readonly List<GameObject> _entrances = new List<GameObject>();
+    readonly List<SimpleContainer.IElement> _elements = new List<SimpleContainer.IElement>();
 
     /// <summary>
     /// Whether the player shows the HUD's buttons (the hide toggle on the map).
@@ -102,8 +108,18 @@ public class PublicHUD : MonoBehaviour
     /// </summary>
     public void LoadEntrances()
     {
-        if (_entrancesLoaded)
+        if (_buttonsLive)
             return;
+        _buttonsLive = true;
+        if (_entrancesLoaded)
+        {
+            // back after Dispose (the next login): the same buttons take their events again
+            foreach (var element in _elements)
+                element.Init();
+            if (dailyTaskBtn != null)
+                dailyTaskBtn.Init();
+            return;
+        }
         _entrancesLoaded = true;
         var gameAssembly = typeof(PublicHUD).Assembly;
         string gameName = gameAssembly.GetName().Name;
@@ -119,42 +135,82 @@ public class PublicHUD : MonoBehaviour
         }
         if (activityCenterHud != null)
         {
-            rightAnchor.RegisterElement(activityCenterHud);
+            Register(rightAnchor, activityCenterHud);
             UIEventListener.Get(activityCenterHud.gameObject).onClick = go => activityCenterHud.OnActivityBtPressed();
         }
         if (alliance1v1EntryButtonHud != null)
         {
-            leftAnchor.RegisterElement(alliance1v1EntryButtonHud);
+            Register(leftAnchor, alliance1v1EntryButtonHud);
             UIEventListener.Get(alliance1v1EntryButtonHud.gameObject).onClick = go => alliance1v1EntryButtonHud.OnButtonClicked();
         }
         if (allianceChestHud != null)
         {
-            leftAnchor.RegisterElement(allianceChestHud);
+            Register(leftAnchor, allianceChestHud);
             UIEventListener.Get(allianceChestHud.gameObject).onClick = go => allianceChestHud.OnButtonChestLibraryClicked();
         }
         if (personalChestHud != null)
         {
-            leftAnchor.RegisterElement(personalChestHud);
+            Register(leftAnchor, personalChestHud);
             UIEventListener.Get(personalChestHud.gameObject).onClick = go => personalChestHud.OnButtonPersonalChestClicked();
         }
         if (allianceWarBriefHud != null)
         {
-            leftAnchor.RegisterElement(allianceWarBriefHud);
+            Register(leftAnchor, allianceWarBriefHud);
             UIEventListener.Get(allianceWarBriefHud.gameObject).onClick = go => allianceWarBriefHud.OnButtonAllianceWarBriefClicked();
         }
         if (prestigeCallbackHud != null)
         {
-            leftAnchor.RegisterElement(prestigeCallbackHud);
+            Register(leftAnchor, prestigeCallbackHud);
             UIEventListener.Get(prestigeCallbackHud.gameObject).onClick = go => prestigeCallbackHud.OnButtonPrestigeCallbackClicked();
         }
         if (prestigeReturnHud != null)
         {
-            leftAnchor.RegisterElement(prestigeReturnHud);
+            Register(leftAnchor, prestigeReturnHud);
             UIEventListener.Get(prestigeReturnHud.gameObject).onClick = go => prestigeReturnHud.OnButtonPrestigeReturnClicked();
+        }
+        if (vipPackageHUD != null)
+        {
+            Register(rightAnchor, vipPackageHUD);
+            UIEventListener.Get(vipPackageHUD.gameObject).onClick = go => vipPackageHUD.OnHUDClicked();
+        }
+        if (threeYearHud != null)
+        {
+            Register(rightAnchor, threeYearHud);
+            UIEventListener.Get(threeYearHud.gameObject).onClick = go => threeYearHud.OnClicked();
+        }
+        if (cmsShareHUD != null)
+        {
+            Register(leftAnchor, cmsShareHUD);
+            UIEventListener.Get(cmsShareHUD.gameObject).onClick = go => cmsShareHUD.OnButtonClick();
         }
         leftAnchor.Initialize();
         rightAnchor.Initialize();
         middleAnchor.Initialize();
+        // the daily task bubble (its click is its own OnClick)
+        if (dailyTaskBtn != null)
+            dailyTaskBtn.Init();
+    }
+
+    void Register(SimpleContainer anchor, SimpleContainer.IElement element)
+    {
+        anchor.RegisterElement(element);
+        _elements.Add(element);
+    }
+
+    /// <summary>
+    /// Takes the HUD's buttons off the managers and the clock as the game goes (GameEngine.OnDestroy);
+    /// the next ShowHUD gives them their events again.
+    /// </summary>
+    public void Dispose()
+    {
+        if (!_buttonsLive)
+            return;
+        _buttonsLive = false;
+        leftAnchor.Dispose();
+        rightAnchor.Dispose();
+        middleAnchor.Dispose();
+        if (dailyTaskBtn != null)
+            dailyTaskBtn.Dispose();
     }
 
     void PlaceEntrance(Type type, HUDDetailAttribute detail)
@@ -170,7 +226,7 @@ public class PublicHUD : MonoBehaviour
         _entrances.Add(go);
         var element = go.GetComponent(type) as SimpleContainer.IElement;
         if (element != null)
-            anchor.RegisterElement(element);
+            Register(anchor, element);
     }
 
     /// <summary>

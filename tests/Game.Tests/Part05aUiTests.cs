@@ -210,7 +210,7 @@ namespace Game.Tests
             var hud = UIManager.inst.publicHUD;
             var entrance = hud.leftAnchor.GetComponentInChildren<ProbeEntrance>(true);
             Assert.NotNull(entrance);
-            Assert.Equal("ProbeEntrance", entrance.name);
+            Assert.Equal("ProbeEntrance(Clone)", entrance.name);
             Assert.True(entrance.initialized);
             Assert.Null(hud.rightAnchor.GetComponentInChildren<ProbeEntrance>(true));
             Assert.True(hud.IsShow);

@@ -43,6 +43,19 @@ public class Part11ActivitiesTests
     }
 
     [Fact]
+    public void CmsShareHud_ShowsOnTheServersSharePushWhileTheSwitchIsOn()
+    {
+        using (var session = new TestGame.Session())
+        {
+            // the login's switch is_cms_share and the stand-in's "cms_share" push 12 s after the login
+            CMSShareHUD hud = UIManager.inst.publicHUD.cmsShareHUD;
+            Assert.False(hud.Visible);
+            session.RunUntil(() => hud.Visible);
+            Assert.True(hud.Visible);
+        }
+    }
+
+    [Fact]
     public void CalendarLeavesOutEndedEvents()
     {
         NetServerTime.inst.SetServerTime(100000);

@@ -273,38 +273,19 @@ public class Part13TasksTutorialTests : IDisposable
     }
 
     [Fact]
-    public void DailyTaskPopup_OpensFromTheButtonAndShowsTheWaitingTimerChest()
+    public void DailyTaskPopup_OpensFromTheHudButtonShowsTheWaitingTimerChestAndTheTavernGoesToTheJackpot()
     {
         using (new TestGame.Session())
         {
-            // The first level of the troop buildings the popup lists (none built yet).
-            ConfigBuilding buildings = ConfigManager.inst.DB_Building;
-            buildings.Clear();
-            buildings.BuildDB(Utils.Json2Object("{\"11\":{\"id\":\"barracks_1\",\"type\":\"barracks\",\"level\":1}," +
-                "\"12\":{\"id\":\"stables_1\",\"type\":\"stables\",\"level\":1},\"13\":{\"id\":\"range_1\",\"type\":\"range\",\"level\":1}," +
-                "\"14\":{\"id\":\"workshop_1\",\"type\":\"workshop\",\"level\":1},\"15\":{\"id\":\"university_1\",\"type\":\"university\",\"level\":1}}", true));
-            // The popup's prefab holds five march rows.
-            var prefab = (GameObject)AssetManager.Instance.HandyLoad("Prefab/UI/Popups/DailyTaskPopup", typeof(GameObject));
-            DailyTaskMarch march = prefab.GetComponent<DailyTaskPopup>().popupView.marchTask;
-            march.marchItems = new DailyTaskMarchItem[5];
-            for (int i = 0; i < 5; i++)
-            {
-                march.marchItems[i] = ((GameObject)UnityEngine.Object.Instantiate(AssetManager.Instance.HandyLoad("Prefab/UI/DailyTaskMarchItem", typeof(GameObject)))).GetComponent<DailyTaskMarchItem>();
-                march.marchItems[i].transform.parent = march.transform;
-            }
-            // The energy row reads the hero's row under the city's id.
-            DBManager.inst.UpdateDatas(Utils.Json2Object("{\"hero\":[{\"uid\":" + PlayerData.inst.cityId + ",\"spirit\":10}]}", true), 0);
-            var button = ((GameObject)UnityEngine.Object.Instantiate(AssetManager.Instance.HandyLoad("Prefab/UI/Huds/DailyTaskBtn", typeof(GameObject)))).GetComponent<DailyTaskBtn>();
-            button.Init();
-            button.OnClick();
+            TestGame.Touch(UIManager.inst.publicHUD.dailyTaskBtn.gameObject);
             var popup = Assert.IsType<DailyTaskPopup>(UIManager.inst.GetTopController());
             // The timer chest's next time has passed: the gift row shows it.
             Assert.True(popup.popupView.giftTask.m_giftObj.activeSelf);
             Assert.True(popup.popupView.giftTask.gameObject.activeSelf);
-            popup.ClosePopupEventHandler();
+            // The login's jackpot coins show the tavern's crystal ball, which leaves for the jackpot.
+            TestGame.Touch(popup.transform.Find("popupView/tavern/m_CrystalBallObj/crystalBallBtn").gameObject);
             Assert.False(UIManager.inst.IsPopupExist("DailyTaskPopup"));
-            button.Dispose();
-            TestGame.FreshConfig();
+            Assert.NotNull(UIManager.inst.GetDlg<JackpotDlg>("Jackpot/JackpotDlg"));
         }
     }
 }

@@ -54,20 +54,6 @@ public class Part17LuckyTests
         return (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
     }
 
-    /// <summary>The board's prefab: six card anchors and the card template (the placeholder holds neither).</summary>
-    private static void BuildBoard(LuckyCardDlg dlg)
-    {
-        LuckyCardView view = Field<LuckyCardView>(dlg, "_cardView");
-        for (int i = 1; i <= 6; i++)
-        {
-            GameObject anchor = new GameObject("slot" + i);
-            anchor.transform.parent = view.transform;
-            anchor.AddComponent<SlotPosition>().index = i;
-        }
-        typeof(LuckyCardView).GetField("_objItemPrefab", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-            .SetValue(view, AssetManager.Instance.Load("Prefab/UI/Dialogs/LuckyCard/LuckyCardSlot") as GameObject);
-    }
-
     [Fact]
     public void LuckyCard_HudOpensTheBoardAFlipDrawsAndAResetStartsOver()
     {
@@ -83,7 +69,6 @@ public class Part17LuckyTests
 
             TestGame.Touch(hud.rootNode);
             LuckyCardDlg dlg = UIManager.inst.GetDlg<LuckyCardDlg>("LuckyCard/LuckyCardDlg");
-            BuildBoard(dlg);
             // getUserData: the board before the start, the start button shown.
             Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapLuckyCard.Get() != null);
             PlayerLoop.Tick(0.02f);
@@ -99,7 +84,7 @@ public class Part17LuckyTests
             Assert.Equal("1", Field<UILabel>(first, "_labelPropNeed").text);
 
             // The card at pos 1 turns up 1 teleport and the coin is spent.
-            first.OnOpenButtonClick();
+            TestGame.Touch(first.transform.Find("openBtn").gameObject);
             Part11ActivitiesTests.RunUntil(() => LuckyCardManager.Instance.CurStep == 2);
             Assert.Equal(1, LuckyCardManager.Instance.GetCardDataByPos(1).Step);
             Assert.Equal(2, LuckyCardManager.Instance.PropCount);

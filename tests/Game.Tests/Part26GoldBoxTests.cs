@@ -33,6 +33,11 @@ public class Part26GoldBoxTests
             Assert.Equal(50, data.score);
             Assert.Equal(4, data.num);
             Assert.False(data.HaveFreeTime(1));
+
+            // Ten draws spin the wheel to the drop's slot, then the result popup shows them.
+            TestGame.Touch(view.transform.Find("tenBtn").gameObject);
+            Part11ActivitiesTests.RunUntil(() => UIManager.inst.GetPopup("GoldBox/GoldBoxResultPopup") != null);
+            Assert.NotNull(UIManager.inst.GetPopup("GoldBox/GoldBoxResultPopup"));
         }
     }
 

@@ -37,13 +37,12 @@ public class Part28EventsTests
     {
         using (new TestGame.Session())
         {
+            // the login's VIP package (activity "vip_package": 3 a level), bought once
             long level = PlayerData.inst.hostPlayer.VIPLevel;
-            ActivityManager.Instance.vipPackageData.Decode(Utils.Json2Object("{\"activityId\":7,\"start_time\":1,\"end_time\":2000000000," +
-                "\"levelConfigs\":[{\"level\":" + level + ",\"payId\":\"vip_pack\",\"limit\":3,\"rewards\":[[5001,0,4]]}]}", true) as Hashtable);
             DBManager.inst.UpdateDatas(Utils.Json2Object("{\"vip_package\":{\"activity_id\":7,\"level\":" + level + ",\"buy_times\":1}}", true), 0);
             Assert.Equal(1, VIPPackageManager.Instance.GetData(level).BuyTimes);
 
-            UIManager.inst.OpenDlg("VIP/VIPPackageDialog");
+            TestGame.Touch(UIManager.inst.publicHUD.vipPackageHUD.gameObject);
             VIPPackageDialog dlg = UIManager.inst.GetDlg<VIPPackageDialog>("VIP/VIPPackageDialog");
             UILabel remain = Array.Find(dlg.GetComponentsInChildren<UILabel>(true), l => l.name == "_labelRemainTimes");
             Assert.Equal(Utils.XLAT("vip_level_bundle_purchase_attempt", "0", 2), remain.text);

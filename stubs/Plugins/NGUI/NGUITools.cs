@@ -87,6 +87,12 @@ static public class NGUITools
 	static public T FindInParents<T> (GameObject go) where T : Component
 	{
 		if (go == null) return null;
+		// the nearest one that is there first (a placeholder prefab's GetComponent adds a missing one on the spot)
+		for (Transform t = go.transform; t != null; t = t.parent)
+		{
+			T[] held = t.GetComponents<T>();
+			if (held.Length > 0) return held[0];
+		}
 		for (Transform t = go.transform; t != null; t = t.parent)
 		{
 			T comp = t.GetComponent<T>();

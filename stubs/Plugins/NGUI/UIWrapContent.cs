@@ -111,12 +111,19 @@ public class UIWrapContent : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fills every shown child again for its current real index.
+	/// Fills every child again for its current real index, after the range changed: those within
+	/// [minIndex, maxIndex] are shown and filled, the rest switched off (as WrapContent does).
 	/// </summary>
 	public void RefreshItems ()
 	{
 		for (int i = 0; i < mChildren.Count; ++i)
-			if (mChildren[i] != null && mChildren[i].gameObject.activeSelf) UpdateItem(mChildren[i], i);
+		{
+			Transform t = mChildren[i];
+			if (t == null) continue;
+			bool show = InRange(RealIndex(t));
+			NGUITools.SetActive(t.gameObject, show);
+			if (show) UpdateItem(t, i);
+		}
 	}
 
 	protected virtual void UpdateItem (Transform item, int index)
