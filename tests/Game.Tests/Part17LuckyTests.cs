@@ -17,7 +17,7 @@ public class Part17LuckyTests
         {
             DBManager.inst.DB_FortuneHerald.GroupId = "fortune_herald_1";
             DBManager.inst.UpdateDatas(Utils.Json2Object("{\"fortune_herald\":{\"layer_id\":11,\"amount\":7,\"reset_times\":0," +
-                "\"record\":{\"101\":[300],\"102\":[100,200],\"1\":[400]}}}", true), 0);
+                "\"record\":{\"101\":[300],\"102\":[100,200],\"1\":[400]}},\"item\":{\"item_id\":5001,\"uid\":1001,\"quantity\":2}}", true), 0);
             FortuneHeraldData data = DBManager.inst.DB_FortuneHerald.GetFortuneHeraldData(11);
 
             long total;
@@ -28,7 +28,9 @@ public class Part17LuckyTests
             Assert.True(data.WinSpecialReward);
             Assert.Equal(12, DBManager.inst.DB_FortuneHerald.GetMaxLayerInfo().internalId);
 
-            UIManager.inst.OpenPopup("FortuneHerald/FortuneHeraldWishHistoryPopup", new FortuneHeraldWishHistoryPopup.OpenParameter { fortuneHeraldData = data });
+            UIManager.inst.OpenDlg("FortuneHerald/FortuneHeraldWishMainDialog", new FortuneHeraldWishMainDialog.OpenParameter { layerInternalId = 11, viewType = WishViewType.Wish });
+            FortuneHeraldWishMainDialog main = UIManager.inst.GetDlg<FortuneHeraldWishMainDialog>("FortuneHerald/FortuneHeraldWishMainDialog");
+            TestGame.Touch(main.transform.Find("historyBtn").gameObject);
             FortuneHeraldWishHistoryPopup popup = UIManager.inst.GetPopup("FortuneHerald/FortuneHeraldWishHistoryPopup") as FortuneHeraldWishHistoryPopup;
             List<FortuneHeraldWishHistoryDataVO> rows = popup.GetHistoryDataVOList(data.recordDic, data.LayerInfo);
             // Newest first; the jackpot (record 1) is the layer's special reward.
@@ -37,13 +39,14 @@ public class Part17LuckyTests
             Assert.Equal(5002, rows[0].internalId);
             Assert.Equal(5, rows[1].value);
 
-            // A wish: the server's reward ids reach the listeners and the record grows.
-            List<long> drawn = null;
-            FortuneHeraldManager.Instance.OnResponseWish = (layer, times, rewards, reset) => drawn = rewards;
-            FortuneHeraldManager.Instance.SendRequestWish(11, 1);
-            Part11ActivitiesTests.RunUntil(() => drawn != null);
-            FortuneHeraldManager.Instance.OnResponseWish = null;
-            Assert.Equal(new long[] { 102 }, drawn);
+            // A wish from the dialog: the reply opens the success dialog on the drawn card (reward 102: 1 x 5001) and the record grows.
+            UIManager.inst.CloseAllPopup();
+            TestGame.Touch(main.mainView.wishOneBtn.gameObject);
+            FortuneHeraldWishSuccessMainDialog success = null;
+            Part11ActivitiesTests.RunUntil(() => (success = UIManager.inst.GetDlg<FortuneHeraldWishSuccessMainDialog>("FortuneHerald/FortuneHeraldWishSuccessMainDialog")) != null);
+            ItemStaticInfoComponent card = success.mainView.oneLodPool.GetComponentInChildren<ItemStaticInfoComponent>();
+            Assert.Equal(ConfigManager.inst.DB_Items.GetItem(5001).LocName, card.nameLabel.text);
+            Assert.Equal("1", card.amountLabel.text);
             Assert.Equal(6, data.amount);
             Assert.Equal(5, data.GetRemainCount(out total, FortuneHeraldManager.QualityType.bronze));
         }
