@@ -120,6 +120,7 @@ public class GameEngine : MonoBehaviour
             JackpotPayload.Instance.Dispose();
             BuildingHintManager.Instance.Dispose();
             HolidayCarnivalManager.Instance.Dispose();
+            DailyTaskManager.Instance.Dispose();
             if (UI.UIManager.inst.publicHUD != null)
                 UI.UIManager.inst.publicHUD.Dispose();
             Instance = null;
@@ -201,6 +202,7 @@ public class GameEngine : MonoBehaviour
         SingleRebateManager.Instance.Initialize();
         CMSManager.Instance.Initialize();
         JackpotPayload.Instance.Initialize();
+        DailyTaskManager.Instance.Initialize();
     }
 
     /// <summary>

@@ -169,3 +169,33 @@ public class Part06DataTests : IDisposable
         Assert.Null(lacking);
     }
 }
+
+// Part 06, the get-more popup from the start: the holiday carnival's get-more button (normal coins)
+// lists the coin's drop sources (special_item_drop_group) and a row's button goes there.
+public class Part06GetMoreTests
+{
+    [Fact]
+    public void GetMoreFreePopup_ListsTheCarnivalCoinsDropSourcesAndARowGoesToTheMap()
+    {
+        TestGame.FreshConfig();
+        using (new TestGame.Session())
+        {
+            UnityEngine.GameObject entrance = System.Linq.Enumerable.First(UI.UIManager.inst.publicHUD.Entrances, go => go.name == "HolidayCarnivalHUD(Clone)");
+            HolidayCarnivalHUD hud = entrance.GetComponent<HolidayCarnivalHUD>();
+            Part11ActivitiesTests.RunUntil(() => hud.Visible);
+            TestGame.Touch(hud.rootNode);
+            var dlg = Assert.IsType<HolidayCarnivalDlg>(UI.UIManager.inst.GetTopController());
+            TestGame.Touch(dlg.transform.Find("m_topCategoryTab/buttons0").gameObject);
+            TestGame.Touch(dlg.transform.Find("m_getMoreBtn").gameObject);
+
+            var popup = Assert.IsType<GetMoreFreePopup>(UI.UIManager.inst.GetTopController());
+            ClueItemView[] rows = popup.m_Grid.GetComponentsInChildren<ClueItemView>(false);
+            Assert.Equal(new[] { "event_festival_fever_kill_monster", "id_gather" },
+                System.Array.ConvertAll(rows, r => r.transform.Find("m_name_txt").GetComponent<UILabel>().text));
+            TestGame.Touch(rows[0].transform.Find("m_btn").gameObject);
+            Part11ActivitiesTests.RunUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.PVPMode);
+            Assert.False(UI.UIManager.inst.IsPopupExist("GetMoreFreePopup"));
+            Assert.Equal(GameEngine.GameMode.PVPMode, GameEngine.Instance.CurrentGameMode);
+        }
+    }
+}
