@@ -133,62 +133,31 @@ public class PublicHUD : MonoBehaviour
                     PlaceEntrance(type, detail);
             }
         }
-        if (activityCenterHud != null)
-        {
-            Register(rightAnchor, activityCenterHud);
-            UIEventListener.Get(activityCenterHud.gameObject).onClick = go => activityCenterHud.OnActivityBtPressed();
-        }
-        if (alliance1v1EntryButtonHud != null)
-        {
-            Register(leftAnchor, alliance1v1EntryButtonHud);
-            UIEventListener.Get(alliance1v1EntryButtonHud.gameObject).onClick = go => alliance1v1EntryButtonHud.OnButtonClicked();
-        }
-        if (allianceChestHud != null)
-        {
-            Register(leftAnchor, allianceChestHud);
-            UIEventListener.Get(allianceChestHud.gameObject).onClick = go => allianceChestHud.OnButtonChestLibraryClicked();
-        }
-        if (personalChestHud != null)
-        {
-            Register(leftAnchor, personalChestHud);
-            UIEventListener.Get(personalChestHud.gameObject).onClick = go => personalChestHud.OnButtonPersonalChestClicked();
-        }
-        if (allianceWarBriefHud != null)
-        {
-            Register(leftAnchor, allianceWarBriefHud);
-            UIEventListener.Get(allianceWarBriefHud.gameObject).onClick = go => allianceWarBriefHud.OnButtonAllianceWarBriefClicked();
-        }
-        if (prestigeCallbackHud != null)
-        {
-            Register(leftAnchor, prestigeCallbackHud);
-            UIEventListener.Get(prestigeCallbackHud.gameObject).onClick = go => prestigeCallbackHud.OnButtonPrestigeCallbackClicked();
-        }
-        if (prestigeReturnHud != null)
-        {
-            Register(leftAnchor, prestigeReturnHud);
-            UIEventListener.Get(prestigeReturnHud.gameObject).onClick = go => prestigeReturnHud.OnButtonPrestigeReturnClicked();
-        }
-        if (vipPackageHUD != null)
-        {
-            Register(rightAnchor, vipPackageHUD);
-            UIEventListener.Get(vipPackageHUD.gameObject).onClick = go => vipPackageHUD.OnHUDClicked();
-        }
-        if (threeYearHud != null)
-        {
-            Register(rightAnchor, threeYearHud);
-            UIEventListener.Get(threeYearHud.gameObject).onClick = go => threeYearHud.OnClicked();
-        }
-        if (cmsShareHUD != null)
-        {
-            Register(leftAnchor, cmsShareHUD);
-            UIEventListener.Get(cmsShareHUD.gameObject).onClick = go => cmsShareHUD.OnButtonClick();
-        }
+        Register(rightAnchor, activityCenterHud, () => activityCenterHud.OnActivityBtPressed());
+        Register(leftAnchor, alliance1v1EntryButtonHud, () => alliance1v1EntryButtonHud.OnButtonClicked());
+        Register(leftAnchor, allianceChestHud, () => allianceChestHud.OnButtonChestLibraryClicked());
+        Register(leftAnchor, personalChestHud, () => personalChestHud.OnButtonPersonalChestClicked());
+        Register(leftAnchor, allianceWarBriefHud, () => allianceWarBriefHud.OnButtonAllianceWarBriefClicked());
+        Register(leftAnchor, prestigeCallbackHud, () => prestigeCallbackHud.OnButtonPrestigeCallbackClicked());
+        Register(leftAnchor, prestigeReturnHud, () => prestigeReturnHud.OnButtonPrestigeReturnClicked());
+        Register(rightAnchor, vipPackageHUD, () => vipPackageHUD.OnHUDClicked());
+        Register(rightAnchor, threeYearHud, () => threeYearHud.OnClicked());
+        Register(leftAnchor, cmsShareHUD, () => cmsShareHUD.OnButtonClick());
         leftAnchor.Initialize();
         rightAnchor.Initialize();
         middleAnchor.Initialize();
         // the daily task bubble (its click is its own OnClick)
         if (dailyTaskBtn != null)
             dailyTaskBtn.Init();
+    }
+
+    // a side button of the prefab: on its anchor, its click to its own handler
+    void Register(SimpleContainer anchor, MonoBehaviour hud, Action click)
+    {
+        if (hud == null)
+            return;
+        Register(anchor, (SimpleContainer.IElement)hud);
+        UIEventListener.Get(hud.gameObject).onClick = go => click();
     }
 
     void Register(SimpleContainer anchor, SimpleContainer.IElement element)
