@@ -1,6 +1,7 @@
 using UnityEngine;
 using UI;
 using DB;
+using System.Collections.Generic;
 
 /// <summary>
 /// Store window: category tabs across the top, a two-column grid of packages or gold packs, and a
@@ -53,8 +54,9 @@ public class IAPStoreWindowDialog : Dialog
         Oscillator.Instance.secondEvent += OnSecond;
         UIEventListener.Get(_buttonStore.gameObject).onClick = OnStoreClick;
 
-        // Building the bar selects a tab through OnButtonBarSelect, which fills the grid.
-        UpdateNavigationBar();
+        // Building the bar selects a tab through OnButtonBarSelect, which fills the grid: that of
+        // the package group the store was opened on (Utils.ShowIAPStore), else the first.
+        UpdateNavigationBar(orgParam as IAPStoreDialog.Parameter);
         // Server data is requested only when the cached payload says it is stale; its arrival
         // comes back through OnPackageDataChanged.
         if (IAPStorePackagePayload.Instance.CheckDirty())
@@ -231,21 +233,36 @@ public class IAPStoreWindowDialog : Dialog
         }
     }
 
-    void UpdateNavigationBar()
+    void UpdateNavigationBar(IAPStoreDialog.Parameter param = null)
     {
         var names = IAPStoreWindowManager.Instance.GetNameList();
-        _buttonBar.Initialize(names, OnButtonBarSelect);
+        var categories = IAPStoreWindowManager.Instance.GetAllCategories();
+        _buttonBar.Initialize(names, OnButtonBarSelect, GetCategoryIndex(categories, param));
 
         // Labels pair with categories by index, assuming the bar made one label per name in the
         // same order.
         var labels = _buttonBar.GetComponentsInChildren<IAPPackageGroupLabel>();
-        var categories = IAPStoreWindowManager.Instance.GetAllCategories();
         for (var i = 0; i < labels.Length; i++)
         {
             var category = categories[i];
             string labelStr = IAPStorePackagePayload.Instance.GetLabelByCategory(category.internalId);
             labels[i].SetData(labelStr);
         }
+    }
+
+    /// <summary>
+    /// The tab of the category that holds the parameter's package group (its internal id, as the
+    /// callers give it) while a package of it is on sale; the first tab otherwise.
+    /// </summary>
+    int GetCategoryIndex(List<IAPPackageGroupCategory> categories, IAPStoreDialog.Parameter param)
+    {
+        long groupId;
+        if (param == null || !long.TryParse(param.groupId, out groupId))
+        {
+            return 0;
+        }
+        var package = IAPStorePackagePayload.Instance.GetPackageByGroupId(groupId);
+        return package == null ? 0 : Mathf.Max(0, categories.FindIndex(x => x.id == package.group.category));
     }
 
     void RefreshPackage(GameObject cell, IAPStorePackage packageData)

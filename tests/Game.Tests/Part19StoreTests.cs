@@ -81,34 +81,64 @@ public class Part19StoreTests
     }
 
     [Fact]
-    public void StoreWindow_ListsThePackagesOfATabAndAnUnpaidBuyLeavesThemUnbought()
+    public void Store_OpensOnTheTabOfTheGroupAndAnUnpaidBuyLeavesItsPackagesUnbought()
     {
         using (new TestGame.Session())
         {
             IAPStorePackagePayload.Instance.RequestServerData();
             Part11ActivitiesTests.RunUntil(() => IAPStorePackagePayload.Instance.GetAllPackages().Count == 2);
-            // One tab a category that has packages on sale, then gold.
-            Assert.Equal(new[] { "iap_category_pack", "iap_category_gold" }, IAPStoreWindowManager.Instance.GetNameList());
+            // Gold first: the packs' tab, which holds group 101, is the second.
+            ConfigManager.inst.DB_IAPPackageGroupCategory.Clear();
+            ConfigManager.inst.DB_IAPPackageGroupCategory.BuildDB(Utils.Json2Object(
+                "{\"1\":{\"id\":\"pack\",\"name\":\"iap_category_pack\",\"priority\":2},\"2\":{\"id\":\"gold\",\"name\":\"iap_category_gold\",\"priority\":1}}", true));
+            IAPStoreWindowManager.Instance.SetDirty();
+            try
+            {
+                // A group that no category holds: the first tab, gold packs.
+                Utils.ShowIAPStore(new IAPStoreDialog.Parameter { groupId = "999" });
+                IAPStoreWindowDialog dlg = UIManager.inst.GetDlg<IAPStoreWindowDialog>("IAP/IAPStoreDialog");
+                UINavigationComponent[] tabs = dlg.GetComponentsInChildren<UINavigationComponent>();
+                Assert.Equal(2, tabs.Length);
+                Assert.True(tabs[0].IsActive);
+                Assert.NotNull(Cells(dlg)[0].GetComponent<IAPStoreWindowGoldComponent>());
+                // A tab shows its packages: one cell for the group.
+                TestGame.Touch(tabs[1].gameObject);
+                Assert.Single(Cells(dlg));
+                Assert.NotNull(Cells(dlg)[0].GetComponent<IAPStoreWindowPackageComponent>());
+                UIManager.inst.CloseDlg();
 
-            UIManager.inst.OpenDlg("IAP/IAPStoreWindowDialog");
-            IAPStoreWindowDialog dlg = UIManager.inst.GetDlg<IAPStoreWindowDialog>("IAP/IAPStoreWindowDialog");
-            UICustomContainer container = Field<UICustomContainer>(dlg, "_customContainer");
-            container.templates.Add(AssetManager.Instance.Load("Prefab/UI/Common/IAPStoreWindowPackageComponent") as GameObject);
-            IAPStorePackagePayload.Instance.PushPackageDataChanged();
-            var cells = new List<IAPStoreWindowPackageComponent>();
-            container.ForeachInstance((go, data) => cells.Add(go.GetComponent<IAPStoreWindowPackageComponent>()));
-            // The group's package on sale, one cell for the group.
-            Assert.Single(cells);
+                // The group's own tab, as the single rebate's go-to opens it.
+                Utils.ShowIAPStore(new IAPStoreDialog.Parameter { groupId = "101" });
+                dlg = UIManager.inst.GetDlg<IAPStoreWindowDialog>("IAP/IAPStoreDialog");
+                tabs = dlg.GetComponentsInChildren<UINavigationComponent>();
+                Assert.False(tabs[0].IsActive);
+                Assert.True(tabs[1].IsActive);
+                IAPStoreWindowPackageComponent cell = Cells(dlg)[0].GetComponent<IAPStoreWindowPackageComponent>();
+                Assert.Equal("iap_gold_once", cell.LabelTimesPackage.text);
 
-            object bought = null;
-            System.Action<object> onBought = result => bought = result;
-            IAPStorePackagePayload.Instance.OnPurchaseSucceed += onBought;
-            cells[0].OnBuyClick();
-            PlayerLoop.Tick(0.02f);
-            IAPStorePackagePayload.Instance.OnPurchaseSucceed -= onBought;
-            Assert.Null(bought);
-            Assert.False(IAPStorePackagePayload.Instance.CheckDirty());
+                object bought = null;
+                System.Action<object> onBought = result => bought = result;
+                IAPStorePackagePayload.Instance.OnPurchaseSucceed += onBought;
+                TestGame.Touch(cell.transform.Find("ButtonBuy").gameObject);
+                PlayerLoop.Tick(0.02f);
+                IAPStorePackagePayload.Instance.OnPurchaseSucceed -= onBought;
+                Assert.Null(bought);
+                Assert.False(IAPStorePackagePayload.Instance.CheckDirty());
+                Assert.Equal(0, IAPStorePackagePayload.Instance.GetPackageByGroupId(101).PurchaseCount);
+            }
+            finally
+            {
+                TestGame.FreshConfig();
+                IAPStoreWindowManager.Instance.SetDirty();
+            }
         }
+    }
+
+    private static List<GameObject> Cells(IAPStoreWindowDialog dlg)
+    {
+        var cells = new List<GameObject>();
+        Field<UICustomContainer>(dlg, "_customContainer").ForeachInstance((go, data) => cells.Add(go));
+        return cells;
     }
 
     [Fact]
