@@ -3,7 +3,8 @@
 // screen and the display:
 //   click <path of a GameObject>   touches it (NGUI's UICamera.Click)
 //   screen                         prints the open dialogs, popups, HUDs and overlays (toasts, tutorial) with their active labels
-//   quit                           ends
+//   quit                           ends, as the Unity player's quit does (Application.Quit, then the process
+//                                  ends whatever threads the game left running, e.g. the match connection's)
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -36,12 +37,13 @@ namespace Player
                 PlayerLoop.Tick((float)(now - last));
                 last = now;
                 string command;
-                while (input.TryTake(out command))
+                while (!Application.isQuitting && input.TryTake(out command))
                 {
-                    if (!Run(command.Trim())) return;
+                    if (!Run(command.Trim())) Application.Quit();
                 }
                 System.Threading.Thread.Sleep(16);
             }
+            Environment.Exit(0);
         }
 
         private static bool Run(string command)

@@ -228,6 +228,8 @@ public class GameEngine : MonoBehaviour
         }
         _ready = false;
         _gameMode = GameMode.None;
+        // The screens of the game that ends close (e.g. the leave popup of the match left).
+        UI.UIManager.inst.Dispose();
         LuaManager.Instance.GameRestart();
         StartLoading(mode);
     }

@@ -4,10 +4,11 @@ using UI;
 using UnityEngine;
 
 /// <summary>
-/// The kingdom map in PVP mode. It follows the tile camera: CurrentKXY is the kingdom location at
-/// the middle of the view, shown on the coordinates HUD; each block of BLOCK_SIZE half-tile steps
-/// that comes into view is asked of the server once ("Map:getBlocks", reply payload "tiles": tile
-/// rows) and each tile the server sends gets a view under Tiles (a PVETile named
+/// The kingdom map in PVP mode, and the battle map in Alliance 1v1 mode (the data of the mode it
+/// entered in, MapUtils.GetMapData, with the battle overlay Alliance1v1HUD). It follows the tile
+/// camera: CurrentKXY is the kingdom location at the middle of the view, shown on the coordinates
+/// HUD; each block of BLOCK_SIZE half-tile steps that comes into view is asked of the server once
+/// ("Map:getBlocks", reply payload "tiles": tile rows) and each tile the server sends gets a view under Tiles (a PVETile named
 /// "tile_&lt;x&gt;_&lt;y&gt;", with a ResSpriteIndicator for held resources), which a touch selects.
 /// Each march under way draws its path (MarchPathCreator).
 /// </summary>
@@ -18,6 +19,7 @@ public class PVPMap : MonoBehaviour
     public const string TILE_PREFAB_PATH = "Prefab/Tiles/";
     public const string MARCH_PATH_PREFAB = "Prefab/Kingdom/MarchPathScroll";
     public const string TELEPORT_HIGHLIGHT_PREFAB = "Prefab/Kingdom/TeleportHighlight";
+    public const string ALLIANCE_1V1_HUD = "Prefab/UI/Huds/Alliance1v1HUD";
 
     public Transform Tiles;
     public Transform Resources;
@@ -35,11 +37,13 @@ public class PVPMap : MonoBehaviour
     private GameObject _highlight;
     private TeleportHighlight _teleport;
     private MapCoordinateHud _coordinateHud;
+    private GameObject _alliance1v1Hud;
+    private DynamicMapData _mapData = PVPMapData.MapData;
     private readonly Dictionary<long, GameObject> _marchPaths = new Dictionary<long, GameObject>();
 
     DynamicMapData MapData
     {
-        get { return PVPMapData.MapData; }
+        get { return _mapData; }
     }
 
     void Awake()
@@ -47,7 +51,6 @@ public class PVPMap : MonoBehaviour
         Tiles = NewChild("Tiles");
         Resources = NewChild("Resources");
         Fortress = NewChild("Fortress");
-        MapData.OnEnterKingdomBlock += RefreshTileViews;
         DB.DBManager.inst.DB_March.onDataChanged += OnMarchChanged;
     }
 
@@ -87,19 +90,40 @@ public class PVPMap : MonoBehaviour
 
     public void EnterKingdom()
     {
+        DynamicMapData mapData = MapUtils.GetMapData(GameEngine.Instance.CurrentGameMode);
+        if (mapData != _mapData)
+        {
+            // Another map: its blocks are asked for anew.
+            _loadedBlocks.Clear();
+            _mapData = mapData;
+        }
+        MapData.OnEnterKingdomBlock += RefreshTileViews;
         gameObject.SetActive(true);
         UIManager.inst.tileCamera.gameObject.SetActive(true);
         _coordinateHud = UIManager.inst.ShowHud(COORDINATE_HUD) as MapCoordinateHud;
+        if (GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.Alliance1v1Mode && _coordinateHud != null)
+        {
+            if (_alliance1v1Hud == null)
+                _alliance1v1Hud = PrefabManagerEx.Instance.Spawn(ALLIANCE_1V1_HUD, _coordinateHud.transform.parent);
+            _alliance1v1Hud.SetActive(true);
+        }
+        RefreshTileViews();
         // From no location, so the HUD shows where the view starts.
         _currentKXY = new Coordinate();
-        GotoLocation(PlayerData.inst.playerCityData.cityLocation, false);
+        // The city where it stands on this map; the battle map's first entry lands by teleport.
+        Coordinate city = PlayerData.inst.playerCityData.cityLocation;
+        if (MapUtils.GetMapData(city.K) == MapData)
+            GotoLocation(city, false);
         RefreshMarches();
     }
 
     public void LeaveKingdom()
     {
+        MapData.OnEnterKingdomBlock -= RefreshTileViews;
         UIManager.inst.HideHud(COORDINATE_HUD);
         _coordinateHud = null;
+        if (_alliance1v1Hud != null)
+            _alliance1v1Hud.SetActive(false);
         UIManager.inst.tileCamera.gameObject.SetActive(false);
         gameObject.SetActive(false);
     }

@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// The world map (PVP mode): holds the map (its tiles and views) and its controller (what the
-/// player does to the selected tile). Made on first use; after login Init hooks it to the game
-/// mode, so the map shows while the game is in PVPMode and is put away when it leaves.
+/// The world map: holds the map (its tiles and views) and its controller (what the player does to
+/// the selected tile). Made on first use; after login Init hooks it to the game mode, so the map
+/// shows while the game is in PVPMode (the kingdom) or Alliance1v1Mode (the battle map, its data
+/// made anew on each entry) and is put away when it leaves.
 /// </summary>
 public class PVPSystem : MonoBehaviour
 {
@@ -50,14 +51,18 @@ public class PVPSystem : MonoBehaviour
 
     void OnGameModeChanged(GameEngine.GameMode mode)
     {
-        if (mode == GameEngine.GameMode.PVPMode)
-        {
-            Map.EnterKingdom();
-        }
-        else if (Map.gameObject.activeSelf)
+        if (Map.gameObject.activeSelf)
         {
             Controller.CloseCircle();
             Map.LeaveKingdom();
+        }
+        if (mode == GameEngine.GameMode.Alliance1v1Mode)
+        {
+            Alliance1v1MapData.Initialize();
+        }
+        if (mode == GameEngine.GameMode.PVPMode || mode == GameEngine.GameMode.Alliance1v1Mode)
+        {
+            Map.EnterKingdom();
         }
     }
 }

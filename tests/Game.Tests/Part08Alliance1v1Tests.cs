@@ -198,8 +198,11 @@ public class Part08Alliance1v1Tests : IDisposable
         Assert.Equal(ended, ActivityManager.Instance.alliance1v1Data.IsSelfFightEnd);
     }
 
-    [Fact]
-    public void FightingViewEntersTheBattleOverTheMatchServer()
+    /// <summary>
+    /// A member of the matched alliance logs in and enters the battle from the fighting view;
+    /// edit changes the stand-in's data first.
+    /// </summary>
+    private void EnterTheBattle(Action<JObject> edit = null)
     {
         int matchPort = GameServer.MatchServer.Start(0, Path.Combine(_dataDir, "match.json"));
         JObject data = ServerData(Activity(4, true));
@@ -212,6 +215,7 @@ public class Part08Alliance1v1Tests : IDisposable
         login["alliance"] = JObject.Parse("{\"alliance_id\":100,\"members\":[{\"uid\":1001,\"title\":4,\"join_time\":0}]}");
         login["city_map"] = JArray.Parse("[{\"building_id\":1,\"uid\":1001,\"city_id\":2001,\"type_id\":1,\"level\":10}]");
         login.Remove("march");
+        edit?.Invoke(data);
         ConfigManager.inst.DB_Building.Clear();
         ConfigManager.inst.DB_Building.BuildDB(Utils.Json2Object(
             "{\"1\":{\"id\":\"stronghold_1\",\"type\":\"stronghold\",\"type_id\":1,\"level\":1}}", true));
@@ -225,12 +229,46 @@ public class Part08Alliance1v1Tests : IDisposable
         fighting.OnEnterAvaKingdomClick();
         RunUntil(() => Alliance1v1MapManager.Instance.MatchEntity != null
             && GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.Alliance1v1Mode);
+    }
+
+    [Fact]
+    public void FightingViewEntersTheBattleOverTheMatchServer()
+    {
+        EnterTheBattle();
 
         Assert.True(NewNetworkManager.Instance.IsConnected);
         Assert.Equal(7, Alliance1v1MapManager.Instance.RoomID);
         Assert.Equal(1200, Alliance1v1MapManager.Instance.MatchEntity.Match.Alliances[100].Score);
         Assert.Equal(GameEngine.GameMode.Alliance1v1Mode, GameEngine.Instance.CurrentGameMode);
         Assert.Equal(12, Alliance1v1MapManager.Instance.EnterX);
+    }
+
+    [Fact]
+    public void BattleMapShowsItsTilesUnderItsOverlayUntilTheMatchIsLeft()
+    {
+        EnterTheBattle(data => data["actions"]["Map:getBlocks"] = JObject.Parse("{\"payload\":{\"tiles\":["
+            + "{\"k\":2000001,\"x\":12,\"y\":34,\"type\":\"City\",\"size\":2,\"uid\":1001,\"city_id\":2001,\"level\":1}]}}"));
+        PVPMap map = PVPSystem.Instance.Map;
+        RunUntil(() => map.Tiles.Find("tile_12_34") != null);
+
+        // The landing place, on the battle map's data, under the battle overlay.
+        Assert.True(map.gameObject.activeInHierarchy);
+        Assert.Equal(new Coordinate(2000001, 12, 34), map.CurrentKXY);
+        Assert.Equal(TileType.City, Alliance1v1MapData.MapData.GetReferenceAt(2000001, 12, 36).TileType);
+        Alliance1v1HUD hud = UnityEngine.Object.FindObjectOfType<Alliance1v1HUD>();
+        Assert.NotNull(hud);
+
+        // Its leave button, then the temporary leave, confirmed while fighting.
+        TestGame.Touch(hud.transform.Find("leaveBtn").gameObject);
+        var leave = (Alliance1v1ActivityLeavePopup)UI.UIManager.inst.GetPopup("Alliance1v1/Alliance1v1ActivityLeavePopup");
+        leave.OnTempLeaveClick();
+        ((MessageBoxWith2Buttons)UI.UIManager.inst.GetPopup("MessageBoxWith2Buttons")).OnYesClick();
+        RunUntil(() => GameEngine.IsReady() && GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.CityMode);
+
+        Assert.Equal(GameEngine.GameMode.CityMode, GameEngine.Instance.CurrentGameMode);
+        Assert.False(map.gameObject.activeSelf);
+        Assert.False(hud.gameObject.activeSelf);
+        Assert.Null(UI.UIManager.inst.GetPopup("Alliance1v1/Alliance1v1ActivityLeavePopup"));
     }
 
     [Fact]
