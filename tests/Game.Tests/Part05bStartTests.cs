@@ -115,6 +115,33 @@ public class Part05bStartTests : IDisposable
     }
 
     [Fact]
+    public void LoginRetryKeepsOneTimerHud()
+    {
+        JObject data = ServerData();
+        data["login"] = new JObject { ["ok"] = 0 };
+        UseServer(data);
+        new GameObject("GameEngine").AddComponent<GameEngine>();
+        Transform huds = UI.UIManager.inst.ui2DCamera.transform.Find("Huds");
+        Func<int> timerHuds = () =>
+        {
+            int n = 0;
+            foreach (Transform child in huds)
+                if (child.name == "TimerHud(Clone)")
+                    n++;
+            return n;
+        };
+        RunUntil(() => UI.UIManager.inst.IsPopupExist("MessageBoxWith1Button") && timerHuds() > 0, 30);
+
+        TestGame.Touch(GameObject.Find("UIManager/UI Root/Camera/Popups/MessageBoxWith1Button(Clone)/okayButton"));
+        RunUntil(() => !UI.UIManager.inst.IsPopupExist("MessageBoxWith1Button"));
+        RunUntil(() => UI.UIManager.inst.IsPopupExist("MessageBoxWith1Button"), 30);
+        for (int i = 0; i < 50; i++)
+            PlayerLoop.Tick(0.02f);
+
+        Assert.Equal(1, timerHuds());
+    }
+
+    [Fact]
     public void ReplyReachesCallbackAndListenersAfterTheData()
     {
         JObject data = ServerData();

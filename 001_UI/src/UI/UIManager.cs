@@ -538,7 +538,7 @@ namespace UI
         /// </summary>
         public void InitTimerHud()
         {
-            if (_hudRoot.Find("TimerHud") == null)
+            if (_hudRoot.Find("TimerHud(Clone)") == null)
                 Spawn(HUD_PATH + "TimerHud", _hudRoot);
         }
 
