@@ -60,6 +60,7 @@ public class JobManager
             if (_jobs.TryGetValue(jobId, out job))
             {
                 job.Decode(record);
+                KeepMarchData(job);
                 if (OnJobUpdated != null)
                     OnJobUpdated(jobId);
             }
@@ -67,11 +68,26 @@ public class JobManager
             {
                 job = new JobHandle(jobId, JobEvent.JOB_UNKNOWN, 0, 0, null);
                 job.Decode(record);
+                KeepMarchData(job);
                 _jobs[jobId] = job;
                 if (OnJobCreated != null)
                     OnJobCreated(jobId);
             }
         }
+    }
+
+    /// <summary>
+    /// A march job's data ("march_id") also keeps the march's id and record ("marchId", "marchData"
+    /// from the march table), which the timers and the daily task rows read.
+    /// </summary>
+    private static void KeepMarchData(JobHandle job)
+    {
+        Hashtable data = job.Data as Hashtable;
+        if (data == null || !data.ContainsKey("march_id"))
+            return;
+        long marchId = Utils.TryParseLong(data, "march_id");
+        data["marchId"] = marchId;
+        data["marchData"] = DBManager.inst.DB_March.Get(marchId);
     }
 
     /// <summary>Forgets every job (a new login brings them all again).</summary>

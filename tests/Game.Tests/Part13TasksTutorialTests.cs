@@ -288,4 +288,26 @@ public class Part13TasksTutorialTests : IDisposable
             Assert.NotNull(UIManager.inst.GetDlg<JackpotDlg>("Jackpot/JackpotDlg"));
         }
     }
+
+    [Fact]
+    public void DailyTaskPopup_TheMarchRowShowsTheLoginsGatheringJobFromItsMarch()
+    {
+        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        using (new TestGame.Session(data =>
+        {
+            data["login"]["data"]["city"]["march_slot"] = 1;
+            data["login"]["data"]["job"] = Newtonsoft.Json.Linq.JArray.Parse("[{\"job_id\":9001,\"class\":\"JOB_PVP_GATHERING\",\"start_time\":" + now +
+                ",\"end_time\":" + (now + 3600) + ",\"data\":{\"march_id\":3001}}]");
+        }))
+        {
+            TestGame.Touch(UIManager.inst.publicHUD.dailyTaskBtn.gameObject);
+            var popup = Assert.IsType<DailyTaskPopup>(UIManager.inst.GetTopController());
+            DailyTaskMarchItem row = popup.popupView.marchTask.marchItems[0];
+
+            Assert.Equal(MarchStateEnum.GATHER, row.CurState);
+            Assert.Equal(Utils.XLAT("tutorial_daily_deed_gathering"), row.m_stateText.text);
+            // The march (the login's march 3001) gathers on a level 3 farm.
+            Assert.Equal(I2.Loc.ScriptLocalization.GetWithPara("kingdom_gather_farm_title", new Dictionary<string, string> { { "num", "3" } }, true), row.m_descText2.text);
+        }
+    }
 }
