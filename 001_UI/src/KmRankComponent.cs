@@ -108,15 +108,15 @@ public class KmRankComponent : ComponentRenderBase
     }
 
     /// <summary>
-    /// Goes backwards so the child indexes stay valid. Destroy is deferred, so detaching takes the
-    /// child off at once.
+    /// Takes off the rows that Init put under the container. Goes backwards so the child indexes
+    /// stay valid. Destroy is deferred, so detaching takes the child off at once.
     /// </summary>
     private void ClearChild()
     {
-        int childCount = transform.childCount;
+        int childCount = container.transform.childCount;
         for (int i = childCount - 1; i >= 0; i--)
         {
-            UnityEngine.Transform child = transform.GetChild(i);
+            UnityEngine.Transform child = container.transform.GetChild(i);
             if (null != child)
             {
                 UnityEngine.Object.Destroy(child.gameObject);

@@ -58,6 +58,52 @@ public class Part20KingdomTests
     }
 
     [Fact]
+    public void KingdomMobilization_TheDialogCountsTheDailyQuestsAndTheBonusPopupListsTheAllianceLevels()
+    {
+        using (new TestGame.Session())
+        {
+            FeedAllianceAndKingdomQuest();
+            new KingdomQuestActivityUIData().DisplayActivityDetail();
+            KMQuestMainDialog dlg = UIManager.inst.GetDlg<KMQuestMainDialog>("KingdomMobilization/KMQuestMainDialog");
+            UILabel remain = Field<UILabel>(dlg, "_labelRemainTimes");
+            // Three of the game config's five a day left.
+            string threeOfFive = Utils.XLAT("event_alliance_tourney_times_remaining", "0", "3", "1", "5");
+            Part11ActivitiesTests.RunUntil(() => remain.text == threeOfFive);
+            Assert.Equal(threeOfFive, remain.text);
+
+            dlg.OnButtonAllianceBonusInfoClicked();
+            KMAllianceBonusItem[] rows = UIManager.inst.GetPopup("KingdomMobilization/KMAllianceBonusPopup").GetComponentsInChildren<KMAllianceBonusItem>(false);
+            Assert.Equal(new[] { "1", "2", "3" }, Array.ConvertAll(rows, r => Field<UILabel>(r, "_labelBonusLevel").text));
+            Assert.Equal("25%", Field<UILabel>(rows[1], "_labelBonusValue").text);
+            // The alliance's level (1) has its own background.
+            Assert.True(Field<GameObject>(rows[0], "_rootBgSelf").activeSelf);
+            Assert.False(Field<GameObject>(rows[1], "_rootBgSelf").activeSelf);
+        }
+    }
+
+    [Fact]
+    public void KingdomMobilization_RankPopupListsTheGroupsKingdomsOnceAndMarksOurs()
+    {
+        using (new TestGame.Session())
+        {
+            var popup = (KMKingdomPersonRankPopup)UIManager.inst.OpenPopup("KingdomMobilization/KMKingdomPersonRankPopup");
+            Func<KmRankElement[]> rows = () => popup.GetComponentsInChildren<KmRankElement>(false);
+            Part11ActivitiesTests.RunUntil(() => rows().Length > 0);
+            // Asked again (as the tab does): the new rows take the old ones' place.
+            KMQuestManager.Instance.KingdomRanks.Clear();
+            KMQuestManager.Instance.RequestGetGroupKingdomRank();
+            Part11ActivitiesTests.RunUntil(() => KMQuestManager.Instance.KingdomRanks.Count > 0);
+            PlayerLoop.Tick(0.02f);
+
+            Assert.Equal(new[] { "Kingdom 2 #2", "Kingdom 1 #1" }, Array.ConvertAll(rows(), r => r.LbKingdomName.text));
+            Assert.Equal("5400", rows()[1].LbScore.text);
+            // The player's kingdom 1 ranks second.
+            Assert.False(rows()[0].CurrentBg.gameObject.activeSelf);
+            Assert.True(rows()[1].CurrentBg.gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
     public void KingdomMobilization_AcceptTakesTheQuestOfTheSlot()
     {
         using (new TestGame.Session())
