@@ -33,6 +33,32 @@ public class Part28EventsTests
     }
 
     [Fact]
+    public void StrengthProve_ANotReachedOrClaimedStagesButtonTakesNoTouch()
+    {
+        using (new TestGame.Session())
+        {
+            UIManager.inst.OpenDlg("StrengthProve/StrengthProveDlg", null);
+            StrengthProveDlg dlg = UIManager.inst.GetDlg<StrengthProveDlg>("StrengthProve/StrengthProveDlg");
+            TemplateAutoGenerator rows = Field<TemplateAutoGenerator>(dlg, "_autoGenerator");
+            GameObject stage1 = Field<UIButton>(rows.GetSlotByIndex(0), "_buttonClaim").gameObject;
+            GameObject stage2 = Field<UIButton>(rows.GetSlotByIndex(1), "_buttonClaim").gameObject;
+            int replies = 0;
+            System.Action<object> count = data => replies++;
+            MessageHub.inst.GetPortByAction("StrengthProve:receiveRewards").AddEvent(count);
+
+            // stage 2 needs 5000 of 1500; stage 1 is reached, then claimed
+            TestGame.Touch(stage2);
+            TestGame.Touch(stage1);
+            Part11ActivitiesTests.RunUntil(() => replies == 1);
+            Assert.True(StrengthProveManager.Instance.IsStageRewardClaim(1));
+            TestGame.Touch(stage1);
+            Part11ActivitiesTests.RunUntil(() => replies > 1, 1);
+            MessageHub.inst.GetPortByAction("StrengthProve:receiveRewards").RemoveEvent(count);
+            Assert.Equal(1, replies);
+        }
+    }
+
+    [Fact]
     public void VIPPackage_ShowsThePurchasesLeftAndTheBillingStandInLeavesItUnbought()
     {
         using (new TestGame.Session())

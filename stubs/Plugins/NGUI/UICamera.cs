@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UICamera: no input devices here; Click(go) plays one touch on an object
 // (OnPress true/false, then OnClick sent to it, which its UIButton, UIToggle, UIEventTrigger and
-// UIEventListener answer), with currentTouch/hoveredObject set as during a real touch.
+// UIEventListener answer), with currentTouch/hoveredObject set as during a real touch. A disabled
+// button (its collider off) takes no touch.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -41,10 +42,15 @@ public class UICamera : MonoBehaviour
 	/// <summary>
 	/// A touch on the given object. Returns false when the object is missing or inactive (nothing to
 	/// touch), or when the UICameras that draw its layer are all switched off (touch input is off).
+	/// A touch on an object whose collider is off, or on a button that is not enabled (NGUI switches
+	/// its collider off; the placeholders hold none), reaches nothing.
 	/// </summary>
 	static public bool Click (GameObject go)
 	{
 		if (go == null || !go.activeInHierarchy) return false;
+		Collider col = go.GetComponent<Collider>();
+		UIButton button = go.GetComponent<UIButton>();
+		if ((col != null && !col.enabled) || (button != null && !button.isEnabled)) return true;
 		UICamera cam = FindCameraForLayer(go.layer);
 		if (cam == null)
 		{

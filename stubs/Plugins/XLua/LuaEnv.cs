@@ -1,9 +1,11 @@
 // Stand-in for XLua's LuaEnv: a Lua environment whose work is handed on to the MoonSharp interpreter.
 // `require` finds modules through the loaders added with AddLoader.
 using System.Collections.Generic;
+using System.Reflection;
 using System.Text;
 using MoonSharp.Interpreter;
 using MoonSharp.Interpreter.Loaders;
+using MoonSharp.Interpreter.Platforms;
 
 namespace XLua
 {
@@ -13,6 +15,14 @@ namespace XLua
 
 		readonly List<CustomLoader> mLoaders = new List<CustomLoader>();
 		Script mScript;
+
+		static LuaEnv ()
+		{
+			// MoonSharp takes the engine stand-in's UnityEngine types for Unity (whose platform prints nothing and whose loader
+			// reads Unity's Resources): it runs on plain .NET, with that platform and loader, once it knows before its first Script
+			typeof(PlatformAutoDetector).GetMethod("AutoDetectPlatformFlags", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+			typeof(PlatformAutoDetector).GetProperty("IsRunningOnUnity").SetValue(null, false);
+		}
 
 		public LuaEnv ()
 		{
