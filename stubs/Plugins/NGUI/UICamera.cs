@@ -48,9 +48,8 @@ public class UICamera : MonoBehaviour
 	static public bool Click (GameObject go)
 	{
 		if (go == null || !go.activeInHierarchy) return false;
-		Collider col = go.GetComponent<Collider>();
-		UIButton button = go.GetComponent<UIButton>();
-		if ((col != null && !col.enabled) || (button != null && !button.isEnabled)) return true;
+		foreach (Collider col in go.GetComponents<Collider>()) if (!col.enabled) return true;
+		foreach (UIButton button in go.GetComponents<UIButton>()) if (!button.isEnabled) return true;
 		UICamera cam = FindCameraForLayer(go.layer);
 		if (cam == null)
 		{
