@@ -35,7 +35,8 @@ public class DragonPhantomUsePopup : Popup
         if (info == null)
             return;
         titleLabel.text = _param.title ?? Utils.XLAT(info.name);
-        descriptionLabel.text = _param.description ?? Utils.XLAT(info.description);
+        descriptionLabel.text = _param.description ?? (info.type == "fortune_herald"
+            ? Utils.XLATParam(info.description, info.ItemCount) : Utils.XLAT(info.description));
         countLabel.text = info.ItemCount.ToString();
         priceLabel.text = PaymentManager.Instance.GetFormattedPrice(info.ProductId, info.payId);
     }
