@@ -34,6 +34,11 @@ public class Part08Alliance1v1Tests : IDisposable
         }
         if (GameEngine.Instance != null)
         {
+            // off the battle map as the game leaves it, so that its HUD is put away with it
+            if (PVPSystem.Instance.Map.gameObject.activeSelf)
+            {
+                GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.CityMode;
+            }
             UnityEngine.Object.Destroy(GameEngine.Instance.gameObject);
         }
         UI.UIManager.inst.CloseAllPopup();

@@ -14,9 +14,9 @@ using UnityEngine;
 internal static class TestGame
 {
     /// <summary>
-    /// No game engine of an earlier test, no screen open, no toast, and a request layer with
-    /// nothing in flight (an earlier test's request to its stopped server would otherwise hold the
-    /// serial queue behind its retry prompt).
+    /// No game engine of an earlier test, no world map or clouds of its game, no screen open, no
+    /// toast, and a request layer with nothing in flight (an earlier test's request to its stopped
+    /// server would otherwise hold the serial queue behind its retry prompt).
     /// </summary>
     public static void Reset()
     {
@@ -30,6 +30,20 @@ internal static class TestGame
             Object.DestroyImmediate(loader);
         }
         RequestManager.inst = new RequestManager();
+        // the world map of an earlier game, with the blocks it asked for (a reply that the
+        // LoaderManager took with it never comes, so they would never be asked again), its loaded
+        // state and its views
+        GameObject map = GameObject.Find("PVPSystem");
+        if (map != null)
+        {
+            Object.DestroyImmediate(map);
+        }
+        // the clouds of an earlier game's move between the city and the map, still over the screen
+        if (UIManager.inst.Cloud != null)
+        {
+            UIManager.inst.Cloud.gameObject.SetActive(false);
+            UIManager.inst.Cloud.PokeCloud();
+        }
         // the city's building objects of an earlier login
         foreach (GameObject building in CitadelSystem.inst.GobBuildings)
         {
@@ -168,6 +182,11 @@ internal static class TestGame
 
         public void Dispose()
         {
+            // off the map as the game leaves it, so that its HUDs are put away with it
+            if (PVPSystem.Instance.Map.gameObject.activeSelf)
+            {
+                GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.CityMode;
+            }
             Object.Destroy(GameEngine.Instance.gameObject);
             UIManager.inst.CloseAllPopup();
             while (UIManager.inst.GetTopController() is Dialog)
