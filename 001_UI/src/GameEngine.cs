@@ -89,6 +89,10 @@ public class GameEngine : MonoBehaviour
             {
                 CitadelSystem.inst.ForceHide();
             }
+            if (UI.UIManager.inst.Cloud != null)
+            {
+                UI.UIManager.inst.Cloud.PokeCloud();
+            }
             if (OnGameModeReady != null)
             {
                 OnGameModeReady();

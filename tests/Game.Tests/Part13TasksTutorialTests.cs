@@ -311,3 +311,25 @@ public class Part13TasksTutorialTests : IDisposable
         }
     }
 }
+
+// Part 13, the go-to manager from the start: a go-to from the world map goes back to the city behind
+// the clouds, and they lift once the city is there.
+public class Part13GoToFromTheMapTests
+{
+    [Fact]
+    public void GoToFromTheMapEndsInTheCityWithTheCloudsLifted()
+    {
+        using (var game = new TestGame.Session())
+        {
+            TestGame.Touch(UIManager.inst.publicHUD.mKingdomBtn.gameObject);
+            Assert.Equal(GameEngine.GameMode.PVPMode, GameEngine.Instance.CurrentGameMode);
+
+            GoToManager.Instance.GoToGeneric(GoToManager.Generic.tavern);
+            game.RunUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.CityMode && !UIManager.inst.Cloud.HadCloud);
+
+            Assert.Equal(GameEngine.GameMode.CityMode, GameEngine.Instance.CurrentGameMode);
+            Assert.False(UIManager.inst.Cloud.HadCloud);
+            Assert.False(UIManager.inst.Cloud.gameObject.activeSelf);
+        }
+    }
+}
