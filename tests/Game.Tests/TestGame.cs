@@ -38,7 +38,7 @@ internal static class TestGame
         {
             Object.DestroyImmediate(map);
         }
-        // the clouds of an earlier game's move between the city and the map, still over the screen
+        // the clouds of an earlier game's mode switch, still lifting when its test ended
         if (UIManager.inst.Cloud != null)
         {
             UIManager.inst.Cloud.gameObject.SetActive(false);
