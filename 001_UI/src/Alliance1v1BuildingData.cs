@@ -51,7 +51,8 @@ public class Alliance1v1BuildingData
         Hashtable troops = null;
         DatabaseTools.UpdateData(data, "troops", ref troops);
         _marchs = new Dictionary<long, long>();
-        // A missing "troops" entry leaves troops null and makes this loop throw.
+        // A missing "troops" entry leaves troops null and the march list empty.
+        if (troops != null)
         foreach(var key in troops.Keys)
         {
             long uid = 0;
