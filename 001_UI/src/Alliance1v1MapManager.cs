@@ -1089,7 +1089,7 @@ public class Alliance1v1MapManager
     {
         var handle1 = JobManager.Instance.GetJob(PlayerData.inst.playerCityData.peaceShieldJobId);
         var handle2 = JobManager.Instance.GetJob(PlayerData.inst.playerCityData.activityShieldJobId);
-        if (handle2 != null && handle1 != null && handle1.LeftTime() > handle2.LeftTime())
+        if (handle1 != null && (handle2 == null || handle1.LeftTime() > handle2.LeftTime()))
         {
             handle2 = handle1;
         }
