@@ -32,6 +32,8 @@ public class Alliance1v1MinimapPopup : BaseMiniMap
 
     private bool _isDataReady = false;
 
+    private List<GameObject> _AllMonsterTag = new List<GameObject>();
+
     private GameObjectPool _poolAllianceMemberTag = new GameObjectPool();
     private List<GameObject> _AllAllianceMemeberTag = new List<GameObject>();
 
@@ -236,11 +238,20 @@ public class Alliance1v1MinimapPopup : BaseMiniMap
     }
 
     /// <summary>
-    /// Monster tags are fresh instances with no pool and no cleanup, so each data reply adds
-    /// another set.
+    /// Monster tags are fresh instances with no pool; the previous set is destroyed before each
+    /// data reply adds a new one.
     /// </summary>
     private void UpdateMonsterTag()
     {
+        foreach (GameObject oldTag in _AllMonsterTag)
+        {
+            if (oldTag)
+            {
+                Destroy(oldTag);
+            }
+        }
+        _AllMonsterTag.Clear();
+
         foreach (var item in Alliance1v1MapManager.Instance.MiniMapMonsterList)
         {
             Alliance1v1MonsterInfo monsterInfo = ConfigManager.inst.DB_Alliance1v1Monster.Get(item.MonsterID);
@@ -253,6 +264,7 @@ public class Alliance1v1MinimapPopup : BaseMiniMap
             go.SetActive(true);
 
             go.GetComponent<Alliance1v1MiniMapMonsterMaskItem>().SetData(item.MonsterID, item.Location);
+            _AllMonsterTag.Add(go);
         }
     }
 
