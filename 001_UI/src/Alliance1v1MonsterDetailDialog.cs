@@ -71,7 +71,7 @@ public class Alliance1v1MonsterDetailDialog : UI.Dialog
         NGUITools.SetLayer(monster, LayerMask.NameToLayer("UI3D"));
         preview.InitializeCharacter(_tileData);
 
-        var monsterInfo = ConfigManager.inst.DB_Alliance1v1Monster.Get(_tileData.ResourceId);
+        var monsterInfo = _tileData != null ? ConfigManager.inst.DB_Alliance1v1Monster.Get(_tileData.ResourceId) : null;
         // Camera height depends on monster tier: high 60, medium 150, others 100.
         if (monsterInfo != null && preview.cam!=null)
         {
