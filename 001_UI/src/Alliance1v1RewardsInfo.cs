@@ -108,14 +108,14 @@ public class Alliance1v1RewardsInfo{
     }
 
     /// <summary>
-    /// Dictionary.Add throws ArgumentException when two slots hold the same id, and two empty slots
+    /// Slots that hold the same id are merged and their values summed; two empty slots
     /// that are both 0 count as the same id.
     /// </summary>
     public Dictionary<long, int> GetAllianceRewards() {
         Dictionary<long, int> rewards = new Dictionary<long, int>();
-        rewards.Add(allianc_reward_id_1, allianc_reward_value_1);
-        rewards.Add(allianc_reward_id_2, allianc_reward_value_2);
-        rewards.Add(allianc_reward_id_3, allianc_reward_value_3);
+        AddReward(rewards, allianc_reward_id_1, allianc_reward_value_1);
+        AddReward(rewards, allianc_reward_id_2, allianc_reward_value_2);
+        AddReward(rewards, allianc_reward_id_3, allianc_reward_value_3);
         return rewards;
     }
 
@@ -124,9 +124,15 @@ public class Alliance1v1RewardsInfo{
     /// </summary>
     public Dictionary<long, int> GetIndividualRewards() {
         Dictionary<long, int> rewards = new Dictionary<long, int>();
-        rewards.Add(individual_reward_id_1, individual_reward_value_1);
-        rewards.Add(individual_reward_id_2, individual_reward_value_2);
-        rewards.Add(individual_reward_id_3, individual_reward_value_3);
+        AddReward(rewards, individual_reward_id_1, individual_reward_value_1);
+        AddReward(rewards, individual_reward_id_2, individual_reward_value_2);
+        AddReward(rewards, individual_reward_id_3, individual_reward_value_3);
         return rewards;
+    }
+
+    private static void AddReward(Dictionary<long, int> rewards, long id, int value) {
+        int existing;
+        rewards.TryGetValue(id, out existing);
+        rewards[id] = existing + value;
     }
 }
