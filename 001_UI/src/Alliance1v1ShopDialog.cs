@@ -43,10 +43,10 @@ public class Alliance1v1ShopDialog : Dialog
         for (int i = 0; i < infoList.Count; i++)
         {
             Alliance1v1ShopInfo info = infoList[i];
-            Alliance1v1ShopComponent component = Instantiate(PrefabComponent.gameObject).GetComponent<Alliance1v1ShopComponent>();
-
             // The template is shown while the clones are set up and hidden again after the loop.
             PrefabComponent.gameObject.SetActive(true);
+            Alliance1v1ShopComponent component = Instantiate(PrefabComponent.gameObject).GetComponent<Alliance1v1ShopComponent>();
+
             component.transform.SetParent(Grid.transform);
             component.transform.localPosition = Vector3.zero;
             component.transform.localScale = Vector3.one;
@@ -68,6 +68,10 @@ public class Alliance1v1ShopDialog : Dialog
     public override void OnHide(UIControler.UIParameter orgParam = null)
     {
         base.OnHide(orgParam);
+        for (int i = 0; i < componentList.Count; i++)
+        {
+            Destroy(componentList[i].gameObject);
+        }
         componentList.Clear();
 
         DB.DBManager.inst.DB_Alliance.onDataChanged -= OnAllianceDataChanged;
