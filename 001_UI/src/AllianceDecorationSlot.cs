@@ -63,6 +63,7 @@ public class AllianceDecorationSlot : MonoBehaviour
         // no decoration is active.
         if (groupInfo == null)
         {
+            this._groupInfo = null;
             NGUITools.SetActive(_objActive, false);
             NGUITools.SetActive(_objPermanent, true);
             NGUITools.SetActive(_objRedPoint, false);
