@@ -92,7 +92,7 @@ public class AllianceDecorationSourceItem : MonoBehaviour
                     }
                     else
                     {
-                        AllianceMemberData myMD = PlayerData.inst.allianceData.GetSelfMemberData();
+                        AllianceMemberData myMD = PlayerData.inst.allianceData != null ? PlayerData.inst.allianceData.GetSelfMemberData() : null;
                         // Members who joined between match start and close are refused entry.
                         if (myMD != null && !ActivityManager.Instance.allianceWar.IsEmpty() &&
                             myMD.joinTime >= ActivityManager.Instance.allianceWar.MatchStartTime &&
