@@ -441,6 +441,8 @@ public class AllianceFortressDetailDlg : Dialog
             return;
         // Config type 0 uses the stronghold wording, any other type the tower wording.
         string levid = ScriptLocalization.Get((info.type == 0) ? "alliance_stronghold_confirm_demolish_description" : "alliance_tower_confirm_demolish_description", true);
+        if (info.type != 0)
+            levid = string.Format(levid, ScriptLocalization.Get(info.BuildName, true));
 
         string title = ScriptLocalization.Get("alliance_tower_confirm_demolish_title", true);
         MessageBoxWith2Buttons.Parameter param = new MessageBoxWith2Buttons.Parameter();
