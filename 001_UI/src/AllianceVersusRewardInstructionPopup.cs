@@ -72,9 +72,7 @@ public class AllianceVersusRewardInstructionPopup : Popup
 
             AllianceRewardGroupRender render = go.GetComponent<AllianceRewardGroupRender>();
             var data = new AllianceRewardGroupData();
-            // The minimum rank is the row index minus 10, not a field of the reward data; row 0
-            // gets -10, row 3 gets -7.
-            data.rankMin = i - 10;
+            data.rankMin = dataList[i].rank_min;
             data.rankMax = dataList[i].rank_max;
             data.fund = dataList[i].fund;
             data.honor = dataList[i].honor;
