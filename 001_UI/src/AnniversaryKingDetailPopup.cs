@@ -87,6 +87,10 @@ public class AnniversaryKingDetailPopup : Popup
 
     public void OnChallenge()
     {
+        if (!CanChallenge())
+        {
+            return;
+        }
         // Closes this popup before the march dialog opens, so the two are never shown together.
         OnCloseHandler();
         AnniversarySendMarchDlg.Parameter param  = new AnniversarySendMarchDlg.Parameter();
