@@ -33,9 +33,10 @@ public class ArtifactsTreasuryDismantleSelectPopup : Popup
         // free to dismantle.
         _slider.SetValueRange(0, _param.MaxCount);
         _slider.CurrentValue = _param.Count;
-        // The handler is attached after the starting value is set. _currentValue is only filled
-        // once the slider reports a change.
+        // The handler is attached after the starting value is set. _currentValue and the labels are
+        // filled from the starting value here, then on every slider change.
         _slider.OnValueChanged = OnSliderValueChanged;
+        OnSliderValueChanged(_slider.CurrentValue);
     }
 
     public override void OnHide(UIControler.UIParameter orgParam)
