@@ -57,12 +57,15 @@ public class AuctionRecordItemRenderer : MonoBehaviour
 			BuilderFactory.Instance.HandyBuild (itemArtifactFrame, "Texture/Equipment/frame_equipment_5", null, true, false, string.Empty);
 			NGUITools.SetActive(itemRenderer.equipmentItemFrame.gameObject, false);
 			NGUITools.SetActive(itemArtifactFrame.gameObject, true);
+			NGUITools.SetActive(itemArtifactTexture.gameObject, true);
 			ArtifactInfo artifactInfo = ConfigManager.inst.DB_Artifact.Get (_itemInfo.itemArtifactId);
 			// With no artifact config entry the icon texture keeps whatever it showed before.
 			if (artifactInfo != null) {
 				BuilderFactory.Instance.HandyBuild (itemArtifactTexture, artifactInfo.ImagePath, null, true, false, string.Empty);
 			}
 		} else {
+			NGUITools.SetActive(itemArtifactFrame.gameObject, false);
+			NGUITools.SetActive(itemArtifactTexture.gameObject, false);
 			itemRenderer.ItemId = _itemInfo.itemId;
 		}
 	}
