@@ -73,9 +73,14 @@ public class AutoLoader : MonoBehaviour {
 
     public static GameObject Create(string vfxName, GameObject parent)
     {
-        GameObject go = new GameObject();
-        NGUITools.AddChild(go, parent);
-        go.AddComponent<AutoLoader>();
+        GameObject go = new GameObject(vfxName);
+        go.SetActive(false);
+        go.transform.SetParent(parent.transform, false);
+        go.layer = parent.layer;
+        AutoLoader loader = go.AddComponent<AutoLoader>();
+        loader._type = TYPE.VFX;
+        loader._targetName = vfxName;
+        go.SetActive(true);
         return go;
     }
 
