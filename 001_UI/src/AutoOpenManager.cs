@@ -85,16 +85,22 @@ public class AutoOpenManager : MonoBehaviour
 
     private static AutoOpenManager _instance = null;
 
+    Coroutine _checkCoroutine;
+
     public void StartWork(Action completeCallback)
     {
         _completeCallback = completeCallback;
         // Restarting drops any earlier run; RegisterAll rebuilds the queues so a second call
         // starts from the first check again.
         StopAllCoroutines();
+        if (_checkCoroutine != null)
+        {
+            GameEngine.Instance.StopCoroutine(_checkCoroutine);
+        }
         RegisterAll();
-        // The coroutine runs on GameEngine, so StopAllCoroutines here does not stop a run started
-        // by an earlier call.
-        GameEngine.Instance.StartCoroutine(CheckCoroutine());
+        // The coroutine runs on GameEngine, so a run started by an earlier call is stopped there
+        // through its stored handle.
+        _checkCoroutine = GameEngine.Instance.StartCoroutine(CheckCoroutine());
     }
 
     bool UIClear
