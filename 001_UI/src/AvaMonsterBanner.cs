@@ -16,6 +16,7 @@ public class AvaMonsterBanner : SpriteBanner
     long m_ResourceId;
     long m_Value;
     bool m_UpdateAnchor;
+    bool m_CampOffsetApplied;
 
 
     public float Y_OFFSET = 40f;
@@ -29,6 +30,7 @@ public class AvaMonsterBanner : SpriteBanner
         m_ResourceId = 0;
         m_Value = 0;
         m_UpdateAnchor = false;
+        m_CampOffsetApplied = false;
     }
 
     public override void UpdateUI(TileData tile)
@@ -111,10 +113,11 @@ public class AvaMonsterBanner : SpriteBanner
                 m_Circle.transform.localPosition = min;
             }
 
-            if(m_TileType == TileType.GveCamp)
+            if(m_TileType == TileType.GveCamp && !m_CampOffsetApplied)
             {
-                // This shift is relative and runs on every refresh, so repeated refreshes keep
-                // moving a GveCamp banner lower.
+                // This shift is relative and runs once per use, so repeated refreshes leave a
+                // GveCamp banner in place.
+                m_CampOffsetApplied = true;
                 Vector3 pos = transform.localPosition;
                 pos.y -= 80f;
                 transform.localPosition = pos;
