@@ -62,5 +62,6 @@ public class BackFlowLoginLimitPackage : UnityEngine.MonoBehaviour
         {
             Oscillator.Instance.secondEvent -= OnSecondEvent;
         }
+        _init = false;
     }
 }
