@@ -123,7 +123,7 @@ public class BattleManager
 	{
 		_pause = false;
 		// A small round that finished during the pause would otherwise never start the next one.
-		if (_replay.CurrentRound.IsFinish) {
+		if (_replay.CurrentRound != null && _replay.CurrentRound.IsFinish) {
 			NextRound ();
 		}
 	}
@@ -757,7 +757,8 @@ public class BattleManager
 		// Fighters that cannot act with their skill, or with a plain attack, are rotated to the
 		// back one by one. The skill id is worked out again for each candidate, so a queued skill
 		// only goes to its owner.
-		while (!player.CanAttack (skillId)) {
+		int tries = _attackQueue.Count;
+		while (!player.CanAttack (skillId) && tries-- > 0) {
 			playerId = _attackQueue.Dequeue ();
 			_attackQueue.Enqueue (playerId);
 			player = _aliveCombatants [playerId];
