@@ -162,7 +162,7 @@ public class BuildingControllerWarRally : BuildingControllerNew
         CityCircleBtnPara p;
         {
             bool hasSkillRedPoint = false;
-            bool showButton = false;
+            bool showButton = true;
             DB.TacticsData tacticsData = DBManager.inst.DB_Tactics.Get(PlayerData.inst.uid);
             if(tacticsData != null)
             {
