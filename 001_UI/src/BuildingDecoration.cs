@@ -112,6 +112,12 @@ public class BuildingDecoration : MonoBehaviour
         if (_isDestroy)
             return;
         GameObject template = go as GameObject;
+        // A load for a name no longer current, or a second load once shown, is released unused.
+        if (template.name != _currentDecoration || _decorationObject != null)
+        {
+            AssetManager.Instance.UnLoadAsset(ASSET_PATH + template.name, null, OnResultHandler);
+            return;
+        }
         _decorationObject = Utils.DuplicateGOB(template, transform, true);
         Vector3 tr = _decorationObject.transform.localScale;
         // Only x and y are scaled; z keeps the prefab value.
