@@ -33,6 +33,8 @@ public class BuildingDecorationSlot : MonoBehaviour
 	{
 		if (groupInfo == null)
         {
+			_groupInfo = null;
+			RemoveEventHandler();
 			NGUITools.SetActive(_objActive, false);
 			NGUITools.SetActive(_objPermanent, false);
 			NGUITools.SetActive(_objRedPoint, false);
