@@ -165,8 +165,9 @@ public class BuildingInfoStronghold : Dialog
         int maxLevel = ConfigManager.inst.DB_Building.GetMaxLevelByType("stronghold");
         mStrongholdLevel.text = string.Format("LV. {0}[aaaaaa]/{1}", level, maxLevel);
 
-        // Unsubscribed only in OnBackBtnPressed. If the dialog closes some other way, the handler
-        // stays registered, and a repeat Show adds it again.
+        // Unsubscribed by the back, move and cancel-upgrade buttons before they close the dialog,
+        // and removed first here so a repeat Show does not add it twice.
+        GameEngine.Instance.events.OnCityRenamed -= OnCityRenamed;
         GameEngine.Instance.events.OnCityRenamed += OnCityRenamed;
     }
 
@@ -192,6 +193,7 @@ public class BuildingInfoStronghold : Dialog
     {
         BuildingMoveManager.Instance.Init();
         BuildingMoveManager.Instance.ShowMovableCircle();
+        GameEngine.Instance.events.OnCityRenamed -= OnCityRenamed;
         UIManager.inst.CloseDlg();
     }
 
@@ -211,6 +213,7 @@ public class BuildingInfoStronghold : Dialog
         // request finishes.
         CityManager.inst.CancelBuild(BuildingController.mSelectedBuildingItem.mID, () =>
         {
+            GameEngine.Instance.events.OnCityRenamed -= OnCityRenamed;
             UIManager.inst.CloseDlg();
         });
     }
