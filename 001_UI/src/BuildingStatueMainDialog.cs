@@ -504,6 +504,7 @@ public class BuildingStatueMainDialog : Dialog
     private void OnResponseEnhance(long nextItemID, long buildingID)
     {
         RefreshBuildingStatue();
+        _statueDataList = BuildingStatueManager.Instance.GetStatueDataList(_slotType, _curTabBuildingStatueList, _selectDataVODic[_curTabIndex]);
         BuildingStatueInfo info = ConfigManager.inst.DB_BuildingStatue.GetInfoByItemID(nextItemID);
         for (int i = 0, count = _statueDataList.Count; i < count; i++)
         {
