@@ -48,6 +48,14 @@ public class CMSActivityNewHUD : MonoBehaviour, SimpleContainer.IElement
         }
     }
 
+    void OnDestroy()
+    {
+        if (_initialize)
+        {
+            Dispose();
+        }
+    }
+
     public GameObject Go { 
         get { return this.gameObject; }
     }
@@ -69,8 +77,8 @@ public class CMSActivityNewHUD : MonoBehaviour, SimpleContainer.IElement
     }
 
     /// <summary>
-    /// Must be called by the owner to remove the handlers added in Init; nothing in this class
-    /// calls it on destroy. _initialize is not reset here.
+    /// Removes the handlers added in Init; OnDestroy also calls it once Init has run.
+    /// _initialize is not reset here.
     /// </summary>
     public void Dispose()
     {
