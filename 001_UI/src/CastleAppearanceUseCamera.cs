@@ -40,6 +40,7 @@ public class CastleAppearanceUseCamera : MonoBehaviour
         }
         else
         {
+            _itemInternalId = itemInternalId;
             ShowCurrent(itemInternalId);
         }
 
