@@ -197,14 +197,14 @@ public class ChatBar : MonoBehaviour
             _sendMessage.onTranslateEnd -= OnTranslateEnd;
         }
 
-        // DestroyImmediate removes the child at once, so childCount shrinks while i grows. With 4
-        // children, only indices 0 and 2 of the original list are destroyed here.
-        for (int i = 0; i < panel.Sender_msg.transform.childCount; ++i)
+        // DestroyImmediate removes the child at once, so the children are walked from the last
+        // index down to 0.
+        for (int i = panel.Sender_msg.transform.childCount - 1; i >= 0; --i)
         {
             DestroyImmediate(panel.Sender_msg.transform.GetChild(i).gameObject);
         }
 
-        for (int i = 0; i < panel.Other_msg.transform.childCount; ++i)
+        for (int i = panel.Other_msg.transform.childCount - 1; i >= 0; --i)
         {
             DestroyImmediate(panel.Other_msg.transform.GetChild(i).gameObject);
         }
@@ -572,19 +572,25 @@ public class ChatBar : MonoBehaviour
         }
         else
         {
-            // The callback runs later. The bar may have been reset or given another message by
-            // then, but the callback still writes to the label and to the message it captured.
+            // The callback runs later. The bar may have been given another message by then, so
+            // the callback writes to the message it captured and updates the label only if this
+            // bar still holds that message.
+            ChatMessage message = _sendMessage;
             NLPTrans.NLPUtils.Instance.TranslateAsyc(_sendMessage.chatText, Language.TranslateTarget, _sendMessage.language,
                 _sendMessage.senderUid.ToString(), ChatDlg.openType.ToString(),
                 (arg1, arg2, arg3) =>
                 {
                     if (arg1)
                     {
-                        panel.Other_msg.text = _sendMessage.translateText = arg2;
-                        EmojiManager.Instance.ProcessEmojiLabel(panel.Other_msg, false, false);
-                        UILabelPostProcess.ProcessCoordinate(panel.Other_msg, coordinateTemple);
-                        _sendMessage.language = arg3;
-                        _sendMessage.showTranslated = true;
+                        message.translateText = arg2;
+                        message.language = arg3;
+                        message.showTranslated = true;
+                        if (_sendMessage == message)
+                        {
+                            panel.Other_msg.text = arg2;
+                            EmojiManager.Instance.ProcessEmojiLabel(panel.Other_msg, false, false);
+                            UILabelPostProcess.ProcessCoordinate(panel.Other_msg, coordinateTemple);
+                        }
                     }
                 });
             if (index == 8)
