@@ -2045,7 +2045,7 @@ public static class CircleButtonFactory
                             para.tList.Add(pair["robAllianceWarOre"]);
                         }
                     }
-                    else if (ad.Troops.ContainsKey(PlayerData.inst.uid))
+                    else if (ad.Troops.Count > 0)
                     {
                         para.tList.Add(pair["enemyAttack"]);
                     }
