@@ -54,10 +54,10 @@ public class ConfigAlliance1v1Shop {
     }
 
     /// <summary>
-    /// The list is left alone here, so a second BuildDB appends to the old entries and causes
-    /// duplicates.
+    /// The list is emptied here as well, so a second BuildDB starts from an empty list.
     /// </summary>
     public void Clear() {
+        _infoList.Clear();
         if(_datas != null) {
             _datas.Clear();
         }
