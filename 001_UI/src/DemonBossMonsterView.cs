@@ -65,6 +65,8 @@ public class DemonBossMonsterView : MonoBehaviour
                 _rewardItems[3].SetData(RewardNormalItem.RewardType.item, ScriptLocalization.Get(info.LinkWorldEncounterInfo.reward_display_name_3, true), Utils.GetUITextPath() + info.LinkWorldEncounterInfo.reward_display_image_3);
                 _rewardItems[4].SetData(RewardNormalItem.RewardType.item, ScriptLocalization.Get(info.LinkWorldEncounterInfo.reward_display_name_4, true), Utils.GetUITextPath() + info.LinkWorldEncounterInfo.reward_display_image_4);
                 _rewardItems[5].SetData(RewardNormalItem.RewardType.item, ScriptLocalization.Get(info.LinkWorldEncounterInfo.reward_display_name_5, true), Utils.GetUITextPath() + info.LinkWorldEncounterInfo.reward_display_image_5);
+                _rewardItems[4].gameObject.SetActive(true);
+                _rewardItems[5].gameObject.SetActive(true);
             }
         }
         else if (monsterType == MonsterType.DemonBoss)
@@ -80,12 +82,14 @@ public class DemonBossMonsterView : MonoBehaviour
                 // Summon stays disabled unless the player holds a summoner item for this boss; 0
                 // means none was found.
                 _buttonGoto.isEnabled = DemonSnipeManager.Instance.CurDemonBossItemId > 0;
-                // Only four slots are written here, so slots 4 and 5 keep whatever an earlier
-                // snipe Show put in them.
+                // Only four slots are written here, so slots 4 and 5 are hidden until a later
+                // snipe Show fills and shows them again.
                 _rewardItems[0].SetData(RewardNormalItem.RewardType.item, ScriptLocalization.Get(bossInfo.DisplayItemName_1, true), Utils.GetUITextPath() + bossInfo.DisplayItemImage_1);
                 _rewardItems[1].SetData(RewardNormalItem.RewardType.item, ScriptLocalization.Get(bossInfo.DisplayItemName_2, true), Utils.GetUITextPath() + bossInfo.DisplayItemImage_2);
                 _rewardItems[2].SetData(RewardNormalItem.RewardType.item, ScriptLocalization.Get(bossInfo.DisplayItemName_3, true), Utils.GetUITextPath() + bossInfo.DisplayItemImage_3);
                 _rewardItems[3].SetData(RewardNormalItem.RewardType.item, ScriptLocalization.Get(bossInfo.DisplayItemName_4, true), Utils.GetUITextPath() + bossInfo.DisplayItemImage_4);
+                _rewardItems[4].gameObject.SetActive(false);
+                _rewardItems[5].gameObject.SetActive(false);
             }
         }
 
