@@ -1169,6 +1169,8 @@ public class DemonInvasionManager
             if (source == null)
                 return;
             Hashtable data = source[info.toSlotID.ToString()] as Hashtable;
+            if (data == null)
+                return;
             int id = int.Parse(data["monster_id"].ToString());
             DemonInvadeMonsterMainInfo monsterMainInfo = ConfigManager.inst.DB_demonInvadeMonsterMain.Get(id);
             DemonInvadeMonsterTypeInfo monsterTypeInfo = monsterMainInfo != null ? ConfigManager.inst.DB_demonInvadeMonsterType.GetByType(monsterMainInfo.type, monsterMainInfo.bossType) : null;
