@@ -99,7 +99,17 @@ ItemExchangePopup :
 	{
 		// Throws if itemId is not an ingredient of this recipe.
 		var cost = composeInfo.ComposeItems[itemId];
-		return value / cost * composeInfo.compose_result_item_value;
+		long times = value / cost;
+		foreach (var pair in composeInfo.ComposeItems)
+		{
+			long owned = pair.Key == itemId ? value : 0;
+			if (pair.Key != itemId)
+			{
+				_valueDic.TryGetValue(pair.Key, out owned);
+			}
+			times = System.Math.Min(times, owned / pair.Value);
+		}
+		return times * composeInfo.compose_result_item_value;
 	}
 
 	private long
