@@ -27,6 +27,8 @@ public class EquipmentLordEnhanceMainView : MonoBehaviour {
 
     public void SetData (EquipmentLordDataVO dataVO) {
         _dataVO = dataVO;
+        _updateRequire = true;
+        _updateInfo = true;
         BuilderFactory.Instance.Build(fromFrameTexture, dataVO.equipmentInfo.QualityImagePath);
         BuilderFactory.Instance.Build(fromIconTexture, dataVO.itemInfo.ImagePath);
         // Assumes an owned item; catalogue entries have no inventory data.
