@@ -139,9 +139,10 @@ public class EquipmentLordGatherInfo : MonoBehaviour
 				if(score < sortInfo.recommendExpendScoreMax || sortInfo.recommendExpendScoreMax == -1)
 				{
 					// The header is toggled before the rows are read, because expanding is what
-					// builds _groupInfoList for a collapsed header. If it is already expanded,
-					// this toggle collapses it instead.
-					OnClickGatherHeader(parentTable);
+					// builds _groupInfoList for a collapsed header. An already expanded header
+					// is left as it is.
+					if(!_gridActive)
+						OnClickGatherHeader(parentTable);
 					selectedDataVO = _groupInfoList[i].GetDataVO();
 					_selectedDataVO = selectedDataVO;
 					return _groupInfoList[i].GetFocusTransform();
@@ -170,12 +171,12 @@ public class EquipmentLordGatherInfo : MonoBehaviour
 	
 	public void SetSelected(EquipmentLordDataVO selectedDataVO)
 	{
-		// Before the first expansion no rows exist, and only the expanded build picks up the new
-		// selection.
+		// Before the first expansion no rows exist, and the later expanded build picks up the
+		// stored selection.
+		_selectedDataVO = selectedDataVO;
+		
 		if(null == _groupInfoList)
 			return;
-		
-		_selectedDataVO = selectedDataVO;
 		
 		for(int i = 0, imax = _groupInfoList.Count; i<imax; ++i)
 		{
