@@ -35,9 +35,8 @@ public class EquipmentLordGemItem : MonoBehaviour
 		_canClick = canClick;
 		_onClickHandler = onClickHandler;
 		
-		NGUITools.SetActive(noInlayObj.gameObject, (null == gemDataVO));
-		// gemDataVO is used without a null check, so a null value throws here even though the line
-		// above tests for it.
+		// gemDataVO is used without a null check, so a null value throws here.
+		NGUITools.SetActive(noInlayObj.gameObject, (null == gemDataVO.gemData));
 		NGUITools.SetActive(iconTexture.gameObject, (null != gemDataVO.gemData));
 		NGUITools.SetActive(benefitTable.gameObject, (null != gemDataVO.gemData));
 		
