@@ -257,7 +257,7 @@ public class EquipmentLordMainDialog : Dialog
     {
         // Refreshes only when the changed item is the selected one, matched by both uid and item
         // id.
-        if (_selectedDataVO.inventoryItemData.uid == inventoryData.uid && _selectedDataVO.inventoryItemData.itemId == inventoryData.itemId)
+        if (null != _selectedDataVO && null != _selectedDataVO.inventoryItemData && _selectedDataVO.inventoryItemData.uid == inventoryData.uid && _selectedDataVO.inventoryItemData.itemId == inventoryData.itemId)
         {
             // The object is briefly activated so the refresh can run on a hidden dialog, and is
             // then restored to its former state.
@@ -270,7 +270,7 @@ public class EquipmentLordMainDialog : Dialog
 
     private void OnResponseReclaimGem(InventoryItemData inventoryData, int slotIndex)
     {
-        if (_selectedDataVO.inventoryItemData.uid == inventoryData.uid && _selectedDataVO.inventoryItemData.itemId == inventoryData.itemId)
+        if (null != _selectedDataVO && null != _selectedDataVO.inventoryItemData && _selectedDataVO.inventoryItemData.uid == inventoryData.uid && _selectedDataVO.inventoryItemData.itemId == inventoryData.itemId)
         {
             bool isActive = this.gameObject.activeSelf;
             NGUITools.SetActive(this.gameObject, true);
