@@ -205,5 +205,6 @@ public class EquipmentLordTreasuryView : MonoBehaviour
     {
         tab.OnSelectedHandler -= OnSelectedHandler;
         tab.OnSelectedHandler -= onSelectedTreasuryTabHandler; 
+        _init = false;
     }
 }
