@@ -114,6 +114,7 @@ public class EquipmentPolishGetMorePopup : Popup
                 {
                     // The request is sent here, and the dialog opens in OnResponseGetActivityInfo.
                     FortuneHeraldManager.Instance.SendRequestGetActivityInfo();
+                    return;
                 }
                 else
                 {
@@ -153,8 +154,8 @@ public class EquipmentPolishGetMorePopup : Popup
             default:
                 break; 
         }
-        // Every activity branch closes the popup, including unknown types. For fortune_herald the
-        // listener is removed on close, so OnResponseGetActivityInfo may never run.
+        // Every other activity branch closes the popup, including unknown types. When the fortune_herald
+        // request is sent, the popup stays open until OnResponseGetActivityInfo closes it.
         UI.UIManager.inst.ClosePopup(this.ID, null);
     }
 
