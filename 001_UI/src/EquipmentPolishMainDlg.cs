@@ -557,6 +557,14 @@ public class EquipmentPolishMainDlg : UI.Dialog
                 _currentSelected.Select = true;
 
                 ShowEquipmentDetails(_currentSelected);
+                if (_polishType == PolishType.Advanced)
+                {
+                    OnAdvCheckBoxClicked();
+                }
+                else
+                {
+                    OnNormalCheckBoxClicked();
+                }
             }
             EquipmentPolishManager.Instance.SwithEquipment = true;
             RefreshProperties(_currentSelected);
