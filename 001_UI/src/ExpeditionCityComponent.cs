@@ -69,13 +69,14 @@ public class ExpeditionCityComponent : MonoBehaviour
 	{
 		// Closing the open node sets Current to null, so the identity test below compares the
 		// stale value captured before the call.
+		ExpeditionCityComponent previous = Current;
 		if (Current != null)
 		{
 			Current.Select(state: false);
 		}
 		// Tapping the open node again only closes it; tapping another node closes the old one and
 		// opens this one.
-		if (Current == this)
+		if (previous == this)
 		{
 			Current = null;
 		}
