@@ -245,9 +245,9 @@ public class ExpeditionMarchAllocDialog : Dialog
             item.SetActive(true);
             var troopItem = item.GetComponent<MerlinTrialsTroopSlider>();
             var unitInfo = ConfigManager.inst.DB_Unit_Statistics.GetData(list[i].internalId);
-            // Unboxing throws if the server sent no amount for a unit listed in the level's player
-            // unit config. It also throws if the stored amount is not boxed as long.
-            var amount = (long)_troops[unitInfo.ID];
+            // A unit listed in the level's player unit config with no amount from the server shows
+            // zero. Unboxing throws if the stored amount is not boxed as long.
+            var amount = _troops.ContainsKey(unitInfo.ID) ? (long)_troops[unitInfo.ID] : 0L;
             UpdateTroopItem(troopItem, unitInfo, amount);
         }
 
