@@ -105,8 +105,8 @@ public class FortuneHeraldWishMainDialog : Dialog
 
     private void OnItemChanged(long itemInternalId)
     {
-        // Only the draw cost item triggers a refresh; this throws if _consumeItem is null.
-        if (itemInternalId == _consumeItem.internalId)
+        // Only the draw cost item triggers a refresh; nothing happens while _consumeItem is null.
+        if (_consumeItem != null && itemInternalId == _consumeItem.internalId)
         {
             RefreshView();
         }
