@@ -175,12 +175,22 @@ public class FortuneHeraldWishMainView : MonoBehaviour
                 wishOneBtnGray.SetGray(true, false);
                 wishOneBtn.GetComponent<BoxCollider>().enabled = false;
             }
+            else
+            {
+                wishOneBtnGray.SetGray(false, false);
+                wishOneBtn.GetComponent<BoxCollider>().enabled = true;
+            }
 
             // With one draw left the multi-draw button is off, leaving the single draw.
             if (remainCount <= 1)
             {
                 wishTenBtnGray.SetGray(true, false);
                 wishTenBtn.GetComponent<BoxCollider>().enabled = false;
+            }
+            else
+            {
+                wishTenBtnGray.SetGray(false, false);
+                wishTenBtn.GetComponent<BoxCollider>().enabled = true;
             }
         }
     }
