@@ -149,10 +149,10 @@ public class FortuneHeraldWishSuccessMainView : MonoBehaviour
             long silverCount;
             // GetRemainCount returns one count and writes the other to silverCount; the labels
             // here show only the out value.
-            long bronzeCount = fortuneHeraldData.GetRemainCount(out silverCount, "bronze");
+            long bronzeCount = fortuneHeraldData.GetRemainCount(out silverCount, "silver");
             bronzeRemainLabel.text = Utils.XLATParam("event_herald_fortune__reward_rare", 0, silverCount);
 
-            bronzeCount = fortuneHeraldData.GetRemainCount(out silverCount, "silver");
+            bronzeCount = fortuneHeraldData.GetRemainCount(out silverCount, "bronze");
             silverRemainLabel.text = Utils.XLATParam("event_herald_fortune__reward_normal", 0, silverCount);
 
             NGUITools.SetActive(wishOneBtn.gameObject, false);
@@ -197,6 +197,11 @@ public class FortuneHeraldWishSuccessMainView : MonoBehaviour
                 wishTenBtnGray.SetGray(true);
                 // 去掉底图的碰撞器
                 wishTenBtn.GetComponent<BoxCollider>().enabled = false;
+            }
+            else
+            {
+                wishTenBtnGray.SetGray(false);
+                wishTenBtn.GetComponent<BoxCollider>().enabled = true;
             }
         }
 
