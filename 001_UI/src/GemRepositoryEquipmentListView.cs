@@ -38,7 +38,7 @@ public class GemRepositoryEquipmentListView : MonoBehaviour
           _gemRepEqList[i].SetSelected(gemItemVo);
           // This compares inventoryItemData by reference, while GemRepositoryEquipment.SetSelected
           // compares uid and itemId.
-          if (gemItemVo != null && gemItemVo.inventoryItemData == this._eqGemVoList[i].inventoryItemData) {
+          if (gemItemVo != null && i < this._eqGemVoList.Count && gemItemVo.inventoryItemData == this._eqGemVoList[i].inventoryItemData) {
             index = i;
           }
         }
