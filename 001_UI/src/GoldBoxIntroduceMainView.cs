@@ -20,6 +20,7 @@ public class GoldBoxIntroduceMainView : MonoBehaviour
 
     private GoldBoxActivityData _activityData;
     private Dictionary<long, CityDecorationVFX> _decorationDic = new Dictionary<long, CityDecorationVFX>();
+    private HashSet<long> _loadingSet = new HashSet<long>();
     private bool _init;
     private bool _decorationDirty;
 
@@ -129,7 +130,8 @@ public class GoldBoxIntroduceMainView : MonoBehaviour
                 // switch visibility among the cached previews.
                 if (!_decorationDic.ContainsKey(itemId))
                 {
-                    Preload(itemInfo);
+                    if (_loadingSet.Add(itemInfo.internalId))
+                        Preload(itemInfo);
                 }
                 else
                 {
@@ -161,6 +163,7 @@ public class GoldBoxIntroduceMainView : MonoBehaviour
 
         AssetManager.Instance.LoadAsync(prefabName, (obj, ret) =>
         {
+            _loadingSet.Remove(info.internalId);
             var prefab = obj as GameObject;
             if (prefab)
             {
