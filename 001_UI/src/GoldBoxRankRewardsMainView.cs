@@ -194,7 +194,7 @@ public class GoldBoxRankRewardsMainView : MonoBehaviour
 		{
 			var gameObject = obj as GameObject;
 
-			if (gameObject)
+			if (gameObject && !_decorationDic.ContainsKey(info.internalId))
 			{
 				// The copy is parented under the preview root and scaled to 0.01 so the
 				// world-sized prefab fits the preview.
@@ -218,8 +218,8 @@ public class GoldBoxRankRewardsMainView : MonoBehaviour
 						NGUITools.SetActive(iterator.Current.Value.gameObject, false);
 				}
 
-				// Add throws if the same item is loaded twice before the first load finishes,
-				// because both calls see the key as missing.
+				// A later load of an item that is already cached is skipped above, so the key
+				// is new here.
 				_decorationDic.Add(info.internalId, decorationVfx);
 			}
 		});
