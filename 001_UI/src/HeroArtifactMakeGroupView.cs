@@ -67,9 +67,8 @@ public class HeroArtifactMakeGroupView : MonoBehaviour {
         var itemCount = itemList.Count;
         for (var i = 0; i < itemCount; i++) {
             itemList[i].SetSelected(selectDataVo);
-            // Indexes _dataVOList by slot count, so it assumes the group has at least as many VOs
-            // as item slots.
-            if (_dataVOList[i] == selectDataVo) {
+            // Indexes _dataVOList by slot count; slots beyond the group's VO count are skipped.
+            if (i < _dataVOList.Count && _dataVOList[i] == selectDataVo) {
                 selectIndex = i;
             }
         }
@@ -80,6 +79,7 @@ public class HeroArtifactMakeGroupView : MonoBehaviour {
 
         if (selectIndex != -1) {
             _selectDataVO = selectDataVo;
+            _index = selectIndex;
             makeItemInfo.SetData(selectIndex, selectDataVo);
             _parentParentTable.Reposition();
             scrollView.ResetPosition();
