@@ -104,7 +104,7 @@ public class HeroArtifactManager
                 ParliamentHeroArtifactInfo heroinfo = ConfigManager.inst.DB_ParliamentHeroArtifact.GetInfoByHankbookId(handbookInfo.internalId);
                 // Counts as craftable only when no tier of that chain is in the bag and the full
                 // craft cost is on hand.
-                if (!HaveArtifact(heroinfo))
+                if (heroinfo != null && !HaveArtifact(heroinfo))
                 {
                     if(NeedResourceEnough(heroinfo))
                     {
