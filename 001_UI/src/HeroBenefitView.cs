@@ -179,6 +179,11 @@ public class HeroBenefitView : BaseHandlerView<HeroParliamentNewDialog>
         HeroBookBenefitItem item = null;
         
         ParliamentHeroInfo info = ConfigManager.inst.DB_ParliamentHero.Get(_legendCardData.LegendId);
+        if (info == null)
+        {
+            NGUITools.SetActive(_heroStarNode, false);
+            return;
+        }
         _parliamentHeroStar.SetData(info, _legendCardData, false);
         
         Dictionary<string, string> para = new Dictionary<string, string>();
