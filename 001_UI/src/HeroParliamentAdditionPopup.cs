@@ -156,6 +156,7 @@ public class HeroParliamentAdditionPopup : Popup
                 }
 
                 benefitTitleItem = NGUITools.AddChild(_BenefitsTable.gameObject, _BenefitTitleTemplate);
+                NGUITools.SetActive(benefitTitleItem, true);
                 var bookBenefitTitleItem = benefitTitleItem.transform.Find("Label").GetComponent<UILabel>();
                 bookBenefitTitleItem.text = Utils.XLAT("parliament_hero_suit_level_", "0", suitGroup.Name, "1", (i + 1).ToString());
 
