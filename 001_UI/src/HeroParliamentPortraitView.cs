@@ -194,8 +194,6 @@ public class HeroParliamentPortraitView : BaseHandlerView<HeroParliamentNewDialo
         }
 
 
-        m_heroSpineName = "Texture/Hero/player_portrait_13";
-
         if (m_heroSpineName != null)
         {
             Utils.SetPortrait(m_heroTex, m_heroSpineName, false, false, ResLoaded, true);
