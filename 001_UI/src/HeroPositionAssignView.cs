@@ -144,9 +144,10 @@ public class HeroPositionAssignView : BaseHandlerView<HeroParliamentNewDialog>
                 {
                     if (ret)
                     {
-                        // The callback can arrive after the view is destroyed; Unity's null
-                        // comparison on a destroyed object stops the refresh.
-                        if (base.gameObject == null)
+                        // The callback can arrive after the view is closed or destroyed; a closed
+                        // view has no selected hero, and Unity's null comparison on a destroyed
+                        // object stops the refresh.
+                        if (base.gameObject == null || _legendCardData == null)
                         {
                             return;
                         }
