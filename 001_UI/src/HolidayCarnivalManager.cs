@@ -255,6 +255,12 @@ public class HolidayCarnivalManager
     /// </summary>
     void CheckIsCurrencySufficient(long currencyId_ = 0, Type excludeUi = null)
     {
+        if (HolidayCarnivalActivityInfo == null || NormalShopItemDynamicStatus == null
+            || SpecialShopItemDynamicStatus == null || m_redDotItems == null)
+        {
+            return;
+        }
+
         bool normal = false;
         bool special = false;
 
@@ -540,9 +546,9 @@ public class HolidayCarnivalManager
 
         var split_type = str.Split(';');
         var hasSplitItems = false;
-        // The first non-blank segment is always read as normal ids and any later one as special
-        // ids. So a string with an empty normal part, such as ";201,", puts 201 into the normal
-        // set. long.Parse throws on a malformed id.
+        // The segment before ';' is read as normal ids and the one after it as special ids. So a
+        // string with an empty normal part, such as ";201,", puts 201 into the special set.
+        // long.Parse throws on a malformed id.
         for (int i = 0; i < split_type.Length; i++)
         {
             if (string.IsNullOrEmpty(split_type[i]) || split_type[i].IsNullOrWhiteSpace())
@@ -551,7 +557,7 @@ public class HolidayCarnivalManager
             }
 
             var split_internalItemId = split_type[i].Split(',');
-            if (!hasSplitItems)
+            if (i == 0)
             {
                 hasSplitItems = true;
                 for (int j = 0; j < split_internalItemId.Length; j++)
