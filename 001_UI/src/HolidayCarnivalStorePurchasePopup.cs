@@ -53,7 +53,8 @@ public class HolidayCarnivalStorePurchasePopup : Popup
             // Whole units only; for example 250 currency at a price of 100 allows 2.
             long allowBuyCount = CurrencyCount / _shopInfo.Price;
             allowBuyCount = Math.Min(allowBuyCount, _shopInfo.Limit);
-            allowBuyCount = Math.Min(allowBuyCount,_shopInfo.Left);
+            if (_shopInfo.Left >= 0)
+                allowBuyCount = Math.Min(allowBuyCount,_shopInfo.Left);
 
             // A negative left count leaves the cap alone. Only -1 keeps the exchange button
             // enabled, and a left count of 0 disables it.
