@@ -34,9 +34,8 @@ public class IAPPackageDialog : Dialog
 
         List<IAPStorePackage> packages =
             IAPStorePackagePayload.Instance.GetPackageListByGroupID(groupID);
-        // A null list is treated as no packages. An empty list is not, and it would fail later
-        // when the dialog indexes into it.
-        if (packages == null)
+        // A null or empty list is treated as no packages.
+        if (packages == null || packages.Count == 0)
         {
             UIManager.inst.toast.Show(Utils.XLAT("toast_building_totem_no_pack"));
             return;
