@@ -110,6 +110,7 @@ public class IAPStoreMonthlySpecialDlg : Dialog
     public override void OnShow(UIControler.UIParameter orgParam)
     {
         base.OnShow(orgParam);
+        m_Wrap.onInitializeItem = OnInitializePackageRenderer;
         UpdateListUI();
         m_Wrap.SortBasedOnScrollMovement(true);
         m_Wrap.WrapContent();
@@ -119,7 +120,7 @@ public class IAPStoreMonthlySpecialDlg : Dialog
     public override void OnHide(UIControler.UIParameter orgParam = null)
     {
         base.OnHide(orgParam);
-        // Unhooked while hidden so recycled children are not filled; OnShow does not set it again.
+        // Unhooked while hidden so recycled children are not filled; OnShow sets it again.
         m_Wrap.onInitializeItem = null;
     }
 
