@@ -282,11 +282,18 @@ public class IAPStoreWindowDialog : Dialog
     #region Buy    
 
     /// <summary>
-    /// UpdateUI runs as the completion callback so counts and limits refresh after buying.
+    /// UpdateUI runs as the completion callback while the window shows a tab, so counts and limits
+    /// refresh after buying.
     /// </summary>
     void OnBuyPackage(IAPStorePackage packageData)
     {
-        IAPStorePackagePayload.Instance.BuyProduct(packageData.package.productId, packageData.id, packageData.group_id, UpdateUI);
+        IAPStorePackagePayload.Instance.BuyProduct(packageData.package.productId, packageData.id, packageData.group_id, () =>
+        {
+            if (_category != null)
+            {
+                UpdateUI();
+            }
+        });
     }
 
     void OnBuyGold(IAPGoldInfo goldInfo)
