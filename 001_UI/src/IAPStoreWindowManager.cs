@@ -11,8 +11,8 @@ public class IAPStoreWindowManager
     private string[] _nameList;
 
     /// <summary>
-    /// One flag guards both caches; GetNameList calls GetAllCategories first so it refills the
-    /// categories before the names.
+    /// One flag guards both caches; refilling the categories discards the names, so GetNameList
+    /// rebuilds them from the current categories.
     /// </summary>
     bool _dirty = true;
 
@@ -54,6 +54,7 @@ public class IAPStoreWindowManager
             {
                 return a.priority - b.priority;
             });
+            _nameList = null;
             _dirty = false;
         }
         return _allCategories;
@@ -61,7 +62,7 @@ public class IAPStoreWindowManager
 
     public string[] GetNameList()
     {
-        if (_dirty)
+        if (_dirty || _nameList == null)
         {
             List<IAPPackageGroupCategory> allCategories = GetAllCategories();
             _nameList = new string[allCategories.Count];
@@ -70,8 +71,8 @@ public class IAPStoreWindowManager
                 string text = allCategories[i].LocName;
                 _nameList[i] = text;
             }
-            // If GetAllCategories already cleared the flag this set has no effect, but names are
-            // rebuilt above only while the flag was set on entry.
+            // If GetAllCategories already cleared the flag this set has no effect; names are
+            // rebuilt above whenever the categories were refilled since the last build.
             _dirty = false;
         }
         return _nameList;
