@@ -607,7 +607,8 @@ public class InitUserDataState : LoadBaseState
         // Every condition must hold before server time, token and database data are applied. "ok"
         // must be the string "1", "time" must be non-zero, and both "data" and the "kingdom"
         // payload must be present. Otherwise the else branch shows a restart or retry prompt.
-        if (result == "1" && timestamp!=0 && token != null && preload != null && data != null && init_payload != null)
+        bool initAccepted = result == "1" && timestamp!=0 && token != null && preload != null && data != null && init_payload != null;
+        if (initAccepted)
         {
             // The server sends "time" in milliseconds and SetServerTime takes seconds, so
             // 1700000000123 becomes 1700000000.123.
@@ -736,9 +737,13 @@ public class InitUserDataState : LoadBaseState
         // This runs on both the success and the failure path. It reads the city map from the
         // database, so after a failed init it works on whatever data was already loaded.
         CitadelSystem.inst.StartCoroutine(CacheCityBuildings());
+        if (!initAccepted)
+        {
+            return;
+        }
 
         // userData is dereferenced here without a check. The language switch and the
-        // LocalizationSynchro are set up even when the init response was rejected.
+        // LocalizationSynchro are set up only when the init response was accepted.
         if (QuadaNo.Localization.Instance.CurrentLanguage != PlayerData.inst.userData.language)
         {
             QuadaNo.Localization.Instance.CurrentLanguage = PlayerData.inst.userData.language;
