@@ -407,6 +407,8 @@ public class JackpotPayload
             if (jackpotCounter <= 0)
             {
                 jackpotCounter = 0;
+                StopCoroutine(jackpotCounterCoroutine);
+                jackpotCounterCoroutine = null;
                 if (onFinished != null)
                 {
                     onFinished();
