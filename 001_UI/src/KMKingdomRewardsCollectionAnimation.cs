@@ -99,5 +99,6 @@ public class KMKingdomRewardsCollectionAnimation : MonoBehaviour
     {
         rewardEventReceiver.onAnimationEvent -= OnAnimationEvent;
         allianceEventReceiver.onAnimationEnd -= OnAllianceAnimationEnd;
+        _init = false;
     }
 }
