@@ -20,6 +20,7 @@ public class KMPersonalRewardsPopup : Popup
     [SerializeField] private UILabel _labelScore;
 
     private List<KMKingdomRankRewardItem> _allKingdomRankRewardItem = new List<KMKingdomRankRewardItem>();
+    private List<GameObject> _allRequireScoreItemObj = new List<GameObject>();
 
     public override void OnShow(UIControler.UIParameter orgParam)
     {
@@ -40,7 +41,7 @@ public class KMPersonalRewardsPopup : Popup
         var param = new Dictionary<string, string> { {"0", myScore.ToString()} };
         _labelScore.text = ScriptLocalization.GetWithPara("event_my_points_variable", param);
         
-        // Only the tracked rank rows are destroyed, and nothing in this popup adds to the tracking
+        // Only the tracked rank rows are destroyed; each created row is added to the tracking
         // list.
         foreach (KMKingdomRankRewardItem item in _allKingdomRankRewardItem)
         {
@@ -63,16 +64,26 @@ public class KMPersonalRewardsPopup : Popup
             obj.SetActive(true);
             var rankItem = obj.GetComponent<KMKingdomRankRewardItem>();
             rankItem.SetData(settlementRewardInfo);
+            _allKingdomRankRewardItem.Add(rankItem);
         }
         _gridRankReward.Reposition();
         _scrollViewRankReward.ResetPosition();
         
         //分数要求
         KDActivitySettlementRewardsInfo settlementRewardInfo0 = settlementRewardInfos[0];
+        foreach (GameObject oldObj in _allRequireScoreItemObj)
+        {
+            if (oldObj)
+            {
+                Destroy(oldObj);
+            }
+        }
+        _allRequireScoreItemObj.Clear();
         for (int i = 0; i < settlementRewardInfo0.AllPlayerScoreRequired.Count; i++)
         {
-            // Header cells are not tracked, so nothing removes them before they are added again.
+            // Header cells are tracked so they are removed before they are added again.
             GameObject obj = NGUITools.AddChild(_gridScoreRequirement.gameObject, _rewardRequireScoreItem.gameObject);
+            _allRequireScoreItemObj.Add(obj);
             obj.SetActive(true);
             var requireScoreItem = obj.GetComponent<KMRewardRequireScoreItem>();
             requireScoreItem.SetData(settlementRewardInfo0.AllPlayerScoreRequired[i]);
