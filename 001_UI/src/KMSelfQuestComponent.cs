@@ -84,6 +84,7 @@ public class KMSelfQuestComponent : MonoBehaviour
         else
         {
             _job = null;
+            _taskInfo = null;
             _goReceived.gameObject.SetActive(false);
             _goNotReceived.gameObject.SetActive(true);
         }
