@@ -23,6 +23,7 @@ public class KingdomWarRankPopup : Popup
 
     long _kingdomId;
     long _timer;
+    bool _shown;
 
     Dictionary<string, string> _keyParam = new Dictionary<string, string>();
 
@@ -50,11 +51,12 @@ public class KingdomWarRankPopup : Popup
         // The countdown offset restarts on every show. The displayed time is leftTime minus
         // seconds elapsed since the data arrived.
         _timer = 0;
+        _shown = true;
         // The request is asynchronous. The UI is drawn right away with whatever data is held, then
         // redrawn when the response arrives.
         WonderUtils.LoadWonderWarOccupyTimeRank(_kingdomId, (bool ret, object data)=>
         {
-            if(ret && null != this)
+            if(ret && null != this && _shown)
             {
                 _rankData = new WonderUtils.WonderWarOccupyTimeRankData(data as Hashtable);
                 UpdateUI();
@@ -69,6 +71,7 @@ public class KingdomWarRankPopup : Popup
     public override void OnHide(UIControler.UIParameter orgParam)
     {
         base.OnHide(orgParam);
+        _shown = false;
 
         // Hiding the views stops every slot's per-second timer.
         _topView.Hide();
