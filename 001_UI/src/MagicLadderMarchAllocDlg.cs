@@ -1729,6 +1729,7 @@ public class MagicLadderMarchAllocDlg : UI.Dialog
                     if (restTemp <= 0)
                     {
                         tempCount = totalTroop;
+                        restTemp = 0;
                     }
                     totalTroop = restTemp;
                     panel.list[i].troopCount = tempCount;
