@@ -651,7 +651,7 @@ public class MonsterBehaviourController : MonoBehaviour
         // Set first so that Update and BeginMove stop acting during teardown.
         isDestroyed = true;
         DemonInvasionSystem.Instance.RemoveDestoryedMonster(this);
-        if (arrivePortal)
+        if (arriveAtPortal)
         {
             DemonInvasionManager.Instance.RemoveDestoryedMonster(data.monsterID);
         }
