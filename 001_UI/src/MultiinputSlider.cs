@@ -226,7 +226,7 @@ public class MultiinputSlider : MonoBehaviour {
 		tweenArgs.Add("delay", MIN_TIME_PER_UNIT);
 		tweenArgs.Add("from", (float)CurrentValue);
 		// This tween runs toward 0 rather than MinValue; the setter clamps each update into range.
-		tweenArgs.Add("to", 0);
+		tweenArgs.Add("to", 0f);
 		tweenArgs.Add("easetype", iTween.EaseType.easeInCubic);
 		tweenArgs.Add("onupdate", "OnTweenValueUpdate");
 		tweenArgs.Add("onupdatetarget", gameObject);
