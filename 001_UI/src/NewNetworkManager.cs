@@ -114,6 +114,16 @@ public class NewNetworkManager : MonoBehaviour
     public void Initialize(string ip, int port)
     {
         var log = new WatcherSDK.Logger((int)LogLevel.INFO);
+        if (_wc != null) {
+            _wc.OnHandshaked -= OnHandshaked;
+            _wc.OnDisconnected -= OnDisconnected;
+            _wc.Disconnect();
+            _isConnected = false;
+        }
+        if (_em != null) {
+            _em.EventSystem.OnEntityCreated -= OnEntityDataCreated;
+            _em.EventSystem.OnEntityDestroyed -= OnEntityDataDestroyed;
+        }
         _wc = new WatcherConnection(ip, port, log, (int)DebugLevel.MEDIUM);
         _em = new EntityManager(log);
         //设置客户端代理
@@ -121,7 +131,7 @@ public class NewNetworkManager : MonoBehaviour
         _cs = new ClientStub(_wc, log, clientService);
 
         // Handlers are removed before being added, so they never double up; the old connection
-        // keeps its own handlers.
+        // has its handlers removed above.
         _em.EventSystem.OnEntityCreated -= OnEntityDataCreated;
         _em.EventSystem.OnEntityCreated += OnEntityDataCreated;
         _em.EventSystem.OnEntityDestroyed -= OnEntityDataDestroyed;
