@@ -95,7 +95,8 @@ public class PrefabPool : MonoBehaviour
 
         if (spawnCount == 0)
         {
-            spawnOneObject = SpawnOneObject(0);
+            if (null == spawnOneObject)
+                spawnOneObject = SpawnOneObject(0);
 
             return spawnOneObject.GetComponent<T>();
         }
