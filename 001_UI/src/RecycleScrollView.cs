@@ -94,6 +94,14 @@ public class RecycleScrollView : UnityEngine.MonoBehaviour
     public void SetItemData(System.Collections.Generic.List<int> itemData, bool useTemplate = true)
     {
         Init();
+
+        for (int i = _allCreateCellDataList.Count - 1; i >= 0; i--)
+        {
+            RecycleCellInstance(_allCreateCellDataList[i]);
+        }
+
+        _cellDataList.Clear();
+        _helpWidgetBounds = new UnityEngine.Bounds();
         _dataCount = itemData.Count;
         SetAllCellData(itemData);
         SetHelpWidget(itemData);
@@ -102,7 +110,14 @@ public class RecycleScrollView : UnityEngine.MonoBehaviour
         {
             // With useTemplate false, the templates count as used and are never taken as cells;
             // only clones appear.
-            _itemTemplateUsedList.Add(!useTemplate);
+            if (i < _itemTemplateUsedList.Count)
+            {
+                _itemTemplateUsedList[i] = _itemTemplateUsedList[i] || !useTemplate;
+            }
+            else
+            {
+                _itemTemplateUsedList.Add(!useTemplate);
+            }
             NGUITools.SetActive(itemTemplateList[i].gameObject, false);
         }
 
@@ -137,6 +152,12 @@ public class RecycleScrollView : UnityEngine.MonoBehaviour
         if (null != table)
         {
             table.Reposition();
+        }
+
+        for (int i = 0, imax = _allCreateCellDataList.Count; i < imax; i++)
+        {
+            CellData cellData = _allCreateCellDataList[i];
+            cellData.cellInstance.transform.localPosition = cellData.localPosition;
         }
 
         _scrollView.ResetPosition();
