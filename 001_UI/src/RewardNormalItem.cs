@@ -86,6 +86,8 @@ public class RewardNormalItem : MonoBehaviour
     public void SetData(long count, RewardType type = RewardType.none)
     {
         rewardName.text = count.ToString();
+        if (type != RewardType.none)
+            rewardType = type;
         SetDisplaytype(type);
         HideOther();
         if (!autoLoad)
