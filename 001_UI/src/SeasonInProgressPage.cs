@@ -12,8 +12,8 @@ public class SeasonInProgressPage : MonoBehaviour {
     public void InitPage() {
         gameObject.SetActive(true);
 
-        // The selection handler is added once, but DisposePage removes it, so reopening the page
-        // after dispose leaves the tabs unswitchable.
+        // The selection handler is added once per open; DisposePage removes it and clears the flag
+        // so reopening the page adds it again.
         if (!_initialized) {
             _initialized = true;
             _uiButtonBar.OnSelectedHandler += OnCategoryBtnClicked;
@@ -23,6 +23,7 @@ public class SeasonInProgressPage : MonoBehaviour {
 
     public void DisposePage() {
         _uiButtonBar.OnSelectedHandler -= OnCategoryBtnClicked;
+        _initialized = false;
         _claimResourcesTab.DisposeTab(true);
         _robResourcesTab.DisposeTab(true);
         gameObject.SetActive(false);
