@@ -55,7 +55,7 @@ public class SeasonTicketBI {
         // The item map is copied into a Hashtable before being turned into a string for the
         // payload.
         var h = new Hashtable(items);
-        paramDict["items"] = h.ToString();
+        paramDict["items"] = Utils.Object2Json(h);
         OperationTrace.TraceClick(ClickArea.SeasonTicket, paramDict);
     }
 
@@ -69,7 +69,7 @@ public class SeasonTicketBI {
             var p = new Hashtable(pairs);
             result.Add(p);
         }
-        paramDict["items"] = result.ToString();
+        paramDict["items"] = Utils.Object2Json(result);
         OperationTrace.TraceClick(ClickArea.SeasonTicket, paramDict);
     }
 }
