@@ -990,6 +990,10 @@ public class SeasonTicketChestOpenMainView : MonoBehaviour
 
     public void OnChestDetailClicked()
     {
+        if (SelectedChestWrapperInfo == null)
+        {
+            return;
+        }
         long itemId = SelectedChestWrapperInfo.m_chestInfo.internalId;
         ItemStaticInfo chestItem = ConfigManager.inst.DB_Items.GetItem(itemId);
         string param2 = chestItem.Param2;
