@@ -98,7 +98,7 @@ public class SeasonTicketRewardAnimationCtrl : MonoBehaviour {
 	/// <summary>
 	/// Queues the drop groups for playback. A paid draw plays each group as its own animation pass,
 	/// while a free draw merges every group into one list so a single pass shows them all. Effect
-	/// colours reset to four empty slots here, and AddEffect fills them in later.
+	/// colours reset to one empty slot per icon (at least four) here, and AddEffect fills them in later.
 	/// </summary>
 	public void SetData(SeasonTicketComposeAndUseInfo dropGroupInfos_,bool isFree = false)
 	{
@@ -125,7 +125,7 @@ public class SeasonTicketRewardAnimationCtrl : MonoBehaviour {
 
 		NGUITools.SetActive(m_zBlocker,m_isOnlyOne ? false : true);
 		NGUITools.SetActive(m_bg,false);
-		mValidEffects = new EQUIPMENT_COLOR[4];
+		mValidEffects = new EQUIPMENT_COLOR[Mathf.Max(4, m_itemList.Count)];
 	}
 
 	public void PlayRewardAnimation()
@@ -254,6 +254,7 @@ public class SeasonTicketRewardAnimationCtrl : MonoBehaviour {
 	//use for skip
 	public void OnSkipClicked()
 	{
-		m_drops.Clear();
+		if (null != m_drops)
+			m_drops.Clear();
 	}
 }
