@@ -81,6 +81,7 @@ public class SimpleContainer : MonoBehaviour
             }
         }
         _allElementGo.Clear();
+        _allElementState.Clear();
     }
 
     public void Initialize()
