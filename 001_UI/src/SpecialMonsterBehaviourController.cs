@@ -174,7 +174,7 @@ public class SpecialMonsterBehaviourController : MonoBehaviour
             }
         }
         // Every tracked march is rebuilt, including ones that already existed. The dictionaries
-        // keep only the first view, path and start time per uid.
+        // keep only the first view and path per uid, and the start time restarts.
         for (int i = 0; i < toCurMonsterMarches.Count; i++)
         {
             CreateMarchToSpecialMoster(toCurMonsterMarches[i]);
@@ -417,13 +417,17 @@ public class SpecialMonsterBehaviourController : MonoBehaviour
         float y = path.transform.localPosition.y;
         float z = path.transform.localPosition.z;
         Utils.SetLayer(path, gameObject.layer);
-        // If a path already exists for this uid and direction, the new path object is not stored
-        // in the dictionary.
+        // If a path already exists for this uid and direction, the new path object is destroyed
+        // rather than stored in the dictionary.
         if (moveBack)
         {
             if (!userPathsBack.ContainsKey(uid))
             {
                 userPathsBack.Add(uid, path);
+            }
+            else
+            {
+                GameObject.Destroy(path);
             }
         }
         else
@@ -432,14 +436,18 @@ public class SpecialMonsterBehaviourController : MonoBehaviour
             {
                 userPaths.Add(uid, path);
             }
+            else
+            {
+                GameObject.Destroy(path);
+            }
         }
     }
 
     void BeginMove(string name, long uid, float endTime, Vector3 startPos, Vector3 curPos, Hashtable troops,bool moveBack = false)
     {
         InitTroops(name, uid, endTime, curPos, transform.position,troops, moveBack);
-        // Begin time and state are recorded only the first time. A resync keeps the original local
-        // start, which the Update progress depends on.
+        // State is recorded only the first time. The local start restarts on each call, because
+        // curPos and leftTime are measured from now.
         if (!userTroopState.ContainsKey(uid))
         {
             userTroopState.Add(uid, TroopState.Move);
@@ -448,13 +456,17 @@ public class SpecialMonsterBehaviourController : MonoBehaviour
         {
             userBeginMoveTime.Add(uid, Time.time);
         }
+        else
+        {
+            userBeginMoveTime[uid] = Time.time;
+        }
         CreatePath(uid, startPos, transform.position, moveBack);
     }
 
     void MoveBack(string name, long uid, float endTime, Vector3 targetPos, Vector3 curPos, Hashtable troops,bool moveBack = false)
     {
         InitTroops(name, uid, endTime, curPos, targetPos, troops, moveBack);
-        // The same first-time-only rule applies to returning marches.
+        // The same rule applies to returning marches.
         if (!userTroopStateBack.ContainsKey(uid))
         {
             userTroopStateBack.Add(uid, TroopState.MoveBack);
@@ -462,6 +474,10 @@ public class SpecialMonsterBehaviourController : MonoBehaviour
         if (!userBeginMoveTimeBack.ContainsKey(uid))
         {
             userBeginMoveTimeBack.Add(uid, Time.time);
+        }
+        else
+        {
+            userBeginMoveTimeBack[uid] = Time.time;
         }
         CreatePath(uid, transform.position, targetPos, moveBack);
     }
@@ -569,6 +585,8 @@ public class SpecialMonsterBehaviourController : MonoBehaviour
 
     void InitTroops(string name, long uid, float endTime, Vector3 startPos, Vector3 targetPos, Hashtable userTroops, bool moveBack)
     {
+        if ((moveBack ? userMarchViewsBack : userMarchViews).ContainsKey(uid))
+            return;
         GameObject go = new GameObject();
         go.transform.parent = transform;
         go.transform.localPosition = Vector3.zero;
