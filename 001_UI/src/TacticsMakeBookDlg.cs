@@ -375,6 +375,10 @@ public class TacticsMakeBookDlg : UI.Dialog
             GoldConsumePopup.Parameter param = new GoldConsumePopup.Parameter();
             Hashtable param2 = new Hashtable();
             JobHandle job = JobManager.Instance.GetUnfinishedJob(buildItem.mBuildingJobID);
+            if (job == null)
+            {
+                return;
+            }
             long jobLeftTime = job.LeftTime();
             int nFreetime = CityManager.inst.GetFreeSpeedUpTime();
             // The free speed-up window is subtracted from the remaining time. If the job would
