@@ -28,6 +28,26 @@ public class TimeLimitedGoalData : ActivityBaseData {
         return _claimed.Contains(id);
     }
 
+    private bool ClaimedDiffers(ArrayList array)
+    {
+        var ids = new List<long>();
+        for (int i = 0; i < array.Count; ++i)
+        {
+            long v = 0;
+            long.TryParse(array[i].ToString(), out v);
+            if (v > 0)
+                ids.Add(v);
+        }
+        if (ids.Count != _claimed.Count)
+            return true;
+        for (int i = 0; i < ids.Count; ++i)
+        {
+            if (ids[i] != _claimed[i])
+                return true;
+        }
+        return false;
+    }
+
     public override void Decode(Hashtable source)
     {
         base.Decode(source);
@@ -89,9 +109,8 @@ public class TimeLimitedGoalData : ActivityBaseData {
         if (source.ContainsKey("claimed") && null != source["claimed"])
         {
             var array = source["claimed"] as ArrayList;
-            // Rebuilt only when the server's count differs from the cached count; a same-length
-            // list with different ids keeps the old entries.
-            if(null != array && array.Count != _claimed.Count)
+            // Rebuilt only when the server's valid ids differ from the cached ids.
+            if(null != array && ClaimedDiffers(array))
             {
                 _claimed.Clear();
                 for (int i = 0; i < array.Count; ++i)
