@@ -350,7 +350,7 @@ public class TimeLimitedGoalPayload
                     for (int i = 0; i < len; i++)
                     {
                         TimeLimitedGoalUIData cloneData = tempData.Clone();
-                        hasBuyDataList.Add(tempData);
+                        hasBuyDataList.Add(cloneData);
                     }
                 }
                 //外部获取
@@ -468,9 +468,9 @@ public class TimeLimitedGoalPayload
             if (tempInfo != null)
             {
                 TimeLimitedGoalUIData data = Create(type, tempInfo.internalId, true);
-                needCombine = data.IsGroup;
                 if (data != null)
                 {
+                    needCombine = needCombine || data.IsGroup;
                     group.Add(data);
                 }
             }
