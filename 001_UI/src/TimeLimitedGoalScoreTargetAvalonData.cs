@@ -20,14 +20,14 @@ public class TimeLimitedGoalScoreTargetAvalonData : TimeLimitedGoalScoreTargetDa
     }
 
     /// <summary>
-    /// Builds a fresh placeholder on every read and overwrites the cached entry, so UIData returns
-    /// this placeholder afterwards.
+    /// Builds a fresh placeholder on every read and leaves the cached entry used by UIData
+    /// untouched.
     /// </summary>
     public override TimeLimitedGoalUIData EmptyUIData
     {
         get
         {
-            _UIData = new TimeLimitedGoalUIData();
+            TimeLimitedGoalUIData _UIData = new TimeLimitedGoalUIData();
             string condition = MainInfo.Condition;
             AvalonArtifactInfo info = ConfigManager.inst.DB_AvalonArtifact.GetInfo(condition);
 
@@ -69,13 +69,15 @@ public class TimeLimitedGoalScoreTargetAvalonData : TimeLimitedGoalScoreTargetDa
                 ItemStaticInfo item = ConfigManager.inst.DB_Items.GetItem(info.itemID);
                 if (item != null)
                     _UIData.Priority = item.Priority;
-                _UIData.Name = item.LocName;
+                if (item != null)
+                    _UIData.Name = item.LocName;
                 _UIData.Quality = info.quality;
                 _UIData.Type = info.type;
                 _UIData.IsGroup = true;
                 _UIData.Score = MainInfo.Score;
                 _UIData.DataId = DataId;
-                _UIData.ImagePath = item.ImagePath;
+                if (item != null)
+                    _UIData.ImagePath = item.ImagePath;
                 _UIData.MaxCount = MainInfo.MaxNum;
             }
             return _UIData;
