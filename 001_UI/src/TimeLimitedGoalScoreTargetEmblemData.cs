@@ -21,14 +21,14 @@ public class TimeLimitedGoalScoreTargetEmblemData : TimeLimitedGoalScoreTargetDa
     }
 
     /// <summary>
-    /// Creates a new placeholder on each read and replaces the cached entry, so a later UIData read
-    /// returns this placeholder.
+    /// Creates a new placeholder on each read and leaves the cached entry untouched, so a later
+    /// UIData read still returns the emblem's own data.
     /// </summary>
     public override TimeLimitedGoalUIData EmptyUIData
     {
         get
         {
-            _UIData = new TimeLimitedGoalUIData();
+            TimeLimitedGoalUIData _UIData = new TimeLimitedGoalUIData();
             string condition = MainInfo.Condition;
             DragonEmblemInfo info = ConfigManager.inst.DB_DragonEmblem.GetInfo(condition);
             string emblemName = string.Empty;
