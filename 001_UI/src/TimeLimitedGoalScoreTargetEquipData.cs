@@ -22,13 +22,13 @@ public class TimeLimitedGoalScoreTargetEquipData : TimeLimitedGoalScoreTargetDat
     }
 
     /// <summary>
-    /// Every read allocates a new placeholder and overwrites the cached entry used by UIData.
+    /// Every read allocates a new placeholder; the cached entry used by UIData is left untouched.
     /// </summary>
     public override TimeLimitedGoalUIData EmptyUIData
     {
         get
         {
-            _UIData = new TimeLimitedGoalUIData();
+            TimeLimitedGoalUIData _UIData = new TimeLimitedGoalUIData();
             string condition = MainInfo.Condition;
             ConfigEquipmentMainInfo equipment = ConfigManager.inst.GetEquipmentMain(BagType.Hero).GetData(condition);
             _UIData.Type = equipment.type;
