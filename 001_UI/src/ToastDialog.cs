@@ -233,8 +233,9 @@ public class StandardToast : ToastDialog
 		}
 		transform.localPosition = tarPos;
         
-		// WaitForSeconds uses scaled time, unlike the slide steps.
-		yield return new WaitForSeconds(time);
+		// Waits in unscaled time, like the slide steps.
+		for (float t = 0.0f; t < time; t += Time.unscaledDeltaTime)
+			yield return 0;
         
 		for (float t = 0.0f; t < movetime; t += Time.unscaledDeltaTime)
 		{
@@ -265,7 +266,8 @@ public class StandardToast : ToastDialog
 			transform.localPosition = tarPos;
 		}
 		
-		yield return new WaitForSeconds(time);
+		for (float t = 0.0f; t < time; t += Time.unscaledDeltaTime)
+			yield return 0;
 
 		for (float t = 0.0f; t < movetime; t += Time.unscaledDeltaTime)
 		{
