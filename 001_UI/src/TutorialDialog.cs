@@ -358,10 +358,6 @@ public class TutorialDialog : MonoBehaviour , ITutorial
             // missing receiver is not an error.
             UICamera.hoveredObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
             UIEventTrigger trigger = UICamera.hoveredObject.GetComponent<UIEventTrigger>();
-            if (null != trigger && null != trigger.onClick)
-            {
-                EventDelegate.Execute(trigger.onClick);
-            }
             // Reflection only checks whether any component on the hit object declares an OnClick,
             // public or not; the step closes only if something could have handled the tap.
             System.Reflection.BindingFlags flgs = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
