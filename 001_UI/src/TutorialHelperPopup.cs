@@ -34,7 +34,7 @@ public class TutorialHelperPopup : Popup
 
         // The cache is written before ClearData hides the views, since the tab, category, scroll
         // and expanded state are read from them.
-        if (_topTabView != null)
+        if (_topTabView != null && _topTabView.TypeInfo != null)
         {
             TutorialHelperPayload.Instance.CacheHelperPopupCacheData(
                 new TutorialHelperPayload.TutorialHelperPopupCacheData(_topTabView.TypeInfo.internalId,
