@@ -114,9 +114,10 @@ public class UIComponentList : UnityEngine.MonoBehaviour
 
     public void FocusChild(int index)
     {
-        // Indexes the transform's children, not _list, so pooled inactive children count toward
-        // the index.
-        UnityEngine.Transform child = _root.GetChild(index);
+        // Indexes _list, not the transform's children, so pooled inactive children do not count
+        // toward the index.
+        UnityEngine.GameObject cell = GetChild(index);
+        UnityEngine.Transform child = cell != null ? cell.transform : null;
 
         if (child != null)
         {
