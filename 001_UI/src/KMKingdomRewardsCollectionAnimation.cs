@@ -60,8 +60,6 @@ public class KMKingdomRewardsCollectionAnimation : MonoBehaviour
         {
             // When the gain is within the label's precision there is nothing to count, so the
             // alliance clip and counting are skipped and the exit trigger fires straight away.
-            // Without this, labelAnimation.Play would return early and the callback would never
-            // run.
             if (Mathf.Abs(_startScore - _endScore) <= labelAnimation.precision)
             {
                 OnLabelAnimationEnd();

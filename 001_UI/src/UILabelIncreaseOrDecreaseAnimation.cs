@@ -36,10 +36,23 @@ public class UILabelIncreaseOrDecreaseAnimation : MonoBehaviour
             return;
         }
 
-        // Returns without invoking the callback, so callers have to handle the no-change case
-        // themselves.
+        // Shows the end value and invokes the callback at once when there is nothing to count.
         if (Math.Abs(startValue - endValue) <= precision)
         {
+            _start = false;
+            if (formatIsKey)
+            {
+                label.text = Utils.XLAT(formatStr, 0, endValue);
+            }
+            else
+            {
+                label.text = string.Format(formatStr, endValue);
+            }
+
+            if (onAnimationEnd != null)
+            {
+                onAnimationEnd();
+            }
             return;
         }
 
