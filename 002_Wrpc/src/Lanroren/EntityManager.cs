@@ -438,8 +438,11 @@ namespace Lanroren
 
 			// The order matters. Sweep and BuildHierarchy run before SubscribeEvent, which needs
 			// each component's final full path, and RaiseEvent runs last so listeners see the
-			// finished state. All of these assume CurrentEntity is not null, so a message
-			// containing only skips or a failed remove would throw here.
+			// finished state. All of these need CurrentEntity, so a message containing only
+			// skips or a remove of an entity that is not stored ends here.
+			if (CurrentEntity == null)
+				return;
+
 			Sweep(CurrentEntity, ctx.GetAllRefCountOperation());
 
 			BuildHierarchy(CurrentEntity, ctx.GetParentDictionary());
