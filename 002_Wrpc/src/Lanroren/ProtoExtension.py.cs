@@ -379,7 +379,7 @@ namespace Lanroren {
         private static bool ApplySyncWireArrayChangeLogItem<T>(this List<T> _this, CodedInputStream input,
             FieldCodec<T> codec, uint newLength) {
             var index = 0;
-            var value1 = DefaultValue<T>.Default;
+            var value1 = (T) CreateInstance<T>();
             var reader = codec.ValueReader;
             UnknownFieldSet unknownFields = null;
             uint tag;
