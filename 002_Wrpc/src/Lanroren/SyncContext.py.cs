@@ -3,16 +3,16 @@ using System.Collections.Generic;
 namespace Lanroren {
     public class SyncContext : ISyncContext {
         /// <summary>
-        /// Static, so ref-count operations and changed components are shared across every
-        /// SyncContext instance and persist until cleared; the parent dictionary is per instance.
+        /// Per instance, so ref-count operations and changed components belong to one
+        /// SyncContext and persist until cleared; the parent dictionary is per instance too.
         /// </summary>
-        private static readonly List<KeyValuePair<ulong, int>> _refCountOperations =
+        private readonly List<KeyValuePair<ulong, int>> _refCountOperations =
             new List<KeyValuePair<ulong, int>>();
 
         private readonly Dictionary<ulong, KeyValuePair<object, string>> _parentDictionary =
             new Dictionary<ulong, KeyValuePair<object, string>>();
 
-        private static readonly List<object> _changedComponents = new List<object>();
+        private readonly List<object> _changedComponents = new List<object>();
         public uint OpCode { get; set; }
         public object CurrentComponentCollection { get; set; }
 
