@@ -212,6 +212,9 @@ namespace Network
                         // can be longer than Length, so only Length bytes are written.
                         _sendStream.SetLength(0);
                         foreach (var message in messagesToSend) {
+                            if (message == null) {
+                                continue;
+                            }
                             try {
                                 // A message that fails to serialize is logged and the rest of the
                                 // batch is still sent.
@@ -428,10 +431,10 @@ namespace Network
         /// </summary>
         private void Close(bool forceNotify = false) {
             if (_client != null) {
-                if (_client.Connected) {
-                    _client.Close();
-                }
+                _client.Close();
                 _client = null;
+                // A null item wakes the sending thread blocked in TryTake so that it exits.
+                _waitingMessages.Add(null);
             }
 
             if (forceNotify || Interlocked.CompareExchange(ref _state, DisconnectedState, ConnectedState) == ConnectedState) {
@@ -454,9 +457,10 @@ namespace Network
         private void NotifyDisconnected() {
             if (Interlocked.CompareExchange(ref _disconnectedNotified, 1, 0) == 0) {
                 if (OnDisconnected != null) {
-                    // False only when the state is still WaitingForConnect. It is captured now
+                    // True only when the connection had been established. It is captured now
                     // rather than when the handler runs.
-                    var connected = _state != WaitingForConnectState;
+                    var state = _state;
+                    var connected = state == ConnectedState || state == DisconnectedState;
                     _threadDispatcher.Push(()=>OnDisconnected(connected));
                 }
             }
