@@ -47,10 +47,12 @@ namespace Network
             Connected = true;
             // OnTick stays subscribed until Disconnect removes it.
             _threadDispatcher.OnTick += OnTick;
+            NotifyConnected(true);
         }
 
         public void Disconnect() {
             _mUdpClient.Close();
+            NotifyDisconnected(Connected);
             Connected = false;
             _threadDispatcher.OnTick -= OnTick;
         }
@@ -126,13 +128,24 @@ namespace Network
 
         private void ReceiveCallback(IAsyncResult ar) {
             // One datagram is decoded as one message, then the next receive is queued.
-            var bytes = _mUdpClient.EndReceive(ar, ref _mIpEndPoint);
+            byte[] bytes;
+            try {
+                bytes = _mUdpClient.EndReceive(ar, ref _mIpEndPoint);
+            }
+            catch (ObjectDisposedException) {
+                return;
+            }
             if (bytes != null) {
                 // publiclyVisible true lets GetBuffer be called on this stream.
                 var memStream = new MemoryStream(bytes, 0, bytes.Length, false, true);
                 memStream.Seek(0, SeekOrigin.Begin);
-                var msg = _messageSerializer.Deserialize(memStream);
-                NotifyDataReceived(msg);
+                try {
+                    var msg = _messageSerializer.Deserialize(memStream);
+                    NotifyDataReceived(msg);
+                }
+                catch (Exception e) {
+                    _logger.Exception(e);
+                }
             }
             if (_mUdpClient != null) {
                 _mUdpClient.BeginReceive(ReceiveCallback, this);
