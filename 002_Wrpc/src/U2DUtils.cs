@@ -45,10 +45,9 @@ public static class U2DUtils
 		// Never shrinks; a reused array is wholly reset to defaultValue, even past newLen.
 		if (result == null || result.Length < newLen) {
 			result = new T[newLen];
-		} else {
-			for(int i = 0, len = result.Length; i < len; i++) {
-				result[i] = defaultValue;
-			}
+		}
+		for(int i = 0, len = result.Length; i < len; i++) {
+			result[i] = defaultValue;
 		}
 	}
 }
