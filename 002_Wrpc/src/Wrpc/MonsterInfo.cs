@@ -159,7 +159,7 @@ namespace Wrpc {
       if (mapX != 0) hash ^= mapX.GetHashCode();
       if (mapY != 0) hash ^= mapY.GetHashCode();
       if (hp != 0L) hash ^= hp.GetHashCode();
-      hash ^= damageRecords.GetHashCode();
+      foreach (var entry in damageRecords) hash ^= entry.Key.GetHashCode() * 31 + entry.Value.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
