@@ -136,16 +136,28 @@ namespace Wrpc {
     /// </summary>
     public override int GetHashCode() {
       int hash = 1;
-      // The maps are XORed in through the dictionary's own GetHashCode.
-      hash ^= buildingStats.GetHashCode();
-      hash ^= monsterStats.GetHashCode();
+      // The maps are XORed in through a hash of their entries, independent of entry order.
+      hash ^= MapHashCode(buildingStats);
+      hash ^= MapHashCode(monsterStats);
       if (score != 0)
         hash ^= score.GetHashCode();
       if (playerNum != 0)
         hash ^= playerNum.GetHashCode();
-      hash ^= currentBuildings.GetHashCode();
+      hash ^= MapHashCode(currentBuildings);
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
+      }
+      return hash;
+    }
+
+    private static int MapHashCode<TKey, TValue>(System.Collections.Generic.Dictionary<TKey, TValue> map) {
+      int hash = 0;
+      if (map == null) {
+        return hash;
+      }
+      foreach (var entry in map) {
+        hash ^= System.Collections.Generic.EqualityComparer<TKey>.Default.GetHashCode(entry.Key) * 31
+            + System.Collections.Generic.EqualityComparer<TValue>.Default.GetHashCode(entry.Value);
       }
       return hash;
     }
@@ -370,7 +382,7 @@ namespace Wrpc {
 
     public override int GetHashCode() {
       int hash = 1;
-      hash ^= allianceStats.GetHashCode();
+      hash ^= MapHashCode(allianceStats);
       if (winnerId != 0UL)
         hash ^= winnerId.GetHashCode();
       if (endTime != 0L)
@@ -379,6 +391,18 @@ namespace Wrpc {
         hash ^= closeTime.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
+      }
+      return hash;
+    }
+
+    private static int MapHashCode<TKey, TValue>(System.Collections.Generic.Dictionary<TKey, TValue> map) {
+      int hash = 0;
+      if (map == null) {
+        return hash;
+      }
+      foreach (var entry in map) {
+        hash ^= System.Collections.Generic.EqualityComparer<TKey>.Default.GetHashCode(entry.Key) * 31
+            + System.Collections.Generic.EqualityComparer<TValue>.Default.GetHashCode(entry.Value);
       }
       return hash;
     }
