@@ -203,6 +203,20 @@ public class Part08Alliance1v1Tests : IDisposable
         Assert.Equal(ended, ActivityManager.Instance.alliance1v1Data.IsSelfFightEnd);
     }
 
+    [Fact]
+    public void RewardRulesShowTheRankBandOfEachRow()
+    {
+        LogIn(ServerData(Activity(4, true)));
+        var dlg = OpenMainDlg();
+        TestGame.Touch(dlg.transform.Find("rewardInstruction").gameObject);
+        var popup = (AllianceVersusRewardInstructionPopup)UI.UIManager.inst.GetPopup("Alliance1v1/AllianceVersusRewardInstructionPopup");
+        Assert.NotNull(popup);
+
+        // The rows of data/TextAsset/Config/alliance1v1_rewards.json: ranks 1 to 1, then 2 to 3.
+        var rows = Field<System.Collections.Generic.List<AllianceRewardGroupRender>>(popup, "grouplist");
+        Assert.Equal(new[] { "1", "2-3" }, rows.ConvertAll(row => row.rankLabel.text));
+    }
+
     /// <summary>
     /// A member of the matched alliance logs in and enters the battle from the fighting view;
     /// edit changes the stand-in's data first.
