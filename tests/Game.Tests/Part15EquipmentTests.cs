@@ -258,6 +258,35 @@ public class Part15EquipmentTests : IDisposable
     }
 
     [Fact]
+    public void SettingAGemWhileTheLordScreenShowsAnEmptyTabRaisesNoError()
+    {
+        using (var session = new TestGame.Session())
+        {
+            Apply("{\"hero\":{\"uid\":1001,\"level\":1},\"gem\":[{\"gem_id\":812,\"uid\":1001,\"config_id\":1,\"quantity\":1,\"slot_type\":3}]," +
+                "\"inventory\":[" + Piece(5101, 101, 0, true) + "]}");
+            var piece = DBManager.inst.GetInventory(BagType.Hero).GetMyItemByItemID(5101);
+            PanelPaths("Prefab/UI/Dialogs/EquipmentLord/EquipmentLordMainDialog");
+            // The helmet tab: no helmet is owned, so no piece is selected.
+            UIManager.inst.OpenDlg("EquipmentLord/EquipmentLordMainDialog", new EquipmentLordMainDialog.OpenParameter
+            {
+                bagType = BagType.Hero,
+                equipmentType = HeroItemType.HELMET,
+            });
+            PlayerLoop.Tick(0.02f);
+
+            var errors = new List<string>();
+            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Exception && trace.Contains("EquipmentLordMainDialog")) errors.Add(text); };
+            Application.logMessageReceived += log;
+            GemManager.Instance.InlayGem(DBManager.inst.DB_Gems.Get(812), piece, 1);
+            session.RunUntil(() => piece.inlaidGems.GetGemOnSlot(1) != null);
+            PlayerLoop.Tick(0.02f);
+            Application.logMessageReceived -= log;
+            Assert.Empty(errors);
+            UIManager.inst.CloseDlg();
+        }
+    }
+
+    [Fact]
     public void PolishShowsThePiecesPropertyAndSendsTheRefine()
     {
         using (var session = new TestGame.Session())
