@@ -72,6 +72,27 @@ public class Part14DemonTests : IDisposable
     }
 
     [Fact]
+    public void Defence_AMarchOnAGoneSpecialMonsterLeavesTheOtherJobsListed()
+    {
+        ActivityManager.Instance.alliancePveData.Decode((Hashtable)Utils.Json2Object(
+            "{\"invasion\":{\"id\":" + _invasionId + ",\"groupId\":58500001,\"specialMonsters\":{\"3\":{\"monster_id\":7}}}}", true));
+        DemonInvasionManager.Instance.OnEnter();
+        int now = NetServerTime.inst.ServerTimestamp;
+        try
+        {
+            // The player's march on slot 9, whose special monster is no longer in the table.
+            MessageHub.inst.GetPortByAction("sync_invasion").Dispatch(Utils.Json2Object(string.Format(
+                "{{\"jobs\":[{{\"job_id\":5,\"event_type\":84,\"start_time\":{0},\"end_time\":{1},\"trace\":{{\"uid\":1401,\"fromCastle\":2,\"toSlot\":9}}}}," +
+                "{{\"job_id\":3,\"event_type\":82,\"start_time\":{0},\"end_time\":{1},\"trace\":{{\"uid\":1401,\"toCastle\":4}}}}]}}", now - 10, now + 50), true));
+            Assert.Equal(4, DemonInvasionManager.Instance.GetMyTroop().toFortressID);
+        }
+        finally
+        {
+            DemonInvasionManager.Instance.OnExit();
+        }
+    }
+
+    [Fact]
     public void SwapDefender_ThePopupListsTheFortressesAndLocksTheMembersOwn()
     {
         DemonInvasionSwapDefenderPopup.Parameter param = new DemonInvasionSwapDefenderPopup.Parameter();
