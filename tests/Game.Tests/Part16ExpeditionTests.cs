@@ -221,6 +221,23 @@ public class Part16ExpeditionTests
     }
 
     [Fact]
+    public void ExpeditionMarch_ALevelTroopTheServerSendsNoAmountForShowsZero()
+    {
+        using (new TestGame.Session(data => data["actions"]["heroExpedition:getTroops"]["payload"]["troop"] = Newtonsoft.Json.Linq.JObject.Parse("{\"5001\":300}")))
+        {
+            ExpeditionManager.Instance.GroupID = 1;
+            UIManager.inst.OpenDlg("Expedition/ExpeditionMarchAllocDialog", new ExpeditionMarchAllocDialog.Parameter { LevelID = 1 }, true, true, true);
+            ExpeditionMarchAllocDialog dlg = UIManager.inst.GetDlg<ExpeditionMarchAllocDialog>("Expedition/ExpeditionMarchAllocDialog");
+            Part11ActivitiesTests.RunUntil(() => dlg._troopAmount.text == "300");
+            // Both of the level's troops are listed; the one the server left out is named, with none.
+            MerlinTrialsTroopSlider[] rows = dlg._troopTable.GetComponentsInChildren<MerlinTrialsTroopSlider>(false);
+            Assert.Equal(2, rows.Length);
+            Assert.Equal(Utils.XLAT(ConfigManager.inst.DB_Unit_Statistics.GetData(5003).Troop_Name_LOC_ID), rows[1].troopName.text);
+            Assert.Equal(0, rows[1].troopCount);
+        }
+    }
+
+    [Fact]
     public void MagicLadder_TheTowerOpensTheLadderWithTheServersRecordAndItsDefenceSetup()
     {
         using (new TestGame.Session())
