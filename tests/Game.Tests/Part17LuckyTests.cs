@@ -52,6 +52,28 @@ public class Part17LuckyTests
         }
     }
 
+    [Fact]
+    public void FortuneHerald_AResetOfADrawnOutLayerLetsThePlayerDrawAgain()
+    {
+        using (new TestGame.Session(data => data["actions"]["FortuneHerald:reset"] = Newtonsoft.Json.Linq.JObject.Parse(
+            "{\"payload\":{\"ret\":1},\"data\":{\"fortune_herald\":{\"layer_id\":11,\"amount\":10,\"reset_times\":1,\"record\":{}}}}")))
+        {
+            DBManager.inst.DB_FortuneHerald.GroupId = "fortune_herald_1";
+            DBManager.inst.UpdateDatas(Utils.Json2Object("{\"fortune_herald\":{\"layer_id\":11,\"amount\":0,\"reset_times\":0," +
+                "\"record\":{\"1\":[400]}},\"item\":{\"item_id\":5001,\"uid\":1001,\"quantity\":2}}", true), 0);
+            UIManager.inst.OpenDlg("FortuneHerald/FortuneHeraldWishMainDialog", new FortuneHeraldWishMainDialog.OpenParameter { layerInternalId = 11, viewType = WishViewType.Wish });
+            FortuneHeraldWishMainDialog main = UIManager.inst.GetDlg<FortuneHeraldWishMainDialog>("FortuneHerald/FortuneHeraldWishMainDialog");
+            Assert.False(main.mainView.wishOneBtn.GetComponent<BoxCollider>().enabled);
+
+            // The reset refills the layer: both draw buttons take touches again.
+            main.OnClickRestBtn();
+            ((MessageBoxWith2Buttons)UIManager.inst.GetPopup("MessageBoxWith2Buttons")).OnYesClick();
+            Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_FortuneHerald.GetFortuneHeraldData(11).amount == 10 && main.mainView.wishTenBtn.GetComponent<BoxCollider>().enabled);
+            Assert.True(main.mainView.wishOneBtn.GetComponent<BoxCollider>().enabled);
+            Assert.True(main.mainView.wishTenBtn.GetComponent<BoxCollider>().enabled);
+        }
+    }
+
     private static T Field<T>(object owner, string name)
     {
         return (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
