@@ -82,6 +82,13 @@ public class Part26GoldBoxTests
             popup.OnBuyClicked();
             Assert.NotNull(UIManager.inst.GetDlg<IAPPackageDialog>("IAP/IAPPackageDialog"));
             Assert.False(UIManager.inst.IsPopupExist2("GoldBox/GoldBoxGetMorePopup"));
+
+            // No alliance package sells it: the alliance buy says so and opens no dialog.
+            UIManager.inst.CloseDlg();
+            popup = (GoldBoxGetMorePopup)UIManager.inst.OpenPopup("GoldBox/GoldBoxGetMorePopup", null);
+            popup.OnBuyAllianceClicked();
+            Assert.Equal("toast_building_totem_no_pack", UIManager.inst.toast.label.text);
+            Assert.Null(UIManager.inst.GetDlg<IAPPackageDialog>("IAP/IAPPackageDialog"));
         }
     }
 }
