@@ -179,6 +179,16 @@ public class Part17LuckyTests
             DBManager.inst.UpdateDatas(Utils.Json2Object("{\"user\":{\"uid\":1001,\"currency\":{\"gold\":50,\"diamond\":0,\"steel\":0}}}", true), 0);
             dlg.OnCoinsBetBtnPressed();
             Assert.NotNull(UIManager.inst.GetPopup("Vault/VaultConfirmationPopup"));
+
+            // Once the play's own roll-down (no pot won) has run, a pot win rolls down to zero and its end is told once.
+            PlayerLoop.Tick(0.02f);
+            PlayerLoop.Tick(0.02f);
+            int finished = 0;
+            JackpotPayload.Instance.RewardJackpot = 300;
+            JackpotPayload.Instance.ShowJackpotRollDown(dlg.jackpot, () => finished++);
+            for (int i = 0; i < 400; i++)
+                PlayerLoop.Tick(0.02f);
+            Assert.Equal(1, finished);
         }
     }
 
