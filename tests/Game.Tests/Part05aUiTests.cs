@@ -262,6 +262,14 @@ namespace Game.Tests
 
             Assert.Contains(95, refreshed);
             Assert.True(refreshed.Count < 20);
+
+            // New data of three rows: three cells show, none of the old rows stays.
+            recycle.SetItemData(new List<int> { 0, 0, 0 });
+            int shown = 0;
+            foreach (Transform cell in gridGo.transform)
+                if (cell.gameObject.activeSelf && cell.gameObject != helpGo)
+                    shown++;
+            Assert.Equal(3, shown);
             UnityEngine.Object.Destroy(root);
         }
 
