@@ -190,6 +190,11 @@ public class Part11ActivitiesTests
             TimeLimitedGoalPayload.Instance.Claim(1);
             RunUntil(() => TimeLimitedGoalPayload.Instance.HasClaim(1));
             Assert.Equal(1, TimeLimitedGoalPayload.Instance.RedPoint);
+
+            // A later list of the same length with another chest replaces the claimed ones.
+            TimeLimitedGoalPayload.Instance.Decode(Utils.Json2Object("{\"id\":1,\"config_id\":1,\"claimed\":[2]}", true));
+            Assert.False(TimeLimitedGoalPayload.Instance.HasClaim(1));
+            Assert.True(TimeLimitedGoalPayload.Instance.HasClaim(2));
         }
     }
 
