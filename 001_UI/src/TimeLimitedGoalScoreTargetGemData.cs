@@ -16,7 +16,7 @@ public class TimeLimitedGoalScoreTargetGemData : TimeLimitedGoalScoreTargetData
     {
         get
         {
-            _UIData = new TimeLimitedGoalUIData();
+            TimeLimitedGoalUIData _UIData = new TimeLimitedGoalUIData();
             ConfigEquipmentGemInfo info = ConfigManager.inst.DB_EquipmentGem.GetData(MainInfo.Condition);
             string typeName = string.Empty;
             Dictionary<long, string> nameInfo = ConfigManager.inst.DB_TimeLimitGoalScoreMain.GetCurrentGroupTypeToName();
