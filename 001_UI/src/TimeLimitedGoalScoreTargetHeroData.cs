@@ -17,7 +17,7 @@ public class TimeLimitedGoalScoreTargetHeroData : TimeLimitedGoalScoreTargetData
     {
         get
         {
-            _UIData = new TimeLimitedGoalUIData();
+            TimeLimitedGoalUIData _UIData = new TimeLimitedGoalUIData();
             ParliamentHeroInfo info = ConfigManager.inst.DB_ParliamentHero.Get(MainInfo.Condition);
             string typeName = string.Empty;
             Dictionary<long, string> nameInfo = ConfigManager.inst.DB_TimeLimitGoalScoreMain.GetCurrentGroupTypeToName();
