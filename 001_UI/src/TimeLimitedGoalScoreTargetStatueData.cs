@@ -17,7 +17,7 @@ public class TimeLimitedGoalScoreTargetStatueData : TimeLimitedGoalScoreTargetDa
     {
         get
         {
-            _UIData = new TimeLimitedGoalUIData();
+            TimeLimitedGoalUIData _UIData = new TimeLimitedGoalUIData();
             BuildingStatueInfo info = ConfigManager.inst.DB_BuildingStatue.GetData(MainInfo.Condition);
             string typeName = string.Empty;
             Dictionary<long, string> nameInfo = ConfigManager.inst.DB_TimeLimitGoalScoreMain.GetCurrentGroupTypeToName();
