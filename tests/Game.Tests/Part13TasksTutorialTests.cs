@@ -234,6 +234,19 @@ public class Part13TasksTutorialTests : IDisposable
     }
 
     [Fact]
+    public void TutorialHelper_ClosedBeforeTheServerProgressIsInClosesCleanly()
+    {
+        using (new TestGame.Session())
+        {
+            UIManager.inst.publicHUD.tutorialHelperHUD.OnHelperButtonClick();
+            var popup = Assert.IsType<TutorialHelperPopup>(UIManager.inst.GetTopController());
+            // Closed at once, before the server's progress has filled the tabs.
+            popup.OnCloseClick();
+            Assert.False(UIManager.inst.IsPopupExist("Tutorial/TutorialHelperPopup"));
+        }
+    }
+
+    [Fact]
     public void TutorialHelperEntranceHidesWhileAGroupQuestRunsAndThePopupPlaceIsKept()
     {
         DBManager.inst.UpdateDatas(Utils.Json2Object("{\"quest\":[{\"quest_id\":31,\"group_id\":3,\"status\":0},{\"quest_id\":32,\"status\":0}]}", true), 0);
