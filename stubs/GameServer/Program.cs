@@ -1,4 +1,4 @@
-// Stand-in for the game's servers (owned by part 05b; the match server of part 04 lives in MatchServer.cs).
+// Stand-in for the game's servers (the Alliance 1v1 match server lives in MatchServer.cs).
 // Usage: dotnet run --project stubs/GameServer [-- <data file>]; the data file (default data/server.json,
 // found from the current folder up) names the API port ("port") and holds every reply (see Server.cs);
 // the Alliance 1v1 match server (MatchServer.cs) runs beside it on "match_port" with match.json from

@@ -8,7 +8,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-// Part 05b, the start: login against the game-server stand-in into the city, the login's retry
+// The start: login against the game-server stand-in into the city, the login's retry
 // prompt, and the request layer's replies and pushes.
 public class Part05bStartTests : IDisposable
 {

@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 using DB;
 using Xunit;
 
-// Part 06, data: config tables built from rows, the player's tables updated from a reply's "data",
+// Data: config tables built from rows, the player's tables updated from a reply's "data",
 // and the not-enough-resource popup's list of what the player lacks.
 public class Part06DataTests : IDisposable
 {
@@ -170,7 +170,7 @@ public class Part06DataTests : IDisposable
     }
 }
 
-// Part 06, the get-more popup from the start: the holiday carnival's get-more button (normal coins)
+// The get-more popup from the start: the holiday carnival's get-more button (normal coins)
 // lists the coin's drop sources (special_item_drop_group) and a row's button goes there.
 public class Part06GetMoreTests
 {

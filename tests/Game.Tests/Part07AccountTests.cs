@@ -3,7 +3,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Part 07, the account screens and settings popups.
+// The account screens and settings popups.
 public class Part07AccountTests
 {
     [Fact]

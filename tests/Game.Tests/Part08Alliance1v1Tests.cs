@@ -9,7 +9,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-// Part 08, the Alliance 1v1 activity: its main dialog follows the stages the game server gives,
+// The Alliance 1v1 activity: its main dialog follows the stages the game server gives,
 // the fighting view enters the battle over the match server, and the rules the views rest on.
 public class Part08Alliance1v1Tests : IDisposable
 {

@@ -5,7 +5,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Part 09, the alliance: decorations, the chest HUDs, the alliance war's and the alliance PvE's
+// The alliance: decorations, the chest HUDs, the alliance war's and the alliance PvE's
 // data, and the prestige callback/return HUDs.
 public class Part09AllianceTests : IDisposable
 {

@@ -11,7 +11,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Part 10, artifacts: the avalon artifact screen (a slot's treasury, activating a blueprint,
+// Artifacts: the avalon artifact screen (a slot's treasury, activating a blueprint,
 // crafting and wearing an artifact) and the artifacts treasury, each sent to the stand-in
 // (data/server.json's city:avalonArtifact* replies).
 public class Part10ArtifactsTests : IDisposable

@@ -6,7 +6,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Part 11, the activities: the activity center HUD and its list, and the events' data that
+// The activities: the activity center HUD and its list, and the events' data that
 // ActivityManager keeps (kingdom quest, kingdom war, VIP package).
 public class Part11ActivitiesTests
 {

@@ -11,7 +11,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Part 12, the city's buildings: the idle hint over a building, the wish well's collect button,
+// The city's buildings: the idle hint over a building, the wish well's collect button,
 // the stronghold's building and troop figures, and the building statues (learn, craft, embed,
 // enhance, remove through the statue dialog, against the stand-in's city:buildingStatue* replies).
 public class Part12CityTests : IDisposable

@@ -6,7 +6,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Part 13: the tutorial and its record, the tiny assistant's guides, the go-to manager.
+// The tutorial and its record, the tiny assistant's guides, the go-to manager.
 public class Part13TasksTutorialTests : IDisposable
 {
     public Part13TasksTutorialTests()
@@ -325,7 +325,7 @@ public class Part13TasksTutorialTests : IDisposable
     }
 }
 
-// Part 13, the go-to manager from the start: a go-to from the world map goes back to the city behind
+// The go-to manager from the start: a go-to from the world map goes back to the city behind
 // the clouds, and they lift once the city is there.
 public class Part13GoToFromTheMapTests
 {

@@ -6,7 +6,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Part 14, the demons: the invasion's defenders and marches (from its pushes), swapping a
+// The demons: the invasion's defenders and marches (from its pushes), swapping a
 // defender, the score tiers, and the demon snipe quests.
 public class Part14DemonTests : IDisposable
 {

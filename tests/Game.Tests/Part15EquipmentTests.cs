@@ -12,8 +12,8 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Part 15: lord equipment: decomposing a piece, the worn slots, the enhance resonance and what a
-// change of worn pieces changes; and the gems the pieces hold (part 25's data).
+// Lord equipment: decomposing a piece, the worn slots, the enhance resonance and what a
+// change of worn pieces changes; and the gems the pieces hold (the player's gems and their tables).
 public class Part15EquipmentTests : IDisposable
 {
     private const long Uid = 1001;

@@ -5,7 +5,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Part 16: the secret territory (the fortune herald's card box).
+// The secret territory (the fortune herald's card box).
 public class Part16ExpeditionTests
 {
     private static T Field<T>(object owner, string name)

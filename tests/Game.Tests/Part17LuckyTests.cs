@@ -6,7 +6,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Part 17, the fortune herald: the player's draws in a layer, what is left of its pool, and the
+// The fortune herald: the player's draws in a layer, what is left of its pool, and the
 // wish history.
 public class Part17LuckyTests
 {

@@ -5,7 +5,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Part 18, hero and tactics: the tactics points and skill levels that the tactics screens read
+// Hero and tactics: the tactics points and skill levels that the tactics screens read
 // from the server's tables, and the toast when a tactics book is made.
 public class Part18HeroTests : IDisposable
 {

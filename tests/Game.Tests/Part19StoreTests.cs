@@ -3,7 +3,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Part 19, the store: special offers listed from iap_special, priced from iap_price; buying goes
+// The store: special offers listed from iap_special, priced from iap_price; buying goes
 // through the billing stand-in, which never pays, so nothing is granted.
 public class Part19StoreTests
 {

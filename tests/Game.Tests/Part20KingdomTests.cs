@@ -10,7 +10,7 @@ using UI.Kingdom;
 using UnityEngine;
 using Xunit;
 
-// Part 20, the kingdom: kingdom mobilization (quests, ranks, records), kingdom revival and the
+// The kingdom: kingdom mobilization (quests, ranks, records), kingdom revival and the
 // kingdom war's throne ranking, against the game-server stand-in serving data/server.json; and
 // the kingdom buff rows (value, the king skill's war supply use, expiry).
 public class Part20KingdomTests

@@ -10,7 +10,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-// Part 21, the world map: its tiles and coordinates, marches, and the map's screens; the magic
+// The world map: its tiles and coordinates, marches, and the map's screens; the magic
 // ladder's rob tab (rival rows, refresh).
 public class Part21MapTests
 {

@@ -3,7 +3,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Part 22, the reports: a battle report opened by name on a mail record, and sharing a report
+// The reports: a battle report opened by name on a mail record, and sharing a report
 // to chat.
 public class Part22ReportsTests
 {

@@ -4,7 +4,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Part 23, King's Road: quests, exchange, rewards.
+// King's Road: quests, exchange, rewards.
 public class Part23KingsRoadTests
 {
     [Fact]

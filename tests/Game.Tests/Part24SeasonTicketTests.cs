@@ -5,7 +5,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Part 24, the season ticket: its HUD on the login's data, the main dialog with levels, rewards
+// The season ticket: its HUD on the login's data, the main dialog with levels, rewards
 // and challenges, claims, the activation popup, chest opening and the level-up popup.
 public class Part24SeasonTicketTests
 {

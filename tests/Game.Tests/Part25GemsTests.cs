@@ -11,7 +11,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Part 25, gems: the gem repository (set a gem in a piece's slot, take it out) and the smelt
+// Gems: the gem repository (set a gem in a piece's slot, take it out) and the smelt
 // (gems into purity), each sent to the stand-in (data/server.json's Gem:* replies); the rules
 // under them: the slot's gem list, the unlocked slots, the upgrade check, the smelt's choice.
 public class Part25GemsTests : IDisposable

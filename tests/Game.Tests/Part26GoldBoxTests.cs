@@ -4,7 +4,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Part 26, the gold box: the HUD entrance opens the main dialog on the server's data, a draw sends
+// The gold box: the HUD entrance opens the main dialog on the server's data, a draw sends
 // goldBox:openBox and its reply updates the score.
 public class Part26GoldBoxTests
 {

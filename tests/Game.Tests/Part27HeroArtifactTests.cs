@@ -10,7 +10,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Part 27, hero artifacts: the artifact dialog's make, enhance, decompose and equip, each sent to
+// Hero artifacts: the artifact dialog's make, enhance, decompose and equip, each sent to
 // the stand-in (data/server.json's legend:artifact* replies) and shown by the success/change popups.
 public class Part27HeroArtifactTests : IDisposable
 {

@@ -5,7 +5,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Part 28, the events: strength prove.
+// The events: strength prove.
 public class Part28EventsTests
 {
     [Fact]
