@@ -20,6 +20,7 @@ public class Part12CityTests : IDisposable
 
     public Part12CityTests()
     {
+        TestGame.Reset();
         PlayerData.inst.hostPlayer.SetUid(1201);
         Rebuild(ConfigManager.inst.DB_Building,
             "{\"101\":{\"id\":\"barracks_1\",\"type\":\"barracks\",\"type_id\":5,\"level\":1,\"loc_id\":\"building_barracks\"}," +
