@@ -14,11 +14,11 @@ using Xunit;
 // Artifacts: the avalon artifact screen (a slot's treasury, activating a blueprint,
 // crafting and wearing an artifact) and the artifacts treasury, each sent to the stand-in
 // (data/server.json's city:avalonArtifact* replies).
-public class Part10ArtifactsTests : IDisposable
+public class ArtifactsTests : IDisposable
 {
     private const long Uid = 1001;
 
-    public Part10ArtifactsTests()
+    public ArtifactsTests()
     {
         PlayerData.inst.hostPlayer.SetUid(Uid);
     }

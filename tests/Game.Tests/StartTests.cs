@@ -10,13 +10,13 @@ using Xunit;
 
 // The start: login against the game-server stand-in into the city, the login's retry
 // prompt, and the request layer's replies and pushes.
-public class Part05bStartTests : IDisposable
+public class StartTests : IDisposable
 {
     private GameServer.Server _server;
     private readonly string _dataDir;
     private readonly string _repoData = RepoData();
 
-    public Part05bStartTests()
+    public StartTests()
     {
         TestGame.Reset();
         _dataDir = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));

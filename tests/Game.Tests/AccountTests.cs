@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 // The account screens and settings popups.
-public class Part07AccountTests
+public class AccountTests
 {
     [Fact]
     public void AccountDialog_ShowsThePlayerAndEachServiceUnbound()
@@ -53,7 +53,7 @@ public class Part07AccountTests
             ForceBackPopup popup = (ForceBackPopup)UIManager.inst.OpenPopup("ForceBackPopup", null);
             Assert.True(ForceBackPopup.IsRunning);
             popup.OnOkayPressed();
-            Part11ActivitiesTests.RunUntil(() => !ForceBackPopup.IsRunning);
+            ActivitiesTests.RunUntil(() => !ForceBackPopup.IsRunning);
             Assert.False(ForceBackPopup.IsRunning);
         }
     }

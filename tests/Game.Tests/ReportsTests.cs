@@ -5,7 +5,7 @@ using Xunit;
 
 // The reports: a battle report opened by name on a mail record, and sharing a report
 // to chat.
-public class Part22ReportsTests
+public class ReportsTests
 {
     private const string WAR_REPORT =
         "{\"mail_id\":7,\"type\":1,\"subject\":\"mail_subject_pvp\",\"time\":1700000000,\"data\":{" +

@@ -7,9 +7,9 @@ using UnityEngine;
 using Xunit;
 
 // The tutorial and its record, the tiny assistant's guides, the go-to manager.
-public class Part13TasksTutorialTests : IDisposable
+public class TasksTutorialTests : IDisposable
 {
-    public Part13TasksTutorialTests()
+    public TasksTutorialTests()
     {
         // The frames these tests run also tick the HUDs that earlier tests left, which read the engine as in the game.
         TestGame.Reset();
@@ -216,7 +216,7 @@ public class Part13TasksTutorialTests : IDisposable
             hud.OnHelperButtonClick();
             var popup = Assert.IsType<TutorialHelperPopup>(UIManager.inst.GetTopController());
             // The tabs fill in once the server's progress is in.
-            Part11ActivitiesTests.RunUntil(() => Field<TutorialHelperTabView>(popup, "_topTabView").TypeInfo != null);
+            ActivitiesTests.RunUntil(() => Field<TutorialHelperTabView>(popup, "_topTabView").TypeInfo != null);
             Assert.False(TutorialHelperPayload.Instance.IsEntranceRedPointShow);
 
             // First tab, first group: its one-entry sort shows the entry, the two-entry sort only its row.
@@ -269,9 +269,9 @@ public class Part13TasksTutorialTests : IDisposable
     {
         using (new TestGame.Session(autoOpen: true))
         {
-            Part11ActivitiesTests.RunUntil(() => SuperLoginPayload.Instance.CanClaimRewardToday(SuperLoginPayload.THREE_YEAR_GROUP));
+            ActivitiesTests.RunUntil(() => SuperLoginPayload.Instance.CanClaimRewardToday(SuperLoginPayload.THREE_YEAR_GROUP));
             // The game runs the checks on entering the city. Not signed in today: the sign-in popup comes first, and nothing else while it is open.
-            Part11ActivitiesTests.RunUntil(() => UIManager.inst.IsPopupExist("Sign/SignPopup"));
+            ActivitiesTests.RunUntil(() => UIManager.inst.IsPopupExist("Sign/SignPopup"));
             Assert.True(UIManager.inst.IsPopupExist("Sign/SignPopup"));
             for (int i = 0; i < 5; i++)
                 PlayerLoop.Tick(0.02f);
@@ -279,7 +279,7 @@ public class Part13TasksTutorialTests : IDisposable
 
             UIManager.inst.CloseAllPopup();
             // Then the checks that may each open one: the three-year calendar has a day to claim.
-            Part11ActivitiesTests.RunUntil(() => UIManager.inst.IsPopupExist("SuperLogin/SuperLoginThreeYearPopup"));
+            ActivitiesTests.RunUntil(() => UIManager.inst.IsPopupExist("SuperLogin/SuperLoginThreeYearPopup"));
             Assert.True(UIManager.inst.IsPopupExist("SuperLogin/SuperLoginThreeYearPopup"));
             UIManager.inst.CloseAllPopup();
         }
@@ -327,7 +327,7 @@ public class Part13TasksTutorialTests : IDisposable
 
 // The go-to manager from the start: a go-to from the world map goes back to the city behind
 // the clouds, and they lift once the city is there.
-public class Part13GoToFromTheMapTests
+public class GoToFromTheMapTests
 {
     [Fact]
     public void GoToFromTheMapEndsInTheCityWithTheCloudsLifted()

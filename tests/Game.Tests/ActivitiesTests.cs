@@ -8,7 +8,7 @@ using Xunit;
 
 // The activities: the activity center HUD and its list, and the events' data that
 // ActivityManager keeps (kingdom quest, kingdom war, VIP package).
-public class Part11ActivitiesTests
+public class ActivitiesTests
 {
     internal static void RunUntil(Func<bool> done, double seconds = 20)
     {

@@ -12,7 +12,7 @@ using Xunit;
 
 // The world map: its tiles and coordinates, marches, and the map's screens; the magic
 // ladder's rob tab (rival rows, refresh).
-public class Part21MapTests
+public class MapTests
 {
     private static Hashtable Row(params object[] pairs)
     {

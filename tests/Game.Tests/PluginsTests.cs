@@ -11,7 +11,7 @@ namespace Game.Tests
 
     public class StoryVideoProbePopup : Popup { }
 
-    public class Part03PluginsTests
+    public class PluginsTests
     {
         static void SetField(object target, string name, object value)
         {

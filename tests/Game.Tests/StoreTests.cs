@@ -5,9 +5,9 @@ using Xunit;
 
 // The store: special offers listed from iap_special, priced from iap_price; buying goes
 // through the billing stand-in, which never pays, so nothing is granted.
-public class Part19StoreTests
+public class StoreTests
 {
-    public Part19StoreTests()
+    public StoreTests()
     {
         Resources.DataFolder = RepoData();
     }
@@ -34,7 +34,7 @@ public class Part19StoreTests
 
         var param = new IAPSpecialMainDialog.OpenParameter { tittle = "Dragon offers", type = new List<string> { "dragon" } };
         UIManager.inst.OpenDlg("IAP/IAPSpecialMainDialog", param);
-        Part11ActivitiesTests.RunUntil(() => UIManager.inst.GetDlg<IAPSpecialMainDialog>("IAP/IAPSpecialMainDialog") != null);
+        ActivitiesTests.RunUntil(() => UIManager.inst.GetDlg<IAPSpecialMainDialog>("IAP/IAPSpecialMainDialog") != null);
         IAPSpecialMainDialog dlg = UIManager.inst.GetDlg<IAPSpecialMainDialog>("IAP/IAPSpecialMainDialog");
         Assert.NotNull(dlg.mainView);
         Assert.NotNull(dlg.mainView.titleLabel);
@@ -42,7 +42,7 @@ public class Part19StoreTests
 
         var buy = new DragonPhantomUsePopup.Parameter { iapInfo = ConfigManager.inst.DB_IapSpecial.Get("special_egg") };
         UIManager.inst.OpenPopup("Dragon/DragonPhantomUsePopup", buy);
-        Part11ActivitiesTests.RunUntil(() => UIManager.inst.GetPopup("Dragon/DragonPhantomUsePopup") != null);
+        ActivitiesTests.RunUntil(() => UIManager.inst.GetPopup("Dragon/DragonPhantomUsePopup") != null);
         var popup = (DragonPhantomUsePopup)UIManager.inst.GetPopup("Dragon/DragonPhantomUsePopup");
         long before = ItemBag.Instance.GetItemCount(ConfigManager.inst.DB_IapSpecial.Get("special_egg").ItemInfo.internalId);
         TestGame.Touch(popup.buyButton.gameObject);
@@ -86,7 +86,7 @@ public class Part19StoreTests
         using (new TestGame.Session())
         {
             IAPStorePackagePayload.Instance.RequestServerData();
-            Part11ActivitiesTests.RunUntil(() => IAPStorePackagePayload.Instance.GetAllPackages().Count == 2);
+            ActivitiesTests.RunUntil(() => IAPStorePackagePayload.Instance.GetAllPackages().Count == 2);
             // Gold first: the packs' tab, which holds group 101, is the second.
             ConfigManager.inst.DB_IAPPackageGroupCategory.Clear();
             ConfigManager.inst.DB_IAPPackageGroupCategory.BuildDB(Utils.Json2Object(
@@ -146,9 +146,9 @@ public class Part19StoreTests
     {
         using (new TestGame.Session())
         {
-            Part11ActivitiesTests.RunUntil(() => LuckyCardManager.Instance.IsActivityOpen);
+            ActivitiesTests.RunUntil(() => LuckyCardManager.Instance.IsActivityOpen);
             IAPStorePackagePayload.Instance.RequestServerData();
-            Part11ActivitiesTests.RunUntil(() => IAPStorePackagePayload.Instance.GetAllPackages().Count == 2);
+            ActivitiesTests.RunUntil(() => IAPStorePackagePayload.Instance.GetAllPackages().Count == 2);
             GameObject prefab = AssetManager.Instance.Load("Prefab/UI/Dialogs/IAP/IAPPackageDialog") as GameObject;
             SetTemplate(Field<UIComponentList>(prefab.GetComponent<IAPPackageDialog>(), "_itemList"), "_template", "IAPStoreContentRenderer");
 

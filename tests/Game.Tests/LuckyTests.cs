@@ -8,7 +8,7 @@ using Xunit;
 
 // The fortune herald: the player's draws in a layer, what is left of its pool, and the
 // wish history.
-public class Part17LuckyTests
+public class LuckyTests
 {
     [Fact]
     public void FortuneHerald_PoolCountsAndHistoryComeFromTheDrawRecord()
@@ -43,7 +43,7 @@ public class Part17LuckyTests
             UIManager.inst.CloseAllPopup();
             TestGame.Touch(main.mainView.wishOneBtn.gameObject);
             FortuneHeraldWishSuccessMainDialog success = null;
-            Part11ActivitiesTests.RunUntil(() => (success = UIManager.inst.GetDlg<FortuneHeraldWishSuccessMainDialog>("FortuneHerald/FortuneHeraldWishSuccessMainDialog")) != null);
+            ActivitiesTests.RunUntil(() => (success = UIManager.inst.GetDlg<FortuneHeraldWishSuccessMainDialog>("FortuneHerald/FortuneHeraldWishSuccessMainDialog")) != null);
             ItemStaticInfoComponent card = success.mainView.oneLodPool.GetComponentInChildren<ItemStaticInfoComponent>();
             Assert.Equal(ConfigManager.inst.DB_Items.GetItem(5001).LocName, card.nameLabel.text);
             Assert.Equal("1", card.amountLabel.text);
@@ -68,7 +68,7 @@ public class Part17LuckyTests
             // The reset refills the layer: both draw buttons take touches again.
             main.OnClickRestBtn();
             ((MessageBoxWith2Buttons)UIManager.inst.GetPopup("MessageBoxWith2Buttons")).OnYesClick();
-            Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_FortuneHerald.GetFortuneHeraldData(11).amount == 10 && main.mainView.wishTenBtn.GetComponent<BoxCollider>().enabled);
+            ActivitiesTests.RunUntil(() => DBManager.inst.DB_FortuneHerald.GetFortuneHeraldData(11).amount == 10 && main.mainView.wishTenBtn.GetComponent<BoxCollider>().enabled);
             Assert.True(main.mainView.wishOneBtn.GetComponent<BoxCollider>().enabled);
             Assert.True(main.mainView.wishTenBtn.GetComponent<BoxCollider>().enabled);
         }
@@ -85,23 +85,23 @@ public class Part17LuckyTests
         using (new TestGame.Session())
         {
             // IapLuckyCard:getActivityConf of the login: open, coin 7001 (3 in the bag).
-            Part11ActivitiesTests.RunUntil(() => LuckyCardManager.Instance.IsActivityOpen);
+            ActivitiesTests.RunUntil(() => LuckyCardManager.Instance.IsActivityOpen);
             Assert.Equal(3, LuckyCardManager.Instance.PropCount);
             GameObject entrance = System.Linq.Enumerable.First(UIManager.inst.publicHUD.Entrances, go => go.name == "LuckyCardHud(Clone)");
             LuckyCardHud hud = entrance.GetComponent<LuckyCardHud>();
-            Part11ActivitiesTests.RunUntil(() => hud.Visible, 3);
+            ActivitiesTests.RunUntil(() => hud.Visible, 3);
             Assert.True(hud.Visible);
 
             TestGame.Touch(hud.rootNode);
             LuckyCardDlg dlg = UIManager.inst.GetDlg<LuckyCardDlg>("LuckyCard/LuckyCardDlg");
             // getUserData: the board before the start, the start button shown.
-            Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapLuckyCard.Get() != null);
+            ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapLuckyCard.Get() != null);
             PlayerLoop.Tick(0.02f);
             Assert.True(Field<UIButton>(dlg, "_buttonStart").gameObject.activeSelf);
             Assert.Equal("3", Field<UILabel>(dlg, "_labelPropCount").text);
 
             TestGame.Touch(Field<UIButton>(dlg, "_buttonStart").gameObject);
-            Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapLuckyCard.Get().State == IapLuckyCardData.ActivityState.STARTED);
+            ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapLuckyCard.Get().State == IapLuckyCardData.ActivityState.STARTED);
             PlayerLoop.Tick(0.02f);
             Assert.False(Field<UIButton>(dlg, "_buttonStart").gameObject.activeSelf);
             LuckyCardSlot first = Field<LuckyCardView>(dlg, "_cardView").transform.Find("slot1").GetComponentInChildren<LuckyCardSlot>();
@@ -110,7 +110,7 @@ public class Part17LuckyTests
 
             // The card at pos 1 turns up 1 teleport and the coin is spent.
             TestGame.Touch(first.transform.Find("openBtn").gameObject);
-            Part11ActivitiesTests.RunUntil(() => LuckyCardManager.Instance.CurStep == 2);
+            ActivitiesTests.RunUntil(() => LuckyCardManager.Instance.CurStep == 2);
             Assert.Equal(1, LuckyCardManager.Instance.GetCardDataByPos(1).Step);
             Assert.Equal(2, LuckyCardManager.Instance.PropCount);
             Assert.Equal("2", Field<UILabel>(first, "_labelPropNeed").text);
@@ -126,7 +126,7 @@ public class Part17LuckyTests
             LuckyCardResetPopup confirm = UIManager.inst.GetPopup("LuckyCard/LuckyCardResetPopup") as LuckyCardResetPopup;
             Assert.True(Field<UIButton>(confirm, "_buttonResetFree").gameObject.activeSelf);
             TestGame.Touch(Field<UIButton>(confirm, "_buttonResetFree").gameObject);
-            Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapLuckyCard.Get().State == IapLuckyCardData.ActivityState.UNSTART);
+            ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapLuckyCard.Get().State == IapLuckyCardData.ActivityState.UNSTART);
             Assert.False(LuckyCardManager.Instance.IsResetFree);
             Assert.Equal(1, LuckyCardManager.Instance.CurStep);
         }
@@ -148,7 +148,7 @@ public class Part17LuckyTests
             // jackpot:getJackpotInfo: the pot and its last winner.
             bool got = false;
             JackpotPayload.Instance.RequestServerData((ok, data) => got = ok);
-            Part11ActivitiesTests.RunUntil(() => got);
+            ActivitiesTests.RunUntil(() => got);
             // The prefab's reels, their effects and the winner row template.
             JackpotDlg prefab = (AssetManager.Instance.Load("Prefab/UI/Dialogs/Jackpot/JackpotDlg") as GameObject).GetComponent<JackpotDlg>();
             prefab.itemPrefab = AssetManager.Instance.Load("Prefab/UI/Common/JackpotRankSlotRenderer") as GameObject;
@@ -167,7 +167,7 @@ public class Part17LuckyTests
 
             // A gold play (100 of the 500): the item 5001 once; the first three reels stop on it, then the reward popup.
             TestGame.Touch(dlg.coinsBetButton.gameObject);
-            Part11ActivitiesTests.RunUntil(() => UIManager.inst.GetPopup("Jackpot/JackpotRewardPopup") != null, 60);
+            ActivitiesTests.RunUntil(() => UIManager.inst.GetPopup("Jackpot/JackpotRewardPopup") != null, 60);
             Assert.Equal(400, PlayerData.inst.userData.currency.gold);
             Assert.Same(dlg, UIManager.inst.GetDlg<JackpotDlg>("Jackpot/JackpotDlg"));
             Assert.Equal(new[] { true, true, true, false, false }, System.Array.ConvertAll(dlg.itemSingleMultiEffect, go => go.activeSelf));

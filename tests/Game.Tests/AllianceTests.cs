@@ -7,11 +7,11 @@ using Xunit;
 
 // The alliance: decorations, the chest HUDs, the alliance war's and the alliance PvE's
 // data, and the prestige callback/return HUDs.
-public class Part09AllianceTests : IDisposable
+public class AllianceTests : IDisposable
 {
     private GameObject _hud;
 
-    public Part09AllianceTests()
+    public AllianceTests()
     {
         PlayerData.inst.hostPlayer.SetUid(901);
         NetServerTime.inst.SetServerTime(1700000000);

@@ -8,11 +8,11 @@ using Xunit;
 
 // The demons: the invasion's defenders and marches (from its pushes), swapping a
 // defender, the score tiers, and the demon snipe quests.
-public class Part14DemonTests : IDisposable
+public class DemonTests : IDisposable
 {
     private readonly long _invasionId;
 
-    public Part14DemonTests()
+    public DemonTests()
     {
         PlayerData.inst.hostPlayer.SetUid(1401);
         NetServerTime.inst.SetServerTime(1700000000);

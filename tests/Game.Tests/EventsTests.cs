@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 // The events: strength prove.
-public class Part28EventsTests
+public class EventsTests
 {
     [Fact]
     public void StrengthProve_ShowsTheGroupAndClaimingAStageMarksItClaimed()
@@ -23,7 +23,7 @@ public class Part28EventsTests
 
             bool replied = false;
             MessageHub.inst.GetPortByAction("StrengthProve:receiveRewards").SendRequest(Utils.Hash("stage_index", 1), (ok, payload) => replied = ok, true);
-            Part11ActivitiesTests.RunUntil(() => replied);
+            ActivitiesTests.RunUntil(() => replied);
 
             Assert.True(StrengthProveManager.Instance.IsStageRewardClaim(1));
             Assert.Equal(2, StrengthProveManager.Instance.CurStage);
@@ -49,10 +49,10 @@ public class Part28EventsTests
             // stage 2 needs 5000 of 1500; stage 1 is reached, then claimed
             TestGame.Touch(stage2);
             TestGame.Touch(stage1);
-            Part11ActivitiesTests.RunUntil(() => replies == 1);
+            ActivitiesTests.RunUntil(() => replies == 1);
             Assert.True(StrengthProveManager.Instance.IsStageRewardClaim(1));
             TestGame.Touch(stage1);
-            Part11ActivitiesTests.RunUntil(() => replies > 1, 1);
+            ActivitiesTests.RunUntil(() => replies > 1, 1);
             MessageHub.inst.GetPortByAction("StrengthProve:receiveRewards").RemoveEvent(count);
             Assert.Equal(1, replies);
         }
@@ -97,18 +97,18 @@ public class Part28EventsTests
         using (new TestGame.Session())
         {
             // IapSingleRebate:checkActivity of the login: open, tier 1 (3 times) and tier 2 (once).
-            Part11ActivitiesTests.RunUntil(() => SingleRebateManager.Instance.IsActivityOpen);
+            ActivitiesTests.RunUntil(() => SingleRebateManager.Instance.IsActivityOpen);
             GameObject entrance = System.Linq.Enumerable.First(UIManager.inst.publicHUD.Entrances, go => go.name == "SingleRebateHUD(Clone)");
             SingleRebateHUD hud = entrance.GetComponent<SingleRebateHUD>();
-            Part11ActivitiesTests.RunUntil(() => hud.Visible, 3);
+            ActivitiesTests.RunUntil(() => hud.Visible, 3);
             Assert.True(hud.Visible);
             GameObject prefab = AssetManager.Instance.Load("Prefab/UI/Dialogs/SingleRebate/SingleRebateDlg") as GameObject;
-            Part19StoreTests.SetTemplate(prefab.GetComponent<SingleRebateDlg>(), "_itemPrefab", "SingleRebateSlot");
+            StoreTests.SetTemplate(prefab.GetComponent<SingleRebateDlg>(), "_itemPrefab", "SingleRebateSlot");
 
             TestGame.Touch(hud.rootNode);
             SingleRebateDlg dlg = UIManager.inst.GetDlg<SingleRebateDlg>("SingleRebate/SingleRebateDlg");
             // getUserData: tier 1 received once, one claim waiting.
-            Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapSingleRebate.Get() != null);
+            ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapSingleRebate.Get() != null);
             SingleRebateSlot tier1 = (SingleRebateSlot)Field<TemplateAutoGenerator>(dlg, "_autoGenerator").GetSlotByIndex(0);
             Assert.Equal(1, ((SingleRebateManager.ActivityConfigData)tier1.Data).InternalId);
             Assert.Equal(Utils.XLAT("event_top_up_remaining", "0", 2, "1", 3), Field<UILabel>(tier1, "_labelLeftTimes").text);
@@ -116,7 +116,7 @@ public class Part28EventsTests
             Assert.EndsWith("4.99", ((SingleRebateManager.ActivityConfigData)tier1.Data).CurFormattedPrice);
 
             tier1.OnClaimClick();
-            Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapSingleRebate.Get().GetCanClaimTimesById(1) == 0);
+            ActivitiesTests.RunUntil(() => DBManager.inst.DB_IapSingleRebate.Get().GetCanClaimTimesById(1) == 0);
             // One time left to earn by paying: the store button instead of the claim.
             Assert.Equal(Utils.XLAT("event_top_up_remaining", "0", 1, "1", 3), Field<UILabel>(tier1, "_labelLeftTimes").text);
             Assert.False(Field<UIButton>(tier1, "_buttonClaim").gameObject.activeSelf);

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 // The secret territory (the fortune herald's card box).
-public class Part16ExpeditionTests
+public class ExpeditionTests
 {
     private static T Field<T>(object owner, string name)
     {
@@ -38,7 +38,7 @@ public class Part16ExpeditionTests
 
             // Claim: the box empties and the claim button goes off.
             dlg.OnBoxClaimClick();
-            Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_FortuneHeraldBox.GetFortuneHeraldBoxData(PlayerData.inst.uid).amount == 0);
+            ActivitiesTests.RunUntil(() => DBManager.inst.DB_FortuneHeraldBox.GetFortuneHeraldBoxData(PlayerData.inst.uid).amount == 0);
             Assert.False(Field<UIButton>(dlg, "_buttonClaim").isEnabled);
             Assert.EndsWith("0", Field<UILabel>(dlg, "_labelBoxReward").text);
         }
@@ -53,7 +53,7 @@ public class Part16ExpeditionTests
             UIManager.inst.OpenPopup("Expedition/ExpeditionBenefitPopup");
             ExpeditionBenefitPopup popup = UIManager.inst.GetPopup("Expedition/ExpeditionBenefitPopup") as ExpeditionBenefitPopup;
             Assert.Equal("event_hero_expedition_benefit_description", Field<UILabel>(popup, "_labelDesc").text);
-            Part11ActivitiesTests.RunUntil(() => Field<System.Collections.Generic.List<Benefits.BenefitValuePair>>(popup, "_benefitPairs") != null);
+            ActivitiesTests.RunUntil(() => Field<System.Collections.Generic.List<Benefits.BenefitValuePair>>(popup, "_benefitPairs") != null);
 
             // The server names the benefit by the property's internal id (3001 = troop_attack_percent).
             var pairs = Field<System.Collections.Generic.List<Benefits.BenefitValuePair>>(popup, "_benefitPairs");
@@ -88,7 +88,7 @@ public class Part16ExpeditionTests
             var sliders = (System.Collections.Generic.List<TroopSlider>)Member(panel, "list");
             // The capacity comes from the server (5000); one slider a building: its best held troop (infantry t2 over t1),
             // or its tier-1 troop when none is held (stables); the capacity is split evenly.
-            Part11ActivitiesTests.RunUntil(() => sliders.Count == 3 && ((UILabel)Member(panel, "troopCount")).text == "5,000 / 5,000");
+            ActivitiesTests.RunUntil(() => sliders.Count == 3 && ((UILabel)Member(panel, "troopCount")).text == "5,000 / 5,000");
             Assert.Equal("5,000 / 5,000", ((UILabel)Member(panel, "troopCount")).text);
             // Higher tiers first, then by priority.
             Assert.Equal(new[] { "infantry_t2", "ranged_t1", "cavalry_t1" }, sliders.ConvertAll(x => x.troopInfo.ID).ToArray());
@@ -107,7 +107,7 @@ public class Part16ExpeditionTests
             dlg.OnBoostButtonClick();
             dlg.OnSetTroopsButtonClick();
             ((MessageBoxWith2Buttons)UIManager.inst.GetPopup("MessageBoxWith2Buttons")).OnYesClick();
-            Part11ActivitiesTests.RunUntil(() => saved);
+            ActivitiesTests.RunUntil(() => saved);
             Assert.Equal(1667L, Utils.TryParseLong(DBManager.inst.DB_MagicLadder.Get(PlayerData.inst.uid).DefendTroops, "infantry_t2"));
         }
     }
@@ -127,7 +127,7 @@ public class Part16ExpeditionTests
             Assert.Equal("140 / 140", dlg.troopCount.text);
 
             dlg.OnMarchClick();
-            Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_March.Get(9001) != null && UIManager.inst.GetDlg<MarchAllocDlg>("MarchAllocDlg") == null);
+            ActivitiesTests.RunUntil(() => DBManager.inst.DB_March.Get(9001) != null && UIManager.inst.GetDlg<MarchAllocDlg>("MarchAllocDlg") == null);
             Assert.Equal(MarchData.MarchType.monster_attack, DBManager.inst.DB_March.Get(9001).type);
         }
     }
@@ -152,7 +152,7 @@ public class Part16ExpeditionTests
             UIManager.inst.CloseAllPopup();
 
             row.OnReturn();
-            Part11ActivitiesTests.RunUntil(() => march.state == MarchData.MarchState.MOVING_BACK);
+            ActivitiesTests.RunUntil(() => march.state == MarchData.MarchState.MOVING_BACK);
         }
     }
 
@@ -199,7 +199,7 @@ public class Part16ExpeditionTests
             UIManager.inst.OpenDlg("Expedition/ExpeditionMarchAllocDialog", new ExpeditionMarchAllocDialog.Parameter { LevelID = 1 }, true, true, true);
             ExpeditionMarchAllocDialog dlg = UIManager.inst.GetDlg<ExpeditionMarchAllocDialog>("Expedition/ExpeditionMarchAllocDialog");
             // The level's troops in the amounts the server allows, fixed: 300 + 200.
-            Part11ActivitiesTests.RunUntil(() => dlg._troopAmount.text == "500");
+            ActivitiesTests.RunUntil(() => dlg._troopAmount.text == "500");
             Assert.Equal("500", dlg._troopAmount.text);
             Assert.Equal("1234", dlg._troopPower.text);
             MerlinTrialsTroopSlider[] rows = dlg._troopTable.GetComponentsInChildren<MerlinTrialsTroopSlider>(false);
@@ -209,7 +209,7 @@ public class Part16ExpeditionTests
 
             // The march: the server fights it and the attack show plays against the level's city.
             dlg.OnMarchClick();
-            Part11ActivitiesTests.RunUntil(() => UIManager.inst.GetPopup("Report/AnniversaryAttackShowPopup") != null);
+            ActivitiesTests.RunUntil(() => UIManager.inst.GetPopup("Report/AnniversaryAttackShowPopup") != null);
             Assert.Equal("expedition_enemy_1_name", MagicLadderAttackManager.Instance.Param.targetName);
             Assert.Equal(5, MagicLadderAttackManager.Instance.Param.targetLevel);
             // The show's end brings the battle's report: won, against the level's city.
@@ -228,7 +228,7 @@ public class Part16ExpeditionTests
             ExpeditionManager.Instance.GroupID = 1;
             UIManager.inst.OpenDlg("Expedition/ExpeditionMarchAllocDialog", new ExpeditionMarchAllocDialog.Parameter { LevelID = 1 }, true, true, true);
             ExpeditionMarchAllocDialog dlg = UIManager.inst.GetDlg<ExpeditionMarchAllocDialog>("Expedition/ExpeditionMarchAllocDialog");
-            Part11ActivitiesTests.RunUntil(() => dlg._troopAmount.text == "300");
+            ActivitiesTests.RunUntil(() => dlg._troopAmount.text == "300");
             // Both of the level's troops are listed; the one the server left out is named, with none.
             MerlinTrialsTroopSlider[] rows = dlg._troopTable.GetComponentsInChildren<MerlinTrialsTroopSlider>(false);
             Assert.Equal(2, rows.Length);
@@ -246,12 +246,12 @@ public class Part16ExpeditionTests
             BuildingControllerMagicLadder tower = new GameObject("magic_ladder").AddComponent<BuildingControllerMagicLadder>();
             tower.InitBuilding();
             tower.OnBuildingSelected();
-            Part11ActivitiesTests.RunUntil(() => UIManager.inst.GetDlg<MagicLadderMainDlg>("MagicLadder/MagicLadderMainDlg") != null);
+            ActivitiesTests.RunUntil(() => UIManager.inst.GetDlg<MagicLadderMainDlg>("MagicLadder/MagicLadderMainDlg") != null);
             MagicLadderMainDlg dlg = UIManager.inst.GetDlg<MagicLadderMainDlg>("MagicLadder/MagicLadderMainDlg");
             Assert.True(MagicLadderManager.Instance.IsSeasonOpened);
 
             // The player's record from the server: the cups, and the set-up button open in a running season.
-            Part11ActivitiesTests.RunUntil(() => ((UILabel)Member(dlg, "_cupCount")).text == "1200");
+            ActivitiesTests.RunUntil(() => ((UILabel)Member(dlg, "_cupCount")).text == "1200");
             Assert.Equal("1200", ((UILabel)Member(dlg, "_cupCount")).text);
             Assert.True(((UIButton)Member(dlg, "_setTroopsBtn")).isEnabled);
 
@@ -293,11 +293,11 @@ public class Part16ExpeditionTests
             UIManager.inst.OpenDlg("MagicLadder/MagicLadderMarchAllocDlg", param, true, true, true);
             MagicLadderMarchAllocDlg dlg = UIManager.inst.GetDlg<MagicLadderMarchAllocDlg>("MagicLadder/MagicLadderMarchAllocDlg");
             var sliders = (System.Collections.Generic.List<TroopSlider>)Member(Member(dlg, "panel"), "list");
-            Part11ActivitiesTests.RunUntil(() => sliders.Count == 3 && sliders[0].troopCount > 0);
+            ActivitiesTests.RunUntil(() => sliders.Count == 3 && sliders[0].troopCount > 0);
 
             // The rob: the server's battle plays as the attack show against the rival, and the lineup is kept for next time.
             dlg.OnSendMarchBtnClicked();
-            Part11ActivitiesTests.RunUntil(() => UIManager.inst.GetPopup("MagicLadder/MagicLadderAttackShowPopup") != null);
+            ActivitiesTests.RunUntil(() => UIManager.inst.GetPopup("MagicLadder/MagicLadderAttackShowPopup") != null);
             Assert.True(sent);
             Assert.Equal("Rival3001", MagicLadderAttackManager.Instance.Param.targetName);
             Assert.Equal(2, MagicLadderAttackManager.Instance.Param.targetLevel);
@@ -344,7 +344,7 @@ public class Part16ExpeditionTests
             BattleLogPopup log = UIManager.inst.GetDlg<BattleLogPopup>("MagicLadder/MagicLadderLogPopup");
             // The lost defences tab comes first: one row, the rival who took 300 food and 12 cups.
             var rows = (System.Collections.Generic.List<MagicLadderBattleLogItemRender>)Member(log, "_renders");
-            Part11ActivitiesTests.RunUntil(() => rows.Count == 1);
+            ActivitiesTests.RunUntil(() => rows.Count == 1);
             Assert.Single(rows);
             Assert.Contains("Rival3001", rows[0]._playerName.text);
 

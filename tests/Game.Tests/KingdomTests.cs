@@ -13,7 +13,7 @@ using Xunit;
 // The kingdom: kingdom mobilization (quests, ranks, records), kingdom revival and the
 // kingdom war's throne ranking, against the game-server stand-in serving data/server.json; and
 // the kingdom buff rows (value, the king skill's war supply use, expiry).
-public class Part20KingdomTests
+public class KingdomTests
 {
     private static T Field<T>(object owner, string name)
     {
@@ -47,7 +47,7 @@ public class Part20KingdomTests
 
             UILabel kingdomRank = Field<UILabel>(dlg, "_labelKingdomRank");
             UILabel myScore = Field<UILabel>(dlg, "_labelMyScore");
-            Part11ActivitiesTests.RunUntil(() => kingdomRank.text == Utils.XLAT("event_alliance_tourney_kingdom_rank", "0", "2"));
+            ActivitiesTests.RunUntil(() => kingdomRank.text == Utils.XLAT("event_alliance_tourney_kingdom_rank", "0", "2"));
             Assert.Equal(Utils.XLAT("event_alliance_tourney_kingdom_rank", "0", "2"), kingdomRank.text);
             Assert.Equal(Utils.XLAT("event_my_points_variable", "0", "300"), myScore.text);
             // The board's two cards, one per star tab.
@@ -68,7 +68,7 @@ public class Part20KingdomTests
             UILabel remain = Field<UILabel>(dlg, "_labelRemainTimes");
             // Three of the game config's five a day left.
             string threeOfFive = Utils.XLAT("event_alliance_tourney_times_remaining", "0", "3", "1", "5");
-            Part11ActivitiesTests.RunUntil(() => remain.text == threeOfFive);
+            ActivitiesTests.RunUntil(() => remain.text == threeOfFive);
             Assert.Equal(threeOfFive, remain.text);
 
             dlg.OnButtonAllianceBonusInfoClicked();
@@ -88,11 +88,11 @@ public class Part20KingdomTests
         {
             var popup = (KMKingdomPersonRankPopup)UIManager.inst.OpenPopup("KingdomMobilization/KMKingdomPersonRankPopup");
             Func<KmRankElement[]> rows = () => popup.GetComponentsInChildren<KmRankElement>(false);
-            Part11ActivitiesTests.RunUntil(() => rows().Length > 0);
+            ActivitiesTests.RunUntil(() => rows().Length > 0);
             // Asked again (as the tab does): the new rows take the old ones' place.
             KMQuestManager.Instance.KingdomRanks.Clear();
             KMQuestManager.Instance.RequestGetGroupKingdomRank();
-            Part11ActivitiesTests.RunUntil(() => KMQuestManager.Instance.KingdomRanks.Count > 0);
+            ActivitiesTests.RunUntil(() => KMQuestManager.Instance.KingdomRanks.Count > 0);
             PlayerLoop.Tick(0.02f);
 
             Assert.Equal(new[] { "Kingdom 2 #2", "Kingdom 1 #1" }, Array.ConvertAll(rows(), r => r.LbKingdomName.text));
@@ -114,7 +114,7 @@ public class Part20KingdomTests
             try
             {
                 KMQuestManager.Instance.RequestAccept(1, 101, 201);
-                Part11ActivitiesTests.RunUntil(() => accepted != null);
+                ActivitiesTests.RunUntil(() => accepted != null);
             }
             finally
             {
@@ -139,7 +139,7 @@ public class Part20KingdomTests
             try
             {
                 KMQuestManager.Instance.RequestGetAllianceUserRank();
-                Part11ActivitiesTests.RunUntil(() => ranks != null);
+                ActivitiesTests.RunUntil(() => ranks != null);
                 Assert.Equal(2, ranks.Count);
                 Assert.Equal(1001, ranks[0].id);
                 Assert.Equal("(ABC)Lord1001", ranks[0].rankDataName.Name);
@@ -148,7 +148,7 @@ public class Part20KingdomTests
 
                 ranks = null;
                 KMQuestManager.Instance.RequestGetKingdomAllianceRank();
-                Part11ActivitiesTests.RunUntil(() => ranks != null);
+                ActivitiesTests.RunUntil(() => ranks != null);
                 Assert.Equal(9, ranks[0].id);
                 Assert.Equal(-1, ranks[0].accept);
             }
@@ -166,7 +166,7 @@ public class Part20KingdomTests
         {
             Popup popup = UIManager.inst.OpenPopup("KingdomMobilization/KMKingdomRecordPopup");
             Assert.IsType<KMKingdomRecordPopup>(popup);
-            Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_KingdomQuestLog.GetDataList().Count == 2);
+            ActivitiesTests.RunUntil(() => DBManager.inst.DB_KingdomQuestLog.GetDataList().Count == 2);
             List<KingdomQuestLogData> log = DBManager.inst.DB_KingdomQuestLog.GetDataList();
             Assert.Equal(2, log[0].logId);
             Assert.Equal(UserKingdomQuestData.QuestState.Commit, log[1].state);
@@ -183,7 +183,7 @@ public class Part20KingdomTests
                  (NetServerTime.inst.ServerTimestamp + 86400) + "}}}");
             bool loaded = false;
             KRActivityManager.Instance.RequestGetData(() => loaded = true);
-            Part11ActivitiesTests.RunUntil(() => loaded);
+            ActivitiesTests.RunUntil(() => loaded);
 
             // The done task sorts first; with one task done the first chest can be claimed.
             List<ActivitySevenDayQuestMain> tasks = KRActivityManager.Instance.GetTaskList();
@@ -195,7 +195,7 @@ public class Part20KingdomTests
 
             bool claimed = false;
             KRActivityManager.Instance.RequestClaim(1, () => claimed = true);
-            Part11ActivitiesTests.RunUntil(() => claimed);
+            ActivitiesTests.RunUntil(() => claimed);
             Assert.Equal(KRTaskState.Commit, KRActivityManager.Instance.GetTaskState(1));
         }
     }
@@ -208,7 +208,7 @@ public class Part20KingdomTests
             WonderUtils.ShowWonderWarRankPopup(2);
             KingdomWarRankPopup popup = UIManager.inst.GetPopup("KingdomWar/KingdomWarRankPopup") as KingdomWarRankPopup;
             Assert.NotNull(popup);
-            Part11ActivitiesTests.RunUntil(() => Field<WonderUtils.WonderWarOccupyTimeRankData>(popup, "_rankData") != null);
+            ActivitiesTests.RunUntil(() => Field<WonderUtils.WonderWarOccupyTimeRankData>(popup, "_rankData") != null);
             WonderUtils.WonderWarOccupyTimeRankData rank = Field<WonderUtils.WonderWarOccupyTimeRankData>(popup, "_rankData");
             Assert.True(rank.underWar);
             Assert.Equal("(XYZ)Xyz Guild", rank.curOccupyAllianceData.AllianceName);
@@ -315,7 +315,7 @@ public class Part20KingdomTests
             Assert.True(claim.isEnabled);
 
             popup.OnClaimRewardClicked();
-            Part11ActivitiesTests.RunUntil(() => !claim.isEnabled);
+            ActivitiesTests.RunUntil(() => !claim.isEnabled);
             Assert.False(claim.isEnabled);
         }
     }

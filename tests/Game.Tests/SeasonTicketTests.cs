@@ -7,11 +7,11 @@ using Xunit;
 
 // The season ticket: its HUD on the login's data, the main dialog with levels, rewards
 // and challenges, claims, the activation popup, chest opening and the level-up popup.
-public class Part24SeasonTicketTests
+public class SeasonTicketTests
 {
     private static void RunUntil(Func<bool> done)
     {
-        Part11ActivitiesTests.RunUntil(done);
+        ActivitiesTests.RunUntil(done);
     }
 
     private static SeasonTicketMainDialog OpenFromHud()

@@ -11,13 +11,13 @@ using Xunit;
 
 // The Alliance 1v1 activity: its main dialog follows the stages the game server gives,
 // the fighting view enters the battle over the match server, and the rules the views rest on.
-public class Part08Alliance1v1Tests : IDisposable
+public class Alliance1v1Tests : IDisposable
 {
     private GameServer.Server _server;
     private readonly string _dataDir;
     private readonly string _repoData = RepoData();
 
-    public Part08Alliance1v1Tests()
+    public Alliance1v1Tests()
     {
         TestGame.Reset();
         _dataDir = Path.Combine(Path.GetTempPath(), "a1v1-tests-" + Guid.NewGuid().ToString("N"));

@@ -14,11 +14,11 @@ using Xunit;
 // Gems: the gem repository (set a gem in a piece's slot, take it out) and the smelt
 // (gems into purity), each sent to the stand-in (data/server.json's Gem:* replies); the rules
 // under them: the slot's gem list, the unlocked slots, the upgrade check, the smelt's choice.
-public class Part25GemsTests : IDisposable
+public class GemsTests : IDisposable
 {
     private const long Uid = 1001;
 
-    public Part25GemsTests()
+    public GemsTests()
     {
         PlayerData.inst.hostPlayer.SetUid(Uid);
     }

@@ -52,9 +52,9 @@ namespace Game.Tests
         public void Dispose() { }
     }
 
-    public class Part05aUiTests : IDisposable
+    public class UiTests : IDisposable
     {
-        public Part05aUiTests()
+        public UiTests()
         {
             TestGame.Reset();
             ScreenLog.Steps.Clear();

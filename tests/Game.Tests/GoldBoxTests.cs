@@ -6,7 +6,7 @@ using Xunit;
 
 // The gold box: the HUD entrance opens the main dialog on the server's data, a draw sends
 // goldBox:openBox and its reply updates the score.
-public class Part26GoldBoxTests
+public class GoldBoxTests
 {
     [Fact]
     public void GoldBox_HudOpensTheMainDialogAndADrawUpdatesTheScore()
@@ -14,7 +14,7 @@ public class Part26GoldBoxTests
         using (new TestGame.Session())
         {
             // The login's "op": "open" fetched the drop and score tables with goldBox:getConfig.
-            Part11ActivitiesTests.RunUntil(() => ConfigManager.inst.DB_GoldenBoxDrop.InfoList != null && ConfigManager.inst.DB_GoldenBoxDrop.InfoList.Count == 3);
+            ActivitiesTests.RunUntil(() => ConfigManager.inst.DB_GoldenBoxDrop.InfoList != null && ConfigManager.inst.DB_GoldenBoxDrop.InfoList.Count == 3);
             GoldBoxActivityData activity = ActivityManager.Instance.goldBoxActivityData;
             Assert.True(activity.IsOpen());
             Assert.False(activity.isShow());
@@ -22,13 +22,13 @@ public class Part26GoldBoxTests
 
             GameObject hud = System.Linq.Enumerable.First(UIManager.inst.publicHUD.Entrances, go => go.name == "GoldBoxHUD(Clone)");
             TestGame.Touch(hud);
-            Part11ActivitiesTests.RunUntil(() => UIManager.inst.GetDlg<GoldBoxMainDialog>("GoldBox/GoldBoxMainDialog") != null);
+            ActivitiesTests.RunUntil(() => UIManager.inst.GetDlg<GoldBoxMainDialog>("GoldBox/GoldBoxMainDialog") != null);
             GoldBoxMainView view = UIManager.inst.GetDlg<GoldBoxMainDialog>("GoldBox/GoldBoxMainDialog").mainView;
             Assert.Equal("40", view.scoreLabel.text);
 
             GoldBoxData data = DBManager.inst.DB_GoldBox.GetMyGoldBoxData();
             GoldBoxManager.Instance.SendRequestOpenBox(ConfigManager.inst.DB_GoldenBoxMain.InfoList[0], GoldBoxManager.ONE_TIMES);
-            Part11ActivitiesTests.RunUntil(() => data.score != 40);
+            ActivitiesTests.RunUntil(() => data.score != 40);
 
             Assert.Equal(50, data.score);
             Assert.Equal(4, data.num);
@@ -36,7 +36,7 @@ public class Part26GoldBoxTests
 
             // Ten draws spin the wheel to the drop's slot, then the result popup shows them.
             TestGame.Touch(view.transform.Find("tenBtn").gameObject);
-            Part11ActivitiesTests.RunUntil(() => UIManager.inst.GetPopup("GoldBox/GoldBoxResultPopup") != null);
+            ActivitiesTests.RunUntil(() => UIManager.inst.GetPopup("GoldBox/GoldBoxResultPopup") != null);
             Assert.NotNull(UIManager.inst.GetPopup("GoldBox/GoldBoxResultPopup"));
         }
     }
@@ -62,14 +62,14 @@ public class Part26GoldBoxTests
             DBManager.inst.UpdateDatas(Utils.Json2Object("{\"activity\":{\"gold_box\":{\"start_time\":1700000000,\"end_time\":1999000000,\"item_id\":5002}}," +
                 "\"gold_box\":{\"uid\":1001,\"score\":40,\"num\":3}}", true), 0);
             IAPStorePackagePayload.Instance.RequestServerData();
-            Part11ActivitiesTests.RunUntil(() => IAPStorePackagePayload.Instance.GetAllPackages().Count == 2);
+            ActivitiesTests.RunUntil(() => IAPStorePackagePayload.Instance.GetAllPackages().Count == 2);
             GameObject prefab = AssetManager.Instance.Load("Prefab/UI/Dialogs/IAP/IAPPackageDialog") as GameObject;
-            Part19StoreTests.SetTemplate(typeof(IAPPackageDialog).GetField("_itemList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            StoreTests.SetTemplate(typeof(IAPPackageDialog).GetField("_itemList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                 .GetValue(prefab.GetComponent<IAPPackageDialog>()), "_template", "IAPStoreContentRenderer");
             GameObject popupPrefab = AssetManager.Instance.Load("Prefab/UI/Popups/GoldBox/GoldBoxGetMorePopup") as GameObject;
             UIComponentList gotoList = (UIComponentList)typeof(GoldBoxGetMorePopup).GetField("_gotoComponentList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                 .GetValue(popupPrefab.GetComponent<GoldBoxGetMorePopup>());
-            Part19StoreTests.SetTemplate(gotoList, "_template", "GoldBoxGetMoreGoToComponent");
+            StoreTests.SetTemplate(gotoList, "_template", "GoldBoxGetMoreGoToComponent");
 
             UIManager.inst.OpenPopup("GoldBox/GoldBoxGetMorePopup", null);
             GoldBoxGetMorePopup popup = UIManager.inst.GetPopup("GoldBox/GoldBoxGetMorePopup") as GoldBoxGetMorePopup;

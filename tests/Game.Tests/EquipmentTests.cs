@@ -14,11 +14,11 @@ using Xunit;
 
 // Lord equipment: decomposing a piece, the worn slots, the enhance resonance and what a
 // change of worn pieces changes; and the gems the pieces hold (the player's gems and their tables).
-public class Part15EquipmentTests : IDisposable
+public class EquipmentTests : IDisposable
 {
     private const long Uid = 1001;
 
-    public Part15EquipmentTests()
+    public EquipmentTests()
     {
         PlayerData.inst.hostPlayer.SetUid(Uid);
         UseTable(ConfigManager.inst.DB_Items, "{\"1\":{\"id\":\"item_sword\",\"loc_name_id\":\"sword\",\"type\":\"equipment\"}," +

@@ -7,9 +7,9 @@ using Xunit;
 
 // Hero and tactics: the tactics points and skill levels that the tactics screens read
 // from the server's tables, and the toast when a tactics book is made.
-public class Part18HeroTests : IDisposable
+public class HeroTests : IDisposable
 {
-    public Part18HeroTests()
+    public HeroTests()
     {
         PlayerData.inst.hostPlayer.SetUid(1801);
         ConfigManager.inst.DB_ArmySkill.Clear();

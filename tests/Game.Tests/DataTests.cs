@@ -8,9 +8,9 @@ using Xunit;
 
 // Data: config tables built from rows, the player's tables updated from a reply's "data",
 // and the not-enough-resource popup's list of what the player lacks.
-public class Part06DataTests : IDisposable
+public class DataTests : IDisposable
 {
-    public Part06DataTests()
+    public DataTests()
     {
         TestGame.Reset();
         UnityEngine.Resources.DataFolder = RepoData();
@@ -172,7 +172,7 @@ public class Part06DataTests : IDisposable
 
 // The get-more popup from the start: the holiday carnival's get-more button (normal coins)
 // lists the coin's drop sources (special_item_drop_group) and a row's button goes there.
-public class Part06GetMoreTests
+public class GetMoreTests
 {
     [Fact]
     public void GetMoreFreePopup_ListsTheCarnivalCoinsDropSourcesAndARowGoesToTheMap()
@@ -182,7 +182,7 @@ public class Part06GetMoreTests
         {
             UnityEngine.GameObject entrance = System.Linq.Enumerable.First(UI.UIManager.inst.publicHUD.Entrances, go => go.name == "HolidayCarnivalHUD(Clone)");
             HolidayCarnivalHUD hud = entrance.GetComponent<HolidayCarnivalHUD>();
-            Part11ActivitiesTests.RunUntil(() => hud.Visible);
+            ActivitiesTests.RunUntil(() => hud.Visible);
             TestGame.Touch(hud.rootNode);
             var dlg = Assert.IsType<HolidayCarnivalDlg>(UI.UIManager.inst.GetTopController());
             TestGame.Touch(dlg.transform.Find("m_topCategoryTab/buttons0").gameObject);
@@ -193,7 +193,7 @@ public class Part06GetMoreTests
             Assert.Equal(new[] { "event_festival_fever_kill_monster", "id_gather" },
                 System.Array.ConvertAll(rows, r => r.transform.Find("m_name_txt").GetComponent<UILabel>().text));
             TestGame.Touch(rows[0].transform.Find("m_btn").gameObject);
-            Part11ActivitiesTests.RunUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.PVPMode);
+            ActivitiesTests.RunUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.PVPMode);
             Assert.False(UI.UIManager.inst.IsPopupExist("GetMoreFreePopup"));
             Assert.Equal(GameEngine.GameMode.PVPMode, GameEngine.Instance.CurrentGameMode);
         }

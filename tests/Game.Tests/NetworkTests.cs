@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class Part04NetworkTests : IDisposable
+    public class NetworkTests : IDisposable
     {
         const string Data = @"{
   ""users"": [ { ""uid"": 1001, ""roomId"": 7, ""password"": ""pw"" } ],
@@ -44,7 +44,7 @@ namespace Game.Tests
         readonly int _port;
         readonly Logger _log = new Logger((int)LogLevel.ERROR);
 
-        public Part04NetworkTests()
+        public NetworkTests()
         {
             File.WriteAllText(_dataFile, Data);
             _port = MatchServer.Start(0, _dataFile);

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class Part05DomainTests
+    public class DomainTests
     {
         [Fact]
         public void CityBuildingsJoinTheCityMapWithTheBuildingTable()

@@ -12,11 +12,11 @@ using Xunit;
 
 // Hero artifacts: the artifact dialog's make, enhance, decompose and equip, each sent to
 // the stand-in (data/server.json's legend:artifact* replies) and shown by the success/change popups.
-public class Part27HeroArtifactTests : IDisposable
+public class HeroArtifactTests : IDisposable
 {
     private const long Uid = 1001;
 
-    public Part27HeroArtifactTests()
+    public HeroArtifactTests()
     {
         PlayerData.inst.hostPlayer.SetUid(Uid);
     }

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // King's Road: quests, exchange, rewards.
-public class Part23KingsRoadTests
+public class KingsRoadTests
 {
     [Fact]
     public void KingsRoad_ShowsTheQuestsAndClaimingOneCommitsIt()
@@ -28,7 +28,7 @@ public class Part23KingsRoadTests
                 r => ((KingsRoadMainDlgQuestViewItemData)r.data).element.questNetData.Questid == 21);
             Assert.NotNull(row);
             row.OnAwardBtnClick();
-            Part11ActivitiesTests.RunUntil(() => DBManager.inst.DB_KingsRoadQuest.Get(21).State != KingsRoadQuestData.EQuestState.QUEST_STATE_DONE);
+            ActivitiesTests.RunUntil(() => DBManager.inst.DB_KingsRoadQuest.Get(21).State != KingsRoadQuestData.EQuestState.QUEST_STATE_DONE);
 
             Assert.Equal(KingsRoadQuestData.EQuestState.QUEST_STATE_COMMIT, DBManager.inst.DB_KingsRoadQuest.Get(21).State);
             Assert.Equal(1, KingsRoadMgr.Instance.GetRewardQuestCnt());
@@ -50,7 +50,7 @@ public class Part23KingsRoadTests
 
             bool replied = false;
             RequestManager.inst.SendRequest("kingsRoad:questExchangeReward", Utils.Hash("chest_id", 21L), (ok, payload) => replied = ok);
-            Part11ActivitiesTests.RunUntil(() => replied);
+            ActivitiesTests.RunUntil(() => replied);
 
             Assert.Equal(1, KingsRoadMgr.Instance.GetChestList().Find(c => c.mainData.internalId == 21).exchangeCnt);
 

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class Part01ProtobufTests
+    public class ProtobufTests
     {
         static MatchResult SampleMatchResult()
         {

@@ -14,11 +14,11 @@ using Xunit;
 // The city's buildings: the idle hint over a building, the wish well's collect button,
 // the stronghold's building and troop figures, and the building statues (learn, craft, embed,
 // enhance, remove through the statue dialog, against the stand-in's city:buildingStatue* replies).
-public class Part12CityTests : IDisposable
+public class CityTests : IDisposable
 {
     private readonly List<GameObject> _buildings = new List<GameObject>();
 
-    public Part12CityTests()
+    public CityTests()
     {
         TestGame.Reset();
         PlayerData.inst.hostPlayer.SetUid(1201);
