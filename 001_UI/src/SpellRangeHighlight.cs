@@ -161,11 +161,11 @@ public class SpellRangeHighlight : MonoBehaviour
 	{
 		int targetArea = m_TempleSkillInfo.TargetArea;
 		int num = targetArea / 2;
-		float num2 = (float)targetArea * 214f;
+		float num2 = targetArea * RESPONSE_CELL_SIZE;
 		Response.size = new Vector2(num2, num2);
 		Vector2 zero = Vector2.zero;
 		// Shifts the grid down by TargetArea/2 tile heights so it sits around the marker.
-		zero.y -= (float)(num * 2) * 75f;
+		zero.y -= (num * 2) * HALF_TILE_HEIGHT;
 		for (int i = 0; i < targetArea; i++)
 		{
 			for (int j = 0; j < targetArea; j++)
@@ -204,8 +204,8 @@ public class SpellRangeHighlight : MonoBehaviour
 					position = SpellGrid.Position.TopLeft;
 				}
 				Vector2 vector = zero;
-				vector.x -= (float)j * 150f;
-				vector.y += (float)j * 75f;
+				vector.x -= j * HALF_TILE_WIDTH;
+				vector.y += j * HALF_TILE_HEIGHT;
 				GameObject gameObject = Object.Instantiate(GridPrefab);
 				gameObject.SetActive(true);
 				gameObject.transform.parent = GridRoot;
@@ -214,8 +214,8 @@ public class SpellRangeHighlight : MonoBehaviour
 				SpellGrid component = gameObject.GetComponent<SpellGrid>();
 				component.setPosition(position);
 			}
-			zero.x += 150f;
-			zero.y += 75f;
+			zero.x += HALF_TILE_WIDTH;
+			zero.y += HALF_TILE_HEIGHT;
 		}
 	}
 
@@ -310,7 +310,7 @@ public class SpellRangeHighlight : MonoBehaviour
 			return;
 		}
 		Vector3 worldHitPoint = m_TileCamera.GetWorldHitPoint(gesture.Position);
-		if (!(Vector3.Distance(m_LastScreenPosition, gesture.Position) <= 0.001f))
+		if (!(Vector3.Distance(m_LastScreenPosition, gesture.Position) <= MOVEMENT_TOLERANCE))
 		{
 			m_LastScreenPosition = gesture.Position;
 			Vector3 vector = worldHitPoint - m_LastCursorPosition;
@@ -373,7 +373,7 @@ public class SpellRangeHighlight : MonoBehaviour
 			float xMax = viewport.max.x;
 			float yMin = viewport.min.y;
 			float yMax = viewport.max.y;
-			return rect.min.x < xMin + 0.001f || rect.max.x > xMax - 0.001f || rect.min.y < yMin + 0.001f || rect.max.y > yMax - 0.001f;
+			return rect.min.x < xMin + MOVEMENT_TOLERANCE || rect.max.x > xMax - MOVEMENT_TOLERANCE || rect.min.y < yMin + MOVEMENT_TOLERANCE || rect.max.y > yMax - MOVEMENT_TOLERANCE;
 		}
 	}
 
