@@ -136,7 +136,7 @@ public class AllianceTurretHighlight : MonoBehaviour
 		Vector3 worldHitPoint = m_TileCamera.GetWorldHitPoint(gesture.Position);
 		// Screen moves of 0.001 or less are ignored, so a finger held still causes no camera
 		// correction.
-		if (!(Vector3.Distance(m_LastScreenPosition, gesture.Position) <= 0.001f))
+		if (!(Vector3.Distance(m_LastScreenPosition, gesture.Position) <= MOVEMENT_TOLERANCE))
 		{
 			m_LastScreenPosition = gesture.Position;
 			Vector3 vector = worldHitPoint - m_LastCursorPosition;
@@ -205,7 +205,7 @@ public class AllianceTurretHighlight : MonoBehaviour
 			float yMax = viewport.max.y;
 			// The 0.001 margin counts the collider as crossing while it is still slightly inside
 			// the edge, so slowing starts just before the camera has to move.
-			return rect.min.x < xMin + 0.001f || rect.max.x > xMax - 0.001f || rect.min.y < yMin + 0.001f || rect.max.y > yMax - 0.001f;
+			return rect.min.x < xMin + MOVEMENT_TOLERANCE || rect.max.x > xMax - MOVEMENT_TOLERANCE || rect.min.y < yMin + MOVEMENT_TOLERANCE || rect.max.y > yMax - MOVEMENT_TOLERANCE;
 		}
 	}
 
