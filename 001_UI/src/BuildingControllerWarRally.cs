@@ -199,9 +199,8 @@ public class BuildingControllerWarRally : BuildingControllerNew
                     OnKingsSceretClicked();
                 }
                 );
-                bool flag8 = hasSkillRedPoint;
                 p = new CityCircleBtnPara(atlas, icon, title, eventDelegate,
-                    true, null, null, null, flag8, null);
+                    true, null, null, null, hasSkillRedPoint, null);
                 ftl.Add(p);
             }
         }
@@ -229,9 +228,9 @@ public class BuildingControllerWarRally : BuildingControllerNew
             );
             // The tactics button is flagged when an upgrade is possible or a tactics book can be
             // collected.
-            bool flag7 = TacticsPayload.Instance.ShouldRedPointShow() || TacticsPayload.Instance.HasTacticsBook2Get();
+            bool showRedPoint = TacticsPayload.Instance.ShouldRedPointShow() || TacticsPayload.Instance.HasTacticsBook2Get();
             q = new CityCircleBtnPara(atlas, icon, title, eventDelegate,
-                true, null, null, null, flag7, null);
+                true, null, null, null, showRedPoint, null);
             ftl.Add(q);
         }
     }
