@@ -44,16 +44,16 @@ public class JackpotRankSlotRenderer : MonoBehaviour
 			winGoldAmount.text = Utils.FormatThousands(jackpotRankInfo.winGoldAmount.ToString());
 			// Elapsed seconds since the win, by server time. For example, 90061 seconds gives 1
 			// day, 1 hour and 1 minute.
-			long num = NetServerTime.inst.ServerTimestamp - jackpotRankInfo.winTime;
-			long num2 = num / 60 / 60 / 24;
-			long num3 = num / 3600 % 24;
-			long num4 = num % 3600 / 60;
+			long elapsed = NetServerTime.inst.ServerTimestamp - jackpotRankInfo.winTime;
+			long days = elapsed / 60 / 60 / 24;
+			long hours = elapsed / 3600 % 24;
+			long minutes = elapsed % 3600 / 60;
 			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add("d", (num2 <= 0) ? string.Empty : (num2 + Utils.XLAT("chat_time_day")));
-			dictionary.Add("h", (num3 <= 0) ? string.Empty : (num3 + Utils.XLAT("chat_time_hour")));
+			dictionary.Add("d", (days <= 0) ? string.Empty : (days + Utils.XLAT("chat_time_day")));
+			dictionary.Add("h", (hours <= 0) ? string.Empty : (hours + Utils.XLAT("chat_time_hour")));
 			// Minutes are always kept, even at zero, so a win under a minute old shows a
 			// zero-minute time. Only days and hours drop out when they are zero.
-			dictionary.Add("m", (num4 >= 0) ? (num4 + Utils.XLAT("chat_time_min")) : string.Empty);
+			dictionary.Add("m", (minutes >= 0) ? (minutes + Utils.XLAT("chat_time_min")) : string.Empty);
 			winTime.text = I2.Loc.ScriptLocalization.GetWithPara("chat_time_display", dictionary, true);
 			NGUITools.SetActive(dividingLineSprite.gameObject, showDividingLine);
 		}
