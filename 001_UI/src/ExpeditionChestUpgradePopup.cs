@@ -140,22 +140,22 @@ public class ExpeditionChestUpgradePopup : Popup
 		// The first requirement is clearing the layer's last stage; GoTo appears only while it is
 		// not yet met.
 		_labelLevelCondition.text = Utils.XLAT("event_hero_crucible_upgrade_chest_stage", "0", lastLevel.LayerInfo.Layer);
-		bool flag = ExpeditionManager.Instance.CheckLevelPassed(lastLevel.internalId);
-		Utils.SetActive(_spriteLevelOK.gameObject, flag);
-		Utils.SetActive(_spriteLevelWrong.gameObject, !flag);
-		Utils.SetActive(_buttonGoTo.gameObject, !flag);
+		bool levelPassed = ExpeditionManager.Instance.CheckLevelPassed(lastLevel.internalId);
+		Utils.SetActive(_spriteLevelOK.gameObject, levelPassed);
+		Utils.SetActive(_spriteLevelWrong.gameObject, !levelPassed);
+		Utils.SetActive(_buttonGoTo.gameObject, !levelPassed);
 		BuilderFactory.Instance.HandyBuild(_texItem, _layerInfo.UpgradeItemInfo.ImagePath);
 		long itemCount = ItemBag.Instance.GetItemCount(_layerInfo.UpgradeItemInfo.internalId);
 		// Reads as item name then owned/needed, e.g. 3/5 when 3 are owned and 5 are needed.
 		_labelItemCondition.text = _layerInfo.UpgradeItemInfo.LocName + itemCount + "/" + _layerInfo.UpgradeItemCount;
-		bool flag2 = ExpeditionManager.Instance.CheckUpgradeItem(_layerInfo.internalId);
-		Utils.SetActive(_spriteItemOK.gameObject, flag2);
-		Utils.SetActive(_spriteItemWrong.gameObject, !flag2);
-		Utils.SetActive(_buttonGetMore.gameObject, !flag2);
+		bool hasUpgradeItem = ExpeditionManager.Instance.CheckUpgradeItem(_layerInfo.internalId);
+		Utils.SetActive(_spriteItemOK.gameObject, hasUpgradeItem);
+		Utils.SetActive(_spriteItemWrong.gameObject, !hasUpgradeItem);
+		Utils.SetActive(_buttonGetMore.gameObject, !hasUpgradeItem);
 		// Upgrade is enabled only when CheckCanUpgrade allows it, so the stage and item checks
 		// above are display only.
-		bool flag3 = ExpeditionManager.Instance.CheckCanUpgrade(_layerInfo.internalId);
-		_buttonUpgrade.isEnabled = flag3;
+		bool canUpgrade = ExpeditionManager.Instance.CheckCanUpgrade(_layerInfo.internalId);
+		_buttonUpgrade.isEnabled = canUpgrade;
 	}
 
 	private void SetReward(int index, GameObject go)
