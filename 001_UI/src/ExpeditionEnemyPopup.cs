@@ -45,13 +45,13 @@ public class ExpeditionEnemyPopup : Popup
 		BuilderFactory.Instance.HandyBuild(_image, data.MonsterImagePath, null, true, false, string.Empty);
 		_troops.text = Utils.XLAT("trial_challenge_troops_num", "0", data.InitMarchCapacity);
 		_monsterName.text = data.LocName;
-		bool flag = ExpeditionManager.Instance.CheckLevelUnlocked(_levelInfo.internalId);
-		bool flag2 = ExpeditionManager.Instance.CheckLevelPassed(_levelInfo.internalId);
+		bool unlocked = ExpeditionManager.Instance.CheckLevelUnlocked(_levelInfo.internalId);
+		bool passed = ExpeditionManager.Instance.CheckLevelPassed(_levelInfo.internalId);
 		// Locked stages show the tip and Check; unlocked ones show Attack, plus a completed label
 		// once passed.
-		if (flag)
+		if (unlocked)
 		{
-			if (flag2)
+			if (passed)
 			{
 				_tips.text = Utils.XLAT("trial_challenge_completed_button");
 			}
@@ -64,8 +64,8 @@ public class ExpeditionEnemyPopup : Popup
 		{
 			_tips.text = Utils.XLAT("trial_challenge_tip");
 		}
-		_attackGo.SetActive(flag);
-		_checkGo.SetActive(!flag);
+		_attackGo.SetActive(unlocked);
+		_checkGo.SetActive(!unlocked);
 	}
 
 	public void OnCloseClick()
