@@ -63,10 +63,10 @@ public class ShareReportPopup : UI.Popup
 
 	private void DoShare(ShareReportPopup.ShareTarget target)
 	{
-		string text = string.Empty;
+		string cdPrefKey = string.Empty;
 		long id = 0L;
-		string text2 = string.Empty;
-		int num = 0;
+		string waitToastKey = string.Empty;
+		int cd = 0;
 		switch (target)
 		{
 		case ShareReportPopup.ShareTarget.Alliance:
@@ -76,35 +76,35 @@ public class ShareReportPopup : UI.Popup
 				UIManager.inst.toast.Show(I2.Loc.ScriptLocalization.Get("toast_battle_report_share_no_alliance", true), null, 3f, false);
 				return;
 			}
-			text = "share_report_to_alliance_cd";
-			text2 = "toast_battle_report_share_wait";
+			cdPrefKey = "share_report_to_alliance_cd";
+			waitToastKey = "toast_battle_report_share_wait";
 			id = GameEngine.Instance.ChatManager.allianceChannelId;
-			num = this._shareToAllianceCd;
+			cd = this._shareToAllianceCd;
 			break;
 		case ShareReportPopup.ShareTarget.Kingdom:
-			text = "share_report_to_kingdom_cd";
-			text2 = "toast_battle_report_kingdom_share_wait";
+			cdPrefKey = "share_report_to_kingdom_cd";
+			waitToastKey = "toast_battle_report_kingdom_share_wait";
 			id = GameEngine.Instance.ChatManager.kingdomChannelId;
-			num = this._shareToKingdomCd;
+			cd = this._shareToKingdomCd;
 			break;
 		}
 		// The stored value is the server timestamp at which the cooldown ends. It is kept in local
 		// prefs, so it is per device.
-		int @int = PlayerPrefsEx.GetInt(text, 0);
+		int cdEnd = PlayerPrefsEx.GetInt(cdPrefKey, 0);
 		int serverTimestamp = NetServerTime.inst.ServerTimestamp;
-		if (@int == 0 || @int <= serverTimestamp)
+		if (cdEnd == 0 || cdEnd <= serverTimestamp)
 		{
 			UIManager.inst.toast.Show(I2.Loc.ScriptLocalization.Get("toast_battle_report_share_success", true), null, 3f, false);
-			PlayerPrefsEx.SetInt(text, serverTimestamp + num);
+			PlayerPrefsEx.SetInt(cdPrefKey, serverTimestamp + cd);
 		}
 		else
 		{
 			// Minutes left are rounded up, e.g. 61 seconds shows 2 and 59 seconds shows 1.
-			int num2 = @int - serverTimestamp;
+			int secondsLeft = cdEnd - serverTimestamp;
 			Dictionary<string, string> para = new Dictionary<string, string>();
-			para.Add("0", (num2 / 60 + 1).ToString());
-			string text3 = I2.Loc.ScriptLocalization.GetWithPara(text2, para, true);
-			UIManager.inst.toast.Show(text3, null, 3f, false);
+			para.Add("0", (secondsLeft / 60 + 1).ToString());
+			string message = I2.Loc.ScriptLocalization.GetWithPara(waitToastKey, para, true);
+			UIManager.inst.toast.Show(message, null, 3f, false);
 			return;
 		}
 		if (this._parameter.callback != null)
