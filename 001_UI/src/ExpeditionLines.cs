@@ -41,8 +41,8 @@ public class ExpeditionLines : MonoBehaviour
 			Transform transform2 = AddLine(lineUpgraded);
 			float x = marginX * 0.25f + (float)j * marginX;
 			float x2 = marginX * 0.75f + (float)j * marginX;
-			float num = 0f;
-			float num2 = 0f;
+			float y = 0f;
+			float y2 = 0f;
 			float z = 0f;
 			float z2 = 0f;
 			// Rows match: the segments tilt opposite ways, forming a V; rows differ: both tilt the
@@ -51,53 +51,53 @@ public class ExpeditionLines : MonoBehaviour
 			{
 				if (expeditionMainInfo2.Y == 0L)
 				{
-					num = (num2 = 0.25f * marginY);
+					y = (y2 = 0.25f * marginY);
 					z = -45f;
 					z2 = 45f;
 				}
 				else
 				{
-					num = 0.25f * marginY;
-					num2 = -0.25f * marginY;
+					y = 0.25f * marginY;
+					y2 = -0.25f * marginY;
 					z = (z2 = -45f);
 				}
 			}
 			else if (expeditionMainInfo2.Y == 0L)
 			{
-				num = -0.25f * marginY;
-				num2 = 0.25f * marginY;
+				y = -0.25f * marginY;
+				y2 = 0.25f * marginY;
 				z = (z2 = 45f);
 			}
 			else
 			{
-				num = (num2 = -0.25f * marginY);
+				y = (y2 = -0.25f * marginY);
 				z = 45f;
 				z2 = -45f;
 			}
-			transform.localPosition = new Vector3(x, num, 0f);
+			transform.localPosition = new Vector3(x, y, 0f);
 			transform.localEulerAngles = new Vector3(0f, 0f, z);
-			transform2.localPosition = new Vector3(x2, num2, 0f);
+			transform2.localPosition = new Vector3(x2, y2, 0f);
 			transform2.localEulerAngles = new Vector3(0f, 0f, z2);
 		}
 		// The last stage gets one extra segment leading off toward a next stage.
 		ExpeditionMainInfo expeditionMainInfo3 = levelInfoList[levelInfoList.Count - 1];
 		Transform transform3 = AddLine(lineUpgraded);
 		float x3;
-		float y;
+		float y3;
 		float z3;
 		if (expeditionMainInfo3.Y == 0L)
 		{
 			x3 = marginX * 0.25f + (float)(levelInfoList.Count - 1) * marginX;
-			y = 0.25f * marginY;
+			y3 = 0.25f * marginY;
 			z3 = -45f;
 		}
 		else
 		{
 			x3 = marginX * 0.25f + (float)(levelInfoList.Count - 1) * marginX;
-			y = -0.25f * marginY;
+			y3 = -0.25f * marginY;
 			z3 = 45f;
 		}
-		transform3.localPosition = new Vector3(x3, y, 0f);
+		transform3.localPosition = new Vector3(x3, y3, 0f);
 		transform3.localEulerAngles = new Vector3(0f, 0f, z3);
 	}
 
