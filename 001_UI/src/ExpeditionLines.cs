@@ -39,8 +39,8 @@ public class ExpeditionLines : MonoBehaviour
 			ExpeditionMainInfo expeditionMainInfo2 = levelInfoList[j + 1];
 			Transform transform = AddLine(lineUpgraded);
 			Transform transform2 = AddLine(lineUpgraded);
-			float x = marginX * 0.25f + (float)j * marginX;
-			float x2 = marginX * 0.75f + (float)j * marginX;
+			float x = marginX * 0.25f + j * marginX;
+			float x2 = marginX * 0.75f + j * marginX;
 			float y = 0f;
 			float y2 = 0f;
 			float z = 0f;
@@ -87,13 +87,13 @@ public class ExpeditionLines : MonoBehaviour
 		float z3;
 		if (expeditionMainInfo3.Y == 0L)
 		{
-			x3 = marginX * 0.25f + (float)(levelInfoList.Count - 1) * marginX;
+			x3 = marginX * 0.25f + (levelInfoList.Count - 1) * marginX;
 			y3 = 0.25f * marginY;
 			z3 = -45f;
 		}
 		else
 		{
-			x3 = marginX * 0.25f + (float)(levelInfoList.Count - 1) * marginX;
+			x3 = marginX * 0.25f + (levelInfoList.Count - 1) * marginX;
 			y3 = -0.25f * marginY;
 			z3 = 45f;
 		}
