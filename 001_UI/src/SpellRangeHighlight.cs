@@ -122,14 +122,14 @@ public class SpellRangeHighlight : MonoBehaviour
 		ClearSelectedTiles();
 		Coordinate targetLocation = PVPMapData.MapData.ConvertWorldCoordinateToKXY(m_WorldLocation);
 		int targetArea = m_TempleSkillInfo.TargetArea;
-		int num = targetArea / 2 + 1;
-		int num2 = (int)targetLocation.X;
-		int num3 = (int)targetLocation.Y - num;
-		for (int num4 = num2; num4 > num2 - targetArea; num4--)
+		int yOffset = targetArea / 2 + 1;
+		int startX = (int)targetLocation.X;
+		int y = (int)targetLocation.Y - yOffset;
+		for (int x = startX; x > startX - targetArea; x--)
 		{
 			for (int i = 0; i < targetArea; i++)
 			{
-				TileData referenceAt = PVPMapData.MapData.GetReferenceAt(targetLocation.K, num4 + i, num3 + i);
+				TileData referenceAt = PVPMapData.MapData.GetReferenceAt(targetLocation.K, x + i, y + i);
 				if (referenceAt != null && !m_allSelectedTiles.Contains(referenceAt))
 				{
 					bool data = Utils.CanSpellToTargetTile(m_TempleSkillInfo, referenceAt, ref m_errorString);
@@ -137,7 +137,7 @@ public class SpellRangeHighlight : MonoBehaviour
 					m_allSelectedTiles.Add(referenceAt);
 				}
 			}
-			num3++;
+			y++;
 		}
 	}
 
@@ -160,12 +160,12 @@ public class SpellRangeHighlight : MonoBehaviour
 	private void GenerateGrids()
 	{
 		int targetArea = m_TempleSkillInfo.TargetArea;
-		int num = targetArea / 2;
-		float num2 = targetArea * RESPONSE_CELL_SIZE;
-		Response.size = new Vector2(num2, num2);
+		int halfArea = targetArea / 2;
+		float responseSize = targetArea * RESPONSE_CELL_SIZE;
+		Response.size = new Vector2(responseSize, responseSize);
 		Vector2 zero = Vector2.zero;
 		// Shifts the grid down by TargetArea/2 tile heights so it sits around the marker.
-		zero.y -= (num * 2) * HALF_TILE_HEIGHT;
+		zero.y -= (halfArea * 2) * HALF_TILE_HEIGHT;
 		for (int i = 0; i < targetArea; i++)
 		{
 			for (int j = 0; j < targetArea; j++)
@@ -426,24 +426,24 @@ public class SpellRangeHighlight : MonoBehaviour
 	/// </summary>
 	private Rect GetConstraint()
 	{
-		float num = 1f / 100f;
+		float scale = 1f / 100f;
 		if ((bool)GameEngine.Instance)
 		{
-			num = GameEngine.Instance.tileMapScale;
+			scale = GameEngine.Instance.tileMapScale;
 		}
 		Coordinate location = PlayerData.inst.CityData.Location;
 		location.X = 1L;
 		location.Y = 1L;
-		Vector3 vector = PVPMapData.MapData.ConvertTileKXYToWorldPosition(location);
+		Vector3 nearCorner = PVPMapData.MapData.ConvertTileKXYToWorldPosition(location);
 		location.X = 1279L;
 		location.Y = 2559L;
-		Vector3 vector2 = PVPMapData.MapData.ConvertTileKXYToWorldPosition(location);
+		Vector3 farCorner = PVPMapData.MapData.ConvertTileKXYToWorldPosition(location);
 		return new Rect
 		{
-			xMin = vector.x,
-			xMax = vector2.x,
-			yMin = vector2.y,
-			yMax = vector.y
+			xMin = nearCorner.x,
+			xMax = farCorner.x,
+			yMin = farCorner.y,
+			yMax = nearCorner.y
 		};
 	}
 
