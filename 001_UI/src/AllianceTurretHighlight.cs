@@ -186,9 +186,9 @@ public class AllianceTurretHighlight : MonoBehaviour
 
 	private void AdjustCameraToTargetCenter()
 	{
-		Vector3 position = m_TileCamera.transform.position;
-		Vector3 position2 = Response.transform.position;
-		Vector3 vector = position2 - position;
+		Vector3 cameraPosition = m_TileCamera.transform.position;
+		Vector3 targetPosition = Response.transform.position;
+		Vector3 vector = targetPosition - cameraPosition;
 		vector.z = 0f;
 		m_TileCamera.Translate(vector);
 	}
@@ -264,9 +264,9 @@ public class AllianceTurretHighlight : MonoBehaviour
 		m_WorldLocation = PVPMapData.MapData.ConvertPixelPositionToWorldCoordinate(base.transform.localPosition);
 		Coordinate location = PVPMapData.MapData.ConvertWorldCoordinateToKXY(m_WorldLocation);
 		// The spot is also valid only if it lies inside one of the player's alliance zone borders.
-		bool flag = CanPlaceAt(location) && Contains(location);
-		Background.material.SetColor("_Color", flag ? Color.green : Color.red);
-		PlaceFortress.isEnabled = flag;
+		bool canPlace = CanPlaceAt(location) && Contains(location);
+		Background.material.SetColor("_Color", canPlace ? Color.green : Color.red);
+		PlaceFortress.isEnabled = canPlace;
 	}
 
 	private bool Contains(Coordinate p2)
@@ -299,24 +299,24 @@ public class AllianceTurretHighlight : MonoBehaviour
 	/// </summary>
 	private Rect GetConstraint()
 	{
-		float num = 1f / 100f;
+		float scale = 1f / 100f;
 		if ((bool)GameEngine.Instance)
 		{
-			num = GameEngine.Instance.tileMapScale;
+			scale = GameEngine.Instance.tileMapScale;
 		}
 		Coordinate location = PlayerData.inst.CityData.Location;
 		location.X = 1L;
 		location.Y = 1L;
-		Vector3 vector = PVPMapData.MapData.ConvertTileKXYToWorldPosition(location);
+		Vector3 nearCorner = PVPMapData.MapData.ConvertTileKXYToWorldPosition(location);
 		location.X = 1279L;
 		location.Y = 2559L;
-		Vector3 vector2 = PVPMapData.MapData.ConvertTileKXYToWorldPosition(location);
+		Vector3 farCorner = PVPMapData.MapData.ConvertTileKXYToWorldPosition(location);
 		return new Rect
 		{
-			xMin = vector.x,
-			xMax = vector2.x,
-			yMin = vector2.y,
-			yMax = vector.y
+			xMin = nearCorner.x,
+			xMax = farCorner.x,
+			yMin = farCorner.y,
+			yMax = nearCorner.y
 		};
 	}
 
