@@ -341,85 +341,85 @@ public class HeroInventoryHeroView : MonoBehaviour
         {
             return;
         }
-        int num = 1;
+        int shownRequirement = 1;
         ParliamentSuitGroupInfo parliamentSuitGroupInfo = ConfigManager.inst.DB_ParliamentSuitGroup.Get(parliamentHeroInfo.heroSuitGroup);
         if (parliamentSuitGroupInfo != null)
         {
             NGUITools.SetActive(_heroSuitNode, true);
-            string text = string.Empty;
-            string text2 = string.Empty;
-            string text3 = parliamentSuitGroupInfo.Name + " ";
-            int num3 = 0;
-            bool flag = false;
+            string benefitText = string.Empty;
+            string propertyLine = string.Empty;
+            string suitTitle = parliamentSuitGroupInfo.Name + " ";
+            int activeTier = 0;
+            bool titleBuilt = false;
             Dictionary<long, PropertyDefinition> allSuitBenefitIdDict = GetAllSuitBenefitIdDict(parliamentSuitGroupInfo);
             // Only tiers whose hero-count and star requirements are both positive are counted. The
-            // last activated tier wins, so num3 is its 1-based index, or 0 when none is active.
+            // last activated tier wins, so activeTier is its 1-based index, or 0 when none is active.
             for (int i = 0; i < parliamentSuitGroupInfo.AllSuitBenefit.Length; i++)
             {
-                long num4 = parliamentSuitGroupInfo.AllSuitRequirement[i];
-                long num5 = parliamentSuitGroupInfo.AllSuitStarRequirement[i];
-                if (num4 > 0 && num5 > 0)
+                long heroReq = parliamentSuitGroupInfo.AllSuitRequirement[i];
+                long starReq = parliamentSuitGroupInfo.AllSuitStarRequirement[i];
+                if (heroReq > 0 && starReq > 0)
                 {
-                    bool flag2 = HeroCardUtils.IsBenefitActivated(i, parliamentSuitGroupInfo);
-                    if (flag2)
+                    bool activated = HeroCardUtils.IsBenefitActivated(i, parliamentSuitGroupInfo);
+                    if (activated)
                     {
-                        num3 = i + 1;
+                        activeTier = i + 1;
                     }
                 }
             }
             // With no active tier, the count shown is the first tier's requirement, so the player
             // sees the first goal to reach.
-            if (num3 <= parliamentSuitGroupInfo.AllSuitRequirement.Length && num3 > 0)
+            if (activeTier <= parliamentSuitGroupInfo.AllSuitRequirement.Length && activeTier > 0)
             {
-                num = parliamentSuitGroupInfo.AllSuitRequirement[num3 - 1];
+                shownRequirement = parliamentSuitGroupInfo.AllSuitRequirement[activeTier - 1];
             }
             else
             {
-                num = parliamentSuitGroupInfo.AllSuitRequirement[0];
+                shownRequirement = parliamentSuitGroupInfo.AllSuitRequirement[0];
             }
             foreach (KeyValuePair<long, PropertyDefinition> item in allSuitBenefitIdDict)
             {
-                text2 = item.Value.Name + ": \n";
+                propertyLine = item.Value.Name + ": \n";
                 for (int j = 0; j < parliamentSuitGroupInfo.AllSuitBenefit.Length; j++)
                 {
-                    long num6 = parliamentSuitGroupInfo.AllSuitRequirement[j];
-                    long num7 = parliamentSuitGroupInfo.AllSuitStarRequirement[j];
-                    if (num6 > 0 && num7 > 0)
+                    long heroReq = parliamentSuitGroupInfo.AllSuitRequirement[j];
+                    long starReq = parliamentSuitGroupInfo.AllSuitStarRequirement[j];
+                    if (heroReq > 0 && starReq > 0)
                     {
-                        bool flag3 = num3 == j + 1;
+                        bool isActiveTier = activeTier == j + 1;
                         string benefitValueByLevel = GetBenefitValueByLevel(parliamentSuitGroupInfo, j + 1, item.Key);
-                        text2 = text2 + (flag3 ? ColorConstant.FormatWithColor(benefitValueByLevel, ColorConstant.Green) : benefitValueByLevel) + "/";
+                        propertyLine = propertyLine + (isActiveTier ? ColorConstant.FormatWithColor(benefitValueByLevel, ColorConstant.Green) : benefitValueByLevel) + "/";
                         // The title's level list is built only while walking the first property,
                         // so each level appears once in it.
-                        if (!flag)
+                        if (!titleBuilt)
                         {
                             string heroSuitActivateString = Utils.XLAT("hero_council_squad_level");
-                            text3 += Utils.XLAT(flag3 ? (ColorConstant.FormatWithColor(heroSuitActivateString, ColorConstant.Green) + "/") : (heroSuitActivateString + "/"), "0", j + 1);
+                            suitTitle += Utils.XLAT(isActiveTier ? (ColorConstant.FormatWithColor(heroSuitActivateString, ColorConstant.Green) + "/") : (heroSuitActivateString + "/"), "0", j + 1);
                         }
                     }
                 }
-                // Trims the trailing "/" from the value list. Line 365 below likewise trims the
+                // Trims the trailing "/" from the value list. The line after the loop likewise trims the
                 // trailing newline. Both assume at least one property and one qualifying tier,
                 // otherwise Remove gets -1.
-                text2 = text2.Remove(text2.Length - 1);
-                text = text + text2 + "\n";
-                flag = true;
+                propertyLine = propertyLine.Remove(propertyLine.Length - 1);
+                benefitText = benefitText + propertyLine + "\n";
+                titleBuilt = true;
             }
-            text = text.Remove(text.Length - 1);
+            benefitText = benefitText.Remove(benefitText.Length - 1);
             _itemPool.Initialize(_benefitItemPrefab.gameObject, _heroSuitBenefitTable.gameObject);
             GameObject gameObject = _itemPool.AddChild(_heroSuitBenefitTable.gameObject);
             gameObject.SetActive(true);
             HeroBookBenefitItem component = gameObject.GetComponent<HeroBookBenefitItem>();
             _itemBenefitList.Add(component);
-            component.SetData(text);
+            component.SetData(benefitText);
             component.SetLineEnabled(true);
             List<ParliamentHeroInfo> parliamentHerosBySuit = ConfigManager.inst.DB_ParliamentHero.GetParliamentHerosBySuit((int)parliamentSuitGroupInfo.internalId);
-            string text4 = Utils.XLAT("hero_appoint_num_group_benefitshero_appoint_num_group_benefits", "0", num, "1", $"[FD8900FF]{parliamentSuitGroupInfo.Name}[-]");
-            CreateBenefitItem(_heroSuitBenefitTable.transform, text4).SetTextEffect(UILabel.Effect.Outline, Color.black);
+            string appointText = Utils.XLAT("hero_appoint_num_group_benefitshero_appoint_num_group_benefits", "0", shownRequirement, "1", $"[FD8900FF]{parliamentSuitGroupInfo.Name}[-]");
+            CreateBenefitItem(_heroSuitBenefitTable.transform, appointText).SetTextEffect(UILabel.Effect.Outline, Color.black);
             UpdateHeroCardSuitInfo();
             _heroSuitBenefitTable.Reposition();
-            text3 = text3.Remove(text3.Length - 1);
-            _heroSuitName.text = text3;
+            suitTitle = suitTitle.Remove(suitTitle.Length - 1);
+            _heroSuitName.text = suitTitle;
         }
         else
         {
@@ -485,9 +485,9 @@ public class HeroInventoryHeroView : MonoBehaviour
         Dictionary<long, PropertyDefinition> dictionary = new Dictionary<long, PropertyDefinition>();
         for (int i = 0; i < suitGroupInfo.AllSuitBenefit.Length; i++)
         {
-            long num = suitGroupInfo.AllSuitRequirement[i];
-            long num2 = suitGroupInfo.AllSuitStarRequirement[i];
-            if (num > 0 && num2 > 0)
+            long heroReq = suitGroupInfo.AllSuitRequirement[i];
+            long starReq = suitGroupInfo.AllSuitStarRequirement[i];
+            if (heroReq > 0 && starReq > 0)
             {
                 List<Benefits.BenefitValuePair> benefitsPairs = suitGroupInfo.AllSuitBenefit[i].GetBenefitsPairs(false);
                 for (int j = 0; j < benefitsPairs.Count; j++)
@@ -512,9 +512,9 @@ public class HeroInventoryHeroView : MonoBehaviour
         string result = "0%";
         for (int i = 0; i < suitGroupInfo.AllSuitBenefit.Length; i++)
         {
-            long num = suitGroupInfo.AllSuitRequirement[i];
-            long num2 = suitGroupInfo.AllSuitStarRequirement[i];
-            if (num > 0 && num2 > 0)
+            long heroReq = suitGroupInfo.AllSuitRequirement[i];
+            long starReq = suitGroupInfo.AllSuitStarRequirement[i];
+            if (heroReq > 0 && starReq > 0)
             {
                 List<Benefits.BenefitValuePair> benefitsPairs = suitGroupInfo.AllSuitBenefit[i].GetBenefitsPairs(false);
                 for (int j = 0; j < benefitsPairs.Count; j++)
@@ -630,13 +630,13 @@ public class HeroInventoryHeroView : MonoBehaviour
             {
                 for (int i = 0; i < parliamentSuitGroupInfo.AllSuitBenefit.Length; i++)
                 {
-                    long num = parliamentSuitGroupInfo.AllSuitRequirement[i];
-                    long num2 = parliamentSuitGroupInfo.AllSuitStarRequirement[i];
-                    if (num > 0 && num2 > 0)
+                    long heroReq = parliamentSuitGroupInfo.AllSuitRequirement[i];
+                    long starReq = parliamentSuitGroupInfo.AllSuitStarRequirement[i];
+                    if (heroReq > 0 && starReq > 0)
                     {
                         // Lists, for each qualifying tier, its 1-based level and its star
                         // requirement.
-                        text += Utils.XLAT("hero_council_squad_levels", "0", (i + 1).ToString(), "1", num2.ToString());
+                        text += Utils.XLAT("hero_council_squad_levels", "0", (i + 1).ToString(), "1", starReq.ToString());
                         text += "\n";
                     }
                 }
