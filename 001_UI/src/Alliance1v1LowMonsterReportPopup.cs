@@ -92,8 +92,8 @@ public class Alliance1v1LowMonsterReportPopup : BaseReportPopup
 			this.rewardInfo.text = ScriptLocalization.Get("mail_subject_attack_alliance_fight_monster", true);
 		}
 		this.bloodbar.value = (float)this.wrc.defender.hp_per / 10000f;
-		List<TroopDetail> list = null;
-		List<TroopDetail> list2 = null;
+		List<TroopDetail> myTroops = null;
+		List<TroopDetail> otherTroops = null;
 		long dragonId = 0L;
 		if (this.wrc.attacker != null)
 		{
@@ -140,8 +140,8 @@ public class Alliance1v1LowMonsterReportPopup : BaseReportPopup
 				this.mytd.SetLegend(this.wrc.legend);
 				this.othertd = this.wrc.defender;
 				this.othertd.SetLegend(this.wrc.legend);
-				list = this.wrc.attacker_troop_detail;
-				list2 = this.wrc.defender_troop_detail;
+				myTroops = this.wrc.attacker_troop_detail;
+				otherTroops = this.wrc.defender_troop_detail;
 			}
 			else
 			{
@@ -149,39 +149,39 @@ public class Alliance1v1LowMonsterReportPopup : BaseReportPopup
 				this.mytd.SetLegend(this.wrc.legend);
 				this.othertd = this.wrc.attacker;
 				this.othertd.SetLegend(this.wrc.legend);
-				list = this.wrc.defender_troop_detail;
-				list2 = this.wrc.attacker_troop_detail;
+				myTroops = this.wrc.defender_troop_detail;
+				otherTroops = this.wrc.attacker_troop_detail;
 			}
 			// Both sides get the full legend list and keep only the entries whose uid matches
 			// their own troop uid.
-			this.SetLegends(list, this.wrc.legend);
-			this.SetLegends(list2, this.wrc.legend);
-			string text = (this.mytd.acronym == null) ? null : ("(" + this.mytd.acronym + ")");
-			string text2 = (this.othertd.acronym == null) ? null : ("(" + this.othertd.acronym + ")");
-			string text3 = string.Empty;
-			string text4 = string.Empty;
-			long num = 0L;
-			DatabaseTools.UpdateData(this.othertd.uid, ref num);
-			text3 = text + Utils.XLAT(this.mytd.name) + ".K" + this.mytd.world_id;
-			text4 = alliance1v1MonsterInfo.LocName;
-			long powerLost = this.wrc.CalculateAllPowerLost(list);
-			long powerLost2 = this.wrc.CalculateAllPowerLost(list2);
-			long totalKill = this.wrc.CalculateAllTroopKill(list);
-			long totalKill2 = this.wrc.CalculateAllTroopKill(list2);
-			long num2 = this.wrc.CalculateAllTroopNotGood(list);
-			long num3 = this.wrc.CalculateAllTroopNotGood(list2);
-			long dead2 = this.wrc.CalculateAllTroopLost(list);
-			long dead = this.wrc.CalculateAllTroopLost(list2);
-			long wounded = this.wrc.CalculateAllTroopWound(list);
-			long wounded2 = this.wrc.CalculateAllTroopWound(list2);
-			long survived = this.wrc.CalculateAllTroopSurvive(list);
-			long survived2 = this.wrc.CalculateAllTroopSurvive(list2);
-			this.wrc.SummarizeAllTroopDetail(list, ref this.allmytroopdetail);
-			this.wrc.SummarizeAllTroopDetail(list2, ref this.allothertroopdetail);
-			this.wrc.SummarizeAllDragonDetail(list, ref this.allmydragondetail);
-			this.wrc.SummarizeAllDragonDetail(list2, ref this.allotherdragondetail);
-			this.wrc.SummarizeAllLegendDetail(list, ref this.allmylegenddetail);
-			this.wrc.SummarizeAllLegendDetail(list2, ref this.allotherlegenddetail);
+			this.SetLegends(myTroops, this.wrc.legend);
+			this.SetLegends(otherTroops, this.wrc.legend);
+			string myAcronym = (this.mytd.acronym == null) ? null : ("(" + this.mytd.acronym + ")");
+			string otherAcronym = (this.othertd.acronym == null) ? null : ("(" + this.othertd.acronym + ")");
+			string myName = string.Empty;
+			string monsterName = string.Empty;
+			long otherUid = 0L;
+			DatabaseTools.UpdateData(this.othertd.uid, ref otherUid);
+			myName = myAcronym + Utils.XLAT(this.mytd.name) + ".K" + this.mytd.world_id;
+			monsterName = alliance1v1MonsterInfo.LocName;
+			long powerLost = this.wrc.CalculateAllPowerLost(myTroops);
+			long powerLost2 = this.wrc.CalculateAllPowerLost(otherTroops);
+			long totalKill = this.wrc.CalculateAllTroopKill(myTroops);
+			long totalKill2 = this.wrc.CalculateAllTroopKill(otherTroops);
+			long notGood = this.wrc.CalculateAllTroopNotGood(myTroops);
+			long notGood2 = this.wrc.CalculateAllTroopNotGood(otherTroops);
+			long dead2 = this.wrc.CalculateAllTroopLost(myTroops);
+			long dead = this.wrc.CalculateAllTroopLost(otherTroops);
+			long wounded = this.wrc.CalculateAllTroopWound(myTroops);
+			long wounded2 = this.wrc.CalculateAllTroopWound(otherTroops);
+			long survived = this.wrc.CalculateAllTroopSurvive(myTroops);
+			long survived2 = this.wrc.CalculateAllTroopSurvive(otherTroops);
+			this.wrc.SummarizeAllTroopDetail(myTroops, ref this.allmytroopdetail);
+			this.wrc.SummarizeAllTroopDetail(otherTroops, ref this.allothertroopdetail);
+			this.wrc.SummarizeAllDragonDetail(myTroops, ref this.allmydragondetail);
+			this.wrc.SummarizeAllDragonDetail(otherTroops, ref this.allotherdragondetail);
+			this.wrc.SummarizeAllLegendDetail(myTroops, ref this.allmylegenddetail);
+			this.wrc.SummarizeAllLegendDetail(otherTroops, ref this.allotherlegenddetail);
 			List<BoostInfo.Data> myBoostDetail = new List<BoostInfo.Data>();
 			List<BoostInfo.Data> otherBoostDetail = new List<BoostInfo.Data>();
 			this.mytd.SummarizeBoostDetail(ref myBoostDetail);
@@ -233,7 +233,7 @@ public class Alliance1v1LowMonsterReportPopup : BaseReportPopup
 			});
 			// The enemy list is rebuilt in my list's order so matching boosts line up row by row
 			// in the two columns.
-			List<BoostInfo.Data> list3 = new List<BoostInfo.Data>();
+			List<BoostInfo.Data> orderedOtherBoosts = new List<BoostInfo.Data>();
 			foreach (BoostInfo.Data current in myBoostDetail)
 			{
 				BoostInfo.Data data = otherBoostDetail.Find((BoostInfo.Data x) => x.name == current.name && x.pri == current.pri);
@@ -251,10 +251,10 @@ public class Alliance1v1LowMonsterReportPopup : BaseReportPopup
 						current.isHigher = (current.enhance < data.enhance);
 						current.showArrow = true;
 					}
-					list3.Add(data);
+					orderedOtherBoosts.Add(data);
 				}
 			}
-			otherBoostDetail = list3;
+			otherBoostDetail = orderedOtherBoosts;
 			if (this.headerTexture)
 			{
 				BuilderFactory.Instance.HandyBuild(this.headerTexture, "Texture/GUI_Textures/mail_report_winner", null, true, true, string.Empty);
@@ -268,7 +268,7 @@ public class Alliance1v1LowMonsterReportPopup : BaseReportPopup
 				this.time.text = Utils.FormatTimeForMail(this.mailtime);
 			}
 			WarOverview.Data data2 = new WarOverview.Data();
-			data2.name = text3;
+			data2.name = myName;
 			data2.icon = "Texture/Hero/Portrait_Icon/player_portrait_icon_" + this.mytd.portrait;
 			data2.setIcon = this.mytd.icon;
 			data2.lordTitleId = this.mytd.lord_title;
@@ -278,11 +278,11 @@ public class Alliance1v1LowMonsterReportPopup : BaseReportPopup
 			data2.y = this.mytd.y;
 			data2.powerlost = powerLost;
 			data2.dsht = this.mytd.dragon;
-			data2.trooplost = num2;
+			data2.trooplost = notGood;
 			data2.mylegend = this.mytd.legends;
 			this.mywaroverview.SeedData(data2);
 			data2 = new WarOverview.Data();
-			data2.name = text4;
+			data2.name = monsterName;
 			data2.icon = "Texture/Hero/Portrait_Icon/player_portrait_icon_" + this.othertd.portrait;
 			data2.isNpc = (string.IsNullOrEmpty(this.othertd.portrait) && string.IsNullOrEmpty(this.othertd.icon));
 			data2.setIcon = this.othertd.icon;
@@ -292,7 +292,7 @@ public class Alliance1v1LowMonsterReportPopup : BaseReportPopup
 			data2.y = this.othertd.y;
 			data2.powerlost = powerLost2;
 			data2.dsht = this.othertd.dragon;
-			data2.trooplost = num3;
+			data2.trooplost = notGood2;
 			data2.mylegend = this.othertd.legends;
 			// The enemy side is always a monster, so its portrait is replaced with the monster
 			// image below.
@@ -321,59 +321,59 @@ public class Alliance1v1LowMonsterReportPopup : BaseReportPopup
 			// Rows are stacked downward from the template's top edge. Each row takes its measured
 			// height plus a 15 unit gap, and its centre sits half a step below the previous
 			// bottom.
-			float num4 = 0f;
-			float num5 = NGUIMath.CalculateRelativeWidgetBounds(this.myboostinfo.transform).size.y;
-			float num6 = num5;
-			float num7 = this.myboostinfo.transform.localPosition.y + num6 / 2f;
+			float totalHeight = 0f;
+			float templateHeight = NGUIMath.CalculateRelativeWidgetBounds(this.myboostinfo.transform).size.y;
+			float rowHeight = templateHeight;
+			float myRowY = this.myboostinfo.transform.localPosition.y + rowHeight / 2f;
 			foreach (BoostInfo.Data current2 in myBoostDetail)
 			{
 				// Spawned rows go into the pool so Reset can destroy them when the popup is
 				// hidden.
-				GameObject gameObject = PrefabManagerEx.Instance.Spawn(this.myboostinfo.gameObject, this.myboostinfo.transform.parent);
-				this.pool.Add(gameObject);
-				BoostInfo component = gameObject.GetComponent<BoostInfo>();
-				component.SeedData(current2);
-				num6 = NGUIMath.CalculateRelativeWidgetBounds(gameObject.transform).size.y + 15f;
-				num4 += num6;
-				num7 -= num6 / 2f;
+				GameObject myRow = PrefabManagerEx.Instance.Spawn(this.myboostinfo.gameObject, this.myboostinfo.transform.parent);
+				this.pool.Add(myRow);
+				BoostInfo myBoost = myRow.GetComponent<BoostInfo>();
+				myBoost.SeedData(current2);
+				rowHeight = NGUIMath.CalculateRelativeWidgetBounds(myRow.transform).size.y + 15f;
+				totalHeight += rowHeight;
+				myRowY -= rowHeight / 2f;
 				Vector3 localPosition = this.myboostinfo.transform.localPosition;
-				localPosition.y = num7;
-				gameObject.transform.localPosition = localPosition;
-				num7 -= num6 / 2f;
+				localPosition.y = myRowY;
+				myRow.transform.localPosition = localPosition;
+				myRowY -= rowHeight / 2f;
 			}
 			if (0 != myBoostDetail.Count)
 			{
 				this.myboostbg.gameObject.SetActive(true);
 				// The background covers the summed row heights plus half a template height, e.g. 3
 				// rows of 40 plus 15 each and a 40 high template give 165 + 20 = 185.
-				this.myboostbg.height = (int)num4 + (int)num5 / 2;
+				this.myboostbg.height = (int)totalHeight + (int)templateHeight / 2;
 			}
 			else
 			{
 				this.myboostbg.gameObject.SetActive(false);
 			}
-			num4 = 0f;
+			totalHeight = 0f;
 			// The enemy column uses my template's height for its starting offset, so both columns
 			// begin at the same top.
-			float num8 = this.otherboostinfo.transform.localPosition.y + num5 / 2f;
+			float otherRowY = this.otherboostinfo.transform.localPosition.y + templateHeight / 2f;
 			foreach (BoostInfo.Data current3 in otherBoostDetail)
 			{
-				GameObject gameObject2 = PrefabManagerEx.Instance.Spawn(this.otherboostinfo.gameObject, this.otherboostinfo.transform.parent);
-				this.pool.Add(gameObject2);
-				BoostInfo component2 = gameObject2.GetComponent<BoostInfo>();
-				component2.SeedData(current3);
-				num6 = NGUIMath.CalculateRelativeWidgetBounds(gameObject2.transform).size.y + 15f;
-				num4 += num6;
-				num8 -= num6 / 2f;
+				GameObject otherRow = PrefabManagerEx.Instance.Spawn(this.otherboostinfo.gameObject, this.otherboostinfo.transform.parent);
+				this.pool.Add(otherRow);
+				BoostInfo otherBoost = otherRow.GetComponent<BoostInfo>();
+				otherBoost.SeedData(current3);
+				rowHeight = NGUIMath.CalculateRelativeWidgetBounds(otherRow.transform).size.y + 15f;
+				totalHeight += rowHeight;
+				otherRowY -= rowHeight / 2f;
 				Vector3 localPosition2 = this.otherboostinfo.transform.localPosition;
-				localPosition2.y = num8;
-				gameObject2.transform.localPosition = localPosition2;
-				num8 -= num6 / 2f;
+				localPosition2.y = otherRowY;
+				otherRow.transform.localPosition = localPosition2;
+				otherRowY -= rowHeight / 2f;
 			}
 			if (0 != otherBoostDetail.Count)
 			{
 				this.otherboostbg.gameObject.SetActive(true);
-				this.otherboostbg.height = (int)num4 + (int)num5 / 2;
+				this.otherboostbg.height = (int)totalHeight + (int)templateHeight / 2;
 			}
 			else
 			{
