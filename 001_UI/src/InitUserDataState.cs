@@ -716,8 +716,8 @@ public class InitUserDataState : LoadBaseState
             {
                 msg = rootTable["msg"].ToString();
             }
-            string text2 = I2.Loc.ScriptLocalization.Get("data_error_title", true);
-            string text1 = I2.Loc.ScriptLocalization.Get("data_error_initialization3_description", true);
+            string title = I2.Loc.ScriptLocalization.Get("data_error_title", true);
+            string description = I2.Loc.ScriptLocalization.Get("data_error_initialization3_description", true);
             if (!string.IsNullOrEmpty(msg))
             {
                 if (!NetWorkDetector.Instance.IsReadyRestart())
@@ -725,12 +725,12 @@ public class InitUserDataState : LoadBaseState
                     NetWorkDetector.Instance.SendRestartGameError2RUM(NetWorkDetector.RestartErrorType.Loading, "InitUserDataFail", msg);
                 }
 
-                NetWorkDetector.Instance.RestartOrQuitGame(text1, text2);
+                NetWorkDetector.Instance.RestartOrQuitGame(description, title);
             }
             else
             {
-                text1 = I2.Loc.ScriptLocalization.Get("data_error_initialization1_description", true);
-                NetWorkDetector.Instance.RetryTip(Retry, text2, text1);
+                description = I2.Loc.ScriptLocalization.Get("data_error_initialization1_description", true);
+                NetWorkDetector.Instance.RetryTip(Retry, title, description);
             }
         }
 
