@@ -221,7 +221,7 @@ public class HeroInventoryHeroView : MonoBehaviour
                 // Clamped because the experience inside the current level can exceed the
                 // requirement before the level-up lands. For example, 150/100 fills the bar but
                 // the text still reads 150/100.
-                _levelProgressBar.value = Mathf.Clamp01((float)legendCardData.CurrentLevelXP / (float)requiredExpToNextLevel);
+                _levelProgressBar.value = Mathf.Clamp01((float)legendCardData.CurrentLevelXP / requiredExpToNextLevel);
                 _levelProgressText.text = $"{legendCardData.CurrentLevelXP}/{requiredExpToNextLevel}";
             }
             NGUITools.SetActive(_levelUpButton.gameObject, !legendCardData.IsMaxLevel);
@@ -283,7 +283,7 @@ public class HeroInventoryHeroView : MonoBehaviour
             {
                 long currentFragments = HeroCardUtils.GetCurrentFragments(legendCardData.LegendId);
                 int nextStarFragments = HeroCardUtils.GetNextStarFragments(legendCardData.LegendId);
-                _heroStarProgressBar.value = (float)currentFragments / (float)nextStarFragments;
+                _heroStarProgressBar.value = (float)currentFragments / nextStarFragments;
                 _heroStarProgressText.text = $"{currentFragments}/{nextStarFragments}";
             }
             NGUITools.SetActive(_heroStarUpgradeButton.gameObject, !HeroCardUtils.IsHeroStarFull(legendCardData.LegendId));
