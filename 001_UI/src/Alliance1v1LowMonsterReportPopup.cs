@@ -69,7 +69,7 @@ public class Alliance1v1LowMonsterReportPopup : BaseReportPopup
 		this.hurtinfo.text = ScriptLocalization.GetWithMultyContents("mail_title_kill_alliance_fight_monster", true, new string[]
 		{
 			this.wrc.defender.hurt.ToString(),
-			((float)this.wrc.defender.hurt / (float)this.wrc.defender.hp_max * 100f).ToString("F") + "%"
+			((float)this.wrc.defender.hurt / this.wrc.defender.hp_max * 100f).ToString("F") + "%"
 		});
 		// hp_per is in hundredths of a percent, e.g. 4550 shows "45.5%". The bar below divides by
 		// 10000 for the same reason.
@@ -91,7 +91,7 @@ public class Alliance1v1LowMonsterReportPopup : BaseReportPopup
 		{
 			this.rewardInfo.text = ScriptLocalization.Get("mail_subject_attack_alliance_fight_monster", true);
 		}
-		this.bloodbar.value = (float)this.wrc.defender.hp_per / 10000f;
+		this.bloodbar.value = this.wrc.defender.hp_per / 10000f;
 		List<TroopDetail> myTroops = null;
 		List<TroopDetail> otherTroops = null;
 		long dragonId = 0L;
@@ -524,7 +524,7 @@ public class Alliance1v1LowMonsterReportPopup : BaseReportPopup
 		base.OnShow(orgParam);
 		// The mail hashtable is turned into JSON and read back as a typed WarReport, whose data
 		// holds the report content.
-		string s = Utils.Object2Json((Hashtable)this.dtm.hashtable);
+		string s = Utils.Object2Json(this.dtm.hashtable);
 		D.Log("war report content " + s, new object[0]);
 		WarReport warReport = JsonReader.Deserialize<WarReport>(s);
 		this.wrc = warReport.data;
