@@ -80,7 +80,7 @@ namespace UI
             // realtimeSinceStartup is not affected by Time.timeScale, so the traced duration is
             // wall time in seconds across all chained steps.
             var beginTime = Time.realtimeSinceStartup;
-            ChangeState((int)States.STATES_UNSETUPED, orgParam);
+            ChangeState(States.STATES_UNSETUPED, orgParam);
             var currentTime = Time.realtimeSinceStartup;
             ClientPerformanceTracer.TraceTimeCreateUI(GetType().ToString(), currentTime-beginTime);
         }
@@ -88,7 +88,7 @@ namespace UI
         public void Open(UIParameter orgParam = null)
         {
             var beginTime = Time.realtimeSinceStartup;
-            ChangeState((int)States.STATES_SETUPED, orgParam);
+            ChangeState(States.STATES_SETUPED, orgParam);
             var currentTime = Time.realtimeSinceStartup;
             ClientPerformanceTracer.TraceTimeOpenUI(GetType().ToString(), currentTime-beginTime);
         }
@@ -96,7 +96,7 @@ namespace UI
         public void Show(UIParameter orgParam = null)
         {
             var beginTime = Time.realtimeSinceStartup;
-            ChangeState((int)States.STATES_DISPALYED, orgParam);
+            ChangeState(States.STATES_DISPALYED, orgParam);
             var currentTime = Time.realtimeSinceStartup;
             ClientPerformanceTracer.TraceTimeShowUI(GetType().ToString(), currentTime-beginTime);
         }
@@ -104,21 +104,21 @@ namespace UI
         public void Focus(UIParameter orgParam = null)
         {
             // From Focused this is a no-op. From Invalid it runs Create, Open, Show and Focus.
-            ChangeState((int)States.STATES_FOCUSED, orgParam);
+            ChangeState(States.STATES_FOCUSED, orgParam);
         }
 
         public void LoseFocus(UIParameter orgParam = null)
         {
             // From any lower state this moves up to Displayed, running Create, Open and Show as
             // needed.
-            ChangeState((int)States.STATES_DISPALYED, orgParam);
+            ChangeState(States.STATES_DISPALYED, orgParam);
         }
 
         public void Hide(UIParameter orgParam = null)
         {
             var beginTime = Time.realtimeSinceStartup;
             // From Focused this runs _LoseFocus before _Hide.
-            ChangeState((int)States.STATES_SETUPED, orgParam);
+            ChangeState(States.STATES_SETUPED, orgParam);
             var currentTime = Time.realtimeSinceStartup;
             ClientPerformanceTracer.TraceTimeHideUI(GetType().ToString(), currentTime-beginTime);
         }
@@ -126,7 +126,7 @@ namespace UI
         public void Close(UIParameter orgParam = null)
         {
             var beginTime = Time.realtimeSinceStartup;
-            ChangeState((int)States.STATES_UNSETUPED, orgParam);
+            ChangeState(States.STATES_UNSETUPED, orgParam);
             var currentTime = Time.realtimeSinceStartup;
             ClientPerformanceTracer.TraceTimeCloseUI(GetType().ToString(), currentTime-beginTime);
         }
@@ -134,7 +134,7 @@ namespace UI
         public void Destroy(UIParameter orgParam = null)
         {
             var beginTime = Time.realtimeSinceStartup;
-            ChangeState((int)States.STATES_INVALID, orgParam);
+            ChangeState(States.STATES_INVALID, orgParam);
             var currentTime = Time.realtimeSinceStartup;
             ClientPerformanceTracer.TraceTimeDestroyUI(GetType().ToString(), currentTime-beginTime);
         }
@@ -178,10 +178,10 @@ namespace UI
         {
             switch (fromState)
             {
-                case (int)States.STATES_INVALID: return _Create;
-                case (int)States.STATES_UNSETUPED: return _Open;
-                case (int)States.STATES_SETUPED: return _Show;
-                case (int)States.STATES_DISPALYED: return _Focus;
+                case States.STATES_INVALID: return _Create;
+                case States.STATES_UNSETUPED: return _Open;
+                case States.STATES_SETUPED: return _Show;
+                case States.STATES_DISPALYED: return _Focus;
                 default: return null;
             }
         }
@@ -191,10 +191,10 @@ namespace UI
         {
             switch (fromState)
             {
-                case (int)States.STATES_UNSETUPED: return _Destory;
-                case (int)States.STATES_SETUPED: return _Close;
-                case (int)States.STATES_DISPALYED: return _Hide;
-                case (int)States.STATES_FOCUSED: return _LoseFocus;
+                case States.STATES_UNSETUPED: return _Destory;
+                case States.STATES_SETUPED: return _Close;
+                case States.STATES_DISPALYED: return _Hide;
+                case States.STATES_FOCUSED: return _LoseFocus;
                 default: return null;
             }
         }
