@@ -238,17 +238,17 @@ namespace Lanroren
 
 							// Each sub-field is optional. Field 2 gives the fixed32 type hash and
 							// field 3 the id. When a field is missing, its default of 0 is used.
-							tag = (uint)stream.ReadTag() >> 3;
+							tag = stream.ReadTag() >> 3;
 							if (tag == 2)
 							{
 								componentType = stream.ReadFixed32();
-								tag = (uint)stream.ReadTag() >> 3;
+								tag = stream.ReadTag() >> 3;
 							}
 
 							if (tag == 3)
 							{
 								id = stream.ReadUInt64();
-								tag = (uint)stream.ReadTag() >> 3;
+								tag = stream.ReadTag() >> 3;
 							}
 
 							if (tag == 4)
@@ -327,17 +327,17 @@ namespace Lanroren
 							IComponent component;
 							bool isEntity = false;
 
-							tag = (uint)stream.ReadTag() >> 3;
+							tag = stream.ReadTag() >> 3;
 							if (tag == 2)
 							{
 								componentType = stream.ReadFixed32();
-								tag = (uint)stream.ReadTag() >> 3;
+								tag = stream.ReadTag() >> 3;
 							}
 
 							if (tag == 3)
 							{
 								id = stream.ReadUInt64();
-								tag = (uint)stream.ReadTag() >> 3;
+								tag = stream.ReadTag() >> 3;
 							}
 
 							if (count == 1)
@@ -404,13 +404,13 @@ namespace Lanroren
 
 					case 3:
 						{
-							tag = (uint)stream.ReadTag() >> 3;
+							tag = stream.ReadTag() >> 3;
 							ulong componentType = 0;
 
 							if (tag == 2)
 							{
 								componentType = stream.ReadFixed32();
-								tag = (uint)stream.ReadTag() >> 3;
+								tag = stream.ReadTag() >> 3;
 							}
 
 							if (tag == 3)
