@@ -258,7 +258,7 @@ public class AccountDialog : UI.Dialog
         {
             return null;
         }
-        GameObject itemobj = (GameObject)GameObject.Instantiate(m_BindingPrefab);
+        GameObject itemobj = GameObject.Instantiate(m_BindingPrefab);
         if (itemobj)
         {
             itemobj.SetActive(true);

@@ -499,7 +499,7 @@ public class Alliance1v1HospitalHealDlg : Dialog
 
     protected AllianceHealItem CreateHealItem()
     {
-        GameObject go_new = GameObject.Instantiate(m_healItemTemplate.gameObject) as GameObject;
+        GameObject go_new = GameObject.Instantiate(m_healItemTemplate.gameObject);
         AllianceHealItem healItem = go_new.GetComponent<AllianceHealItem>();
         m_allHealItems.Add(healItem);
         return healItem;

@@ -65,7 +65,7 @@ public class Alliance1v1MonsterDetailDialog : UI.Dialog
             _tileData = Alliance1v1MapData.MapData.GetReferenceAt(_targetLocation);
         }
 
-        monster = GameObject.Instantiate(previewPrefab.gameObject) as GameObject;
+        monster = GameObject.Instantiate(previewPrefab.gameObject);
         NGUITools.SetActive(monster, true);
         preview = monster.GetComponent<PVEMonsterPreview>();
         NGUITools.SetLayer(monster, LayerMask.NameToLayer("UI3D"));

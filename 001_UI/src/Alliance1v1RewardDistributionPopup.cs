@@ -336,7 +336,7 @@ public class Alliance1v1RewardDistributionPopup : Popup
 
         for (int i = 0; i < dataList.Count; i++)
         {
-            GameObject child = GameObject.Instantiate(memberTemplate) as GameObject;
+            GameObject child = GameObject.Instantiate(memberTemplate);
             child.transform.parent = leftGrid.transform;
             child.transform.localPosition = Vector3.zero;
             child.transform.localScale = Vector3.one;
@@ -409,7 +409,7 @@ public class Alliance1v1RewardDistributionPopup : Popup
         {
             for (int i = 0; i < rewardDataList.Count; i++)
             {
-                GameObject child = GameObject.Instantiate(rewardTemplate) as GameObject;
+                GameObject child = GameObject.Instantiate(rewardTemplate);
                 child.transform.parent = rightGrid.transform;
                 child.transform.localPosition = Vector3.zero;
                 child.transform.localScale = Vector3.one;

@@ -74,7 +74,7 @@ public class Alliance1v1ScoreRewardPopup : Popup
     {
         // Returns null without a template; UpdateUI then stops building rows.
         if (_rewardItemTemplate == null) return null;
-        var go = GameObject.Instantiate(_rewardItemTemplate.gameObject) as GameObject;
+        var go = GameObject.Instantiate(_rewardItemTemplate.gameObject);
         go.transform.SetParent(_tableContainer.transform, false);
         go.SetActive(true);
 

@@ -64,7 +64,7 @@ public class AllianceVersusRewardInstructionPopup : Popup
     {
         for (int i = 0; i < dataList.Count; ++i)
         {
-            GameObject go = (GameObject)GameObject.Instantiate(groupTemplate);
+            GameObject go = GameObject.Instantiate(groupTemplate);
             go.transform.parent = table.transform;
             go.transform.localPosition = Vector3.zero;
             go.transform.localScale = Vector3.one;
