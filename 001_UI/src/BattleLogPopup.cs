@@ -177,7 +177,7 @@ public class BattleLogPopup : UI.Dialog
 		ClearData();
 		for(int i = 0; i < _logList.Count; i++)
 		{
-			GameObject go = GameObject.Instantiate(_tempalte) as GameObject;
+			GameObject go = GameObject.Instantiate(_tempalte);
 			go.transform.parent = _grid.transform;
 			go.transform.localPosition = Vector3.zero;
             go.transform.localScale = Vector3.one;

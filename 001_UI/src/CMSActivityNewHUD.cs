@@ -200,7 +200,7 @@ public class CMSActivityNewHUD : MonoBehaviour, SimpleContainer.IElement
 
             if (_vfxObj != null)
             {
-                _vfxObj = Instantiate(_vfxObj) as GameObject;
+                _vfxObj = Instantiate(_vfxObj);
                 // The VFX is parented under _rootNode, so hiding the root also hides the effect.
                 _vfxObj.transform.parent = _rootNode.transform;
                 _vfxObj.transform.localPosition = Vector3.zero;

@@ -502,7 +502,7 @@ public class DungeonLevelDetailsPopup : UI.Popup
 		// and ClearData destroys the rows on close.
 		for (int i = 0; i < itemList.Count; i++)
 		{
-			GameObject itemObj = (GameObject)Instantiate(rewardItem);
+			GameObject itemObj = Instantiate(rewardItem);
 			itemObj.transform.parent = grid.transform;
 			itemObj.transform.localPosition = Vector3.zero;
 			itemObj.transform.localScale = Vector3.one;

@@ -1028,7 +1028,7 @@ public class EquipmentPolishMainDlg : UI.Dialog
             _polishVfx = AssetManager.Instance.HandyLoad(vfxPath, typeof(GameObject)) as GameObject;
             if (_polishVfx)
             {
-                _polishVfx = GameObject.Instantiate(_polishVfx) as GameObject;
+                _polishVfx = GameObject.Instantiate(_polishVfx);
                 _polishVfx.transform.parent = _equipmentImage.transform;
                 _polishVfx.transform.localPosition = Vector3.zero;
                 _polishVfx.transform.localScale = Vector3.one;

@@ -157,7 +157,7 @@ public class EquipmentPolishPropertyRender : TemplateBaseUI
             obj = AssetManager.Instance.HandyLoad(vfxPath, typeof(GameObject)) as GameObject;
             if (obj)
             {
-                obj = GameObject.Instantiate(obj) as GameObject;
+                obj = GameObject.Instantiate(obj);
                 obj.transform.parent = parent;
                 obj.transform.localPosition = Vector3.zero;
                 obj.transform.localScale = Vector3.one;

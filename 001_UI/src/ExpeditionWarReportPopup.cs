@@ -124,7 +124,7 @@ public class ExpeditionWarReportPopup : WarReportPopup
             {
                 // _vfxObj first holds the loaded prefab and is then replaced by its instance, so
                 // DeleteVFX destroys only the instance.
-                _vfxObj = GameObject.Instantiate(_vfxObj) as GameObject;
+                _vfxObj = GameObject.Instantiate(_vfxObj);
                 _vfxObj.transform.parent = _textureBattleResult.transform;
                 _vfxObj.transform.localPosition = Vector3.zero;
                 _vfxObj.transform.localScale = Vector3.one;
