@@ -101,7 +101,7 @@ public class GradingRewardsDlg : UI.Dialog
         var infoList = ConfigManager.inst.DB_MagicEnergyLadder.GetDatas();
         for (int i = 0; i < infoList.Count; i++)
         {
-            var go = GameObject.Instantiate(_gradingTemplate) as GameObject;
+            var go = GameObject.Instantiate(_gradingTemplate);
             go.transform.parent = _grid.transform;
             go.transform.localPosition = Vector3.zero;
             go.transform.localScale = Vector3.one;
@@ -232,7 +232,7 @@ public class GradingRewardsDlg : UI.Dialog
             _selectedVfx = AssetManager.Instance.HandyLoad(obj.Data.magicLadderInfo.VfxPath, typeof(GameObject)) as GameObject;
             if (_selectedVfx)
             {
-                _selectedVfx = GameObject.Instantiate(_selectedVfx) as GameObject;
+                _selectedVfx = GameObject.Instantiate(_selectedVfx);
                 _selectedVfx.transform.parent = _gradingImage.transform;
                 _selectedVfx.transform.localPosition = Vector3.zero;
                 _selectedVfx.transform.localScale = Vector3.one;

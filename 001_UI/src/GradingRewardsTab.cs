@@ -94,7 +94,7 @@ public class GradingRewardsTab : MonoBehaviour
     {
         for (int i = 0; i < datas.Count; i++)
         {
-            var go = GameObject.Instantiate(_template) as GameObject;
+            var go = GameObject.Instantiate(_template);
             go.transform.parent = grid.transform;
             go.transform.localPosition = Vector3.zero;
             go.transform.localScale = Vector3.one;

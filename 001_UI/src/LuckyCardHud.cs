@@ -91,7 +91,7 @@ public class LuckyCardHud: MonoBehaviour, SimpleContainer.IElement
 
             if (vfxObj != null)
             {
-                vfxObj = Instantiate(vfxObj) as GameObject;
+                vfxObj = Instantiate(vfxObj);
                 // Parented under rootNode, so it is hidden together with the entry.
                 vfxObj.transform.parent = rootNode.transform;
                 vfxObj.transform.localPosition = Vector3.zero;

@@ -351,7 +351,7 @@ public class MagicLadderMainDlg : UI.Dialog
 					_gradingVfx = AssetManager.Instance.HandyLoad(_magicLadderInfo.VfxPath, typeof(GameObject)) as GameObject;
 					if(_gradingVfx)
 					{
-						_gradingVfx = (GameObject)UnityEngine.Object.Instantiate(_gradingVfx);
+						_gradingVfx = UnityEngine.Object.Instantiate(_gradingVfx);
 						_gradingVfx.transform.parent = _gradingImage.transform;
 						_gradingVfx.transform.localPosition = UnityEngine.Vector3.zero;
 						_gradingVfx.transform.localScale = UnityEngine.Vector3.one;

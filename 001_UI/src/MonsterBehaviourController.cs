@@ -193,7 +193,7 @@ public class MonsterBehaviourController : MonoBehaviour
             vfx = AssetManager.Instance.HandyLoad(VFX_PATH, typeof(GameObject)) as GameObject;
             if (vfx)
             {
-                vfx = GameObject.Instantiate(vfx) as GameObject;
+                vfx = GameObject.Instantiate(vfx);
                 vfx.transform.parent = this.monsterRoot.transform;
                 vfx.transform.localPosition = Vector3.zero;
                 vfx.transform.localScale = Vector3.one;

@@ -632,7 +632,7 @@ public partial class TimerRenderer : MonoBehaviour
 			m_VFX = AssetManager.Instance.HandyLoad(TimerRenderer.VFX_PATH + vfxName, typeof(GameObject)) as GameObject;
 			if (m_VFX)
 			{
-				m_VFX = Object.Instantiate(m_VFX) as GameObject;
+				m_VFX = Object.Instantiate(m_VFX);
 				m_VFX.transform.parent = m_Icon.transform;
 
 				m_VFX.transform.localPosition = Vector3.zero;
