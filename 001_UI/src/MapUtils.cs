@@ -67,6 +67,6 @@ public static class MapUtils
     public static GameObject Instantiate(string path)
     {
         GameObject prefab = AssetManager.Instance.Load(path) as GameObject;
-        return prefab == null ? null : Object.Instantiate(prefab) as GameObject;
+        return prefab == null ? null : Object.Instantiate(prefab);
     }
 }

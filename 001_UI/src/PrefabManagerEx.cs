@@ -75,7 +75,7 @@ public class PrefabManagerEx
                 go = free.Pop();
         }
         if (go == null)
-            go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+            go = UnityEngine.Object.Instantiate(prefab);
         go.transform.SetParent(parent, worldPositionStays);
         go.SetActive(true);
         _spawned[go] = key;

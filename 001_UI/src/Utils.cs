@@ -392,7 +392,7 @@ public static class Utils
             return null;
         if (parent == null)
             parent = original.transform.parent;
-        var go = UnityEngine.Object.Instantiate(original) as GameObject;
+        var go = UnityEngine.Object.Instantiate(original);
         go.name = original.name;
         go.transform.SetParent(parent, false);
         if (keepLocalTransform)
