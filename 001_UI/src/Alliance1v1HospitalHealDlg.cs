@@ -175,7 +175,7 @@ public class Alliance1v1HospitalHealDlg : Dialog
                 // Progress is one minus the remaining fraction, clamped to 0..1. For example, 30
                 // seconds left of a 120-second job gives 0.75. A zero Duration yields NaN or
                 // infinity before the clamp.
-                return Mathf.Clamp(1f - (float)jobHandle.LeftTime() / (float)jobHandle.Duration(), 0f, 1f);
+                return Mathf.Clamp(1f - (float)jobHandle.LeftTime() / jobHandle.Duration(), 0f, 1f);
             }
 
             return 0f;

@@ -284,7 +284,7 @@ public class DailyTaskBuildingQueue : MonoBehaviour {
     {
         if (builder == 1)
         {
-            slider1.value = 1f - (float)jobHandle.LeftTime() / (float)jobHandle.Duration();
+            slider1.value = 1f - (float)jobHandle.LeftTime() / jobHandle.Duration();
             // Once LeftTime is negative, the label stops updating while the slider keeps being
             // set.
             if (jobHandle.LeftTime() >= 0)
@@ -307,7 +307,7 @@ public class DailyTaskBuildingQueue : MonoBehaviour {
         }
         else // builder == 2
         {
-            slider2.value = 1f - (float)jobHandle.LeftTime() / (float)jobHandle.Duration();
+            slider2.value = 1f - (float)jobHandle.LeftTime() / jobHandle.Duration();
             if (jobHandle.LeftTime() >= 0)
             {
                 if (_showBuilding2Name)

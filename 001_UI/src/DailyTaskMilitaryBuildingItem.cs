@@ -200,7 +200,7 @@ public class DailyTaskMilitaryBuildingItem : MonoBehaviour
 		JobHandle job = _dataVO.jobHandle;
 		// Progress is 1 minus remaining over total: 30 s left of 120 s gives 0.75. A zero duration
 		// divides to infinity or NaN.
-		slider.value = 1 - (float)job.LeftTime() / (float)job.Duration();
+		slider.value = 1 - (float)job.LeftTime() / job.Duration();
 		
 		// Negative time left (job overdue but not yet removed) leaves the last shown text in
 		// place.
@@ -232,7 +232,7 @@ public class DailyTaskMilitaryBuildingItem : MonoBehaviour
 	private void OnSecond_Upgrading(int timestamp)
 	{ 
 		JobHandle job = _dataVO.jobHandle;
-		slider.value = 1 - (float)job.LeftTime() / (float)job.Duration();
+		slider.value = 1 - (float)job.LeftTime() / job.Duration();
 		
 		if (job.LeftTime() >= 0)
 		{
@@ -277,7 +277,7 @@ public class DailyTaskMilitaryBuildingItem : MonoBehaviour
 	private void OnSecond_Training(int timestamp)
 	{ 
 		JobHandle job = _dataVO.jobHandle;
-		slider.value = 1 - (float)job.LeftTime() / (float)job.Duration();
+		slider.value = 1 - (float)job.LeftTime() / job.Duration();
 		
 		if (job.LeftTime() >= 0)
 		{
