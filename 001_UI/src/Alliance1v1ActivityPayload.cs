@@ -366,7 +366,7 @@ public class Alliance1v1ActivityPayload
                 if (!result.ContainsKey(item.Key))
                 {
                     var data = new Alliance1v1ActivityData.MatchAllianceStatusBuildingData();
-                    data.Duration = (float)item.Value.duration;
+                    data.Duration = item.Value.duration;
                     data.Score = item.Value.score;
                     result.Add(item.Key, data);
                 }

@@ -122,7 +122,7 @@ public class Alliance1v1MarchStatesHud : Hud
             }
             else
             {
-                leftBar.value = (float)blueScore / (float)(blueScore + redScore);
+                leftBar.value = (float)blueScore / (blueScore + redScore);
             }
         }
         marchLeftTime.text = ActivityManager.Instance.alliance1v1Data.GetActivityStageDescription();

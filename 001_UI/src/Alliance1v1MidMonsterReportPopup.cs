@@ -52,7 +52,7 @@ public class Alliance1v1MidMonsterReportPopup : BaseReportPopup
 			});
 			// The uid is cut to int before widening back to long, so uids beyond the int range
 			// look up a different entry.
-			AllianceBossInfo allianceBossInfo = ConfigManager.inst.DB_AllianceBoss.Get((long)(int)this.abrc.defender.uid);
+			AllianceBossInfo allianceBossInfo = ConfigManager.inst.DB_AllianceBoss.Get((int)this.abrc.defender.uid);
 			if (allianceBossInfo != null && this.boss.iconBackground != null)
 			{
 				BuilderFactory.Instance.HandyBuild(this.boss.iconBackground, allianceBossInfo.StageImagePath, null, true, true, string.Empty);

@@ -68,7 +68,7 @@ public class Alliance1v1MonsterBannerHud : UI.Hud
 
         panel.bloodPercentage.text = Utils.XLAT("event_alliance_fight_monster_escape_time", new object[] { "0", Utils.FormatTime(remainTime, false, false, true) });
         panel.monsterName.text = Utils.XLAT("event_alliance_fight_monster_appear", new object[] { "0", monsterInfo.LocName });
-        float vlue = (float)remainTime / (float)maxDisplayTime;
+        float vlue = (float)remainTime / maxDisplayTime;
         panel.bloodBar.value = vlue;
         Oscillator.Instance.secondEvent += OnSecondTick;
     }
@@ -93,7 +93,7 @@ public class Alliance1v1MonsterBannerHud : UI.Hud
         // banner is shown.
         long remainTime = creattime + maxDisplayTime - NetServerTime.inst.ServerTimestamp;
         panel.bloodPercentage.text = Utils.XLAT("event_alliance_fight_monster_escape_time", new object[] { "0", Utils.FormatTime(remainTime, false, false, true) });
-        float vlue = (float)remainTime / (float)maxDisplayTime;
+        float vlue = (float)remainTime / maxDisplayTime;
         panel.bloodBar.value = vlue;
         if (remainTime <= 0)
         {

@@ -176,7 +176,7 @@ public class Alliance1v1MonsterDetailDialog : UI.Dialog
             // panel.
             if(monsterInfo.type == 1 || monsterInfo.type == 2){
                 lowGO.SetActive(true);
-                float num = (float)_tileData.Value / (float)monsterInfo.unitValue1;
+                float num = (float)_tileData.Value / monsterInfo.unitValue1;
                 // An exact full value shows "100%", so rounding cannot print something like
                 // 99.99%.
                 if (_tileData.Value == monsterInfo.unitValue1)
@@ -194,15 +194,15 @@ public class Alliance1v1MonsterDetailDialog : UI.Dialog
             else if (monsterInfo.type == 3 || monsterInfo.type == 4)
             {
                 midGO.SetActive(true);
-                float num = (float)_tileData.Value / (float)monsterInfo.unitValue1;
+                float num = (float)_tileData.Value / monsterInfo.unitValue1;
                 midMonsterHpLabel.text = (num * 100).ToString() + "%";
                 midMonsterHPBar.value = num;
                 monsterLeftBlood.text = I2.Loc.ScriptLocalization.GetWithMultyContents("monster_alliance_fight_remain_hp", true, monsterInfo.LocName);
                 // The mid panel needs the damage, alliance_damage, opp_alliance_damage and ctime
                 // keys in param.ht, and the high panel needs hit_times and alliance_hit_times.
-                myHurt.text = I2.Loc.ScriptLocalization.GetWithMultyContents("monster_aliance_fight_personal_total_damage", true, param.ht[(object)"damage"].ToString());
-                weHurt.text = I2.Loc.ScriptLocalization.GetWithMultyContents("monster_alliance_fight_alliance_total_damage", true, param.ht[(object)"alliance_damage"].ToString());
-                enemyHurt.text = I2.Loc.ScriptLocalization.GetWithMultyContents("monster_alliance_fight_opponent_total_damage", true, param.ht[(object)"opp_alliance_damage"].ToString());
+                myHurt.text = I2.Loc.ScriptLocalization.GetWithMultyContents("monster_aliance_fight_personal_total_damage", true, param.ht["damage"].ToString());
+                weHurt.text = I2.Loc.ScriptLocalization.GetWithMultyContents("monster_alliance_fight_alliance_total_damage", true, param.ht["alliance_damage"].ToString());
+                enemyHurt.text = I2.Loc.ScriptLocalization.GetWithMultyContents("monster_alliance_fight_opponent_total_damage", true, param.ht["opp_alliance_damage"].ToString());
                 // ctime must be read before the remaining time is computed; OnSecond also reuses
                 // it.
                 DatabaseTools.UpdateData(param.ht, "ctime", ref ctime);

@@ -270,7 +270,7 @@ public class Alliance1v1SpeedUpPopup : UI.Popup
             long leftTime = _marchData.endTime - NetServerTime.inst.ServerTimestamp;
             long fullTime = _marchData.endTime - _marchData.startTime;
             // Progress is the elapsed fraction: 60 of 100 seconds left gives 0.4.
-            m_Progress.value = 1f - leftTime * 1f / (float)fullTime;
+            m_Progress.value = 1f - leftTime * 1f / fullTime;
             m_Timer.text = Utils.FormatTime(leftTime, false, false, true);
         }
 
