@@ -65,8 +65,8 @@ public class KMBenefitChangingView : MonoBehaviour
         NGUITools.SetActive(_objEffectDown, cur < old);
         NGUITools.SetActive(_objEffectUp, cur >= old);
 
-        var oldLevelStatistic = ConfigManager.inst.DB_KDActivityAllianceLevel.GetByLevel(old) as KDActivityAllianceLevelInfo;
-        var curLevelStatistic = ConfigManager.inst.DB_KDActivityAllianceLevel.GetByLevel(cur) as KDActivityAllianceLevelInfo;
+        var oldLevelStatistic = ConfigManager.inst.DB_KDActivityAllianceLevel.GetByLevel(old);
+        var curLevelStatistic = ConfigManager.inst.DB_KDActivityAllianceLevel.GetByLevel(cur);
 
         // An icon is only built when the level exists in the config table.
         if (oldLevelStatistic != null)

@@ -363,7 +363,7 @@ public class KMQuestMainDialog : Dialog
         // Progress within the current layer. For example a score of 250 with a layer maximum of
         // 100 gives 50 / 100 = 0.5. The float arithmetic means a maximum of 0 yields NaN rather
         // than an exception.
-        float value = ((float)release_score) % ((float)refresh_score) / refresh_score;
+        float value = ((float)release_score) % refresh_score / refresh_score;
         _sliderPublishTimes.SetLayer((int)release_avaliable_time, value);
         _labelPublishTimes.text = Utils.XLAT("event_random_quest_release_times", "0", release_avaliable_time, "1", release_total_count);
     }

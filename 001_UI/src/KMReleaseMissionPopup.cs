@@ -22,7 +22,7 @@ public class KMReleaseMissionPopup : Popup {
     
     public override void OnShow(UIControler.UIParameter orgParam) {
         base.OnShow(orgParam);
-        (_buttonReleaseTask as UIButtonColor).isEnabled = false;
+        _buttonReleaseTask.isEnabled = false;
         // The fresh show data arrives later through OnShowDataUpdated and only refreshes the
         // slider.
         KMQuestManager.Instance.SyncShowData();
@@ -84,7 +84,7 @@ public class KMReleaseMissionPopup : Popup {
         long layer = KMQuestManager.Instance.QuestReleaseAvailableTimes;
         // Progress within the current layer. Example: score 250, max 100 gives 0.5 on layer set by
         // available times. A max of 0 yields NaN.
-        float value = (float)score % (float)maxScore / (float)maxScore;
+        float value = (float)score % maxScore / maxScore;
         _slider.SetLayer((int)layer, value);
     }
 
