@@ -29,7 +29,7 @@ public class AlliancePVEMonsterDetailDialog : Dialog
         Parameter param = orgParam as Parameter;
         if (param == null)
             return;
-        DemonInvadeMonsterMainInfo info = ConfigManager.inst.DB_demonInvadeMonsterMain.Get((long)param.monsterID);
+        DemonInvadeMonsterMainInfo info = ConfigManager.inst.DB_demonInvadeMonsterMain.Get(param.monsterID);
         level.text = info == null ? string.Empty : info.level.ToString();
         long now = NetServerTime.inst.ServerTimestamp;
         protectLeft.text = Utils.FormatTime(Math.Max(0, param.createTime + param.protectTime - now), false, false, true);

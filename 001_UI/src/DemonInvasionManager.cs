@@ -701,7 +701,7 @@ public class DemonInvasionManager
                 // so the bar holds at 90% until the last bundle reports success. Once the list is
                 // empty it jumps to 1. When assets are not loaded from bundles, the list stays
                 // empty and progress is 1 at once.
-                return 1f - (float)((AllOtaBundles.Count - 1)) / (float)RequiredOatBundleNames.Length - 0.1f;
+                return 1f - (float)((AllOtaBundles.Count - 1)) / RequiredOatBundleNames.Length - 0.1f;
             }, () =>
             {
                 //Switch to the invasion mode after the bundles are loaded.

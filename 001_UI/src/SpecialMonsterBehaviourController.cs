@@ -367,7 +367,7 @@ public class SpecialMonsterBehaviourController : MonoBehaviour
             // This requires the gold_monster prefab to contain a child named fx_protect.
             protectVfx = monster.transform.FindChild("fx_protect").gameObject;
 
-            DemonInvadeMonsterMainInfo monsterInfo = ConfigManager.inst.DB_demonInvadeMonsterMain.Get((long)monsterId);
+            DemonInvadeMonsterMainInfo monsterInfo = ConfigManager.inst.DB_demonInvadeMonsterMain.Get(monsterId);
             DemonInvadeMonsterTypeInfo typeInfo = monsterInfo != null ? ConfigManager.inst.DB_demonInvadeMonsterType.GetByType(monsterInfo.type, monsterInfo.bossType) : null;
             // The banner, name and level appear only when both config rows exist. Otherwise
             // monsterName stays unset and outbound banners show no target.
