@@ -530,7 +530,7 @@ public class MagicLadderManager
 		
 		if (cupCount > 0)
 		{
-			RewardsCollectionAnimator.Instance.CollectMagicLadderCup((long)cupCount, false);
+			RewardsCollectionAnimator.Instance.CollectMagicLadderCup(cupCount, false);
 		}
 	}
 }

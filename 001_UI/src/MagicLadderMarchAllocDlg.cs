@@ -1860,7 +1860,7 @@ public class MagicLadderMarchAllocDlg : UI.Dialog
 
         if (delta > _data.maxTroopCount)
             delta = _data.maxTroopCount;
-        float tempR = (float)delta / (float)totalTroopWithBenefit;
+        float tempR = (float)delta / totalTroopWithBenefit;
         totalTroopWithBenefit = 0;
         for (int i = 0; i < panel.list.Count; i++)
         {
