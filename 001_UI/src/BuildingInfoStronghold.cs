@@ -144,7 +144,7 @@ public class BuildingInfoStronghold : Dialog
         // the property definition.
         DatabaseTools.UpdateData(buildingInfo.Benefit_ID_1, ref sum1);
 
-        DrawBenefit((double)buildingInfo.Benefit_Value_1, benefitNameLabel, benefitValueLabel,
+        DrawBenefit(buildingInfo.Benefit_Value_1, benefitNameLabel, benefitValueLabel,
                     sum1, "prop_march_capacity_base_value", "calc_march_capacity");
 
         // Reinforce march targets are summed into totalTimes. The totals computed below are not

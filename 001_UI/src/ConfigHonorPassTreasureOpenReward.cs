@@ -66,6 +66,6 @@ using System.Linq;
         public float GetRewardNumRatio(HonorPassTreasureOpenRewardInfo info)
         {
             long max = InfoList.Last().Num;
-            return (float) info.Num/(float) max;
+            return (float) info.Num/max;
         }
     }

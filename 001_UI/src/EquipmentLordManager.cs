@@ -345,7 +345,7 @@ public class EquipmentLordManager
         {
             // Steel cost goes through the benefit calc and is then rounded up, e.g. a cost of 99.2
             // after benefits needs 100 steel.
-            var newSteelVal = (int)Mathf.CeilToInt(ConfigManager.inst.DB_BenefitCalc.GetFinalData((float)propertyInfo.steelValue, "calc_crafting_steel_cost"));
+            var newSteelVal = Mathf.CeilToInt(ConfigManager.inst.DB_BenefitCalc.GetFinalData((float)propertyInfo.steelValue, "calc_crafting_steel_cost"));
             if (PlayerData.inst.userData.currency.steel >= newSteelVal)
             {
                 if (propertyInfo.Materials != null)

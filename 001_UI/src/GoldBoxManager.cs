@@ -356,7 +356,7 @@ public class GoldBoxManager
 					Hashtable rewards = ht["reward"] as Hashtable;
                     if( rewards != null )
                     {
-                        IEnumerator ie = (IEnumerator)rewards.Keys.GetEnumerator();
+                        IEnumerator ie = rewards.Keys.GetEnumerator();
                         while (ie.MoveNext())
                         {
                             //公有的更新方法
@@ -427,7 +427,7 @@ public class GoldBoxManager
                         Hashtable rewards = ht["reward"] as Hashtable;
                         if (rewards != null)
                         {
-                            IEnumerator ie = (IEnumerator)rewards.Keys.GetEnumerator();
+                            IEnumerator ie = rewards.Keys.GetEnumerator();
                             while (ie.MoveNext())
                             {
                                 //公有的更新方法

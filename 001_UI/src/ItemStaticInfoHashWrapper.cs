@@ -38,7 +38,7 @@ public class ItemStaticInfoHashWrapper
         }
 
         ItemStaticInfoHashWrapper p = obj as ItemStaticInfoHashWrapper;
-        if ((System.Object)p == null)
+        if (p == null)
         {
             return false;
         }
