@@ -352,7 +352,7 @@ public class JackpotPayload
         {
             // Spreads the whole server interval, shortened by delayTimeFactor, across the gap one
             // unit per tick. Example: 600 s / 20 / 300 gold gap = 0.1 s per 1-gold step.
-            float deltaTime = (float)intervalUpdateTime / delayTimeFactor / (float)currentGap;
+            float deltaTime = intervalUpdateTime / delayTimeFactor / (float)currentGap;
             int deltaJackpot = 1;
 
             // With a roll-up time the tick rate is fixed at 0.1 s and the step grows instead.

@@ -26,7 +26,7 @@ public class LoadPrefabPool : MonoBehaviour
             _spawnOneObject = NGUITools.AddChild(gameObject, prefab as GameObject);
             NGUITools.SetLayer(_spawnOneObject, gameObject.layer);
             T component = _spawnOneObject.GetComponent<T>();
-            _component = component as Component;
+            _component = component;
             return component;
 
         }

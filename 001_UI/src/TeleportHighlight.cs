@@ -966,12 +966,12 @@ public class TeleportHighlight : MonoBehaviour
 			currentScale = GameEngine.Instance.tileMapScale;
 		
 		Coordinate mapMin = m_InitialLocation;
-		mapMin.X = (long)1;
-		mapMin.Y = (long)1;
+		mapMin.X = 1;
+		mapMin.Y = 1;
 		Vector3 worldMin = m_MapData.ConvertTileKXYToWorldPosition(mapMin);
 		Coordinate mapMax = m_InitialLocation;
-		mapMax.X = (long)(1279);
-		mapMax.Y = (long)(2559);
+		mapMax.X = 1279;
+		mapMax.Y = 2559;
 		Vector3 worldMax = m_MapData.ConvertTileKXYToWorldPosition(mapMax);
 		return new Rect()
 		{

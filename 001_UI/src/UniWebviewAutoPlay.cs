@@ -171,7 +171,7 @@ public class UniWebviewAutoPlay : MonoBehaviour
 		{
 			// Scales to a 1080-high reference when the original screen is at least that tall; at
 			// 2160 the ratio is 0.5 and values double.
-			float ratio = 1080f / (float)PlatformAdaptor.oriScreenHeight;
+			float ratio = 1080f / PlatformAdaptor.oriScreenHeight;
 	        sx /= ratio;
 	        sy /= ratio;
 	        sw /= ratio;
