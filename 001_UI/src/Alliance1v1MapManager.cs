@@ -1660,11 +1660,11 @@ public class Alliance1v1MapManager
         long firstMonsterTime = ActivityManager.Instance.alliance1v1Data.SignupRoundData.StartTime + MEDIUM_REFRESH_TIME;
         long now = NetServerTime.inst.ServerTimestamp;
 
-        if(now <= firstMonsterTime + MEDIUM_REFRESH_TIME)
+        if(now <= firstMonsterTime + MEDIUM_EXIST_TIME)
         {
             return true;
         }
-        else if(now <= firstMonsterTime + MEDIUM_REFRESH_TIME + MEDIUM_REFRESH_INTERVAL_TIME)
+        else if(now <= firstMonsterTime + MEDIUM_EXIST_TIME + MEDIUM_REFRESH_INTERVAL_TIME)
         {
             return monsterID == MediumMonsterNextInternalID;
         }

@@ -373,6 +373,31 @@ public class Alliance1v1Tests : IDisposable
     }
 
     [Fact]
+    public void MediumMonsterRowShowsTheFirstMonsterEscapedOnceItsExistTimeIsOver()
+    {
+        long now = Now();
+        NetServerTime.inst.SetServerTime(now);
+        // The round started 800 s ago: the first medium monster came at 600 s and stayed its 100 s.
+        ActivityManager.Instance.alliance1v1Data.Decode(Utils.Json2Object("{\"self_game_info\":{\"round\":1},\"conf\":{\"rounds\":{\"1\":{\"open_time\":"
+            + (now - 1800) + ",\"start_time\":" + (now - 800) + "}}}}", true) as Hashtable);
+        ConfigManager.inst.DB_GameConfig.Clear();
+        ConfigManager.inst.DB_GameConfig.BuildDB(Utils.Json2Object("{\"1\":{\"id\":\"alliance_1v1_mid_monster_refresh_time\",\"value\":600},"
+            + "\"2\":{\"id\":\"alliance_1v1_mid_monster_exist_time\",\"value\":100},\"3\":{\"id\":\"alliance_1v1_mid_monster_refresh_interval_time\",\"value\":900}}", true));
+        Alliance1v1MapManager.Instance.InitConfig();
+        Alliance1v1MapManager.Instance.MediumMonsterCurrentInternalID = 1;
+        Alliance1v1MapManager.Instance.MediumMonsterNextInternalID = 2;
+        Alliance1v1MapManager.Instance.MediumMonsterVanishTime = now - 100;
+
+        var row = UnityEngine.Object.Instantiate(AssetManager.Instance.Load("Prefab/UI/Alliance1v1/Alliance1v1SideMonsterComponent") as GameObject)
+            .GetComponent<Alliance1v1SideMonsterComponent>();
+        row.Initialize(new Alliance1v1MonsterInfo { internalId = 1, type = 3 });
+        row.SetData();
+
+        Assert.Equal(Utils.XLAT("event_alliance_fight_monster_escape_description"), Field<UILabel>(row, "_labelMedium").text);
+        TestGame.FreshConfig();
+    }
+
+    [Fact]
     public void BattleLogListsTheFieldReportsAndARowOpensItsMonsterReport()
     {
         LogIn(ServerData(Activity(4, true)));
