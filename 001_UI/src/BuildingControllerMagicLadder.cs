@@ -16,7 +16,7 @@ public class BuildingControllerMagicLadder : BuildingControllerNew
     {
         base.InitBuilding();
 
-        // Tapping any building fires this handler, not only this tower.
+        // Tapping any building fires this handler; it acts only when this tower was tapped.
         BuildingControllerNew.onBuildingSelected += OnBuildingSelected;
         Oscillator.Instance.secondEvent += OnSecond;
         MessageHub.inst.GetPortByAction("magicEnergyLadder:getActivityInfo").AddEvent(OnLoadActivityDataCallback);
@@ -38,6 +38,10 @@ public class BuildingControllerMagicLadder : BuildingControllerNew
 
     public void OnBuildingSelected()
     {
+        if (mSelectedBuildingController != this)
+        {
+            return;
+        }
         MessageHub.inst.GetPortByAction("magicEnergyLadder:getActivityInfo").SendRequest(null);
     }
 

@@ -245,7 +245,12 @@ public class ExpeditionTests
             // A touch on the tower asks for the event; the season runs and the player is in, so the ladder opens.
             BuildingControllerMagicLadder tower = new GameObject("magic_ladder").AddComponent<BuildingControllerMagicLadder>();
             tower.InitBuilding();
-            tower.OnBuildingSelected();
+            // A touch on another building of the city asks nothing of the ladder.
+            GameObject walls = new GameObject("walls").AddComponent<BuildingControllerNew>().gameObject;
+            TestGame.Touch(walls);
+            ActivitiesTests.RunUntil(() => UIManager.inst.GetDlg<MagicLadderMainDlg>("MagicLadder/MagicLadderMainDlg") != null, 2);
+            Assert.Null(UIManager.inst.GetDlg<MagicLadderMainDlg>("MagicLadder/MagicLadderMainDlg"));
+            TestGame.Touch(tower.gameObject);
             ActivitiesTests.RunUntil(() => UIManager.inst.GetDlg<MagicLadderMainDlg>("MagicLadder/MagicLadderMainDlg") != null);
             MagicLadderMainDlg dlg = UIManager.inst.GetDlg<MagicLadderMainDlg>("MagicLadder/MagicLadderMainDlg");
             Assert.True(MagicLadderManager.Instance.IsSeasonOpened);
@@ -259,6 +264,7 @@ public class ExpeditionTests
             Assert.NotNull(UIManager.inst.GetDlg<MagicLadderMarchAllocDlg>("MagicLadder/MagicLadderMarchAllocDlg"));
             tower.Dispose();
             Object.Destroy(tower.gameObject);
+            Object.Destroy(walls);
         }
     }
 
