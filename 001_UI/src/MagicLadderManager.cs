@@ -397,15 +397,15 @@ public class MagicLadderManager
 					data.gainRes = new Dictionary<string, long>();
 					DecodeLogResources(battleInfo, ref data.gainRes, ref data.cupCount);
 				}
+			}
 
-				// loss_info is read only when gain_info is present. It writes the same cupCount
-				// after gain_info does, so a score in loss_info replaces the gained score.
-				var lossInfo = source["loss_info"] as Hashtable;
-				if (lossInfo != null)
-				{
-					data.loseRes = new Dictionary<string, long>();
-					DecodeLogResources(lossInfo, ref data.loseRes, ref data.cupCount);
-				}
+			// loss_info is read after gain_info and writes the same cupCount, so a score in
+			// loss_info replaces the gained score.
+			var lossInfo = source["loss_info"] as Hashtable;
+			if (lossInfo != null)
+			{
+				data.loseRes = new Dictionary<string, long>();
+				DecodeLogResources(lossInfo, ref data.loseRes, ref data.cupCount);
 			}
 
 			// 敌方信息

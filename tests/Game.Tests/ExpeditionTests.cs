@@ -344,7 +344,8 @@ public class ExpeditionTests
     [Fact]
     public void MagicLadderBattleLog_ListsTheLostDefencesAndARowTakesRevenge()
     {
-        using (new TestGame.Session())
+        // A lost defence gains nothing: its log holds only what was lost.
+        using (new TestGame.Session(data => ((Newtonsoft.Json.Linq.JObject)data["actions"]["magicEnergyLadder:getBattleSummary"]["payload"]["0"][0]).Remove("gain_info")))
         {
             UIManager.inst.OpenDlg("MagicLadder/MagicLadderLogPopup", null, true, true, true);
             BattleLogPopup log = UIManager.inst.GetDlg<BattleLogPopup>("MagicLadder/MagicLadderLogPopup");
@@ -362,6 +363,7 @@ public class ExpeditionTests
             Assert.Equal(3001, param.rivalUID);
             Assert.Equal(77, param.reportID);
             Assert.Equal(300, MagicLadderManager.Instance.revengeResourceData.food);
+            Assert.Equal(12, MagicLadderManager.Instance.revengeResourceData.cup);
         }
     }
 }
