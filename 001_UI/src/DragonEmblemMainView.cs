@@ -3,7 +3,8 @@ using UnityEngine;
 using DB;
 
 /// <summary>
-/// Lays out the skill bar, essence count, tab red points and the emblem list for one usability.
+/// Lays out the skill bar, essence count and the emblem list for one usability, and each tab's red
+/// point for that tab's usability.
 /// </summary>
 public class DragonEmblemMainView : MonoBehaviour
 {
@@ -17,6 +18,8 @@ public class DragonEmblemMainView : MonoBehaviour
     public DragonEmblemInfoView emblemInfoView;
     public BuildingStatueTween tween;
     private bool _isFirst = true;
+    // The tabs' usabilities in tab order, as DragonEmblemMainDialog switches them.
+    private static readonly string[] TAB_USABILITIES = { "attack", "defend", "gather", "attack_monster" };
 
     public void SetData(string usability, System.Action<string, int, long> onClickSkillBarSlot)
     {
@@ -39,8 +42,8 @@ public class DragonEmblemMainView : MonoBehaviour
         int count = tabRedPointList.Count;
         for (int i = 0; i < count; i++)
         {
-            // Every tab's red point takes the state of the current usability only.
-            NGUITools.SetActive(tabRedPointList[i], DragonEmblemManager.Instance.DragonEmblemRedPoint(usability));
+            // Each tab's red point takes the state of its own usability.
+            NGUITools.SetActive(tabRedPointList[i], DragonEmblemManager.Instance.DragonEmblemRedPoint(TAB_USABILITIES[i]));
         }
     }
 

@@ -254,6 +254,9 @@ public class GemsTests : IDisposable
 
             Assert.Equal("fire", dlg.mainView.skillBarSlotList[0].nameLabel.text);
             Assert.True(dlg.mainView.skillBarSlotList[2].lockObj.activeSelf);
+            // The attack tab calls for attention; the defend tab, with no skill bar, does not.
+            Assert.True(dlg.mainView.tabRedPointList[0].activeSelf);
+            Assert.False(dlg.mainView.tabRedPointList[1].activeSelf);
             // The blade in the bag is picked and offered for the slot.
             Assert.Equal("blade", dlg.mainView.emblemInfoView.nameLabel.text);
             Assert.True(dlg.mainView.emblemInfoView.equipBtn.gameObject.activeSelf);
