@@ -79,9 +79,9 @@ public class EquipmentPolishPropertyRender : TemplateBaseUI
         _propertyProgress.text = string.Format("{0}%/{1}%", Math.Round(RenderData.benefitValue * 100, 2).ToString(), Math.Round(RenderData.benefitLimit * 100, 2).ToString());
 
         DeleteVFX();
-        // Completion is judged from the slider value left by the previous data, before the new
-        // ratio is assigned below, so the full-bar effect reflects the old state.
-        if (_progressSlider.value >= 1)
+        // Completion is judged from the new data's ratio, not the slider value left by the
+        // previous data.
+        if (RenderData.benefitValue / RenderData.benefitLimit >= 1)
         {
             SetVFX(ref _completeVfx, _progressSlider.transform, VFX_COMPLETE_PATH);
         }

@@ -319,6 +319,9 @@ public class EquipmentTests : IDisposable
             }) as EquipmentPolishMainDlg;
             PlayerLoop.Tick(0.02f);
             Assert.Equal("sword", dlg._equipmentLabel.text);
+            // The attack row, 10 of its limit 50, shows no completion effect.
+            var row = dlg._propertyGrid.GetComponentInChildren<EquipmentPolishPropertyRender>();
+            Assert.DoesNotContain(row._progressSlider.GetComponentsInChildren<Transform>(), t => t.name.StartsWith("fx_EquipmentPolish_ben0"));
 
             dlg.OnPolishBtnClicked();
             session.RunUntil(() => UIManager.inst.GetPopup("EquipmentPolish/EquipmentPolishComfirmPopup") != null);
