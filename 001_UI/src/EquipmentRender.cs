@@ -41,8 +41,8 @@ public class EquipmentRender : EquipmentComponent
             }
 
             bool needNotify = false;
-            // Items at max enhance, or not equipped, never get the red dot. The dot is also not
-            // turned off on this path, so a recycled tile keeps its earlier state.
+            // Items at max enhance, or not equipped, never get the red dot; it is turned off for
+            // them too, so a recycled tile does not keep its earlier state.
             bool isTop = EquipmentManager.Instance.IsEnhancedToMax(componentData.bagType, inventoryData.itemId);
             if (inventoryData.isEquipped && !isTop)
             {
@@ -87,8 +87,8 @@ public class EquipmentRender : EquipmentComponent
                 var haveScrool = scrollData == null || (nextConfigData.scrollValue <= ItemBag.Instance.GetItemCount(scrollData.itemID));
                 // The dot needs all three: the scroll, no missing resources, and no missing items.
                 needNotify = haveScrool && lackRes.Count == 0 && lackitem.Count == 0;
-                NGUITools.SetActive(redDot, needNotify);
             }
+            NGUITools.SetActive(redDot, needNotify);
         }
     }
 

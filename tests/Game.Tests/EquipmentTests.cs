@@ -347,6 +347,17 @@ public class EquipmentTests : IDisposable
     }
 
     [Fact]
+    public void AListTileOfAnUnequippedPieceShowsNoRedDot()
+    {
+        Apply("{\"inventory\":[" + Piece(5101, 101, 0, false) + "]}");
+        // A tile as the equipment list makes it: a copy of its template, fed the piece.
+        var template = AssetManager.Instance.Load("Prefab/UI/Common/EquipmentRender") as GameObject;
+        var tile = NGUITools.AddChild(new GameObject("grid"), template).GetComponent<EquipmentRender>();
+        tile.FeedData(new EquipmentComponentData(101, 0, BagType.Hero, 5101));
+        Assert.False(tile.redDot.activeSelf);
+    }
+
+    [Fact]
     public void EnhancingWithoutAForgeOnlySaysSo()
     {
         UseTable(ConfigManager.inst.GetEquipmentProperty(BagType.Hero),
