@@ -79,8 +79,10 @@ public class MultiLayerSlider : MonoBehaviour
 
     public virtual void SetLayer(int layer, float value)
     {
-        // Value is set first but SetLayer then overwrites it with 1.
+        // Value is set first for overrides that read it in SetLayer, and again after, since the
+        // base SetLayer fills the top layer to 1.
         Value = value;
         SetLayer(layer);
+        Value = value;
     }
 }

@@ -50,6 +50,8 @@ public class KingdomTests
             ActivitiesTests.RunUntil(() => kingdomRank.text == Utils.XLAT("event_alliance_tourney_kingdom_rank", "0", "2"));
             Assert.Equal(Utils.XLAT("event_alliance_tourney_kingdom_rank", "0", "2"), kingdomRank.text);
             Assert.Equal(Utils.XLAT("event_my_points_variable", "0", "300"), myScore.text);
+            // No release score yet: the top layer of the release bar is empty.
+            Assert.Equal(0f, Field<MultiLayerSlider>(dlg, "_sliderPublishTimes").Value);
             // The board's two cards, one per star tab.
             Assert.Equal(2, DBManager.inst.DB_KingdomQuest.GetDataList(0).Count);
             Assert.Equal(101, DBManager.inst.DB_KingdomQuest.GetDataList(1)[0].QuestID);
