@@ -33,7 +33,9 @@ public class BackFlowLoginMainPopup : Popup
     {
         _backFlowData = BackFlowManager.Instance.BackFlowData;
         // The data is re-read through the BackFlowData getter, which rebuilds the buff and package
-        // lists each time.
+        // lists each time; a page that dropped off (buffs expired, packages bought) moves the index
+        // back to the last page left.
+        _curIndex = System.Math.Max(0, System.Math.Min(_curIndex, mainView.GetMaxBackFlowData(_backFlowData) - 1));
         mainView.SetData(_curIndex, _backFlowData, OnKingdomBuffFinished);
     }
 

@@ -93,7 +93,7 @@ public class BackFlowLoginMainView : MonoBehaviour
         NGUITools.SetActive(rootObj, true);
     }
 
-    int GetMaxBackFlowData(BackFlowData backFlowData)
+    public int GetMaxBackFlowData(BackFlowData backFlowData)
     {
         int max = 0;
         // Each category present adds one page, so the result is between 0 and 3.

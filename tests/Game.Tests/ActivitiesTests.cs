@@ -265,13 +265,18 @@ public class ActivitiesTests
     public void BackFlow_AReturningPlayersDataOpensTheWelcomeBackPopupFirst()
     {
         ConfigManager.inst.DB_RewardsSpecial.BuildDB(Utils.Json2Object("{\"9\":{\"id\":\"back_flow_9\",\"Rewards\":{\"5001\":2}}}", true));
-        // The login's preload names the player's return reward: the popups opened after login start with it.
-        using (var session = new TestGame.Session(data => data["login"]["payload"]["back_flow"] = new JObject { ["reward_group_id"] = 9 }, autoOpen: true))
+        // The login's preload names the player's return reward and a package group: the popups opened after login start with it.
+        using (var session = new TestGame.Session(data => data["login"]["payload"]["back_flow"] = new JObject { ["reward_group_id"] = 9, ["limit_packages"] = JArray.Parse("[[101, 3600]]") }, autoOpen: true))
         {
             session.RunUntil(() => UIManager.inst.IsPopupExist("BackFlowLoginMainPopup"));
             var popup = (BackFlowLoginMainPopup)UIManager.inst.GetPopup("BackFlowLoginMainPopup");
             Assert.Equal(string.Format(Utils.XLAT("event_return_welcome_description"), PlayerData.inst.userData.userName), popup.mainView.label.text);
-            // One page only, the return reward: no arrows, and the confirm button shows.
+            // Two pages while the group's package is on sale: the reward, then the package.
+            session.RunUntil(() => popup.mainView.rightBtn.activeSelf);
+            TestGame.Touch(popup.mainView.rightBtn);
+            Assert.True(popup.mainView.limitPackageInfo.gameObject.activeSelf);
+            // The package bought out on that page: one page only, the return reward: no arrows, and the confirm button shows.
+            IAPStorePackagePayload.Instance.Decode(Utils.Json2Object("[{\"id\":\"package_speedup_1\",\"group_id\":\"group_speedup\",\"start_time\":1700000000,\"end_time\":1999000000,\"quantity\":1,\"max_quantity\":1}]"));
             Assert.False(popup.mainView.rightBtn.activeSelf);
             Assert.True(popup.mainView.knowBtnObj.activeSelf);
             Assert.False(UIManager.inst.IsPopupExist("Sign/SignPopup"));
