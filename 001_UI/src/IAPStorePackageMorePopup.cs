@@ -141,9 +141,9 @@ public class IAPStorePackageMorePopup : Popup
     {
         if (m_Parameter == null || m_Parameter.package == null)
             return;
-        // Counts down against server time. Once endTime has passed, the label stays at zero
-        // instead of going negative.
-        int time = (int)m_Parameter.package.endTime - NetServerTime.inst.ServerTimestamp;
+        // Counts down against server time to the earlier of endTime and the group's end, as the
+        // card does. Once that has passed, the label stays at zero instead of going negative.
+        int time = (int)m_Parameter.package.LeftTime;
         if (time > 0)
         {
             m_Duration.text = Utils.FormatTime(time, true, false, true);

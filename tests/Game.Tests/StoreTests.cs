@@ -125,6 +125,15 @@ public class StoreTests
                 Assert.Null(bought);
                 Assert.False(IAPStorePackagePayload.Instance.CheckDirty());
                 Assert.Equal(0, IAPStorePackagePayload.Instance.GetPackageByGroupId(101).PurchaseCount);
+
+                // The group ends within the hour, before the package's own end: the detail counts down to the group's end.
+                IAPStorePackage onSale = IAPStorePackagePayload.Instance.GetPackageByGroupId(101);
+                onSale.group.EndDate = NetServerTime.inst.ServerTimestamp + 3600;
+                TestGame.Touch(Cells(dlg)[0].transform.Find("detail").gameObject);
+                PlayerLoop.Tick(0.02f);
+                var more = (IAPStorePackageMorePopup)UIManager.inst.GetPopup("IAP/IAPStoreMoreInfoPopup");
+                int left = (int)onSale.LeftTime;
+                Assert.Contains(more.m_Duration.text, new[] { Utils.FormatTime(left, true, false, true), Utils.FormatTime(left + 1, true, false, true) });
             }
             finally
             {
