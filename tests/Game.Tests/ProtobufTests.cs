@@ -52,5 +52,16 @@ namespace Game.Tests
 
             Assert.Throws<InvalidProtocolBufferException>(() => SendMatchResultRequest.Parser.ParseFrom(bytes.AsSpan(0, bytes.Length - 3).ToArray()));
         }
+
+        [Fact]
+        public void PlainListSyncReportsTheAppendedValues()
+        {
+            var input = new CodedInputStream(new byte[] { 8, 5, 8, 6 });
+            input.ReadTag();
+            var list = new System.Collections.Generic.List<ulong> { 1 };
+
+            Assert.True(Lanroren.ProtoExtension.ApplySync(list, input, FieldCodec.ForUInt64(8), new Lanroren.SyncContext { OpCode = 1 }));
+            Assert.Equal(new ulong[] { 1, 5, 6 }, list);
+        }
     }
 }

@@ -440,7 +440,9 @@ namespace Lanroren {
                 ischanged = ApplySyncWireArrayChangeLog(_this, input, codec, context);
                 input.EndSubItem(oldLimit);
             } else {
+                var oldCount = _this.Count;
                 _this.AddEntriesFrom(input, codec);
+                ischanged = _this.Count != oldCount;
             }
 
             return ischanged;
