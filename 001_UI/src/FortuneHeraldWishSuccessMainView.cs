@@ -205,9 +205,10 @@ public class FortuneHeraldWishSuccessMainView : MonoBehaviour
             }
         }
 
-        // "Next" only appears after a jackpot on a layer other than the highest one.
+        // "Next" only appears after a jackpot on a layer other than the highest one; with no draws
+        // left and no "Next", the confirm button is shown.
         NGUITools.SetActive(nextBtn.gameObject, bigReward && fortuneHeraldData.layerId != DBManager.inst.DB_FortuneHerald.GetMaxLayerInfo().internalId);
-        NGUITools.SetActive(sureBtn.gameObject, !bigReward && amount <= 0);
+        NGUITools.SetActive(sureBtn.gameObject, (!bigReward || fortuneHeraldData.layerId == DBManager.inst.DB_FortuneHerald.GetMaxLayerInfo().internalId) && amount <= 0);
         grid.Reposition();
 
 

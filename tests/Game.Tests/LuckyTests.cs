@@ -74,6 +74,24 @@ public class LuckyTests
         }
     }
 
+    [Fact]
+    public void FortuneHerald_AJackpotThatEmptiesTheTopLayerLeavesTheConfirmButton()
+    {
+        using (new TestGame.Session(data => data["actions"]["FortuneHerald:wish"] = Newtonsoft.Json.Linq.JObject.Parse(
+            "{\"payload\":{\"reward\":[1],\"reset\":0},\"data\":{\"fortune_herald\":{\"layer_id\":12,\"amount\":0,\"record\":{\"1\":[400]}}}}")))
+        {
+            DBManager.inst.DB_FortuneHerald.GroupId = "fortune_herald_1";
+            DBManager.inst.UpdateDatas(Utils.Json2Object("{\"fortune_herald\":{\"layer_id\":12,\"amount\":1,\"reset_times\":0," +
+                "\"record\":{}},\"item\":{\"item_id\":5001,\"uid\":1001,\"quantity\":2}}", true), 0);
+            UIManager.inst.OpenDlg("FortuneHerald/FortuneHeraldWishMainDialog", new FortuneHeraldWishMainDialog.OpenParameter { layerInternalId = 12, viewType = WishViewType.Wish });
+            TestGame.Touch(UIManager.inst.GetDlg<FortuneHeraldWishMainDialog>("FortuneHerald/FortuneHeraldWishMainDialog").mainView.wishOneBtn.gameObject);
+            FortuneHeraldWishSuccessMainDialog success = null;
+            ActivitiesTests.RunUntil(() => (success = UIManager.inst.GetDlg<FortuneHeraldWishSuccessMainDialog>("FortuneHerald/FortuneHeraldWishSuccessMainDialog")) != null);
+            // No draw and no higher layer are left: the confirm button is the way on.
+            Assert.True(success.mainView.sureBtn.gameObject.activeSelf);
+        }
+    }
+
     private static T Field<T>(object owner, string name)
     {
         return (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
