@@ -74,6 +74,7 @@ public class HeroParliamentPortraitView : BaseHandlerView<HeroParliamentNewDialo
 
         _legendCardData = legendCardData;
         m_weaponInfo = weapon_;
+        m_weaponSpineName = weapon_ != null ? weapon_.spineAnimation : null;
 
         _SpriteQuality.color = parliamentHeroInfo.QualityColor;
         m_spines = new Dictionary<string, GameObject>();
@@ -98,8 +99,7 @@ public class HeroParliamentPortraitView : BaseHandlerView<HeroParliamentNewDialo
             NGUITools.SetActive(m_heroTex.gameObject, false);
         }
 
-        // Only SetStringData sets the weapon name, so here it is whatever the last call left
-        // behind.
+        // The weapon portrait shows the given weapon's spine, and hides without a weapon.
         if (!string.IsNullOrEmpty(m_weaponSpineName))
         {
             NGUITools.SetActive(m_heroTex.gameObject, true);

@@ -249,6 +249,13 @@ public class HeroTests : IDisposable
         HeroWeaponView weapon = Field<HeroWeaponView>(titleView, "m_weaponView");
         Assert.True(Field<GameObject>(titleView, "m_weaponRoot").activeSelf);
         Assert.True(Field<GameObject>(weapon, "m_noWeaponRoot").activeSelf);
+
+        // her portrait beside a weapon shows that weapon's spine
+        HeroParliamentPortraitView portrait = Field<HeroParliamentPortraitView>(dlg, "m_portraitView");
+        portrait.SetData(DBManager.inst.DB_LegendCard.GetLegendCardData(1801, 102), new ParliamentHeroArtifactInfo { spineAnimation = "weapon_spine" });
+        UITexture weaponTex = Field<UITexture>(portrait, "m_weaponTex");
+        Assert.True(weaponTex.gameObject.activeSelf);
+        Assert.Equal("weapon_spine", Field<string>(weaponTex.GetComponent<PlayerPortraitSetter>(), "_requestPortraitPath"));
         UIManager.inst.CloseDlg();
     }
 
