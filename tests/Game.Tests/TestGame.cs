@@ -14,9 +14,10 @@ using UnityEngine;
 internal static class TestGame
 {
     /// <summary>
-    /// No game engine of an earlier test, no world map or clouds of its game, no screen open, no
-    /// toast, and a request layer with nothing in flight (an earlier test's request to its stopped
-    /// server would otherwise hold the serial queue behind its retry prompt).
+    /// No game engine of an earlier test, no world map, clouds or match server connection of its
+    /// game, no screen open, no toast, and a request layer with nothing in flight (an earlier
+    /// test's request to its stopped server would otherwise hold the serial queue behind its retry
+    /// prompt).
     /// </summary>
     public static void Reset()
     {
@@ -30,6 +31,17 @@ internal static class TestGame
             Object.DestroyImmediate(loader);
         }
         RequestManager.inst = new RequestManager();
+        // the match server connection of an earlier battle, and the retries that its loss started:
+        // the stopped server, noticed on a later frame or second, would open the 1v1 retry prompt
+        // over this test's screens
+        GameObject network = GameObject.Find("NewNetworkManager");
+        if (network != null)
+        {
+            NewNetworkManager.Instance.Disconnect();
+            Object.DestroyImmediate(network);
+        }
+        typeof(Alliance1v1MapManager).GetField("_startRetry", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(Alliance1v1MapManager.Instance, false);
         // the world map of an earlier game, with the blocks it asked for (a reply that the
         // LoaderManager took with it never comes, so they would never be asked again), its loaded
         // state and its views
