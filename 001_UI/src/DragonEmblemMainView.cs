@@ -18,8 +18,6 @@ public class DragonEmblemMainView : MonoBehaviour
     public DragonEmblemInfoView emblemInfoView;
     public BuildingStatueTween tween;
     private bool _isFirst = true;
-    // The tabs' usabilities in tab order, as DragonEmblemMainDialog switches them.
-    private static readonly string[] TAB_USABILITIES = { "attack", "defend", "gather", "attack_monster" };
 
     public void SetData(string usability, System.Action<string, int, long> onClickSkillBarSlot)
     {
@@ -42,8 +40,9 @@ public class DragonEmblemMainView : MonoBehaviour
         int count = tabRedPointList.Count;
         for (int i = 0; i < count; i++)
         {
-            // Each tab's red point takes the state of its own usability.
-            NGUITools.SetActive(tabRedPointList[i], DragonEmblemManager.Instance.DragonEmblemRedPoint(TAB_USABILITIES[i]));
+            // Each tab's red point takes the state of its own usability, in the tab order that
+            // DragonEmblemMainDialog switches them.
+            NGUITools.SetActive(tabRedPointList[i], DragonEmblemManager.Instance.DragonEmblemRedPoint(DragonSkillConfigDialog.USABILITIES[i]));
         }
     }
 

@@ -16,7 +16,7 @@ public class DragonSkillConfigDialog : Dialog
     public UIGrid grid;
     public PrefabPool prefabPool;
 
-    private static readonly string[] USABILITIES = { "attack", "defend", "gather", "attack_monster" };
+    public static readonly string[] USABILITIES = { "attack", "defend", "gather", "attack_monster" };
     private List<UILabel> _labels;
 
     public override void OnOpen(UIControler.UIParameter orgParam = null)
