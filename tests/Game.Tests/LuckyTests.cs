@@ -15,9 +15,7 @@ public class LuckyTests
     {
         using (new TestGame.Session())
         {
-            DBManager.inst.DB_FortuneHerald.GroupId = "fortune_herald_1";
-            DBManager.inst.UpdateDatas(Utils.Json2Object("{\"fortune_herald\":{\"layer_id\":11,\"amount\":7,\"reset_times\":0," +
-                "\"record\":{\"101\":[300],\"102\":[100,200],\"1\":[400]}},\"item\":{\"item_id\":5001,\"uid\":1001,\"quantity\":2}}", true), 0);
+            SetLayer(11, 7, "{\"101\":[300],\"102\":[100,200],\"1\":[400]}");
             FortuneHeraldData data = DBManager.inst.DB_FortuneHerald.GetFortuneHeraldData(11);
 
             long total;
@@ -28,8 +26,7 @@ public class LuckyTests
             Assert.True(data.WinSpecialReward);
             Assert.Equal(12, DBManager.inst.DB_FortuneHerald.GetMaxLayerInfo().internalId);
 
-            UIManager.inst.OpenDlg("FortuneHerald/FortuneHeraldWishMainDialog", new FortuneHeraldWishMainDialog.OpenParameter { layerInternalId = 11, viewType = WishViewType.Wish });
-            FortuneHeraldWishMainDialog main = UIManager.inst.GetDlg<FortuneHeraldWishMainDialog>("FortuneHerald/FortuneHeraldWishMainDialog");
+            FortuneHeraldWishMainDialog main = OpenWish(11);
             TestGame.Touch(main.transform.Find("historyBtn").gameObject);
             FortuneHeraldWishHistoryPopup popup = UIManager.inst.GetPopup("FortuneHerald/FortuneHeraldWishHistoryPopup") as FortuneHeraldWishHistoryPopup;
             List<FortuneHeraldWishHistoryDataVO> rows = popup.GetHistoryDataVOList(data.recordDic, data.LayerInfo);
@@ -58,11 +55,8 @@ public class LuckyTests
         using (new TestGame.Session(data => data["actions"]["FortuneHerald:reset"] = Newtonsoft.Json.Linq.JObject.Parse(
             "{\"payload\":{\"ret\":1},\"data\":{\"fortune_herald\":{\"layer_id\":11,\"amount\":10,\"reset_times\":1,\"record\":{}}}}")))
         {
-            DBManager.inst.DB_FortuneHerald.GroupId = "fortune_herald_1";
-            DBManager.inst.UpdateDatas(Utils.Json2Object("{\"fortune_herald\":{\"layer_id\":11,\"amount\":0,\"reset_times\":0," +
-                "\"record\":{\"1\":[400]}},\"item\":{\"item_id\":5001,\"uid\":1001,\"quantity\":2}}", true), 0);
-            UIManager.inst.OpenDlg("FortuneHerald/FortuneHeraldWishMainDialog", new FortuneHeraldWishMainDialog.OpenParameter { layerInternalId = 11, viewType = WishViewType.Wish });
-            FortuneHeraldWishMainDialog main = UIManager.inst.GetDlg<FortuneHeraldWishMainDialog>("FortuneHerald/FortuneHeraldWishMainDialog");
+            SetLayer(11, 0, "{\"1\":[400]}");
+            FortuneHeraldWishMainDialog main = OpenWish(11);
             Assert.False(main.mainView.wishOneBtn.GetComponent<BoxCollider>().enabled);
 
             // The reset refills the layer: both draw buttons take touches again.
@@ -80,16 +74,30 @@ public class LuckyTests
         using (new TestGame.Session(data => data["actions"]["FortuneHerald:wish"] = Newtonsoft.Json.Linq.JObject.Parse(
             "{\"payload\":{\"reward\":[1],\"reset\":0},\"data\":{\"fortune_herald\":{\"layer_id\":12,\"amount\":0,\"record\":{\"1\":[400]}}}}")))
         {
-            DBManager.inst.DB_FortuneHerald.GroupId = "fortune_herald_1";
-            DBManager.inst.UpdateDatas(Utils.Json2Object("{\"fortune_herald\":{\"layer_id\":12,\"amount\":1,\"reset_times\":0," +
-                "\"record\":{}},\"item\":{\"item_id\":5001,\"uid\":1001,\"quantity\":2}}", true), 0);
-            UIManager.inst.OpenDlg("FortuneHerald/FortuneHeraldWishMainDialog", new FortuneHeraldWishMainDialog.OpenParameter { layerInternalId = 12, viewType = WishViewType.Wish });
-            TestGame.Touch(UIManager.inst.GetDlg<FortuneHeraldWishMainDialog>("FortuneHerald/FortuneHeraldWishMainDialog").mainView.wishOneBtn.gameObject);
+            SetLayer(12, 1, "{}");
+            TestGame.Touch(OpenWish(12).mainView.wishOneBtn.gameObject);
             FortuneHeraldWishSuccessMainDialog success = null;
             ActivitiesTests.RunUntil(() => (success = UIManager.inst.GetDlg<FortuneHeraldWishSuccessMainDialog>("FortuneHerald/FortuneHeraldWishSuccessMainDialog")) != null);
             // No draw and no higher layer are left: the confirm button is the way on.
             Assert.True(success.mainView.sureBtn.gameObject.activeSelf);
         }
+    }
+
+    /// <summary>
+    /// The player's state on a layer of the "fortune_herald_1" group: draws left, the draw record,
+    /// and two wish items in the bag.
+    /// </summary>
+    private static void SetLayer(int layer, int amount, string record)
+    {
+        DBManager.inst.DB_FortuneHerald.GroupId = "fortune_herald_1";
+        DBManager.inst.UpdateDatas(Utils.Json2Object("{\"fortune_herald\":{\"layer_id\":" + layer + ",\"amount\":" + amount + ",\"reset_times\":0," +
+            "\"record\":" + record + "},\"item\":{\"item_id\":5001,\"uid\":1001,\"quantity\":2}}", true), 0);
+    }
+
+    private static FortuneHeraldWishMainDialog OpenWish(int layer)
+    {
+        UIManager.inst.OpenDlg("FortuneHerald/FortuneHeraldWishMainDialog", new FortuneHeraldWishMainDialog.OpenParameter { layerInternalId = layer, viewType = WishViewType.Wish });
+        return UIManager.inst.GetDlg<FortuneHeraldWishMainDialog>("FortuneHerald/FortuneHeraldWishMainDialog");
     }
 
     private static T Field<T>(object owner, string name)
